@@ -1,0 +1,34 @@
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
+
+namespace ObviLio.Helpers
+{
+    /// <summary>
+    /// Sends each kind of event to the shared behavior tracker under its own telemetry group.
+    /// </summary>
+    internal class BehaviorTrackerWrapper : IBehaviorTracker
+    {
+        #region Public Methods
+
+        public void TrackFeatureEvent(string eventData)
+        {
+            // All three methods pass null and false the same way; only the event group differs.
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventData,
+                enumEventGroup.Telemetry_Feature_Entry, false);
+        }
+
+        public void TrackNoPreferenceEvent(string eventData)
+        {
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventData,
+                enumEventGroup.Telemetry_Noaction_Event, false);
+        }
+
+        public void TrackUserEvent(string eventData)
+        {
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventData,
+                enumEventGroup.Telemetry_User_Event, false);
+        }
+
+        #endregion
+    }
+}

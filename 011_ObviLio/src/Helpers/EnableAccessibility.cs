@@ -1,0 +1,6 @@
+using System.Windows.Automation;
+
+namespace ObviLio.Helpers
+{
+    public delegate void EnableAccessibility();
+}

@@ -1,0 +1,8 @@
+using System.Windows;
+
+public partial class MainWindow : ResourceDictionary
+{
+    public MainWindow()
+    {
+    }
+}

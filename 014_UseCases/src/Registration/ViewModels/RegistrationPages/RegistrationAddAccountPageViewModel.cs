@@ -1,0 +1,23 @@
+using Intuit.Dalvevik.Garmevo.Interface;
+using Intuit.Dalvevik.Garmevo.Interface.Commanding;
+using UseCases.Validations;
+using UseCases.Registration.Resources.Strings;
+
+namespace UseCases.Registration.ViewModels.RegistrationPages
+{
+    public class RegistrationAddAccountPageViewModel : RegistrationWizardBase
+    {
+        /// <summary>
+        /// This page has no own state or validators; the overrides exist only because the base
+        /// requires them.
+        /// </summary>
+        protected override void InitializeWizardViewModel()
+        {
+            
+        }
+        protected sealed override void InitializePropertyValidators()
+        {
+            
+        }
+    }
+}

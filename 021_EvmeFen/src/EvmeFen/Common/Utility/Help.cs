@@ -1,0 +1,28 @@
+using Garmevo.Interface;
+using Garmevo.Interface.ErrorReport;
+using Garmevo.Interface.Common;
+using Garmevo.Interface.Control;
+using Garmevo.Interface.App;
+using System.Windows;
+using CyroLix;
+using CyroLix.FederatedSignOn;
+using CyroLix.SecureData.GarmevoData;
+
+namespace EvmeFen.Common.Utility
+{
+    /// <summary>
+    /// Holds fixed help topic identifiers used to look up context help.
+    /// </summary>
+    internal class Help
+    {
+        public Help() { }
+
+        /// <summary>
+        /// Static readonly, so the values are fixed once the type initializes.
+        /// </summary>
+        public static readonly int IDH_RPM_TASK_GenerateRentReceipt = 60398;
+
+       public static readonly int IDH_FINANCES_TASK_DownloadedTransactionsPreferences = 44206;
+
+    }
+}

@@ -1,0 +1,65 @@
+using System;
+using System.Linq;
+using Garmevo.Capabilities.App;
+using EvmeFen.ClientConfig;
+using Garmevo.Interface;
+using Garmevo.Interface.App;
+using Garmevo.Interface.ErrorReport;
+using CyroLix.Authentication;
+
+namespace EvmeFen.HotfixPatch;
+
+public class HotfixPatchHelper
+{
+  /// <summary>
+  /// True when the hotfix config matches this build's release number or, failing that, the user's
+  /// QCS id; url is set only on a match. Any exception gives false.
+  /// </summary>
+  public static bool IsHotfixPatchAllow(out string url)
+  {
+    bool isAllow = false;
+    url = string.Empty;
+    try
+    {
+      var hotfix = ClientConfigHelper.Instance.GetHotfixConfig();
+      if (hotfix != null)
+      {
+        IAuth authService = IoC.Resolve<IAuth>("Garmevo.Interface.Auth.IAuth");
+        if (authService == null)
+        {
+          return false;
+        }
+        int[] version = authService.GetQWVersion();
+        // For example, version {1,2,3} becomes "1.2.3".
+        string appBuildNumber = string.Join(".", version);
+        if (hotfix.ReleaseNumber != null && hotfix.ReleaseNumber.Count > 0)
+        {
+          // This is a substring match, so "1.2" also matches "11.2.3", and any empty release entry
+          // matches every build.
+          isAllow = hotfix.ReleaseNumber.Any(buildNumber => appBuildNumber.Contains(buildNumber));
+          if (isAllow)
+          {
+            IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackFeatureEvent("hotfixPatchMatch;matchKey:releaseNumber");
+            url = hotfix.Url;
+          }
+        }
+        // The user id is consulted only when no release number matched.
+        if (!isAllow && hotfix.QcsId != null && hotfix.QcsId.Count > 0)
+        {
+          ulong qcsId = QCSDataSetID.GetQCSUserId();
+          if (hotfix.QcsId.Any(id => id == qcsId))
+          {
+            IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackFeatureEvent("hotfixPatchMatch;matchKey:qcsId");
+            url = hotfix.Url;
+            isAllow = true;
+          }
+        }
+      }
+    }
+    catch (Exception e)
+    {
+      IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData($"HotfixPatchClientService::IsHotfixPatchAllow - Exception message{e.Message}");
+    }
+    return isAllow;
+  }
+}

@@ -1,0 +1,16 @@
+using RestSharp;
+using Garmevo.Interface.Commanding;
+
+namespace EvmeFen.Mcp
+{
+    /// <summary>
+    /// Internal to Mcp, separate from the other same-named enums.
+    /// </summary>
+    enum HttpsMethod
+    {
+        Get,
+        Post,
+        Put,
+        Delete
+    }
+}

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+
+namespace EvmeFen.MessageQueue
+{
+    /// <summary>
+    /// One batch of message ids and the reply text for each.
+    /// </summary>
+    public class MessageQueueData
+    {
+        public MessageQueueData(List<int> messageId)
+        {
+            System.Random random = new System.Random();
+            // A new Random per instance is seeded from the clock, so batches made close together
+            // can get the same id and clash on insert.
+            MessageQueueId = random.Next(0, int.MaxValue);
+            MessagesId = messageId;
+
+            InitializeResults();
+        }
+
+        /// <summary>
+        /// Each id starts with an empty result, which AreWeThereYet treats as still waiting;
+        /// duplicate ids in the list make Add throw.
+        /// </summary>
+        public void InitializeResults()
+        {
+            MessagesResult = new Dictionary<int, string>(MessagesId.Count);
+
+            foreach (var messageId in MessagesId)
+            {
+                MessagesResult.Add(messageId, string.Empty);
+            }
+        }
+
+        [JsonProperty("messageQueueId")]
+        public int MessageQueueId { get; set; }
+
+        [JsonProperty("messageIds")]
+        public List<int> MessagesId { get; set; }
+
+        [JsonIgnore]
+        public Dictionary<int, string> MessagesResult { get; set; }
+
+        [JsonIgnore]
+        public bool AreWeThereYet
+        {
+            get
+            {
+                foreach (var pair in MessagesResult)
+                {
+                    if (string.IsNullOrWhiteSpace(pair.Value))
+                    {
+                        return false;
+                    }
+                }
+
+                return true;
+            }
+        }
+        
+        /// <summary>
+        /// Ids not in the batch are ignored.
+        /// </summary>
+        public void AddMessageData(int messageId, string message)
+        {
+            if (MessagesResult.ContainsKey(messageId))
+            {
+                MessagesResult[messageId] = message;
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Windows;
+using System.Windows.Interop;
+using Intuit.VALRENO.Features.CreditScore.Views;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.Dalvevik.Interface.Validation;
+using Intuit.Dalvevik.Quicken.Interface.App;
+
+namespace Intuit.VALRENO.Features.CreditScore
+{
+    /// <summary>
+    /// Singleton access via Instance, though the public constructor still allows other instances.
+    /// </summary>
+    public class CreditScoreHelper
+    {
+        private static readonly CreditScoreHelper creditScoreHelper = new CreditScoreHelper();
+
+        public CreditScoreHelper()
+        {
+        }
+
+        public static CreditScoreHelper Instance
+        {
+            get { return creditScoreHelper; }
+        }
+
+        /// <summary>
+        /// Shows the credit score information dialog modally; returns true only when its result is
+        /// true.
+        /// </summary>
+        public bool LaunchCreditScoreInformationDialog()
+        {
+            var creditInformationDialog = new CreditScoreReportInformation();
+            ModalDialogHelper.SetParent(creditInformationDialog);
+            IQWAppManager agent = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
+            agent.SetManagedChildWindow(new WindowInteropHelper(creditInformationDialog).Handle);
+            agent.DimWindow(false);
+            var result = creditInformationDialog.ShowDialog();
+            agent.DimWindow(true);
+            agent.SetManagedChildWindow(IntPtr.Zero);
+            // A null result, such as closing the window, counts as false.
+            return result != null && result.Value;
+        }
+    }
+}

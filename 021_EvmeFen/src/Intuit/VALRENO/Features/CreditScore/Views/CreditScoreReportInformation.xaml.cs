@@ -1,0 +1,29 @@
+using System.Windows;
+using System.Diagnostics;
+using System.Windows.Navigation;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.VALRENO.Features.Common;
+using Intuit.VALRENO.Features.CreditScore;
+using Intuit.VALRENO.Features.CreditScore.Resources;
+using Intuit.Dalvevik.Interface.Validation;
+
+namespace Intuit.VALRENO.Features.CreditScore.Views
+{
+    public partial class CreditScoreReportInformation : Window
+    {
+        public CreditScoreReportInformation()
+        {
+            InitializeComponent();
+        }
+
+        /// <summary>
+        /// Opens the hyperlink target with the system default handler instead of inside the dialog.
+        /// </summary>
+        private void HyperlinkNavigate(object sender, RequestNavigateEventArgs e)
+        {
+            System.Diagnostics.Process.Start(e.Uri.ToString());
+        }
+    }
+}

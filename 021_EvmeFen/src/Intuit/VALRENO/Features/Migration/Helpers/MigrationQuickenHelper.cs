@@ -1,0 +1,93 @@
+using System.Windows;
+using Intuit.Dalvevik.Quicken.AppMessageTypes;
+using Intuit.VALRENO.Features.Migration.ViewModel;
+using Intuit.VALRENO.Features.Migration.Model;
+using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.VALRENO.Features.Migration.Views;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using System.Windows.Interop;
+using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using System;
+using Intuit.VALRENO.Features.Migration.Resources;
+
+namespace Intuit.VALRENO.Features.Migration.Helpers
+{
+    public class MigrationQuickenHelper
+    {
+        private static readonly MigrationQuickenHelper migrationQuickenHelper = new MigrationQuickenHelper();
+
+        #region Private methods
+
+        /// <summary>
+        /// Private Constructor
+        /// </summary>
+        private MigrationQuickenHelper()
+        {
+        }
+
+        #endregion
+
+        #region public methods
+
+        /// <summary>
+        /// Public singleton instance
+        /// </summary>
+        public static MigrationQuickenHelper Instance
+        {
+            get
+            {
+                return migrationQuickenHelper;
+            }
+        }
+
+        public Window UploadProgressWindow
+        {
+            get; set;
+        }
+
+        /// <summary>
+        /// on Show Migration Dialog
+        /// </summary>
+        public void ShowMigrationDialog()
+        {
+            DocMigrationDialog objdocMigrationDialog = new DocMigrationDialog();
+            // Parents the dialog to the host window before it is shown modally.
+            ModalDialogHelper.SetParent(objdocMigrationDialog);
+
+            IQWAppManager qwApplicationManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
+            // The host is told about the child window so it can route messages to it while the
+            // modal dialog runs.
+            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(objdocMigrationDialog).Handle);
+            qwApplicationManager.DimWindow(false);
+            // Blocks until the dialog closes; the host window is dimmed around the call and the
+            // child handle is cleared afterwards.
+            objdocMigrationDialog.ShowDialog();
+            qwApplicationManager.DimWindow(true);
+            qwApplicationManager.SetManagedChildWindow(IntPtr.Zero);
+        }
+
+        /// <summary>
+        /// On Show Migration progress Dialog
+        /// </summary>
+        /// <param name="parent">parent view model</param>
+        public void ShowMigrationProgressDialog(ViewModelBase parent, uint iNoOfDocToUpload, int selectedAccIndex, int selectedPeriodIndex)
+        {
+            // Kept in a property so the progress view model can close it from its stop and close
+            // commands.
+            UploadProgressWindow = new DocMigrationProgressDialog(parent, iNoOfDocToUpload, selectedAccIndex, selectedPeriodIndex);
+
+            ModalDialogHelper.SetParent(UploadProgressWindow);
+
+            IQWAppManager qwApplicationManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
+
+            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(UploadProgressWindow).Handle);
+            qwApplicationManager.DimWindow(false);
+            // Blocks the caller until the window closes; the managed child handle is not cleared
+            // here.
+            UploadProgressWindow.ShowDialog();
+            qwApplicationManager.DimWindow(true);
+        }
+        #endregion
+    }
+}

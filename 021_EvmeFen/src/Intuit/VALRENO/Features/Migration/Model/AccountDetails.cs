@@ -1,0 +1,15 @@
+using Newtonsoft.Json;
+
+namespace Intuit.VALRENO.Features.Migration.Model
+{
+    public class AccountDetails
+    {
+        /// <summary>
+        /// Deserializes the JSON "AccountName" field into this property.
+        /// </summary>
+        [JsonProperty("AccountName")]
+        public string AccountListElement { get; set; }
+    }
+
+    
+}

@@ -1,0 +1,42 @@
+using Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard;
+using Intuit.VALRENO.Features.MobileandAlerts.Models;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+
+namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel
+{
+    /// <summary>
+    /// Holds the setup and summary dashboards that the main panel hosts.
+    /// </summary>
+    public class MobileSyncMainPanelVm : ViewModelBase
+    {
+        /// <summary>
+        /// InitData runs before the dashboards are built, so the tour flag is already set when they
+        /// first lay out.
+        /// </summary>
+        public MobileSyncMainPanelVm()
+        {
+            //forcefully set it to show the tile
+            InitData();
+            MobileSetupBoard = new MobileSetupDashboard();
+            MobileSummaryBoard = new MobileSummaryDashboard();
+        }
+
+        public MobileSetupDashboard MobileSetupBoard
+        {
+            get;
+            set;
+        }
+
+        public MobileSummaryDashboard MobileSummaryBoard
+        {
+            get;
+            set;
+        }
+
+        private void InitData()
+        {
+            MobileDashBoardDetails.DisplayMobileTour = true;
+        }
+    }
+}

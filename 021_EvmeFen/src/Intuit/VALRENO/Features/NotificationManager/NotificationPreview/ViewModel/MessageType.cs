@@ -1,0 +1,13 @@
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+
+namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+{
+    public enum MessageType
+    {
+        /// <summary>
+        /// Failure is 0, so a default MessageType value reads as Failure.
+        /// </summary>
+        Failure,
+		Success
+    };
+}

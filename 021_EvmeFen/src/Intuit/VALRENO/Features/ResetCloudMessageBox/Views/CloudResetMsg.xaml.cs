@@ -1,0 +1,21 @@
+using System.Windows;
+using System.Windows.Controls;
+
+using Intuit.VALRENO.Features.ResetCloudMessageBox.ViewModel;
+
+namespace Intuit.VALRENO.Features.ResetCloudMessageBox.Views
+{
+    /// <summary>
+    /// Interaction logic for CloudResetMsg.xaml
+    /// </summary>
+    public partial class CloudResetMsg : Window
+    {
+        public CloudResetMsg()
+        {
+            InitializeComponent();
+            // The view model keeps this window and closes it when Continue runs, so the view model
+            // must be built with the window it belongs to.
+            DataContext = new CloudResetMsgVM(this);
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Windows.Controls;
+namespace Intuit.VALRENO.Features.SubscriptionBanner
+{
+    public partial class SubscriptionBanner : UserControl
+    {
+        public SubscriptionBanner()
+        {
+            InitializeComponent();
+            // Every banner instance shares the one view model held by the helper singleton.
+            DataContext = SubscriptionBannerHelper.Instance.SubscriptionBannerViewModel;
+        }
+    }
+}

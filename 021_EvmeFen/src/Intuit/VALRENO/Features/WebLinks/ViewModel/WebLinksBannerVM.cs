@@ -1,0 +1,34 @@
+using Intuit.VALRENO.Features.Common.Helper;
+using Intuit.VALRENO.Features.WebLinks.Helper;
+using Intuit.VALRENO.Features.WebLinks.Resource;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using System.Windows;
+
+namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+{
+    /// <summary>
+    /// Backs the information banner; it only shows the resource text and closes its window.
+    /// </summary>
+    class WebLinksBannerVM : ViewModelBase
+    {
+        public WebLinksBannerVM()
+        {
+            CancelCommand = new DelegateCommand<Window>(OnCancelCommand);           
+        }
+
+        public DelegateCommand<Window> CancelCommand { set; get; }
+
+        public string WebLinksBannerText { get { return PaypalResource.WebLinksBannerInfo; } }
+
+        /// <summary>
+        /// The window comes in as the command parameter, so the binding must pass the hosting
+        /// window or this call throws.
+        /// </summary>
+        private void OnCancelCommand(Window parentWindow)
+        {
+            parentWindow.Close();
+        }
+    }
+}

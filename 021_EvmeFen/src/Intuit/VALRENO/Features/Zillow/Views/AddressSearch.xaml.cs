@@ -1,0 +1,20 @@
+using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Intuit.VALRENO.Features.Zillow.ViewModel;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Intuit.VALRENO.Features.Zillow.Views
+{
+    /// <summary>
+    /// Interaction logic for AddressSearch.xaml
+    /// </summary>
+    public partial class AddressSearch : UserControl
+    {
+        public AddressSearch(Window parentWindow)
+        {
+            InitializeComponent();
+            // The parent window goes to the view model, which holds this control's behaviour.
+            DataContext = new AddressSearchViewModel(parentWindow);
+        }
+    }
+}

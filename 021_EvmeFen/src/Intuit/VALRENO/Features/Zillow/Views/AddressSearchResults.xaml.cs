@@ -1,0 +1,23 @@
+using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Intuit.VALRENO.Features.Zillow.ViewModel;
+using System.Collections.Generic;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Documents;
+
+namespace Intuit.VALRENO.Features.Zillow.Views
+{
+    /// <summary>
+    /// Interaction logic for AddressSearchResults.xaml
+    /// </summary>
+    public partial class AddressSearchResults : UserControl
+    {
+        public AddressSearchResults(Window parentWindow, List<ZillowAddress> zillowAddress)
+        {
+            InitializeComponent();
+            // The candidate address list and the parent window are passed unchanged to the view
+            // model.
+            DataContext = new AddressSearchResultsViewModel(parentWindow, zillowAddress);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Garmevo.Interface.Behaviors
+{
+    /// <summary>
+    /// Restricts what a text box accepts; None applies no restriction.
+    /// </summary>
+    public enum TextBoxInputMode
+    {
+        None,
+        DecimalInput,
+        DigitInput
+    }
+}

@@ -1,0 +1,15 @@
+using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+
+namespace Intuit.Dalvevik.Quicken.Interface.ErrorReport
+{
+    /// <summary>
+    /// Gobal Field Imports for Interface IErrorReport.
+    /// </summary>
+    public class IErrorReport_Field
+    {
+        /// <summary>
+        /// The import name for Interface IErrorReport.
+        /// </summary>
+        public const string name = "Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport";
+    }
+}

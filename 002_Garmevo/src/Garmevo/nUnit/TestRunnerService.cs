@@ -2,6 +2,7 @@ using NUnit.Engine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Xml;
 using System.Xml.Linq;
@@ -50,11 +51,19 @@ namespace Garmevo.nUnit
                 {
                     // Discovery errors are shown to the user and yield an empty list instead of
                     // throwing.
-                    MessageBox.Show(ex.Message);
+                    ShowError(ex.Message);
                 }
                 return list;
                 
             }
+        }
+
+        // Kept out of DiscoverTests so that the WPF assembly is only loaded when there is an error
+        // to show (Mono resolves every call of a method when it compiles it).
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static void ShowError(string message)
+        {
+            MessageBox.Show(message);
         }
 
         public List<TestResultInfo> RunTests(IEnumerable<TestCaseInfo> selectedTests)

@@ -1,0 +1,13 @@
+namespace UserProfileManager.RestClient.RequestObjects
+{
+    public class EmailInformation
+    {
+        public string ID { get; set; }
+
+        public string Address { get; set; }
+
+        public bool Primary { get; set; }
+
+        public bool Verified { get; set; }
+    }
+}

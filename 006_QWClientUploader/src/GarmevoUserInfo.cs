@@ -1,4 +1,4 @@
-using Intuit.Dalvevik.Garmevo.Interface.IniReader;
+using Garmevo.Interface.IniReader;
 using GarmevoInteropNS;
 using System;
 using System.IO;

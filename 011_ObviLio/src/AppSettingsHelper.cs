@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using System.Windows.Forms;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Garmevo.Interface.IniReader;
 
 namespace ObviLio
 {

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Net;
 using System.IO;
 using System.Net.NetworkInformation;
-using Intuit.Dalvevik.Garmevo.Interface;
+using Garmevo.Interface;
 using Intuit.Dalvevik.Garmevo.Interface.Utility;
-using Intuit.Dalvevik.Garmevo.Interface.ErrorReport;
-using Intuit.Dalvevik.Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
 using Newtonsoft;
-using Intuit.Dalvevik.Garmevo.Interface.Net;
+using Garmevo.Interface.Net;
 using Newtonsoft.Json;
 using System.Security.Cryptography.Pkcs;
 using System.Security.Cryptography.X509Certificates;
@@ -17,7 +18,7 @@ using UseCases.SubscriptionInfo.Helper;
 using UseCases.SubscriptionInfo.RequestObjects;
 using UseCases.SubscriptionInfo.ResponseObjects;
 using Intuit.Dalvevik.Garmevo.Capabilities.Configuration;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 
 namespace UseCases
 {

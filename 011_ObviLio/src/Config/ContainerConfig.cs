@@ -1,8 +1,7 @@
 using Intuit.Dalvevik.Map.Factories;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Quicken.Interface.Auth;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using ObviLio.ExceptionHandler;
 using ObviLio.Helpers;

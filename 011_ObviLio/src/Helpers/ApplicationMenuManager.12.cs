@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Garmevo.Interface.App;
 using ObviLio.Resources.Strings.Menus;
 using ObviLio.ViewModels;
 using System;

@@ -8,8 +8,6 @@ using Intuit.Dalvevik.Garmevo.Contract;
 using Intuit.Dalvevik.Garmevo.CppInterface;
 using Intuit.Dalvevik.Garmevo.GUIControls;
 using Intuit.Dalvevik.Garmevo.HelperObj;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
 using Intuit.Dalvevik.Garmevo.ManagedWrapper;
 using Intuit.Dalvevik.Garmevo.MiscObj;
 using ObviLio.Resources.Strings.Menus;

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Garmevo.Interface.App;
 using InsideGarmevo;
 using OneSource.Shared.UserServices;
 using GarmevoInterfaces;

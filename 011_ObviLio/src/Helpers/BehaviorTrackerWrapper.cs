@@ -1,5 +1,6 @@
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 
 namespace ObviLio.Helpers
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using InsideGarmevo;
-using Intuit.Dalvevik.Garmevo.Interface.App;
 using GarmevoUseCase;
 using ObviLio.Extensions;
 using ObviLio.Helpers.InteropInterfaces;

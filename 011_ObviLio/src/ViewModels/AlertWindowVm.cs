@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Garmevo.Interface;
+using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using GarmevoInteropNS;
 using ObviLio.Views;
 using UseCases.MigrateToNewBillPayHelper;

@@ -6,7 +6,8 @@ using System.IO;
 using System.Net;
 using System.IO.Compression;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.IniReader;
 
 namespace UseCases.AutoPatchFileDownloader

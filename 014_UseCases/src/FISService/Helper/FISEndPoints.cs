@@ -1,7 +1,8 @@
 using Garmevo.Interface.Utils;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
 using System;
 

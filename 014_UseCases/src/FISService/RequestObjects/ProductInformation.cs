@@ -4,7 +4,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Garmevo.Interface.Utils;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace UseCases.FISService.RequestObjects
 {

@@ -1,6 +1,6 @@
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Helpers;
 using System;
 using System.Collections.ObjectModel;

@@ -2,6 +2,7 @@ using InsideGarmevo;
 using EvmeFen.AddAccount.Utility;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Map.ViewModels;
 using CyroLix;
 using CyroLix.Authentication;

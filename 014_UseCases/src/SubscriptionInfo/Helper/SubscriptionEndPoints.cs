@@ -3,8 +3,7 @@ using System.Security.Cryptography;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Garmevo.Interface.GarmevoConfig;
 using UseCases.SubscriptionInfo.Resource;
 
 namespace UseCases.SubscriptionInfo.Helper

@@ -3,7 +3,6 @@ using System.Linq;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
 using System.Net.NetworkInformation;
 
 namespace UseCases.SubscriptionInfo.RequestObjects

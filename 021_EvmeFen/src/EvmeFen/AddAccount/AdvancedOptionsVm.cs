@@ -3,11 +3,12 @@ using System.Linq.Expressions;
 using System.Windows;
 
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.AddAccount.Models;
 using EvmeFen.AddAccount.Utility;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.AddAccount.Views;
 using Garmevo.Interface.Dialogs;
 using EvmeFen.Institutions;

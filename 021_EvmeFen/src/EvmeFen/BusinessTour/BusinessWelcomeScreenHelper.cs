@@ -2,6 +2,7 @@ using System;
 using System.Windows;
 using System.Windows.Interop;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.BusinessTour.Views;
 using Garmevo.Interface;

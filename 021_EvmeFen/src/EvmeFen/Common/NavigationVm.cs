@@ -1,4 +1,3 @@
-using Garmevo.Interface.Commanding;
 using System.Windows.Controls;
 using System.Windows;
 

@@ -7,7 +7,7 @@ using System;
 using System.ComponentModel;
 using System.Threading;
 using System.Windows;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.CreditScore
 {

@@ -1,6 +1,6 @@
 using Garmevo.Capabilities.Logging;
 using System.Windows;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.CreditScore
 {

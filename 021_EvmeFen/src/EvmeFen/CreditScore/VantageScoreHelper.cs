@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Common.RestClient;
 using EvmeFen.Common.Utility;

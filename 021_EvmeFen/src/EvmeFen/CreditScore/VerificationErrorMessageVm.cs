@@ -1,5 +1,5 @@
 using Garmevo.Capabilities.Logging;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 
 namespace EvmeFen.CreditScore

@@ -4,7 +4,7 @@ using EvmeFen.EntityDashboard;
 using EvmeFen.EntityManagement.ViewModels;
 using EvmeFen.EntityManagement.Views;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,7 +1,7 @@
 using Garmevo.Capabilities.Helper;
 using EvmeFen.FamilyEnterpriseManagement.Views;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
 using System;
 

@@ -8,7 +8,7 @@ using EvmeFen.Common.RestClient;
 using EvmeFen.Common.Utility;
 using System.Text;
 using System.Threading;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
 using EvmeFen.ClientConfig;
 using EvmeFen.Logger;

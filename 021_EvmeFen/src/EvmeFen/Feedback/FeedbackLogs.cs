@@ -1,5 +1,5 @@
 using System.IO;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.Common.Utility;
 using System.Diagnostics;
 

@@ -1,5 +1,4 @@
 using RestSharp;
-using Garmevo.Interface.Commanding;
 
 namespace EvmeFen.Feedback
 {

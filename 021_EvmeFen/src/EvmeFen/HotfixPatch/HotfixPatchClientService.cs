@@ -4,7 +4,7 @@ using System.Windows;
 using CyroLix.Authentication;
 using Garmevo.Interface.Net;
 using EvmeFen.HotfixPatch.Model;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
 using Garmevo.Interface.IniReader;
 using EvmeFen.Common.RestClient;

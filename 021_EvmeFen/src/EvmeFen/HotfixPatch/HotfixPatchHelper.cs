@@ -1,10 +1,12 @@
 using System;
 using System.Linq;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.ClientConfig;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using CyroLix.Authentication;
 
 namespace EvmeFen.HotfixPatch;

@@ -6,7 +6,6 @@ using System.Windows;
 using Garmevo.Capabilities.Helper;
 using Garmevo.Interface;
 using Garmevo.Interface.IniReader;
-using Garmevo.Interface.ErrorReport;
 
 namespace EvmeFen.Institutions
 {

@@ -1,8 +1,8 @@
 using EvmeFen.AddAccount;
 using EvmeFen.AddAccount.Utility;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using System;
 using System.Collections.Generic;

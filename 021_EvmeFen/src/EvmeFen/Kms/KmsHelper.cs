@@ -10,7 +10,7 @@ using Org.BouncyCastle.OpenSsl;
 using EvmeFen.Kms.Model;
 using EvmeFen.Log;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using KmsClientService = Garmevo.Kms.KmsClientService;
 
 namespace EvmeFen.Kms

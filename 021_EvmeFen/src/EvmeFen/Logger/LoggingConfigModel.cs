@@ -6,7 +6,7 @@ using System.Windows;
 using Garmevo.Interface;
 using EvmeFen.Common.RestClient;
 using EvmeFen.ClientConfig;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using ErrorReportInterface = Garmevo.Interface.ErrorReport.IErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;

@@ -6,7 +6,6 @@ using EvmeFen.Mcp.Model;
 using Garmevo.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using static CyroLix.Authentication.AuthenticationServices;

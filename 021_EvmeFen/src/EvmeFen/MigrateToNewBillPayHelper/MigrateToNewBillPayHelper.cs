@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Interop;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.MigrateToNewBillPay.Views;
 using Garmevo.Interface;

@@ -1,5 +1,6 @@
 using GarmevoMobile = EvmeFen.MobileandAlerts.ViewModel.MobileSyncMainPanelVm;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.MobileandAlerts.Views;
 using Garmevo.Interface;

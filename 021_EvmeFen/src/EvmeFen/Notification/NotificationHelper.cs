@@ -3,7 +3,6 @@ using Garmevo.Capabilities.Helper;
 using EvmeFen.Notification.Views;
 using EvmeFen.LifeHub.Views;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
 using Garmevo.Interface.IniReader;
 using System;
 using System.Windows;

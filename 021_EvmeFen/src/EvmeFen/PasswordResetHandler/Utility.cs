@@ -137,7 +137,7 @@ namespace EvmeFen.PasswordResetHandler
                 appMgr.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).Handle);
                 appMgr.DimWindow(false);
 
-                Capabilities.Helper.ModalDialogHelper.SetParent(windowToShow, true);
+                Garmevo.Capabilities.Helper.ModalDialogHelper.SetParent(windowToShow, true);
 
                 // Blocks until the user closes the dialog.
                 windowToShow.ShowDialog();

@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using Garmevo.Interface;
 using System.Windows;

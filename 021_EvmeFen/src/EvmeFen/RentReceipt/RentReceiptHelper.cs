@@ -1,9 +1,10 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.RentReceipt.Model;
 using EvmeFen.RentReceipt.Views.Base;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

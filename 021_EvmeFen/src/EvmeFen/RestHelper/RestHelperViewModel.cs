@@ -8,7 +8,8 @@ namespace EvmeFen.RestHelper
     using Newtonsoft.Json;
     using Garmevo.Interface;
     using Garmevo.Interface.App;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.App;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using Garmevo.Interface.Net;
     using CyroLix.Authentication;
 

@@ -1,7 +1,8 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.UserMessage
 {

@@ -1,7 +1,7 @@
 using Garmevo.Interface.App;
 using System.Windows;
 using System.Collections.Generic;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.UserMessage
 {

@@ -1,7 +1,7 @@
 using System.Diagnostics;
 using System.Windows;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.UserMessage
 {

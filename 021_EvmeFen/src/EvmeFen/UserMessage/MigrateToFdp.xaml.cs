@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 
 

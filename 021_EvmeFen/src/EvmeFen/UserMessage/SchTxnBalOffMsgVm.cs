@@ -1,6 +1,6 @@
 using System.Windows;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.UserMessage
 {

@@ -1,10 +1,11 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.Zillow.RestClient;
 using EvmeFen.Zillow.Views;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 
 namespace EvmeFen.Zillow

@@ -5,7 +5,8 @@ using System.Net;
 using Garmevo.Interface;
 using Garmevo.Interface.GarmevoConfig;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using CyroLix.SubscriptionAlert.Helper;
@@ -16,6 +17,7 @@ using System.Linq.Expressions;
 using System.Globalization;
 using Garmevo.Capabilities.Helper;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using CyroLix.SubscriptionHealthCheck;
 using CyroLix.SubscriptionHealthCheck.ResponseObjects;
 

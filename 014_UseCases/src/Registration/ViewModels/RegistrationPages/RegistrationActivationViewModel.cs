@@ -8,7 +8,8 @@ using InsideGarmevo;
 
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 using CyroLix.SubscriptionInfo;

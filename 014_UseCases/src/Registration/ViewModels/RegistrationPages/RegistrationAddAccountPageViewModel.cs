@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
 using UseCases.Validations;
 using UseCases.Registration.Resources.Strings;
 

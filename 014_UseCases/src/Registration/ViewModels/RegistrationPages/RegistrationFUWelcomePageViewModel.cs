@@ -1,7 +1,9 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UserProfileManager.RestClient;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages

@@ -1,7 +1,6 @@
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.QuickenConfig;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using QuickenInteropNS;
 using System;
 using System.Linq;

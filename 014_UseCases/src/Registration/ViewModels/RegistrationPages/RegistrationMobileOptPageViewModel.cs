@@ -1,14 +1,16 @@
 using System;
 using System.Collections.Generic;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Validation;
 using UseCases.Registration.Resources.Strings;
 using UseCases.Registration.Model;
 using Garmevo.Interface;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using QuickenInteropNS;
-using Garmevo.Capabilities.Datasets;
+using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using InsideQuicken;
 using UserProfileManager.RestClient;
 

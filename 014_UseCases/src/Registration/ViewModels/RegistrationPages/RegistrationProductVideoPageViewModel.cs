@@ -4,11 +4,13 @@ using Microsoft.Web.WebView2.Core;
 using InsideGarmevo;
 using Garmevo.Interface;
 using GarmevoInteropNS;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.QcsApi;
 using UseCases.Registration.Model;
 using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 
 
 namespace UseCases.Registration.ViewModels.RegistrationPages

@@ -1,8 +1,9 @@
 using InsideQuicken;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.QuickenConfig;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 using CyroLix.SubscriptionInfo;
 using System.Windows;

@@ -1,6 +1,5 @@
 using System;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UseCases.Registration.ViewModels.RegistrationPages;
 using UseCases.Registration.Resources.Strings;
 

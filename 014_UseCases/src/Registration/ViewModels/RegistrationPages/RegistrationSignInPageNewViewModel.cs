@@ -1,9 +1,11 @@
 using InsideGarmevo;
 using GarmevoInteropNS;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 using CyroLix.SubscriptionInfo.Helper;

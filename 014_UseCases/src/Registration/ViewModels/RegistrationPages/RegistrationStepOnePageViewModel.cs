@@ -8,7 +8,7 @@ using System.Security;
 using System.Windows.Threading;
 using Intuit.Dalvevik.Map.Validation;
 using UseCases.Registration.Helper;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UseCases.Registration.Model;
 using UseCases.Registration.Resources.Strings;
 

@@ -6,6 +6,7 @@ using System.Linq;
 using Intuit.Dalvevik.Map.Validation;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UseCases.Registration.Model;
 using UseCases.Registration.Resources.Strings;

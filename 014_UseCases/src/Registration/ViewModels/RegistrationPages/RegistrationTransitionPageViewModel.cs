@@ -1,8 +1,6 @@
 using System.ComponentModel;
 using System.Threading;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
-using Garmevo.Interface.Commanding;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

@@ -7,9 +7,9 @@ using Intuit.Dalvevik.Map.Validation;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
 using Intuit.Dalvevik.Quicken.Interface.AppMenu;
 using Intuit.Dalvevik.Quicken.Interface.Helpers;
+using Garmevo.Interface.Helpers;
 using Intuit.Dalvevik.Quicken.Interface.Vault;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 

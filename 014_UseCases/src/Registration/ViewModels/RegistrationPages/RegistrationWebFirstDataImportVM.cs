@@ -3,7 +3,8 @@ using System.Threading;
 using Garmevo.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using GarmevoInteropNS;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages

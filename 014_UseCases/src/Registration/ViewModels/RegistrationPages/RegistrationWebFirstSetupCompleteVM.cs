@@ -4,9 +4,11 @@ using GarmevoInteropNS;
 using UseCases.Registration.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using InsideGarmevo;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages

@@ -1,11 +1,11 @@
 using InsideQuicken;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Help.GSI;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Auth;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using CyroLix.Auth;
 using UseCases.Registration.QuickenDataAlert;
 

@@ -7,6 +7,7 @@ using System.Security;
 using System.Text;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.IniReader;
 
 namespace FENVARIO.Authorization.Internal.Transactions.RequestAccessToken

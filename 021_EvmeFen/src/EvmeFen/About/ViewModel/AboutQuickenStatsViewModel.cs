@@ -2,7 +2,7 @@ using System;
 using System.Windows;
 
 using Newtonsoft.Json;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.About.ViewModel
 {

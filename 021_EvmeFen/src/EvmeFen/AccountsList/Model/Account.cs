@@ -1,7 +1,7 @@
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
 using Garmevo.Component.AccountList.Services;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.AccountsList.Annotations;
 
 namespace EvmeFen.AccountsList.Model

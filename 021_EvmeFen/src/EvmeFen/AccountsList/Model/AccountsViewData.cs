@@ -3,7 +3,7 @@ using Garmevo.Component.AccountList.Services;
 using EvmeFen.AccountsList.Annotations;
 using EvmeFen.AccountsList.View;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.AccountsList.Model
 {

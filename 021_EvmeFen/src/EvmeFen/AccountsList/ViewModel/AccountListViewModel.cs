@@ -4,12 +4,13 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Component.AccountList.Services;
 using EvmeFen.AccountsList.Model;
 using EvmeFen.AccountsList.View;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.AccountsList.ViewModel
 {

@@ -6,7 +6,7 @@ namespace EvmeFen.AddAccount.Institutions
     using System.Linq;
     using Newtonsoft.Json;
     using EvmeFen.AddAccount.ViewModel;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
     /// <summary>
     /// Defines the <see cref="AccountDiscoveryList" />

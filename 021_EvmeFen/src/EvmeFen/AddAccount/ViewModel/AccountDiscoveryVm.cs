@@ -5,7 +5,7 @@ namespace EvmeFen.AddAccount.ViewModel
     using Newtonsoft.Json;
     using EvmeFen.AddAccount.Institutions;
     using Garmevo.Interface.App;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
     /// <summary>
     /// Defines the <see cref="AccountDiscoveryVm" />

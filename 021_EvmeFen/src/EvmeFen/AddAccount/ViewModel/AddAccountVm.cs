@@ -1,12 +1,13 @@
 using System;
 using System.Windows;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.AddAccount.Resources;
 using EvmeFen.AddAccount.Utility;
 using EvmeFen.AddAccount.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.AddAccount.ViewModel
 {

@@ -1,9 +1,10 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.AddAccount.Resources;
 using EvmeFen.AddAccount.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Collections.Generic;
 using System.Windows;

@@ -1,10 +1,11 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.AddAccount.Resources;
 using EvmeFen.AddAccount.Utility;
 using EvmeFen.AddAccount.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 
 namespace EvmeFen.AddAccount.ViewModel

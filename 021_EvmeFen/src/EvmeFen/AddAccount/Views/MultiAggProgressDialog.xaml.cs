@@ -1,12 +1,13 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.AddAccount.Utility;
 using EvmeFen.Common.RestClient;
 using EvmeFen.Institutions;
 using EvmeFen.Mixpanel;
 using EvmeFen.UserMessage;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.IniReader;
 using Garmevo.Interface.Net;
 using Garmevo.Interface.GarmevoConfig;

@@ -3,11 +3,12 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using IniParser = Garmevo.Interface.IniReader.IniParser;
 using IWebView2Helper = Garmevo.Capabilities.Helper.IWebView2Helper;
 using WebView2ControlHelper = Garmevo.Capabilities.Helper.WebView2ControlHelper;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Microsoft.Web.WebView2.Wpf;
 using Microsoft.Web.WebView2.Core;
 

@@ -1,8 +1,8 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows;
 using System.Windows.Controls;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
 using EvmeFen.Account.Import.CSV;
 using Garmevo.Capabilities.Diagnostic;
 

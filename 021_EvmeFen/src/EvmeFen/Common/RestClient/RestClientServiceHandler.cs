@@ -10,7 +10,7 @@ using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using CyroLix.Authentication.AuthenticationServices;
 using EvmeFen.PasswordResetHandler.Helper;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.Common.RestClient
 {

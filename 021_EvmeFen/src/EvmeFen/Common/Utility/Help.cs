@@ -1,5 +1,4 @@
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface.Common;
 using Garmevo.Interface.Control;
 using Garmevo.Interface.App;

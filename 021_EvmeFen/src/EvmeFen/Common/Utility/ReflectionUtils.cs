@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;

@@ -1,8 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
 
 namespace EvmeFen.CreditScore.Views
 {

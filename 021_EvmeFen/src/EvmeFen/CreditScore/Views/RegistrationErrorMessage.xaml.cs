@@ -3,7 +3,6 @@ using System.Windows.Controls;
 
 using Garmevo.Interface;
 using Garmevo.Interface.Common;
-using Garmevo.Interface.ErrorReport;
 
 namespace EvmeFen.CreditScore.Views
 {

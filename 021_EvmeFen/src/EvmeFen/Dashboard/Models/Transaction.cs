@@ -1,7 +1,8 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.Collection;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using System.Collections.Generic;
 using System.Linq;

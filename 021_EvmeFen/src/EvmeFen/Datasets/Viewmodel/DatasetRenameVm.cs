@@ -1,10 +1,11 @@
 using Garmevo.Capabilities.App;
-using Garmevo.Capabilities.Datasets;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using EvmeFen.Datasets.Views;
 using EvmeFen.MobileandAlerts;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Validation;
 using System;
 using System.Collections.Generic;

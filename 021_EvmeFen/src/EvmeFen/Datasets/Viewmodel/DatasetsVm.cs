@@ -1,11 +1,12 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
-using Garmevo.Capabilities.Datasets;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using EvmeFen.Datasets.Helper;
 using EvmeFen.MobileandAlerts;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Data;

@@ -4,7 +4,7 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.EntityDashboard.ViewModel
 {

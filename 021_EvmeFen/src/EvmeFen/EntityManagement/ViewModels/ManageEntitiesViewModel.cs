@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows;
 
 using EvmeFen.EntityManagement.Views;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Resources;
 using Garmevo.Interface.App;
 using EvmeFen.EntityManagement.Views;

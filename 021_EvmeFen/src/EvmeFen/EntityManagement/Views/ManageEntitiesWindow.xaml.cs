@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.EntityManagement.ViewModels;
 using Garmevo.Interface;
 using Telerik.Windows.DragDrop;

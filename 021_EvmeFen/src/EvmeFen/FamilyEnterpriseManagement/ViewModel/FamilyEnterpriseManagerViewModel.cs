@@ -1,9 +1,10 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.FamilyEnterpriseManagement;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Windows;
 

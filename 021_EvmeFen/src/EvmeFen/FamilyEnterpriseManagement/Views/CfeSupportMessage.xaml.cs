@@ -1,6 +1,6 @@
 using EvmeFen.EntityDashboard;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.FamilyEnterpriseManagement;
 using EvmeFen.FamilyEnterpriseManagement.ViewModel;
 using Garmevo.Interface;

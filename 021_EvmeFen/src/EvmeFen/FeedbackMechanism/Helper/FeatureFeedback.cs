@@ -4,6 +4,7 @@ using System.Security.AccessControl;
 using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.ClientConfig;
 using EvmeFen.FeedbackMechanism.Model;

@@ -3,12 +3,13 @@ using System.IO;
 using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.FeedbackMechanism.Helper;
 using EvmeFen.FeedbackMechanism.Model;
 using EvmeFen.FeedbackMechanism.View;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using CyroLix.ClientConfig.Model;
 using static System.Environment;
 

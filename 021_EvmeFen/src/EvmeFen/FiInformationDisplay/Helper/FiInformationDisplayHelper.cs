@@ -4,7 +4,7 @@ using EvmeFen.FiInformationDisplay.View;
 using EvmeFen.FiInformationDisplay.ViewModel;
 using EvmeFen.Institutions;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Windows;
 using System.Windows.Controls;

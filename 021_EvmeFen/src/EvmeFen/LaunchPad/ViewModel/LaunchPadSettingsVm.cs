@@ -1,12 +1,12 @@
 using System.Windows;
 using FENVARIO.Authorization.Fasade.Interfaces.ConfigService;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.LaunchPad.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Garmevo.Interface.AssemblyNames;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.LaunchPad.ViewModel
 {

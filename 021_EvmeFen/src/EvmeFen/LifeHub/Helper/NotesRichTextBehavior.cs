@@ -1,6 +1,6 @@
 using EvmeFen.LifeHub.Models;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -3,7 +3,7 @@ using EvmeFen.LifeHub.Models;
 using EvmeFen.LifeHub.Providers;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.IniReader;
 using CyroLix.SubscriptionInfo;
 using System;
@@ -23,7 +23,8 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using Garmevo.Capabilities.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
 
 namespace EvmeFen.LifeHub.ViewModel

@@ -10,7 +10,7 @@ using EvmeFen.LifeHub.Models;
 using EvmeFen.LifeHub.Providers;
 using EvmeFen.LifeHub.ViewModel;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 

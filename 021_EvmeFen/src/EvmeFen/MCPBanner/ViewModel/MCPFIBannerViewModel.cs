@@ -1,9 +1,10 @@
 using System.Collections.Generic;
 using System;
 using System.Linq;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.App;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Mcp;
 using EvmeFen.Mcp.Model;
 using Newtonsoft.Json;

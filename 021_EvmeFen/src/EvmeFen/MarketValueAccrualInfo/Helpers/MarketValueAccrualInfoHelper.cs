@@ -3,7 +3,7 @@ using Garmevo.Capabilities.Helper;
 using EvmeFen.MarketValueAccrualInfo.Models;
 using EvmeFen.MarketValueAccrualInfo.Views;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 
 namespace EvmeFen.MarketValueAccrualInfo.Helpers

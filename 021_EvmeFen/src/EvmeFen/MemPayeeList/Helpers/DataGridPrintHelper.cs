@@ -1,5 +1,6 @@
 using Microsoft.Win32;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Account;
 using EvmeFen.DataGridColumnFormatting;
 using EvmeFen.TransactionCommands;

@@ -5,12 +5,13 @@ using System.Windows;
 using System.Windows.Controls;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.MemPayeeList.Data;
 using EvmeFen.MemPayeeList.Views;
 using EvmeFen.UserMessage;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.IniReader;
 
 namespace EvmeFen.MemPayeeList.ViewModel

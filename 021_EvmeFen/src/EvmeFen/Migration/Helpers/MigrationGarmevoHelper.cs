@@ -1,6 +1,7 @@
 using System.Windows;
 using System.Windows.Interop;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Migration.Views;
 using Garmevo.Interface;

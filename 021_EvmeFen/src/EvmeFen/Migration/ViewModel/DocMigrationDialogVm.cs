@@ -10,7 +10,7 @@ using EvmeFen.Migration.Model;
 using EvmeFen.Migration.Resources;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Migration.ViewModel
 {

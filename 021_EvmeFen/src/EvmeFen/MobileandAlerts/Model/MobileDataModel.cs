@@ -1,6 +1,5 @@
 using System;
 using EvmeFen.MobileandAlerts.Model;
-using Garmevo.Interface.ErrorReport;
 using System.Windows;
 using Garmevo.Interface;
 using EvmeFen.MobileandAlerts.MobileSync;

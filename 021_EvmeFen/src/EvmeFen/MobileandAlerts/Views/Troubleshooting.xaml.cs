@@ -1,5 +1,6 @@
 using System.Windows.Controls;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using System.Windows;
 

@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using System.Windows.Controls;
 using System.Diagnostics;

@@ -2,13 +2,14 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Resources;
 using EvmeFen.NormalizeBalance.Model;
 using EvmeFen.NormalizeBalance.View;
 using EvmeFen.UserMessage;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Logging;
 
 namespace EvmeFen.NormalizeBalance.ViewModel

@@ -1,9 +1,10 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Notification.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using GarmevoBillPresentment;
 using System;
 using System.Windows;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.OFXConverter.Model
 {

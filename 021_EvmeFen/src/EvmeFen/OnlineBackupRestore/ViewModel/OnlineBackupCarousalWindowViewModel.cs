@@ -1,11 +1,12 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.OnlineBackupRestore.Model;
 using EvmeFen.OnlineBackupRestore.View;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 
 namespace EvmeFen.OnlineBackupRestore.ViewModel

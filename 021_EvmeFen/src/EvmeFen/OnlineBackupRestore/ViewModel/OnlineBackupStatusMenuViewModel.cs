@@ -1,12 +1,13 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.Feedback;
 using EvmeFen.OnlineBackupRestore.View;
 using EvmeFen.SignUp;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.IniReader;
 using Garmevo.Service.OnlineBackup.BackupSupport.Interfaces;
 using CyroLix;

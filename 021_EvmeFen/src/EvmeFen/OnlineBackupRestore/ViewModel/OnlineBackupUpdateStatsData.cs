@@ -4,7 +4,6 @@ using EvmeFen.Common.Utility;
 using EvmeFen.OnlineBackupRestore.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
 
 namespace EvmeFen.OnlineBackupRestore.ViewModel
 {

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using EvmeFen.PasswordResetHandler.Models;
 using System;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.PasswordResetHandler.Helper
 {

@@ -3,7 +3,6 @@ using System.Runtime.Remoting.Messaging;
 using System.Windows;
 using CyroLix.Authentication;
 using EvmeFen.Common.RestClient;
-using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface;
 using System;
 using CyroLix.Mixpanel;

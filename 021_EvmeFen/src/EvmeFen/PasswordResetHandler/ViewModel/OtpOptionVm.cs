@@ -4,7 +4,7 @@ using EvmeFen.PasswordResetHandler.Helper;
 using EvmeFen.PasswordResetHandler.Helper.OTP;
 using EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject;
 using EvmeFen.PasswordResetHandler.Views.OTP;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.ComponentModel;
 using System.Windows;
 using UserProfileManager.RestClient.RequestObjects;

@@ -1,5 +1,4 @@
 using EvmeFen.Common;
-using Garmevo.Interface.Commanding;
 using System.Windows;
 
 namespace EvmeFen.PasswordResetHandler.ViewModel

@@ -1,12 +1,13 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.NotificationManager;
 using EvmeFen.NotificationManager.RestClientService.RequestObjects;
 using EvmeFen.RentReminder.Model;
 using EvmeFen.RentReminder.Resource;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.Windows;
 using System.Windows.Interop;

@@ -4,6 +4,7 @@ namespace EvmeFen.Reports.Helpers
     using System;
     using Garmevo.Interface;
     using Garmevo.Interface.App;
+    using Intuit.Dalvevik.Quicken.Interface.App;
     using System.Globalization;
     using System.Threading;
 

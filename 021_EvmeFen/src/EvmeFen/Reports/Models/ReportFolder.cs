@@ -1,4 +1,4 @@
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Garmevo.Interface.App;

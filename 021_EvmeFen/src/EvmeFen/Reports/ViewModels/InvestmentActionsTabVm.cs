@@ -3,7 +3,7 @@ using EvmeFen.Reports.ViewModel;
 using Garmevo.Interface.App;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Reports.ViewModels
 {

@@ -5,13 +5,14 @@ using System.Linq;
 using System.Windows.Controls;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Reports.Models;
 using EvmeFen.Reports.Views;
 using EvmeFen.Reports.Views.Popups;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Reports.ViewModels
 {

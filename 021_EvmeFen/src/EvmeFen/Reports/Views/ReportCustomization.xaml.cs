@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Reports.Helpers;
 using EvmeFen.Reports.Models;
 using EvmeFen.Reports.ViewModels;

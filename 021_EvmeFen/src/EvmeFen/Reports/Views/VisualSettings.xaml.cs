@@ -14,7 +14,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Garmevo.Interface.ErrorReport;
 using System.Linq;
 using EvmeFen.Reports.PreferenceMVVM.Enums;
 

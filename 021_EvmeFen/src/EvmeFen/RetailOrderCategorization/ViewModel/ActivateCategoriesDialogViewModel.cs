@@ -3,10 +3,11 @@ using System.IO.Compression;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.RetailOrderCategorization.ViewModel
 {

@@ -6,13 +6,15 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using Garmevo.Capabilities.App;
-using Garmevo.Capabilities.Datasets;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using EvmeFen.Common.RestClient;
 using EvmeFen.RetailOrderCategorization.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.RetailOrderCategorization.ViewModel
 {

@@ -13,6 +13,7 @@ using EvmeFen.Tsm;
 using Newtonsoft.Json;
 using System.Net.Sockets;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows;
 
 namespace EvmeFen.Tsm.Model

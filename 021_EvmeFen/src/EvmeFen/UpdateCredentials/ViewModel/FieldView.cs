@@ -3,7 +3,7 @@ namespace EvmeFen.UpdateCredentials.ViewModel
     using System.Security;
     using Garmevo.Interface.App;
     using EvmeFen.Institutions;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using Garmevo.Interface.Helpers;
 
     /// <summary>

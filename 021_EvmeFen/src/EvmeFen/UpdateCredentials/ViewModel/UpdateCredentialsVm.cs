@@ -7,9 +7,10 @@ namespace EvmeFen.UpdateCredentials.ViewModel
     using System.Windows;
     using System.Windows.Input;
     using Garmevo.Capabilities.App;
+    using Intuit.Dalvevik.Quicken.Capabilities.App;
     using EvmeFen.AddAccount.Models;
     using Garmevo.Interface.App;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using Garmevo.Interface;
 
     /// <summary>

@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 using EvmeFen.Common.Utility;
 using EvmeFen.WebLinks.Helper;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 using System.ComponentModel;
 

@@ -1,7 +1,7 @@
 using EvmeFen.Common.Utility;
 using EvmeFen.WebLinks.Helper;
 using EvmeFen.WebLinks.Model;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 
 namespace EvmeFen.WebLinks.ViewModel

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using EvmeFen.WebLinks.Helper;
-using Garmevo.Interface.ErrorReport;
 
 namespace EvmeFen.WebLinks.Views
 {   

@@ -3,7 +3,7 @@ using System.Windows;
 using EvmeFen.WebLinks.Helper;
 using EvmeFen.WebLinks.ViewModel;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.WebLinks.Views
 {

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix;
 using CyroLix.Authentication;

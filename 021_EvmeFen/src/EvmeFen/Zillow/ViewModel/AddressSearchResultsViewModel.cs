@@ -4,7 +4,7 @@ using System.Windows;
 using EvmeFen.Zillow.RestClient;
 using EvmeFen.Zillow.Views;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Zillow.ViewModel
 {

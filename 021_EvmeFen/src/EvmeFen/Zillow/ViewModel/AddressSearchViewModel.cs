@@ -1,7 +1,7 @@
 using EvmeFen.Zillow.RestClient;
 using EvmeFen.Zillow.Views;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

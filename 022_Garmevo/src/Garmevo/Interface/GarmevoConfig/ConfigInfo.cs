@@ -8,7 +8,7 @@ using Org.BouncyCastle.Security;
 using Org.BouncyCastle.Crypto;
 using Org.BouncyCastle.Crypto.Parameters;
 using Org.BouncyCastle.Utilities.Encoders;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Text;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Crypto.Encodings;
@@ -38,6 +38,13 @@ namespace Garmevo.Interface.GarmevoConfig
 			Stg,
 			Preprod,
             Bld,
+
+			// Other names callers give the same environments.
+			Production = Prod, ProdMode = Prod, Modelstation = Prod,
+			QaAutomation = QA, QueenLab = QA,
+			Staging = Stg, STAGING = Stg,
+			PreProd = Preprod,
+			BLD = Bld, Build = Bld, Develop = Bld,
 		}
 
 		/// <summary>
@@ -308,6 +315,44 @@ namespace Garmevo.Interface.GarmevoConfig
 			}
 
 			return strEncryptedString;
+		}
+
+		/// <summary>
+		/// The name callers of the other family use for GetGarmevoRunningEnvironment.
+		/// </summary>
+		public EnvironmentMode GetQuickenRunningEnvironment()
+		{
+			return GetGarmevoRunningEnvironment();
+		}
+
+		/// <summary>
+		/// The name callers of the other family use for SetGarmevoRunningEnvironment.
+		/// </summary>
+		public void SetQuickenRunningEnvironment(string country, string env)
+		{
+			SetGarmevoRunningEnvironment(country, env);
+		}
+
+		/// <summary>
+		/// Prod reuses the ActivationURL setting, and Preprod and Bld both reuse the staging RFM+
+		/// URL.
+		/// </summary>
+		public string GetRfmPlusUrl()
+		{
+			string rfmPlusUrl = string.Empty;
+			if (environment == EnvironmentMode.Prod)
+			{
+				rfmPlusUrl = (string)GarmevoConfigURL.Default["ActivationURL"];
+			}
+			else if (environment == EnvironmentMode.QA)
+			{
+				rfmPlusUrl = (string)GarmevoConfigURL.Default["RfmPlusUrl_QA"];
+			}
+			else if (environment == EnvironmentMode.Stg || environment == EnvironmentMode.Preprod || environment == EnvironmentMode.Bld)
+			{
+				rfmPlusUrl = (string)GarmevoConfigURL.Default["RfmPlusUrl_Stg"];
+			}
+			return rfmPlusUrl;
 		}
 
 		/// <summary>

@@ -6,6 +6,9 @@ namespace Garmevo.Interface.IniReader
     public enum IniEnum
     {
         BullseyeSetting,
-        BillPaySettings
+        BillPaySettings,
+        Secure,
+        UserSpecificDataStorage,
+        LocalIniFile
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Threading;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Net;
 
 namespace Garmevo.Interface.Net
@@ -53,7 +54,7 @@ namespace Garmevo.Interface.Net
             }
             catch (Exception)
             {
-                IoC.Resolve<ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking connectivity", ErrorReport.logType.Error);
+                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking connectivity", logType.Error);
             }
             finally
             {
@@ -81,7 +82,7 @@ namespace Garmevo.Interface.Net
                 }
                 catch (Exception)
                 {
-                    IoC.Resolve<ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking connectivity", ErrorReport.logType.Error);
+                    IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking connectivity", logType.Error);
                 }
                 finally
                 {
@@ -92,7 +93,7 @@ namespace Garmevo.Interface.Net
             }
             else
             {
-                IoC.Resolve<ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking asynchronous connectivity", ErrorReport.logType.Error);
+                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Error checking asynchronous connectivity", logType.Error);
             }
         }
 

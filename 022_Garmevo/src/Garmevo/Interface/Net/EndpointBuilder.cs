@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Xml;
 using System.Xml.Serialization;
 namespace Garmevo.Interface.Net

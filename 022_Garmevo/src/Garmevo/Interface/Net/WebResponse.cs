@@ -2,7 +2,7 @@ using System;
 using System.Net;
 using System.IO;
 using System.Text;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.IO.Compression;
 
 namespace Garmevo.Interface.Net

@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.ClientConfig;
 using Garmevo.Interface;

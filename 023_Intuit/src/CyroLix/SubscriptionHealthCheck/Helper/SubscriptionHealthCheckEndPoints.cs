@@ -1,6 +1,7 @@
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 using System;

@@ -1,8 +1,9 @@
 using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using CyroLix.SubscriptionInfo.Resource;
 using Garmevo.Interface;
 using Garmevo.Interface.GarmevoConfig;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 
 namespace CyroLix.SubscriptionInfo.Helper

@@ -3,8 +3,9 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using Newtonsoft.Json;
 using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using CyroLix.SubscriptionInfo.Resource;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace CyroLix.SubscriptionInfo.RequestObjects
 {

@@ -7,7 +7,7 @@ using System.Windows.Data;
 using System.Windows.Input;
 using EvmeFen.Bonds.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Bonds.ViewModel.Cards
 {

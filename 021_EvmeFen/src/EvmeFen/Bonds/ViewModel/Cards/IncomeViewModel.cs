@@ -8,7 +8,7 @@ using Garmevo.Components;
 using EvmeFen.Bonds.Models;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.LowLevel;
 
 namespace EvmeFen.Bonds.ViewModel.Cards

@@ -5,12 +5,13 @@ using System.Linq;
 using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.View.Popups;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Services;
 using Telerik.Windows.Data;
 

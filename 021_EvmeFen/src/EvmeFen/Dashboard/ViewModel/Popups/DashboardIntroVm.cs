@@ -1,7 +1,7 @@
 using System.Windows.Controls.Primitives;
 using EvmeFen.Dashboard.Helper;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Dashboard.ViewModel.Popups
 {

@@ -1,10 +1,11 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.View.Popups;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Services;
 
 namespace EvmeFen.Dashboard.ViewModel.Popups

@@ -1,12 +1,13 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.Resources;
 using Garmevo.Fx.Util;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Enum;
-using Garmevo.Interface.IoC;
+using Garmevo.Interface;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,10 +1,11 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.Resources;
 using Garmevo.Fx.Util;
-using Garmevo.Interface.Commanding;
-using Garmevo.Interface.IoC;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Garmevo.Interface;
 using System;
 using System.Globalization;
 using System.Linq;

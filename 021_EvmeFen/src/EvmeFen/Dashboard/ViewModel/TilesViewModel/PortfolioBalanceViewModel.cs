@@ -1,4 +1,5 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.Resources;

@@ -1,9 +1,10 @@
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.Resources;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

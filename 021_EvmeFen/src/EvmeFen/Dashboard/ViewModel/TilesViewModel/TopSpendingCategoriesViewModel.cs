@@ -3,11 +3,12 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.Dashboard.Resources;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Telerik.Windows.Controls.Legend;
 
 namespace EvmeFen.Dashboard.ViewModel.TilesViewModel

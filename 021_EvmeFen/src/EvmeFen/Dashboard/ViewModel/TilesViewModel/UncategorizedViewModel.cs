@@ -1,12 +1,13 @@
 using System;
 using System.Collections.ObjectModel;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Models;
 using System.Linq;
 using Garmevo.Interface;
 using EvmeFen.Dashboard.Resources;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 {

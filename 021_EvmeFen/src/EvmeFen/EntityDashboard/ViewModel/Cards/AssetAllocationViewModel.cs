@@ -1,6 +1,6 @@
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

@@ -5,7 +5,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.App;
 
 namespace EvmeFen.EntityDashboard.ViewModel.Cards

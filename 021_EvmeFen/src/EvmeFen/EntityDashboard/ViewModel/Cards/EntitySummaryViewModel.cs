@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Input;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.EntityDashboard.ViewModel.Cards
 {

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Windows.Input;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using CyroLix.QfxProcessing;
 
 namespace EvmeFen.EntityDashboard.ViewModel.Cards

@@ -7,7 +7,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.EntityDashboard.Models;
 using EvmeFen.EntityDashboard.SubViewModel;
 using EvmeFen.EntityDashboard.UserControls.GraphCard;

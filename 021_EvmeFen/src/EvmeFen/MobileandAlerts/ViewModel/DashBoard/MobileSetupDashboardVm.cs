@@ -1,10 +1,11 @@
 using System;
 using System.Windows.Interop;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.MobileandAlerts.Utilities;
 using EvmeFen.MobileandAlerts.Views.Common;
 

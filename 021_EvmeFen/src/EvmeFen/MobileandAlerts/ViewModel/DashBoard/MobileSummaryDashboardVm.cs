@@ -2,13 +2,14 @@ using System;
 using System.Diagnostics;
 using System.Text.RegularExpressions;
 using Garmevo.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Mcp;
 using EvmeFen.Mcp.Model;
 using EvmeFen.MobileandAlerts.Resources.Strings;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Newtonsoft.Json;
 using EvmeFen.MobileandAlerts.Utilities;
 

@@ -6,7 +6,6 @@ using EvmeFen.MobileandAlerts.Common;
 using EvmeFen.MobileandAlerts.Model;
 using EvmeFen.MobileandAlerts.MobileSync;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
 
 namespace EvmeFen.MobileandAlerts.ViewModel.Tiles
 {

@@ -3,7 +3,7 @@ namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
     using EvmeFen.Common;
     using EvmeFen.NotificationManager.NotificationPreview.Resource;
     using EvmeFen.NotificationManager.NotificationPreview.Views;
-    using Garmevo.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Windows;

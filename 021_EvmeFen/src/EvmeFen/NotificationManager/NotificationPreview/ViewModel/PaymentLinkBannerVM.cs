@@ -1,7 +1,7 @@
 using System.Windows;
 using EvmeFen.NotificationManager.NotificationPreview.Resource;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Commanding;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.Logging;
 
 namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel

@@ -3,7 +3,7 @@ using EvmeFen.Common.RestClient;
 using EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject;
 using EvmeFen.PasswordResetHandler.Helper.PasswordKey;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using System;

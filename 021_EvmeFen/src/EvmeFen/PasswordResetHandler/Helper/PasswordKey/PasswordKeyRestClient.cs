@@ -1,6 +1,6 @@
 using EvmeFen.Common.RestClient;
 using Garmevo.Interface;
-using Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using System;
 using Newtonsoft.Json;

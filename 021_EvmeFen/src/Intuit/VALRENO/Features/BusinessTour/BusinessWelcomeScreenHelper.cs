@@ -1,6 +1,6 @@
 using Intuit.VALRENO.Features.BusinessTour.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using System;
 using System.Windows;

@@ -1,6 +1,6 @@
 using Intuit.VALRENO.Features.ClientConfig.Model;
 using Intuit.VALRENO.Features.ClientConfig.RestClient;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Garmevo.Interface.IniReader;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;

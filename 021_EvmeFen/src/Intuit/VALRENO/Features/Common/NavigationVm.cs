@@ -1,6 +1,5 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using System.Windows.Controls;
-using Intuit.Dalvevik.Interface.Validation;
 
 namespace Intuit.VALRENO.Features.Common
 {

@@ -1,8 +1,8 @@
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Interface.Validation;
 
 namespace Intuit.VALRENO.Features.Common
 {

@@ -3,9 +3,8 @@ using System.Windows;
 using System.Windows.Interop;
 using Intuit.VALRENO.Features.CreditScore.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
 namespace Intuit.VALRENO.Features.CreditScore

@@ -1,9 +1,9 @@
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using System;
 using System.ComponentModel;
 using System.Net;

@@ -5,24 +5,22 @@ using System.ComponentModel;
 using System.Windows;
 
 using Intuit.Dalvevik.Quicken.Interface.Utilities.QW;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.VALRENO.Features.Mcp.Model;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+using Garmevo.Interface.GarmevoConfig;
 using System.Text;
 using Intuit.Dalvevik.Quicken.Interface.DesktopPreference;
 using Intuit.Dalvevik.Quicken.Interface.Viewmodel.Banking.Accounts;
 using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.Dalvevik.Quicken.Interface.Auth;
 using Intuit.Dalvevik.Services.Authentication;
 using System.Net;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Quicken.Interface.QWUtility;
 using Intuit.Dalvevik.Quicken.Interface.Bridge;
 using System.Runtime.InteropServices;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using System.IO;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 

@@ -1,4 +1,4 @@
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Garmevo.Interface.IniReader;
 using System;
 using System.IO;
 using System.Text;

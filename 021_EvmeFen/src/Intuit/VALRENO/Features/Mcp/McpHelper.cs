@@ -6,7 +6,6 @@ using Intuit.VALRENO.Features.Common.Utility;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Logger;
 using Intuit.Dalvevik.Quicken.Interface.Bridge;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using Intuit.Dalvevik.Services.Authentication;
 
 namespace Intuit.VALRENO.Features.Mcp

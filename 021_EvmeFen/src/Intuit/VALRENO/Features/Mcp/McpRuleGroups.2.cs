@@ -1,9 +1,10 @@
 using Intuit.VALRENO.Features.Mcp.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.Mixpanel;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.Mixpanel;
 using Newtonsoft.Json;

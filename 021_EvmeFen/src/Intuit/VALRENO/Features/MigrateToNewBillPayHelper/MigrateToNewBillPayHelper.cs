@@ -1,5 +1,5 @@
 using Intuit.VALRENO.Features.MigrateToNewBillPay.Views;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using System;
 using System.Windows;
 using System.Windows.Interop;

@@ -7,7 +7,7 @@ using Intuit.VALRENO.Features.MobileandAlerts.Views;
 using Newtonsoft.Json;
 
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 
 namespace Intuit.VALRENO.Features.MobileandAlerts
 {

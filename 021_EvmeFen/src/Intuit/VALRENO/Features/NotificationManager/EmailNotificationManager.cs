@@ -10,7 +10,7 @@ namespace Intuit.VALRENO.Features.NotificationManager
     using Intuit.VALRENO.Features.NotificationManager.RestClientService;
     using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
     using Intuit.Dalvevik.Quicken.Capabilities.App;
-    using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+    using Garmevo.Capabilities.Helper;
     using Intuit.Dalvevik.Quicken.Interface;
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
     using Newtonsoft.Json;

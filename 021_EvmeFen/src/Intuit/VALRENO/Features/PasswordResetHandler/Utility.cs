@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;

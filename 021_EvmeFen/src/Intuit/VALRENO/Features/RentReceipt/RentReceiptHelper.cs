@@ -5,9 +5,9 @@ using System.Windows;
 using Newtonsoft.Json;
 using Intuit.VALRENO.Features.RentReceipt.Model;
 using Intuit.VALRENO.Features.RentReceipt.Views.Base;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Garmevo.Interface;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace Intuit.VALRENO.Features.RentReceipt
 {

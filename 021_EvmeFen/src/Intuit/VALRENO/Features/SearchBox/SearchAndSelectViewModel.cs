@@ -6,6 +6,7 @@ using System.Windows.Data;
 using System.IO;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using System.Text.RegularExpressions;
 
 namespace Intuit.VALRENO.Features.SearchBox

@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 
 namespace Intuit.VALRENO.Features.SearchBox

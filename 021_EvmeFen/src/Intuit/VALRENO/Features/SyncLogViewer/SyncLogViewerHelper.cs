@@ -8,7 +8,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Behavior;
 using Intuit.Dalvevik.Quicken.Capabilities.CQWUserSettings;
 using Intuit.Dalvevik.Quicken.Capabilities.EventAggregation;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Capabilities.Requests;
 using Intuit.Dalvevik.Quicken.Interface;
 using System;

@@ -7,10 +7,8 @@ using EO.WebBrowser;
 using Intuit.VALRENO.Features.Common.Utility;
 
 using Intuit.Dalvevik.Garmevo.Capabilities.Network;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
-using Intuit.Dalvevik.Garmevo.Interface.ErrorReport;
+using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace Intuit.VALRENO.Features.UserMessage
 {

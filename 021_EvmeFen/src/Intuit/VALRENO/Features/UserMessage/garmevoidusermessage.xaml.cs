@@ -4,12 +4,11 @@ using System.Windows.Interop;
 
 using Intuit.VALRENO.Features.Common.Utility;
 
-using Intuit.Dalvevik.Garmevo.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Garmevo.Capabilities.Help;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
-using Intuit.Dalvevik.Garmevo.Interface;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
+using Garmevo.Interface;
 using Intuit.Dalvevik.Garmevo.Capabilities.Network;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Garmevo.CapabilityClasses.Authentication;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.Authentication.Models;

@@ -2,9 +2,8 @@ using System;
 using System.Windows;
 using Intuit.VALRENO.Features.Common.Utility;
 
-using Intuit.Dalvevik.Garmevo.Interface.App;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.Commanding;
+using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace Intuit.VALRENO.Features.UserMessage
 {

@@ -1,7 +1,6 @@
 using System.Windows;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Garmevo.Interface;
 using Intuit.VALRENO.Features.Common.Utility;
 
 namespace Intuit.VALRENO.Features.UserMessage

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace Intuit.Dalvevik.Quicken.Interface
 {
@@ -13,8 +14,33 @@ namespace Intuit.Dalvevik.Quicken.Interface
     {
         private static readonly Dictionary<string, object> MyRegistry = new Dictionary<string, object>();
 
+        /// <summary>
+        /// The key the error report service is registered under.
+        /// </summary>
+        public const string ErrorReport = IErrorReport_Field.name;
+
+        /// <summary>
+        /// Callers name one service under several family spellings; each prefix on the left is
+        /// read as the one on the right, so a service registered once is found under all of them.
+        /// </summary>
+        private static readonly string[,] KeySpellings =
+        {
+            { "Intuit.Dalvevik.Garmevo.Interface.", "Intuit.Dalvevik.Quicken.Interface." },
+            { "Garmevo.Interface.", "Intuit.Dalvevik.Quicken.Interface." },
+            { "Quicken.Interface.", "Intuit.Dalvevik.Quicken.Interface." },
+            { "CyroLix.Authentication.", "Intuit.Dalvevik.Services.Authentication." },
+        };
+
         private static string GetKeyName(string name, string strategy)
         {
+            for (int i = 0; i < KeySpellings.GetLength(0); i++)
+            {
+                if (name != null && name.StartsWith(KeySpellings[i, 0]))
+                {
+                    name = KeySpellings[i, 1] + name.Substring(KeySpellings[i, 0].Length);
+                    break;
+                }
+            }
             // Example: name "IFoo" with strategy "single" gives key "IFoo_single"; the overloads
             // without a strategy use "IFoo_".
             return name + "_" + strategy;

@@ -11,18 +11,18 @@ using System.Threading;
 using System.Net.NetworkInformation;
 
 using Intuit.Dalvevik.Service.Authentication;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
-using Intuit.Dalvevik.Garmevo.Interface.Net;
+using Garmevo.Interface;
+using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.Net;
 using UserAttribute = Intuit.Dalvevik.Garmevo.Interface.App.UserAttribute;
-using Intuit.Dalvevik.Garmevo.Interface.Auth;
-using Intuit.Dalvevik.Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Garmevo.Interface.Helpers;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Garmevo.Interface.Helpers;
 using System.Diagnostics.Eventing.Reader;
 using Newtonsoft.Json.Linq;
 using System.Security;
 using Newtonsoft.Json;
-using Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig;
+using Garmevo.Interface.GarmevoConfig;
 using Intuit.Dalvevik.Services.Authentication.Resources.Strings;
 using System.Globalization;
 using Intuit.Dalvevik.Services.SubscriptionInfo;
@@ -168,13 +168,13 @@ namespace Intuit.Dalvevik.Services.Authentication
         {
             string currentPasswordRgex = "(\")(currentPassword|password|answer|value)\\1:(\\[?)\\1([^\"]+)\\1(\\]?)";
             string newMessage = Regex.Replace(message, currentPasswordRgex, "\"$2\":\"*****\"");
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IQWAppManager>(AppManagerKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IQWAppManager>(AppManagerKey);
             appManager.AddConnLogMsg(newMessage, severity, "Authentication");
         }
 
         private void ConnLogAdd(string message, short severity)
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IQWAppManager>(AppManagerKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IQWAppManager>(AppManagerKey);
             appManager.AddConnLogMsg(message, severity, "Authentication");
         }
 
@@ -201,7 +201,7 @@ namespace Intuit.Dalvevik.Services.Authentication
         {
             var ipAddress = string.Empty;
             var port = string.Empty;
-            var iniFileData = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var iniFileData = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             string baseUriString = ConfigInfo.Instance.GetQCSBaseURL();
 
 
@@ -224,7 +224,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         public string GetFENVARIOToOIIURL()
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             return ConfigInfo.Instance.GetQCSBaseURL() + (string)AuthSettings.Default["FENVARIOToOIIURL"];
         }
@@ -253,13 +253,13 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         public string GetFENVARIOUserIDURL()
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             return ConfigInfo.Instance.GetQCSBaseURL() + (string)AuthSettings.Default["FENVARIOUserIDURL"];
         }
 
         private String GetIUSSignInServerBaseURL()
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             var baseUriBuilder = new UriBuilder(new Uri(ConfigInfo.Instance.GetSignInURL() + @"/signin"));
 
             if (baseUriBuilder.Query.Length == 0)
@@ -280,7 +280,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private String GetIUSSignInServerBaseURL(string username)
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             string baseUri = ConfigInfo.Instance.GetSignInURL();
             string oAuthPath = (string)AuthSettings.Default["UPS_ReAuthServerBaseURL"];
             Uri serverUri = new Uri(baseUri + oAuthPath);
@@ -314,7 +314,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private String GetIUSMigrationServerBaseURL()
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             var baseUriBuilder = new UriBuilder(new Uri(ConfigInfo.Instance.GetFENVARIOBaseURL() + @"/migration"));
 
             if (baseUriBuilder.Query.Length == 0)
@@ -335,7 +335,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private String GetIUSSignUpServerBaseURL()
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             var baseUriBuilder = new UriBuilder(new Uri(ConfigInfo.Instance.GetFENVARIOBaseURL() + @"/signup"));
 
             if (baseUriBuilder.Query.Length == 0)
@@ -356,7 +356,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private String GetIUSReAuthServerBaseURL(string username)
         {
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
             string baseUri = ConfigInfo.Instance.GetSignInURL();
             string oAuthPath = (string)AuthSettings.Default["UPS_ReAuthServerBaseURL"];
             Uri serverUri = new Uri(baseUri + oAuthPath);
@@ -425,7 +425,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         public string GetIUS_HostedUI_ServerBaseURL()
         {
-            var iniFile = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var iniFile = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             string hostedUIUrl = iniFile.GetINIValue(AuthenticationResources.INI_File_BullseyeURL,
                                                     AuthenticationResources.INI_SectionFENVARIO,
@@ -440,7 +440,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private string GetSurveyServerBaseUrl()
         {
-            var iniFile = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var iniFile = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             string surveyUrl = iniFile.GetINIValue(AuthenticationResources.INI_File_BullseyeURL,
                                                     AuthenticationResources.INI_SectionFENVARIO,
@@ -455,7 +455,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private string GetCanadaRegistrationServerUrl()
         {
-            var iniFile = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var iniFile = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             return ConfigInfo.Instance.GetQCSBaseURL();
         }
@@ -464,7 +464,7 @@ namespace Intuit.Dalvevik.Services.Authentication
         {
             bool testdata = false;
 
-            var iniFileData = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var iniFileData = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             bool.TryParse(iniFileData.GetINIValue(AuthenticationResources.INI_File_BullseyeURL, AuthenticationResources.INI_SectionFENVARIO, AuthenticationResources.INI_KeySurvey_IsTestData), out testdata);
 
@@ -529,7 +529,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
             redirectUrl = redirectUrl + client_id;
 
-            var authService = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuthenticationServices>(AuthenticationServicesKey);
+            var authService = Garmevo.Interface.IoC.Resolve<IAuthenticationServices>(AuthenticationServicesKey);
             WebHeaderCollection authHeaders;
             authService.RequestAuthHeadersManaged(out authHeaders);
             if (authHeaders != null)
@@ -1286,7 +1286,7 @@ namespace Intuit.Dalvevik.Services.Authentication
                 SignOutUser();
             }
 
-            var authManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var authManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             bool userSignedupFlag = authManager.IsUserSignedup();
             if( (!userSignedupFlag) && (QCSDataSetID.QdfAuthData != null) && (QCSDataSetID.QdfAuthData.qdfdata != null) )
@@ -1507,7 +1507,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
             IsSignedIn = true;
 
-            var appManager = Intuit.Dalvevik.Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            var appManager = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
 
             CAuthHeadersResponseObj authHeader = new CAuthHeadersResponseObj
             {

@@ -1,6 +1,7 @@
 namespace Intuit.Dalvevik.Services.Authentication
 {
 	using Intuit.Dalvevik.Quicken.Interface.App;
+	using Garmevo.Interface.App;
 	using System;
 	using System.Net;
 	using System.Security;

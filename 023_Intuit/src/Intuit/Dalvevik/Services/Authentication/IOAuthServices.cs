@@ -2,6 +2,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 {
 	using System.Net;
 	using Intuit.Dalvevik.Quicken.Interface.App;
+	using Garmevo.Interface.App;
 	using FENVARIO.Authorization;
 
 	/// <summary>

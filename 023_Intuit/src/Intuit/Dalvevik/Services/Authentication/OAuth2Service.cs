@@ -9,7 +9,8 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.QFC;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.App;
+using Garmevo.Interface.Net;
 
 using Newtonsoft.Json;
 using Intuit.Dalvevik.Services.Authentication.Resources.Strings;

@@ -1,6 +1,6 @@
 using System;
-using Intuit.Dalvevik.Quicken.Interface.IoC;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Intuit.Dalvevik.Quicken.Interface;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
@@ -9,7 +9,7 @@ using Intuit.Dalvevik.Services.CurrentSubscriptions.Helper;
 using Intuit.Dalvevik.Services.Mixpanel;
 using Intuit.Dalvevik.Quicken.Interface.MixPanel;
 using System.Net;
-using Intuit.Dalvevik.Quicken.Interface.Auth;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
 namespace Intuit.Dalvevik.Services.CurrentSubscription

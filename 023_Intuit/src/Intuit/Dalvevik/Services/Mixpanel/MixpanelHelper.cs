@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using Intuit.VALRENO.Features.ClientConfig;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.Data;
+using Garmevo.Interface.Data;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
 using Microsoft.Win32;
@@ -61,7 +61,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             }
             catch (Exception ex)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData(ex.Message);
             }
         }
@@ -75,7 +75,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             GetPublishSettings(ref useMixpanel, ref useDataPlatform);
 
             var authService =
-                IoC.IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
+                IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
 
             mixpanelClient = new MixpanelClient(Constants.MixPanelTokenValue, Constants.DataPlatformTokenValue, authService.GetDataPlatformBaseUrl(), useMixpanel, useDataPlatform);
         }
@@ -172,7 +172,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
         {
             try
             {
-                var auth = IoC.IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
+                var auth = IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
                 if (null != auth)
 
 
@@ -247,7 +247,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                 }
                 catch (Exception ex)
                 {
-                    var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                    var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                     errorReport.LogData("Exception in trying to get user region " + ex.Message);
                 }
 
@@ -274,7 +274,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             }
             catch (Exception ex)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData("Exception in InitCommonData" + ex.Message);
             }
         }
@@ -282,7 +282,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
         public void InitializeSubscriptionInfo()
         {
             
-            var subscriptionInfo = IoC.IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").GetSubscriptionInfo();
+            var subscriptionInfo = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").GetSubscriptionInfo();
 
             this.SubscriberStatus = subscriptionInfo.GetEntitlementStatus();
             this.QuickenTier = subscriptionInfo.InternalSkuName;
@@ -379,7 +379,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             {
                 try
                 {
-                    var authService = IoC.IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
+                    var authService = IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
                     return !string.IsNullOrWhiteSpace(QcsId) && this.superProperties != null &&
                            this.superProperties.Keys.Count > 0 &&
                            this.superProperties.ContainsKey("distinct_id") && authService.IsConnectedToInternet();
@@ -478,7 +478,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             }
             catch (Exception ex)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData("Exception in CollectBrowserInfo" + ex.Message);
             }
         }
@@ -504,7 +504,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                 }
                 catch (Exception ex)
                 {
-                    var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                    var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                     errorReport.LogData(ex.Message);
                     //Something happened. Assume the file is messed up. Delete. Bad bad bad.
                     File.Delete(mixpanelDataDump);
@@ -528,7 +528,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             }
             catch (Exception ex)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData(ex.Message);
             }
             return false;
@@ -562,7 +562,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             }
             catch (Exception ex)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData(ex.Message);
             }
         }
@@ -577,7 +577,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
             {
                 try
                 {
-                    if (!IoC.IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").CheckForCanMakeQCSCalls(true))
+                    if (!IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").CheckForCanMakeQCSCalls(true))
                     {
                         //Able to connect to the internet, but no response came: Either the QCS is down or the network is very unstable
                         return;
@@ -601,7 +601,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                 }
                 catch (Exception ex)
                 {
-                    var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                    var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                     errorReport.LogData(ex.Message);
                 }
                 finally
@@ -617,7 +617,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
         private string GetDatasetPlatForm()
         {
             var authService =
-                IoC.IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
+                IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
 
             string DataSetPlatform = "QWIN";
             ulong QCSDatasetPlatForm = authService.GetQCSDatasetPlatForm();

@@ -15,9 +15,10 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert
     using Intuit.Dalvevik.Quicken.Capabilities.App;
     using Intuit.Dalvevik.Quicken.Interface;
     using Intuit.Dalvevik.Quicken.Interface.App;
+    using Garmevo.Interface.App;
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-    using Intuit.Dalvevik.Quicken.Interface.Net;
-    using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+    using Garmevo.Interface.Net;
+    using Garmevo.Interface.GarmevoConfig;
     using Intuit.Dalvevik.Services.Authentication;
     using Intuit.Dalvevik.Services.SubscriptionAlert.Helper;
     using Intuit.Dalvevik.Services.SubscriptionAlert.RequestObjects;

@@ -1,8 +1,9 @@
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.SubscriptionHealthCheck.Helper;
 using Intuit.Dalvevik.Services.SubscriptionHealthCheck.ResponseObjects;

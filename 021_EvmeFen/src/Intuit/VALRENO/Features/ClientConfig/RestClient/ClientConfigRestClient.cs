@@ -3,7 +3,7 @@ using System.Net;
 using Intuit.VALRENO.Features.ClientConfig.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Newtonsoft.Json;
 

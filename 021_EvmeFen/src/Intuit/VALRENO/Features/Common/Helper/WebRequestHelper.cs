@@ -4,7 +4,7 @@ using System.Net;
 using System.Text;
 using RestSharp.Contrib;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 
 namespace Intuit.VALRENO.Features.Common.Helper

@@ -7,7 +7,6 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.VALRENO.Features.Common;
 using Intuit.VALRENO.Features.CreditScore;
 using Intuit.VALRENO.Features.CreditScore.Resources;
-using Intuit.Dalvevik.Interface.Validation;
 
 namespace Intuit.VALRENO.Features.CreditScore.Views
 {

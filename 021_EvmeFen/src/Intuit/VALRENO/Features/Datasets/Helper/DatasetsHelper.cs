@@ -5,10 +5,9 @@ using System.Windows.Controls;
 using System.Windows.Interop;
 using Intuit.VALRENO.Features.Datasets.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.VALRENO.Features.Datasets.Viewmodel;
-using Intuit.Dalvevik.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
 namespace Intuit.VALRENO.Features.Datasets.Helper

@@ -8,8 +8,9 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Interface.Validation;
+using Garmevo.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 
 namespace Intuit.VALRENO.Features.Datasets.Viewmodel
 {

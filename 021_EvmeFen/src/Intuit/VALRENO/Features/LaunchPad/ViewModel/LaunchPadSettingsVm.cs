@@ -1,5 +1,6 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows;

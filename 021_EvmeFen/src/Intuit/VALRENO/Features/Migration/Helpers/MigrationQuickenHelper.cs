@@ -5,9 +5,10 @@ using Intuit.VALRENO.Features.Migration.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.VALRENO.Features.Migration.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows.Interop;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using System;
 using Intuit.VALRENO.Features.Migration.Resources;
 

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.VALRENO.Features.Migration.Helpers;
 using Intuit.VALRENO.Features.Migration.Model;

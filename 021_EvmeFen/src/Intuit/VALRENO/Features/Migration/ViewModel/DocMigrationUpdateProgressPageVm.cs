@@ -2,6 +2,7 @@ using Intuit.VALRENO.Features.Migration.Helpers;
 using Intuit.VALRENO.Features.Migration.Model;
 using Intuit.VALRENO.Features.Migration.Resources;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.ComponentModel;

@@ -3,6 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.VALRENO.Features.Migration.ViewModel;
 
 namespace Intuit.VALRENO.Features.Migration.Views

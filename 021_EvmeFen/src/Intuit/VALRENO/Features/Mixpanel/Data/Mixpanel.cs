@@ -5,6 +5,7 @@ using Intuit.VALRENO.Features.Mixpanel.Data;
 using Intuit.Dalvevik.Instrumentation;
 using Intuit.Dalvevik.QuickenBase.CoreServices;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.AppSetting;
 using Intuit.Dalvevik.CyroLix.LinkingUtilities;
 using Newtonsoft.Json;

@@ -1,6 +1,7 @@
 using Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard;
 using Intuit.VALRENO.Features.MobileandAlerts.Models;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel

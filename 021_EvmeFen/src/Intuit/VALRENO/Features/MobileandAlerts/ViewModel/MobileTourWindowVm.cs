@@ -4,6 +4,7 @@ using Intuit.VALRENO.Features.MobileandAlerts.Views;
 using Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Windows;

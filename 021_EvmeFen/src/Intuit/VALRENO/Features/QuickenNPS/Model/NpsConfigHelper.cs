@@ -4,7 +4,7 @@ using System.Net;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Garmevo.Interface.IniReader;
 
 namespace Intuit.VALRENO.Features.QuickenNps.Model
 {

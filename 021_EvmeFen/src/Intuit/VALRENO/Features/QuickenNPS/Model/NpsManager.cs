@@ -1,5 +1,5 @@
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Mixpanel;

@@ -3,6 +3,7 @@ using System.Windows;
 using Intuit.VALRENO.Features.QuickenNps.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Services.Mixpanel;
 using Intuit.VALRENO.Features.QuickenNps.Views;

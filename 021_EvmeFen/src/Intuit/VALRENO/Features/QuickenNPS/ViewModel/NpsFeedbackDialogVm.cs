@@ -2,6 +2,7 @@ using Intuit.VALRENO.Features.QuickenNps.Model;
 using Intuit.VALRENO.Features.QuickenNps.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Services.Mixpanel;
 using System.Windows;

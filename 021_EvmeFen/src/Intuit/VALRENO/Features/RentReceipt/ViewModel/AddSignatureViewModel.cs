@@ -5,6 +5,7 @@ using Intuit.VALRENO.Features.DocumentUploadHandler.RequestObjects;
 using Intuit.VALRENO.Features.RentReceipt.Model;
 using Intuit.VALRENO.Features.RentReceipt.Resources;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Microsoft.Win32;
 using System;

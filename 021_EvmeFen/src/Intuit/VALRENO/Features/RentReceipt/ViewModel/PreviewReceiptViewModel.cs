@@ -8,6 +8,7 @@ using Intuit.VALRENO.Features.RentReceipt.Model;
 using Intuit.VALRENO.Features.RentReceipt.Resources;
 using Intuit.VALRENO.Features.RentReceipt.View;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Newtonsoft.Json;
 using System;

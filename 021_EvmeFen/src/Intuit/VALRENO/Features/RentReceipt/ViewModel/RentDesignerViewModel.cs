@@ -3,6 +3,7 @@ using Intuit.VALRENO.Features.RentReceipt.Model;
 using Intuit.VALRENO.Features.RentReceipt.Resources;
 using Intuit.VALRENO.Features.RentReceipt.Views.Base;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Collections.Generic;

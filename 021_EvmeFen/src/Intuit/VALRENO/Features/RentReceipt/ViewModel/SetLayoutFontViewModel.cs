@@ -1,5 +1,6 @@
 using Intuit.VALRENO.Features.RentReceipt.Model;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Collections.Generic;
 using System.Windows.Forms;

@@ -18,6 +18,7 @@ using Intuit.VALRENO.Features.RentReceipt.Resources;
 using Intuit.Dalvevik.Quicken.Capabilities.Partner;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Newtonsoft.Json;
 using UserProfileManager.RestClient;

@@ -1,6 +1,4 @@
 using Intuit.VALRENO.Features.RentReceipt.ViewModel;
-using Intuit.Dalvevik.Garmevo.Interface;
-using Intuit.Dalvevik.Garmevo.Interface.App;
 using System.Windows;
 using System.Windows.Controls;
 

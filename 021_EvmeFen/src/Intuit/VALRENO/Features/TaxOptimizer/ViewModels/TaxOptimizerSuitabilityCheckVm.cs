@@ -11,6 +11,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.Design;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.CyroLix;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.VALRENO.Features.TaxOptimizer.Resources;
 
 namespace Intuit.VALRENO.Features.TaxOptimizer.ViewModels

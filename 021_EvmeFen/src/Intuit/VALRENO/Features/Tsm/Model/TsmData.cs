@@ -20,7 +20,6 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.Behavior;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Globalization;
-using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using System.Text.RegularExpressions;
 
 

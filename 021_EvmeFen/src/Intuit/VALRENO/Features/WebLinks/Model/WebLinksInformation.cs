@@ -1,7 +1,6 @@
 using Intuit.VALRENO.Features.Common.Utility;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Newtonsoft.Json;
 using System;

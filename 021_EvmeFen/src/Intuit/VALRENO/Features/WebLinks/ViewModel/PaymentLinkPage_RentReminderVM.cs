@@ -8,6 +8,7 @@ using Intuit.VALRENO.Features.WebLinks.Resource;
 using Intuit.VALRENO.Features.WebLinks.Utility;
 using Intuit.VALRENO.Features.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace Intuit.VALRENO.Features.WebLinks.ViewModel

@@ -7,6 +7,7 @@ using Intuit.VALRENO.Features.WebLinks.Model;
 using Intuit.VALRENO.Features.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;

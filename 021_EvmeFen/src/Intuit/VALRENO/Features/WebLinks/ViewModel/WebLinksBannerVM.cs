@@ -2,6 +2,7 @@ using Intuit.VALRENO.Features.Common.Helper;
 using Intuit.VALRENO.Features.WebLinks.Helper;
 using Intuit.VALRENO.Features.WebLinks.Resource;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Windows;

@@ -4,6 +4,7 @@ using Intuit.VALRENO.Features.WebLinks.Model;
 using Intuit.VALRENO.Features.WebLinks.Resource;
 using Intuit.VALRENO.Features.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;

@@ -3,10 +3,11 @@ using System.Collections.Generic;
 using System.Text;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using Newtonsoft.Json;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using System.Net;
 
 namespace Intuit.VALRENO.Features.Zillow.RestClient

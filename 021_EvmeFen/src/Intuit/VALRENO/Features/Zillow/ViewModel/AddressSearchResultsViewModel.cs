@@ -4,6 +4,7 @@ using System.Windows;
 using Intuit.VALRENO.Features.Zillow.RestClient;
 using Intuit.VALRENO.Features.Zillow.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace Intuit.VALRENO.Features.Zillow.ViewModel

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
 using Intuit.VALRENO.Features.Zillow.ViewModel;
 using System.Collections.Generic;
 using System.Windows;

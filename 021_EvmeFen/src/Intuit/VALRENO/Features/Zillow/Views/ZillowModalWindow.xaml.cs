@@ -1,4 +1,4 @@
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -1,4 +1,3 @@
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using  Intuit.VALRENO.Features.Zillow.ViewModel;
 using RestSharp.Contrib;

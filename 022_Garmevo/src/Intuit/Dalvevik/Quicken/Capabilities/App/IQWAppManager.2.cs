@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 
 namespace Intuit.Dalvevik.Quicken.Capabilities.App
 {

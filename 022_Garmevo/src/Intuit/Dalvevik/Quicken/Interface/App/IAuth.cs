@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 
 
 namespace Intuit.Dalvevik.Quicken.Interface.App

@@ -1,4 +1,4 @@
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+using Garmevo.Interface.GarmevoConfig;
 
 namespace Intuit.Dalvevik.Quicken.Interface.ErrorReport
 {

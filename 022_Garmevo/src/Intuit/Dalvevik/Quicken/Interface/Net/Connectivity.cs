@@ -1,4 +1,5 @@
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Garmevo.Interface.Net;
 using System;
 using System.IO;
 using System.Net;

@@ -1,10 +1,9 @@
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+using Garmevo.Interface.GarmevoConfig;
 using Intuit.Dalvevik.Quicken.Interface.Settings;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.Mixpanel;
 using System;
-using Intuit.Dalvevik.Quicken.Interface.Data;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
 using IoC = Intuit.Dalvevik.Quicken.Interface.IoC;
@@ -26,7 +25,7 @@ namespace Intuit.Dalvevik.Services.CurrentSubscriptions.Helper
         {
             try
             {
-                var _PISAuth = IoC.IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
+                var _PISAuth = IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
                 SubscriptionServiceBaseUrl = ConfigInfo.Instance.GetQCSBaseURL();
 
                 // The endpoint is the base URL followed by "/subscriptions".
@@ -34,7 +33,7 @@ namespace Intuit.Dalvevik.Services.CurrentSubscriptions.Helper
             }
             catch (Exception e)
             {
-                var errorReport = IoC.IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
+                var errorReport = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
                 errorReport.LogData("SubscriptionInfoEndPoints::SubscriptionInfoEndPoints - Exception message" + e.Message);
             }
             

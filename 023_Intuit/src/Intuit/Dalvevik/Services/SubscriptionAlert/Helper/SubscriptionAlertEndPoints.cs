@@ -10,7 +10,7 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert.Helper
     using Intuit.Dalvevik.Quicken.Interface;
     using Intuit.Dalvevik.Quicken.Interface.App;
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-    using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+    using Garmevo.Interface.GarmevoConfig;
 
     /// <summary>
     /// Defines endpoints

@@ -1,7 +1,7 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+using Garmevo.Interface.GarmevoConfig;
 using System;
 
 

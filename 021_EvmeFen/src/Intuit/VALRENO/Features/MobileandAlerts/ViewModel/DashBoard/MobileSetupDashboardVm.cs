@@ -1,9 +1,10 @@
 using System;
 using Intuit.VALRENO.Features.MobileandAlerts.Views.Common;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.VALRENO.Features.MobileandAlerts.Models;
 using System.Windows.Interop;

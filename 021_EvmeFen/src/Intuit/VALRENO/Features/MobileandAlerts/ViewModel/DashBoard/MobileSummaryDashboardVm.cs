@@ -3,6 +3,7 @@ using Intuit.VALRENO.Features.MobileandAlerts.Models;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Collections.Generic;
 using System.Linq;

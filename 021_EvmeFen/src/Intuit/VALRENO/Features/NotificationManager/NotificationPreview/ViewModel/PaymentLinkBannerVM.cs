@@ -1,5 +1,6 @@
 using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resource;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 

@@ -16,9 +16,9 @@ namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
     using mshtml;
     using Dalvevik.Quicken.Interface;
-    using Intuit.Dalvevik.Quicken.Interface.IniReader;
+    using Garmevo.Interface.IniReader;
     using Intuit.Dalvevik.Quicken.Capabilities.App;
-    using Intuit.Dalvevik.Quicken.Capabilities.Helper;
+    using Garmevo.Capabilities.Helper;
 
     /// <summary>
     /// Interaction logic for NotificationPreview.xaml

@@ -3,7 +3,7 @@ using Intuit.VALRENO.Features.Common.Utility;
 using Intuit.VALRENO.Features.PasswordResetHandler.Helper.OTP.RequestObject;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Net;
+using Garmevo.Interface.Net;
 using Newtonsoft.Json;
 using System;
 using UserProfileManager.RestClient.RequestObjects;

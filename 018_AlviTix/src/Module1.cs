@@ -868,7 +868,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsInProdEnvironment()
     {
-        return Garmevo.Interface.QuickenConfig.ConfigInfo.Instance.IsInProdEnvironment();
+        return Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.IsInProdEnvironment();
     }
 
     internal static void ShowSwitchBackMessage(int featureId)
@@ -1259,7 +1259,7 @@ internal partial class Module1
         }
         catch (System.Exception ex)
         {
-            Garmevo.Interface.IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Quicken.Interface.ErrorReport.IErrorReport").LogData("Exception in QuickenManagedHandle::AllowSignInOnUserMismatchInSSU - " + ex.Message, Garmevo.Interface.ErrorReport.logType.logWarning);
+            Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Quicken.Interface.ErrorReport.IErrorReport").LogData("Exception in QuickenManagedHandle::AllowSignInOnUserMismatchInSSU - " + ex.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.logWarning);
         }
     }
 

@@ -166,7 +166,7 @@ namespace ObviLio.Helpers
         /// execute or can-execute handler is attached to them. A null Children collection yields an
         /// empty list, not null.
         /// </summary>
-        private List<MenuItemViewModel> BuildSubMenu(Intuit.Dalvevik.Garmevo.Interface.App.MenuItem item)
+        private List<MenuItemViewModel> BuildSubMenu(Garmevo.Interface.App.MenuItem item)
         {
             var subMenu = new List<MenuItemViewModel>();
             if (item.Children != null)

@@ -47,7 +47,7 @@ namespace ObviLio.ViewModels
     using UserProfileManager.RestClient;
     using UserProfileManager.RestClient.RequestObjects;
 
-    using TT_InitializeEventArgs = Intuit.Dalvevik.Quicken.Interface.App.TT_InitializeEventArgs;
+    using TT_InitializeEventArgs = Garmevo.Interface.App.TT_InitializeEventArgs;
 
     public class MainViewModel : ViewModelBase
     {

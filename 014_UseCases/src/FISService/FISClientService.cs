@@ -14,7 +14,7 @@ using Endpoint = Garmevo.Interface.Net.Endpoint;
 using BasicHttpBindingTypeHeaders = Garmevo.Interface.Net.BasicHttpBindingTypeHeaders;
 using BasicHttpBindingType = Garmevo.Interface.Net.BasicHttpBindingType;
 using IWebResponse = Garmevo.Interface.Net.IWebResponse;
-using IAuth = Garmevo.Interface.App.IAuth;
+using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
 using Newtonsoft.Json;
 using UseCases.FISService.RequestObjects;
 using WebResult = Garmevo.Interface.Net.WebResult;

@@ -1494,7 +1494,7 @@ namespace UseCases.SymbolLookup
 		{
 			try
 			{
-				Garmevo.Capabilities.App.IBehaviorTracker garmevoBT = IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+				Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker garmevoBT = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
 				garmevoBT.TrackUserEvent(trackingData);
 			}
 			catch (Exception ex)

@@ -10,7 +10,7 @@ namespace UseCases.MigrateToNewBillPay.ViewModels
 {
     public class MigrateToNewBillPayVm : ViewModelBase
     {
-        Intuit.Dalvevik.Quicken.Interface.App.ViewModelBase MainViewModel;
+        Garmevo.Interface.App.ViewModelBase MainViewModel;
         public DelegateCommand<Window> CancelCommand { get; set; }
 
         private bool isEligibleForFreePlan;

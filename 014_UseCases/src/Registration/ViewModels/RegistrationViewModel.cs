@@ -370,7 +370,7 @@ namespace UseCases.Registration.ViewModels
 
         private void ConnLogAdd(string message, short severity)
         {
-            var manager = IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+            var manager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             manager.AddConnLogMsg(message, severity, "RegistrationViewModel");
         }
 
@@ -465,7 +465,7 @@ namespace UseCases.Registration.ViewModels
                 // Reached when there is no signed-up user or the profile lookup did not return 1.
                 // If the app cannot make QCS calls, the activation error page is shown instead of
                 // sign-in.
-                if (!IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").CheckForCanMakeQCSCalls(true))
+                if (!IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").CheckForCanMakeQCSCalls(true))
                 {
                     ConnLogAdd("In RegistrationViewModel->InitializePages CheckForCanMakeQCSCalls failed", 1);
                     this.CurrentViewModel = new RegistrationActivationErrorViewModel(this);
@@ -491,7 +491,7 @@ namespace UseCases.Registration.ViewModels
             // The migrated flag is set before any of the checks, so it is set even when this
             // method returns 0 or -1.
             CQWAppManager.Instance().SetIAMUserMigrated(true);
-            if (IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").IsNoSubscrState())
+            if (IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").IsNoSubscrState())
             {
                 return 0;
             }

@@ -116,8 +116,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             catch (Exception ex)
             {
                 // If the conversion fails, the previous bitmapSource is returned unchanged.
-                Garmevo.Interface.IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData(
-                     string.Format("AnimatedGifControl.GetBitmapSource : {0}", ex.Message), Garmevo.Interface.ErrorReport.logType.logTypeERROR);
+                Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData(
+                     string.Format("AnimatedGifControl.GetBitmapSource : {0}", ex.Message), Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.logTypeERROR);
             }
             finally
             {

@@ -138,8 +138,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             }
             catch (Exception ex)
             {
-                Garmevo.Interface.IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData(
-                     string.Format("AnimatedGifOneIterationControl.GetBitmapSource : {0}", ex.Message), Garmevo.Interface.ErrorReport.logType.logTypeERROR);
+                Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData(
+                     string.Format("AnimatedGifOneIterationControl.GetBitmapSource : {0}", ex.Message), Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.logTypeERROR);
             }
             finally
             {

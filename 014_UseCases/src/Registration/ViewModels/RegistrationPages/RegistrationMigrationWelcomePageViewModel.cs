@@ -15,7 +15,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         private bool _IAMMigratedUser = false;
         private bool _OIIUsedAsVaultPassword;
 
-        private Intuit.Dalvevik.Quicken.Interface.App.RegFlowSelection.RegistrationType _regType;
+        private Garmevo.Interface.App.RegFlowSelection.RegistrationType _regType;
 
         public RegistrationMigrationWelcomePageViewModel(RegistrationViewModel vm)
             : base(vm)
@@ -107,11 +107,11 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
              RegistrationWizardBase childVM = null;
             // easySetup opens the sign-in page with true; easyTryNoOnlineService and unspecified
             // open it with false.
-            if(_regType == Intuit.Dalvevik.Quicken.Interface.App.RegFlowSelection.RegistrationType.easySetup)
+            if(_regType == Garmevo.Interface.App.RegFlowSelection.RegistrationType.easySetup)
             {
                 childVM = new RegistrationSignInPageNewViewModel(ViewModelMain, true);
             }
-            else if(_regType == Intuit.Dalvevik.Quicken.Interface.App.RegFlowSelection.RegistrationType.easyTryNoOnlineService || _regType == Intuit.Dalvevik.Quicken.Interface.App.RegFlowSelection.RegistrationType.unspecified)
+            else if(_regType == Garmevo.Interface.App.RegFlowSelection.RegistrationType.easyTryNoOnlineService || _regType == Garmevo.Interface.App.RegFlowSelection.RegistrationType.unspecified)
             {
                 childVM = new RegistrationSignInPageNewViewModel(ViewModelMain, false);
             }

@@ -207,7 +207,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                     signInMain.InitWebView();
 
                     // Dim the wizard 
-                    var appManager = IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Quicken.Interface.App.ICQWAppManager");
+                    var appManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Quicken.Interface.App.ICQWAppManager");
                     // The wizard is dimmed only while the modal sign-in is open and restored after
                     // ShowDialog returns, whatever the outcome.
                     appManager.DimWindow(false);

@@ -486,7 +486,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 				sPreviousFinanceManagerVal = string.Format("signUp;datafile_id:{0};install_id:{1};tenure:{2}", QuickenUserInfo.QuickenDataFileId, QuickenUserInfo.InstallationId, strPreviousFinanceManager);
 			}
 
-			BehaviorTracker.TrackBehavior(this, sPreviousFinanceManagerVal, Intuit.Dalvevik.Quicken.Interface.App.enumEventGroup.Migration, true);
+			BehaviorTracker.TrackBehavior(this, sPreviousFinanceManagerVal, Garmevo.Interface.App.enumEventGroup.Migration, true);
 
             IAuth authService = Intuit.Dalvevik.Quicken.Interface.IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
 			// The INI file gets the purchase location's display text, not its answer id. The

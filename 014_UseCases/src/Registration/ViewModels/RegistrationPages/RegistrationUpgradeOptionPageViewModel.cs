@@ -14,7 +14,7 @@ using CyroLix.Authentication;
 using CyroLix.SubscriptionInfo;
 using QuickenInteropNS;
 using UseCases.SignIn.SingInCommon;
-using logType = Garmevo.Interface.ErrorReport.logType;
+using logType = Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

@@ -35,6 +35,37 @@ namespace Garmevo.Capabilities.App
         LastUsedColumn,
         NeverAutoCatColumn,
         LockAll,
-        UnlockAll
+        UnlockAll,
+
+        // Actions callers name that have no member above.
+        Unlock,
+        UseAllPayee,
+
+        // The names callers use for the actions above.
+        MemPayeeNew = NewPayee,
+        MemPayeeEdit = Edit,
+        MemPayeeDelete = Delete,
+        MemPayeeRReport = Report,
+        MemPayeeAddToRenameRule = MergeRename,
+        ManageRenamingRule = RenameRules,
+        MemPayeeUse = Use,
+        MemPayeeUseAllPayee = UseAllPayee,
+        MemPayeeLock = Lock,
+        MemPayeeUnlock = Unlock,
+        MemPayeeShowPayeeInCal = ShowOnCalendar,
+        MemPayeePrintList = Print,
+        MemPayeeClose = Close,
+        UnusedAutoDelete = Cleanup,
+        MEM_PAYEE_PERFORM_AUTO_DELETE = Cleanup,
+        MEM_PAYEE_SET_UNUSED_FREQUENCY = AutoDeleteFrequency,
+        MEM_PAYEE_SET_AUTO_DELETE = AutoDelete,
+        MemPayeeColLock = LockColumn,
+        MemPayeeColType = TypeColumn,
+        MemPayeeColCategory = CategoryColumn,
+        MemPayeeColTag = TagColumn,
+        MemPayeeColMemo = MemoColumn,
+        MemPayeeColAmount = AmountColumn,
+        MemPayeeColLastUsed = LastUsedColumn,
+        MemPayeeColNeverAutoCat = NeverAutoCatColumn
     }
 }

@@ -12,7 +12,15 @@ namespace Garmevo.Capabilities.App
         Plaid,
         PlaidNonProd,
         Finicity,
-        FinicityNonProd
+        FinicityNonProd,
+        Express,
+        PARTNERSTACK,
+
+        // Other names callers use for the aggregators above.
+        PLAID = Plaid,
+        PLAID_SANDBOX = PlaidNonProd,
+        FINICITY = Finicity,
+        FINICITY_SANDBOX = FinicityNonProd
     }
 
     /// <summary>
@@ -23,7 +31,11 @@ namespace Garmevo.Capabilities.App
         ManageEntities,
         LearnMore,
         TurnOnSync,
-        SwitchToEntitySharing
+        SwitchToEntitySharing,
+
+        // Other names callers use for the actions above.
+        LearnAboutCfe = LearnMore,
+        UpdateSync = TurnOnSync
     }
 
     /// <summary>
@@ -40,6 +52,17 @@ namespace Garmevo.Capabilities.App
         UploadCatagory,
         Reset,
         UnlinkFromTransaction,
-        RefreshDataset
+        RefreshDataset,
+
+        // Actions callers name that have no member above.
+        UploadRetailOrders,
+        DownloadAndMatch,
+        CheckDataset,
+
+        // Other names callers use for the actions above.
+        AddMerchantOrders = Save,
+        Retrieve = FetchUnProcessedOrder,
+        ResetMerchantOrders = Reset,
+        UnlinkMerchantOrders = UnlinkFromTransaction
     }
 }

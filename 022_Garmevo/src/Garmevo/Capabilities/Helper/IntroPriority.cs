@@ -10,6 +10,8 @@ namespace Garmevo.Capabilities.Helper
         /// </summary>
         LifeHub,
         RegisterColumns,
-        OnlineBackupBanner
+        OnlineBackupBanner,
+        Normal,
+        Low
     }
 }

@@ -48,6 +48,47 @@ namespace Garmevo.Interface.App
         //Sign up NativeBridge Return Codes
         SUCCESSFUL = 200,
         PASSWORD_UNAVAILABLE,
+
+        // Codes callers name that have no SDK counterpart above.
+        SUCCESS_USER_DUPLICATE,
+        RECONFLICT_SUCCESS,
+        USER_CANCEL,
+        CLIENT_ERROR,
+        HTTP_ERROR,
+        HTTP_ERROR_TRANSPORT_NOTAVAILABLE,
+        HTTP_ERROR_TRANSPORT_UNKNOWN,
+        KeepAliveSessionMismatch,
+        PasswordNotInitialized,
+        QFC_ERROR,
+        QUSERIDEMPTY,
+        OAUTH2_REQUEST_DATA_NOT_LOADED,
+        OAUTH2_USER_ACCOUNT_LOCKED,
+        L10N_USERNAME_REJECTED,
+        L10N_USERNAME_ERROR,
+
+        // Other spellings callers use for the codes above.
+        SUCCESS = SIGNUP_SUCCESSFUL,
+        Success = SIGNUP_SUCCESSFUL,
+        NoError = SIGNUP_SUCCESSFUL,
+        eLogin_Success = SIGNUP_SUCCESSFUL,
+        SERVICE_SUCCESS = SIGNUP_SUCCESSFUL,
+        USER_ALREADY_EXISTS = DUPLICATE_USER,
+        USER_UNAUTHORIZED = UNAUTHORIZED,
+        HTTP_ERROR_INVALID_EMAIL = INVALID_EMAIL,
+        HTTP_ERROR_PASSWORD = INVALID_PASSWORD,
+        SIGN_IN_FAILED = INVALID_CREDENTIALS,
+        USERNAME_PASSWORD_NOTALLOWED = INVALID_CREDENTIALS,
+        GenericError = UNHANDLED_ERROR,
+        UnknownError = UNHANDLED_ERROR,
+        TimeoutError = TIMEOUT,
+        OAUTH2_TIMEOUT_ERROR = TIMEOUT,
+        NO_INTERNET = NOT_CONNECTED_TO_INTERNET,
+        NoInternetConnection = NOT_CONNECTED_TO_INTERNET,
+        OAUTH2_NETWORK_ERROR = NOT_CONNECTED_TO_INTERNET,
+        L10N_NO_INTERNET_CONNWindow_DataUpload = NOT_CONNECTED_TO_INTERNET,
+        PROXY_ERROR = PROXY_ISSUE,
+        InvalidResponse = INVALID_RESPONSE,
+        OAUTH2_INVALID_RESPONSE = INVALID_RESPONSE,
     }
 
     /// <summary>
@@ -66,6 +107,19 @@ namespace Garmevo.Interface.App
         ZIP,	 	
         SECURITY_QUESTION_ANSWER,	 	
         PHONE_NUMBER,
-        USERNAME
+        USERNAME,
+
+        // The names callers use for the same fields.
+        eEmail = EMAIL_ID,
+        ePassword = PASSWORD,
+        eFName = FNAME,
+        eLName = LNAME,
+        eAddress = ADDRESS,
+        eCity = CITY,
+        eState = STATE,
+        eZip = ZIP,
+        eSecurityAnswer = SECURITY_QUESTION_ANSWER,
+        ePhone = PHONE_NUMBER,
+        eUserName = USERNAME
     }
 }

@@ -17,7 +17,27 @@ namespace Garmevo.Interface.App
 			RestoreReg,
 			IAMSignUp,
 			IAMSignIn,
-			ActivationUpgradeorDowngrade
+			ActivationUpgradeorDowngrade,
+
+			// Flows callers name that have no member above.
+			ConvertAndUpdate,
+			REGFLOWTYPE_INTUITIDONLY,
+			E_REGISTRATION_TYPE_PRODUCT_ACTIVATION,
+			E_REGISTRATION_TYPE_UPGRADE_WITH_CARD,
+			E_REGISTRATION_TYPE_QCS_SERVICES,
+			easySetup,
+			easyTryNoOnlineService,
+
+			// Other names callers use for the flows above.
+			unspecified = None,
+			E_REGISTRATION_TYPE_INVALID = None,
+			NewUser = NewReg,
+			E_REGISTRATION_TYPE_NEW_USER = NewReg,
+			E_REGISTRATION_TYPE_UPGRADE = UpgradeReg,
+			Convert = ConvertReg,
+			Existing = IAMSignIn,
+			ExistingUser = IAMSignIn,
+			LicenseCodeRegistration = E_REGISTRATION_TYPE_PRODUCT_ACTIVATION
 		};
 	}
 	/// <summary>

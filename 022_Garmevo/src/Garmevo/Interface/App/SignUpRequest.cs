@@ -71,7 +71,12 @@ namespace Garmevo.Interface.App
             /// </summary>
             NULL,
             LOW,
-            HIGH
+            HIGH,
+            SECURITYQUESTION1,
+
+            // Other names callers use for the levels above.
+            NONE = NULL,
+            HIGH_SECURITYLEVEL = HIGH
         };
 
         [DataContract]

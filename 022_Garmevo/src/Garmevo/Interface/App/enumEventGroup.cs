@@ -15,6 +15,16 @@ namespace Garmevo.Interface.App
         NoPreference,
         Always,
         ForQdpOnly,
-        RefreshProperties
+        RefreshProperties,
+
+        // Groups callers name that have no member above.
+        Migration,
+        authentication,
+        eeg_FirstUse,
+
+        // Other names callers use for the groups above.
+        Telemetry_Feature_Entry = Features,
+        Telemetry_User_Event = UserCount,
+        Telemetry_Noaction_Event = NoPreference
     }
     }

@@ -20,7 +20,7 @@ namespace CyroLix.SubscriptionInfo.RequestObjects
                 deviceid.mac = macId();
 
                 applicationId = new Application();
-                int[] appVersion = Interface.IoC.Resolve<IAuth>("Garmevo.Interface.Auth.IAuth").GetQWVersion();                
+                int[] appVersion = Garmevo.Interface.IoC.Resolve<IAuth>("Garmevo.Interface.Auth.IAuth").GetQWVersion();                
 
                 applicationId.version = Convert.ToString(string.Join(".", appVersion.Select(i => i.ToString()).ToArray()));
 
@@ -29,7 +29,7 @@ namespace CyroLix.SubscriptionInfo.RequestObjects
             }
             catch (Exception e)
             {
-                Interface.IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("ProductInformation::ProductInformation - " + e.Message);
+                Garmevo.Interface.IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("ProductInformation::ProductInformation - " + e.Message);
             }
         }
 

@@ -514,15 +514,15 @@ namespace Intuit.Dalvevik.Services.Authentication
             redirectUrl += "?hide-nav=1&show-downloads=1&site=us&embed=1&domain=";
 
             var client_id = string.Empty;
-            if (ConfigInfo.Instance.GetGarmevoRunningEnvironment() == Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.Modelstation)
+            if (ConfigInfo.Instance.GetGarmevoRunningEnvironment() == Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.Modelstation)
             {
                 client_id = (string)AuthSettings.Default["MyAccounts_Client_ID"];
             }
-            else if (Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.QueenLab == Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetGarmevoRunningEnvironment())
+            else if (Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.QueenLab == Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetGarmevoRunningEnvironment())
             {
                 client_id = (string)AuthSettings.Default["MyAccounts_Client_ID_QA"];
             }
-            else if (Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.Staging == Intuit.Dalvevik.Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetGarmevoRunningEnvironment())
+            else if (Garmevo.Interface.GarmevoConfig.ConfigInfo.EnvironmentMode.Staging == Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetGarmevoRunningEnvironment())
             {
                 client_id = (string)AuthSettings.Default["MyAccounts_Client_ID_Stg"];
             }
@@ -1574,7 +1574,7 @@ namespace Intuit.Dalvevik.Services.Authentication
             return signUpResponse;
         }
 
-        public Intuit.Dalvevik.Garmevo.Interface.App.SignUpResponse SignInWithWebAuthorizationResponse(System.Uri responseUri)
+        public Garmevo.Interface.App.SignUpResponse SignInWithWebAuthorizationResponse(System.Uri responseUri)
         {
             SignUpResponse signUpResponse = new SignUpResponse();
             ConnLogAdd("Entering SignInWithWebAuthorizationResponse", 1);

@@ -402,7 +402,7 @@ namespace Intuit.Dalvevik.Services.Authentication
                 endpoint.BasicHttpBinding.Headers = new BasicHttpBindingTypeHeaders();
                 endpoint.BasicHttpBinding.CustomHeaders = new string[] { "Authorization: Bearer " + _authClient.GetAccessToken() };
 
-                WebResult result = IoC.Resolve<IWebResponse>(typeof(Intuit.Dalvevik.Quicken.Interface.Net.IWebResponse).ToString()).GetResponse(endpoint, false);
+                WebResult result = IoC.Resolve<IWebResponse>(typeof(Garmevo.Interface.Net.IWebResponse).ToString()).GetResponse(endpoint, false);
 
                 if (!string.IsNullOrWhiteSpace(result.Response))
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
+using Garmevo.Capabilities.App;
 
 namespace Intuit.Dalvevik.Quicken.Capabilities.App
 {
@@ -610,5 +611,126 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		bool IsFirstDatasetByUser();
 		void SetQcsForTransactionDownload(bool bUseQcs);        
         string AutoEnterToolTip(uint reminderQID);
+
+		// The members below are the ones the feature screens call: payee list, merchant orders,
+		// messages, online backup, add account, dashboard, reports and host flags.
+
+		/// <summary>
+		/// Runs a payee list action on one payee (its qid), or sets a column or auto-delete value.
+		/// </summary>
+		void PerformMemPayeeAction(MemPayeeAction action, uint value);
+
+		/// <summary>
+		/// Runs a payee list action on the payee groups given as JSON.
+		/// </summary>
+		void PerformMemPayeesAction(MemPayeeAction action, string payeeGroupsJson);
+
+		int PerformMerchantOrderAction(MerchantOrderAction action, string json);
+		string GetMerchantSettings();
+		void SaveMerchantSettings(string settingsJson);
+		bool IsROCEnabled();
+		bool IsROCScrapeStale(int days);
+		void SetROCExtensionConnected(bool isConnected);
+		void UpdateROCLastSyncTime();
+		void DismissROCNotification();
+
+		/// <summary>
+		/// Opens a host feature; false when the host could not open it.
+		/// </summary>
+		bool InvokeFeature(Features feature);
+
+		/// <summary>
+		/// Runs an attachment command on a transaction; fileName carries the file in, and the
+		/// host's answer (such as the attachment list) out.
+		/// </summary>
+		int HandleCommand(int command, ref string fileName, ulong transactionQid, ushort accountHandle);
+
+		void DisplayMessage(string hook, string ruleId);
+		void DismissMessage(string hook, string type, string ruleId);
+		void ClearHookFromOfflineMessages(string hook, string type, string ruleId);
+		string GetMCPOfflineMessages();
+		bool IsMCPOfflineMessagePresent(string hook, string type);
+		void GetAlertAndMessagesWindow();
+		void SetAppWideBanner(bool show);
+		void ReloadAppWideBanner(bool show);
+		void ReloadFIRegisterBanner(ulong accountHandle);
+
+		void InitializeBackupService();
+		void BackupSettings();
+		void BackupNow();
+		void CreateAnOnlineBackup();
+		void EnableOnlineBackup();
+		void CancelOnlineBackup();
+		void DismissOnlineBackup();
+		void TryAgainOnlineBackup();
+		void LearnMoreOnlineBackup();
+		void ViewRestoreBackups();
+		void HideOnlineBackupStatusIcon();
+		void EnableDisasterAuthService();
+
+		void AddFI(int bid, string institutionName, bool invokeFromBackCommand, bool isAdvancedOptionVisible, bool isInvestingAccount, bool isBillPay, bool isLoanFlow, bool isFromAdvancedOptions = false);
+		void AddFI(int bid, string cpInstitutionId, ulong institutionId, Aggregator aggregator, bool invokeFromBackCommand, string institutionName, bool isAdvancedOptionVisible, bool isBillPay, bool isInvestingInstitution, bool isReauthorize, bool isLoanFlow, bool isBidMigration, bool isActivation);
+		void AddAccountFlow(int accountType, bool invokeFromBackCommand, bool isLoanFlow, int bid);
+		bool IsNewLoanAccountScreentoShow(int bid);
+		void ProcessDiscoveredAccounts(ulong institutionId, ulong institutionLoginId, int aggregator, string institutionName, string accountsJson, string errorMessage, bool isInReauthorizeFlow, bool isInBidMigrationFlow, bool isInActivationFlow);
+		void UpdateCredentials(ulong institutionLoginId, string userName, string password);
+		void StartReauthorize(uint accountHandle, uint newBid);
+		void StartMigrateToFDP();
+		void TurnOnNormalizeOnlineBalance(uint accountHandle, bool turnOn);
+		void PerformFamilyEnterpriseAction(FamilyEnterpriseManagementUserAction action, string data);
+
+		bool IsCustomAccountSelected(string tileQid, ushort accountHandle);
+		void StoreTileOrder(string tileOrderJson);
+		void SaveAccountOrder(string accountsJson);
+		void ExecuteHomeTabOptions(int option);
+		void OnDashboardTileTitleClick(uint tileQid, uint reportType);
+		void OpenPayeeReport(uint tileQid, string payee, int tileFilter);
+		void OpenRegister(uint transactionQid, ushort accountHandle);
+		void OpenSecuirtiyDetails(int securityIndex);
+		void UpdateQuotes();
+		void LocationAndAllocationDriftAlerts(bool alertsOn);
+		void LocationAnalysisCompleted();
+		bool CanStartFromZero();
+		void SetStartFromZero(bool startFromZero);
+		int GetExapndLauchPadQBMFeaturePreference();
+
+		string GetReportAndGraphData(bool savedReports);
+		bool NewReportFolder(int folderIndex, bool rename);
+		void UpdateColumnCustomizationsInReport(string reportJson);
+		void ShowReportsInfoDialog();
+		bool GetTXFIsOnlinePaymentEnabledAccount();
+
+		void ResizeParentWindow(string title, int width, int height);
+		void SetModalLoop(bool inModalLoop);
+		int GetFlags(FlagId flag);
+		void SetFlags(FlagId flag, int value);
+		int ImportWebConnectFile(string filePath, string accountName);
+		void InsertToSyncLog(string url, string cause, string request, string response);
+		bool IgnoreModifiedDateForInvTxn();
+		void HandleSignInUserChange(string userName);
+		int LaunchSecuritySetupWithUserMismatch();
+		bool IsQBPDiscontinued();
+		void OpenMyAccountPage();
+		void OpenReleaseNotes();
+		void CloseWhatsNewWindow();
+    }
+
+    public static class QWAppManagerExtensions
+    {
+        /// <summary>
+        /// The name callers of the other family use for DoQuickenHelp.
+        /// </summary>
+        public static void DoGarmevoHelp(this IQWAppManager appManager, IntPtr window, int helpId)
+        {
+            appManager.DoQuickenHelp(window, helpId);
+        }
+
+        /// <summary>
+        /// The name callers of the other family use for DoQuickenMenu.
+        /// </summary>
+        public static void DoGarmevoMenu(this IQWAppManager appManager, IntPtr window, int menuId)
+        {
+            appManager.DoQuickenMenu(window, menuId);
+        }
     }
 }

@@ -1,18 +1,18 @@
 using System;
 using System.Net;
 using System.Collections.Generic;
-using Quicken.Authorization;
+using FENVARIO.Authorization;
 
 namespace OIIQAMTokens
 {
    public class RetriveQAMOIITokens
    {
-      private List<Quicken.Authorization.AuthorizationClient> _AuthClientList;
+      private List<FENVARIO.Authorization.AuthorizationClient> _AuthClientList;
       private int maxSlots = 4;
 
       public RetriveQAMOIITokens(Uri authorizationServerBaseUrl, Uri sOAuth2RedirectUri, Uri IUSBaseServerURL, string appToken, string client_id, string client_secret, string offeringID)
       {
-         _AuthClientList = new List<Quicken.Authorization.AuthorizationClient>();
+         _AuthClientList = new List<FENVARIO.Authorization.AuthorizationClient>();
          // The loop runs while i <= maxSlots, so five clients are built, slots 0 through 4. The
          // list index always equals the client's authorizedIdentitySlot.
          for (int i = 0; i <= maxSlots; i++)
@@ -28,7 +28,7 @@ namespace OIIQAMTokens
             quickenAuthorizationData.ClientId = client_id;
             quickenAuthorizationData.ClientSecret = client_secret;
 
-            Quicken.Authorization.AuthorizationClient myClientAuth = new Quicken.Authorization.AuthorizationClient(quickenAuthorizationData);
+            FENVARIO.Authorization.AuthorizationClient myClientAuth = new FENVARIO.Authorization.AuthorizationClient(quickenAuthorizationData);
             _AuthClientList.Add(myClientAuth);
          }
       }
@@ -64,7 +64,7 @@ namespace OIIQAMTokens
          string AcessTokenString = string.Empty;
          // Throws ArgumentOutOfRangeException for a slot outside 0 to 4, including the -1 returned
          // by GetTheFENVARIOUserSlot.
-         Quicken.Authorization.AuthorizationClient myClientAuth = _AuthClientList[authslot];
+         FENVARIO.Authorization.AuthorizationClient myClientAuth = _AuthClientList[authslot];
          WebHeaderCollection headerCollection = myClientAuth.WebRequestAuthorizationHeaders;
          foreach (string header in headerCollection)
          {

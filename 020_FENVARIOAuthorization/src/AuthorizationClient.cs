@@ -708,7 +708,7 @@ namespace FENVARIO.Authorization
         /// <summary>
         /// WebClient does not expose the status of its last response, so the private field
         /// m_WebResponse is read by reflection. When the field or the response is missing, the
-        /// result is OK, which callers treat as success.
+        /// result is OK, and the caller keeps the status it already has.
         /// </summary>
         private static HttpStatusCode GetStatusCode(WebClient client) 
         {
@@ -849,12 +849,15 @@ namespace FENVARIO.Authorization
                         try
                         {
                             // On any failure the finally replaces statusCode with the reflected
-                            // status. When reflection finds nothing, that is OK, which can
-                            // overwrite the 500 set above for a network failure.
+                            // status when reflection finds a response, and keeps the status set
+                            // in the catch above (the server's, or 500 for a network failure)
+                            // when it finds none.
                             if (!retVal)
                             {
                                 // for non-200 http status, pass back to caller so appropriate action can be taken
-                                statusCode = GetStatusCode(webClient);
+                                HttpStatusCode responseStatusCode = GetStatusCode(webClient);
+                                if (responseStatusCode != HttpStatusCode.OK)
+                                    statusCode = responseStatusCode;
                                 if( statusCode >= HttpStatusCode.InternalServerError )
                                 {
                                     responseData = null;

@@ -18,6 +18,8 @@ namespace FENVARIO.Authorization
         UnauthorizedClient = 10,
         UnsupportedGrantType = 11,
         UnsupportedResponseType = 12,
+        AccountLocked = 13,
+        AccountBlocked = 14,
     }
 
     public enum AuthorizationState
@@ -33,6 +35,15 @@ namespace FENVARIO.Authorization
         /// in again.
         /// </summary>
         RefreshAccessTokenRequired = 3,
+
+        // The services layer names the same states from its side.
+        InitialState = Unknown,
+        NoToken = SignedOut,
+        NotAuthorized = SignedOut,
+        AuthenticatedWithAccessToken = SignedIn,
+        Authorized = SignedIn,
+        AccessTokenExpired = RefreshAccessTokenRequired,
+        TemporarilyUnavailable = RefreshAccessTokenRequired,
     }
 
     public enum DataStorageScope
@@ -40,5 +51,12 @@ namespace FENVARIO.Authorization
         User = 0,
 
         Machine = 1,
+
+        CurrentUser = User,
+
+        /// <summary>
+        /// Reads the tokens a signed-in client keeps for the current user, slot by slot.
+        /// </summary>
+        SingleTransientSession = User,
     }
 }

@@ -6,7 +6,7 @@ using System.Runtime.Serialization.Json;
 using System.Security;
 using System.Text;
 using Garmevo.Interface;
-using Garmevo.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.IniReader;
 
 namespace FENVARIO.Authorization.Internal.Transactions.RequestAccessToken

@@ -1,0 +1,125 @@
+using System;
+using System.Net;
+using FENVARIO.Authorization;
+using OIIQAMTokens;
+using Xunit;
+
+namespace Authorization.Tests
+{
+    /// <summary>
+    /// One test per job of the authorization client, each through the stand-in server.
+    /// </summary>
+    public sealed class AuthorizationClientTests : IDisposable
+    {
+        private readonly SignInFixture f = new SignInFixture();
+
+        public void Dispose()
+        {
+            f.Dispose();
+        }
+
+        [Fact]
+        public void CodeExchange_SignsInWithTheTokensTheServerIssuedForTheCode()
+        {
+            var client = f.NewClient();
+            Uri redirect = f.SignInPage(client, "alice");
+            Assert.StartsWith(client.RedirectUrl.AbsoluteUri + "?code=", redirect.AbsoluteUri);
+
+            client.SignInWithWebAuthorizationResponse(redirect, client.IUSRedirectURL);
+
+            Assert.Equal(AuthorizationState.SignedIn, client.AuthorizationState);
+            Assert.NotEqual("", client.GetAccessToken());
+            Assert.NotEqual("", client.GetRefreshToken());
+        }
+
+        [Fact]
+        public void Headers_CarryTheAccessTokenTheIdentityServiceAccepts()
+        {
+            var client = f.NewClient();
+            f.SignIn(client, "alice");
+
+            WebHeaderCollection headers;
+            Assert.Equal(AuthorizationState.SignedIn, client.CheckAuthorization(out headers));
+            Assert.Equal("Bearer " + client.GetAccessToken(), headers["Authorization"]);
+            Assert.Equal("alice", f.Profile(headers));
+        }
+
+        [Fact]
+        public void CheckAuthorization_RefreshesAnExpiringAccessToken()
+        {
+            // An access token within 30 seconds of its end needs a refresh.
+            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            var client = f.NewClient();
+            f.SignIn(client, "alice");
+            string oldToken = client.WebRequestAuthorizationHeaders["Authorization"];
+            Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.AuthorizationState);
+
+            f.Server.AccessTokenLifetime = TimeSpan.FromHours(1);
+            WebHeaderCollection headers;
+            Assert.Equal(AuthorizationState.SignedIn, client.CheckAuthorization(out headers));
+
+            Assert.Equal(2, f.Server.TokenRequestCount);
+            Assert.NotEqual(oldToken, headers["Authorization"]);
+            Assert.Equal("alice", f.Profile(headers));
+        }
+
+        [Fact]
+        public void SignOut_RevokesTheTokensAtTheServerAndDropsThemHere()
+        {
+            var client = f.NewClient();
+            f.SignIn(client, "alice");
+            WebHeaderCollection headers = client.WebRequestAuthorizationHeaders;
+
+            client.SignOut();
+
+            Assert.Equal(AuthorizationState.SignedOut, client.AuthorizationState);
+            Assert.Equal("", client.GetRefreshToken());
+            Assert.Equal("401", f.Profile(headers));
+        }
+
+        [Fact]
+        public void DeleteAccessToken_LeavesTheRefresh_DeleteAllData_LeavesNothing()
+        {
+            var client = f.NewClient();
+            f.SignIn(client, "alice");
+            client.SetUserName("alice");
+
+            client.DeleteAccessToken();
+            Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.AuthorizationState);
+
+            client.DeleteAllData();
+            Assert.Equal(AuthorizationState.SignedOut, client.AuthorizationState);
+            Assert.False(client.HasUsername);
+        }
+
+        [Fact]
+        public void StoredTokens_AreFoundByANewClientForTheSameSlot()
+        {
+            var first = f.NewClient(1);
+            f.SignIn(first, "alice");
+            first.SetUserName("alice");
+
+            var second = f.NewClient(1);
+
+            Assert.Equal(AuthorizationState.SignedIn, second.AuthorizationState);
+            Assert.Equal(first.GetAccessToken(), second.GetAccessToken());
+            Assert.Equal("alice", second.Username);
+            Assert.Equal(AuthorizationState.SignedOut, f.NewClient(0).AuthorizationState);
+        }
+
+        [Fact]
+        public void OIIQAMTokens_FindsTheUsersSlotAndItsAccessToken()
+        {
+            var client = f.NewClient(2);
+            f.SignIn(client, "carol");
+            client.SetUserName("carol");
+
+            var tokens = new RetriveQAMOIITokens(f.Server.BaseUrl, client.RedirectUrl, f.Server.BaseUrl, f.AppToken,
+                SignInFixture.ClientId, SignInFixture.ClientSecret, "test-offering");
+
+            Assert.Equal(2, tokens.GetTheFENVARIOUserSlot("carol"));
+            Assert.Equal(-1, tokens.GetTheFENVARIOUserSlot("dave"));
+            Assert.Equal("Bearer " + client.GetAccessToken(), tokens.GetAccessToken(2));
+        }
+    }
+}

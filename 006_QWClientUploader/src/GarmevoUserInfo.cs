@@ -1,5 +1,5 @@
 using Intuit.Dalvevik.Garmevo.Interface.IniReader;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using System;
 using System.IO;
 using System.Security.Cryptography;

@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows.Interop;
 
 namespace InsideQuicken {
@@ -24,5 +26,17 @@ namespace InsideQuicken {
 
         /* Indicates how Quicken should start. */
         public int hostStartupType;
+
+        /* Hosts the Quicken frame window under the managed parent. The native host creates the
+           frame and sets hWndQuickenFrame; nothing native is created here. */
+        protected override unsafe HandleRef BuildWindowCore(HandleRef hwndParent) {
+            hWndManagedParent = (global::HWND__*)hwndParent.Handle;
+            return new HandleRef(this, (IntPtr)hWndQuickenFrame);
+        }
+
+        /* The frame belongs to the native host, which destroys it; the host only lets go of it. */
+        protected override unsafe void DestroyWindowCore(HandleRef hwnd) {
+            hWndQuickenFrame = null;
+        }
     }
 }

@@ -11,7 +11,7 @@ namespace ObviLio
         public SplashScreen()
         {
             InitializeComponent();
-            string splashScreenPath = GarmevoInteropNS.CQWAppManager.Instance().GetSplashScreenPath();
+            string splashScreenPath = QuickenInteropNS.CQWAppManager.Instance().GetSplashScreenPath();
             // A missing file leaves the image empty rather than throwing from the constructor.
             if(System.IO.File.Exists(splashScreenPath))  // if file does not exist then set the default splash screen.
             {

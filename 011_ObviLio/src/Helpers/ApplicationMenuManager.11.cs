@@ -1,5 +1,5 @@
 using System;
-using InsideGarmevo;
+using InsideQuicken;
 using System.Windows;
 using ObviLio.ViewModels;
 

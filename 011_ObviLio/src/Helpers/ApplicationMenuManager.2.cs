@@ -1,7 +1,7 @@
 using Infra;
 using Infra.Collections;
 using Infra.Logging;
-using InsideGarmevo;
+using InsideQuicken;
 using GarmevoInterfaces;
 using CyroLix;
 using GarmevoUseCases;

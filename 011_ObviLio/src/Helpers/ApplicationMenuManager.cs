@@ -1,5 +1,5 @@
 using Intuit.Dalvevik.Garmevo.Interface.App;
-using InsideGarmevo;
+using InsideQuicken;
 using OneSource.Shared.UserServices;
 using GarmevoInterfaces;
 using ObviLio.Extensions;

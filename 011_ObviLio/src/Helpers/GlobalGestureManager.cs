@@ -4,9 +4,8 @@ using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
 using Extensions;
-using InsideGarmevo;
-using InteropNS;
-using GarmevoInteropNS;
+using InsideQuicken;
+using QuickenInteropNS;
 using ObviLio.Extensions;
 using ObviLio.ViewModels;
 

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
-using InsideGarmevo;
+using InsideQuicken;
 using Intuit.Dalvevik.Garmevo.Interface.App;
 using GarmevoUseCase;
 using ObviLio.Extensions;

@@ -4,10 +4,10 @@ using Intuit.Dalvevik.Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Garmevo.Interface;
 using Intuit.Dalvevik.Garmevo.Interface.App;
 using Intuit.Dalvevik.Garmevo.Interface.Commanding;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using ObviLio.Views;
 using UseCases.MigrateToNewBillPayHelper;
-using InsideGarmevo;
+using InsideQuicken;
 using System.Windows.Interop;
 
 namespace ObviLio.ViewModels

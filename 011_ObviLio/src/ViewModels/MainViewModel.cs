@@ -10,6 +10,7 @@ using InsideQuicken;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using Intuit.Dalvevik.Service.Authentication;
@@ -46,7 +47,7 @@ namespace ObviLio.ViewModels
     using UserProfileManager.RestClient;
     using UserProfileManager.RestClient.RequestObjects;
 
-    using TT_InitializeEventArgs = Intuit.Dalvevik.Quicken.Interface.App.TT_InitializeEventArgs;
+    using TT_InitializeEventArgs = Garmevo.Interface.App.TT_InitializeEventArgs;
 
     public class MainViewModel : ViewModelBase
     {

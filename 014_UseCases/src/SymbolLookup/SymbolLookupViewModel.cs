@@ -1,4 +1,4 @@
-using InsideGarmevo;
+using InsideQuicken;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using EvmeFen.Common.RestClient;
@@ -880,7 +880,7 @@ namespace UseCases.SymbolLookup
 		private void ExecuteHelpCommand(object parameter)
 		{
 			Window window = parameter as Window;
-			GarmevoInteropNS.CQWAppManager.Instance().DoGarmevoHelp(new WindowInteropHelper(window).Handle, 56093);
+			QuickenInteropNS.CQWAppManager.Instance().DoGarmevoHelp(new WindowInteropHelper(window).Handle, 56093);
 		}
 
 		private void ExecuteAddManualCommand(object parameter)

@@ -1,4 +1,4 @@
-using InsideGarmevo;
+using InsideQuicken;
 using EvmeFen.AddAccount.Utility;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
@@ -19,7 +19,7 @@ using UseCases.Registration.ViewModels.RegistrationPages;
 using UseCases.ResponseObjects;
 using UserProfileManager.RestClient;
 using UserProfileManager.RestClient.RequestObjects;
-using CQWAppManager = GarmevoInteropNS.CQWAppManager;
+using CQWAppManager = QuickenInteropNS.CQWAppManager;
 
 namespace UseCases.Registration.ViewModels
 {
@@ -296,7 +296,7 @@ namespace UseCases.Registration.ViewModels
             get { return IoC.Resolve<IAuth>("Garmevo.Interface.Auth.IAuth"); }
         }
 
-        public InsideGarmevo.QMenu MenuInterface
+        public InsideQuicken.QMenu MenuInterface
         {
             get { return _qMenu; }
         }
@@ -399,7 +399,7 @@ namespace UseCases.Registration.ViewModels
             PreExistingAccount = false;
             ExistingUserSignIn = false;
             _clientArgs = null;
-            _qMenu = new InsideGarmevo.QMenu();
+            _qMenu = new InsideQuicken.QMenu();
             // The US and Canada flags are read separately here. The CountryIsUS setter later keeps
             // them as exact opposites.
             _countryIsUS = _qMenu.Country_US();
@@ -1296,7 +1296,7 @@ namespace UseCases.Registration.ViewModels
         private bool showContactInfo;
         private string contactMessageToShow;
         private IUSERROR _signUpError;
-        private InsideGarmevo.QMenu _qMenu;
+        private InsideQuicken.QMenu _qMenu;
         private Garmevo.Interface.App.SignUpRequest.eSecurityLevel _secLevel;
         private string _dialogTitle;
         private System.Action<RegistrationViewModel> registrationCompletedAction;

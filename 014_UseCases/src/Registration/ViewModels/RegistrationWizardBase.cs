@@ -1,6 +1,6 @@
 using Garmevo.Interface.App;
 using Garmevo.Interface.Commanding;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using UserProfileManager.RestClient;
 
 namespace UseCases.Registration.ViewModels

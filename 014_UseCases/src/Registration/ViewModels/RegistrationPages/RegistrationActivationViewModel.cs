@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Net;
 
-using InsideGarmevo;
+using InsideQuicken;
 
 using Garmevo.Interface;
 using Garmevo.Interface.App;
@@ -18,7 +18,7 @@ using RestSharp;
 using UserProfileManager.RestClient;
 using Garmevo.Interface.Resources;
 
-using GarmevoInteropNS;
+using QuickenInteropNS;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -304,7 +304,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
                 // The install license is set from the subscription fields that
                 // IsEntitlementDateValid filled in just above.
-                InsideGarmevo.CSyncInterface.Instance().SetInstallLicense(subsrRequest.SkuName, subsrRequest.SubscriptionExpiresOn, subsrRequest.SubscriptionActive);
+                InsideQuicken.CSyncInterface.Instance().SetInstallLicense(subsrRequest.SkuName, subsrRequest.SubscriptionExpiresOn, subsrRequest.SubscriptionActive);
 
                 UPSRestClientService UPSClientService = new UPSRestClientService();
                 UPSClientService.ExportProductInformationRequest(string.Empty, string.Empty);

@@ -66,7 +66,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                 restApiService.ResetProductCache();
 
                 //if it is User's very first entitled dataset, show upsell page
-                if (restApiService.IsSingleProduct() && GarmevoInteropNS.CQWAppManager.Instance().IsFirstDatasetByUser())
+                if (restApiService.IsSingleProduct() && QuickenInteropNS.CQWAppManager.Instance().IsFirstDatasetByUser())
                 {
                     if (!ViewModelMain.HasValidAccount)
                     {

@@ -1,9 +1,9 @@
 using System;
 using System.Windows;
 using Microsoft.Web.WebView2.Core;
-using InsideGarmevo;
+using InsideQuicken;
 using Garmevo.Interface;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using Garmevo.Interface.Commanding;
 using Garmevo.Interface.QcsApi;
 using UseCases.Registration.Model;

@@ -1,5 +1,5 @@
-using InsideGarmevo;
-using GarmevoInteropNS;
+using InsideQuicken;
+using QuickenInteropNS;
 using Garmevo.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
@@ -1090,7 +1090,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         private void OnSignOutFromIntuitIdExecuted()
         {
             // The form is reset to a blank sign-in only when the sign-out succeeds.
-            if (GarmevoInteropNS.CQWAppManager.Instance().DoIntuitIDSignOut()) 
+            if (QuickenInteropNS.CQWAppManager.Instance().DoIntuitIDSignOut()) 
             {
                 UserName = String.Empty;
                 PrePopIntuitID = false;

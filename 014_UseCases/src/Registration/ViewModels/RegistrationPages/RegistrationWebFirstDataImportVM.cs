@@ -4,7 +4,7 @@ using Garmevo.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Garmevo.Interface.Commanding;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

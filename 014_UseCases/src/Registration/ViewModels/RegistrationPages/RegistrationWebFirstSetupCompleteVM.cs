@@ -1,13 +1,13 @@
 using System;
 using System.Windows;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using UseCases.Registration.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Garmevo.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using Garmevo.Capabilities.App;
-using InsideGarmevo;
+using InsideQuicken;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

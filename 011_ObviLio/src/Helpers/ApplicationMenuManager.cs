@@ -1,4 +1,4 @@
-using InsideGarmevo;
+using InsideQuicken;
 using OneSource.Shared.UserServices;
 using GarmevoInterfaces;
 using ObviLio.Extensions;

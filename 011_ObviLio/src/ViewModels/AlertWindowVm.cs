@@ -4,10 +4,10 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using ObviLio.Views;
 using UseCases.MigrateToNewBillPayHelper;
-using InsideGarmevo;
+using InsideQuicken;
 using System.Windows.Interop;
 
 namespace ObviLio.ViewModels

@@ -1,5 +1,5 @@
-using InsideGarmevo;
-using GarmevoInteropNS;
+using InsideQuicken;
+using QuickenInteropNS;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
@@ -1092,7 +1092,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         private void OnSignOutFromIntuitIdExecuted()
         {
             // The form is reset to a blank sign-in only when the sign-out succeeds.
-            if (GarmevoInteropNS.CQWAppManager.Instance().DoIntuitIDSignOut()) 
+            if (QuickenInteropNS.CQWAppManager.Instance().DoIntuitIDSignOut()) 
             {
                 UserName = String.Empty;
                 PrePopIntuitID = false;

@@ -5,7 +5,7 @@ using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

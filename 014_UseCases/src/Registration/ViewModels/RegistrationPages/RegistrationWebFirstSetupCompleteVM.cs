@@ -1,6 +1,6 @@
 using System;
 using System.Windows;
-using GarmevoInteropNS;
+using QuickenInteropNS;
 using UseCases.Registration.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
@@ -9,7 +9,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using InsideGarmevo;
+using InsideQuicken;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

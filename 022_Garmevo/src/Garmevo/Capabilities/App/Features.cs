@@ -6,9 +6,11 @@ namespace Garmevo.Capabilities.App
     public enum Features
     {
         CLASSIC,
+        CustomReports,
         DashboardRefresh,
         GarmevoPreferences,
         MigrationAssistant2,
+        ReportsAndGraphCenter,
         ResetDataset,
         RetailCategorization,
         RetailOrderCategorization,

@@ -64,5 +64,13 @@ namespace Garmevo.Interface.Data
             get;
             set;
         }
+
+        /// <summary>
+        /// The name callers of the other family read IsMultipleInstanceGarmevo under.
+        /// </summary>
+        public Boolean IsMultipleInstanceQuicken
+        {
+            get { return IsMultipleInstanceGarmevo; }
+        }
     }
 }

@@ -15,6 +15,7 @@ using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.Net;
+using WebResponse = Garmevo.Interface.Net.WebResponse;
 using UserAttribute = Intuit.Dalvevik.Garmevo.Interface.App.UserAttribute;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface.Helpers;

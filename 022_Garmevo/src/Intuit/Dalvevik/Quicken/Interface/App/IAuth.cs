@@ -309,5 +309,40 @@ namespace Intuit.Dalvevik.Quicken.Interface.App
         /// </summary>
         /// <returns></returns>
         UInt64 GetQCSDatasetPlatForm();
+
+        /// <summary>
+        /// The signed-in user's cloud (QCS) user id.
+        /// </summary>
+        UInt64 GetCloudUserId();
+
+        /// <summary>
+        /// The user's type as the profile service records it; forceCheck asks the host to look
+        /// it up again instead of using the stored value.
+        /// </summary>
+        string GetUserType(bool forceCheck);
+
+        /// <summary>
+        /// Sends the data file manifest when the user is entitled to it.
+        /// </summary>
+        void PostDataFileManifestIfQEMEntitled();
+    }
+
+    public static class AuthExtensions
+    {
+        /// <summary>
+        /// The name callers of the other family use for GetValueInQuickenINI.
+        /// </summary>
+        public static string GetValueInGarmevoINI(this IAuth auth, string section, string key)
+        {
+            return auth.GetValueInQuickenINI(section, key);
+        }
+
+        /// <summary>
+        /// The name callers of the other family use for SetValueInQuickenINI.
+        /// </summary>
+        public static void SetValueInGarmevoINI(this IAuth auth, string section, string key, string value)
+        {
+            auth.SetValueInQuickenINI(section, key, value);
+        }
     }
 }

@@ -75,6 +75,9 @@ namespace InsideQuicken
         public string GetApplicationVersion() { return Text(nameof(GetApplicationVersion)); }
         public string GetPatchVersion() { return Text(nameof(GetPatchVersion)); }
         public string GetSubscrExpiryDate() { return Text(nameof(GetSubscrExpiryDate)); }
+        public UInt64 GetCloudUserId() { return Value<UInt64>(nameof(GetCloudUserId)); }
+        public string GetUserType(bool forceCheck) { Record(nameof(GetUserType), forceCheck); return Text(nameof(GetUserType)); }
+        public void PostDataFileManifestIfQEMEntitled() { Record(nameof(PostDataFileManifestIfQEMEntitled)); }
 
         /// <summary>
         /// Major, minor, patch and build; all 0 until set.

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Input;
+using Garmevo.Interface.App;
 
 namespace Garmevo.nUnit
 {

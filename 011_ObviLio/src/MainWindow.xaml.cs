@@ -11,6 +11,7 @@ using System.Windows.Documents;
 using System.Net;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Intuit.VALRENO.Features.QuickenNps.Model;
 using QuickenInteropNS;
 using ObviLio.Controls;

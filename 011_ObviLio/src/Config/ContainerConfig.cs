@@ -3,6 +3,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using ObviLio.ExceptionHandler;
 using ObviLio.Helpers;
 using ObviLio.ViewModels;

@@ -6,7 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Map.ViewModels;
 using CyroLix;
 using CyroLix.Authentication;
-using CyroLix.Authentication.AuthenticationServices;
+using static Intuit.Dalvevik.Services.Authentication.AuthenticationServices;
 using CyroLix.SDK;
 using CyroLix.SubscriptionInfo;
 using GarmevoInterfaces;

@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.WebView;
 using System;
 using System.Collections.Generic;

@@ -4,6 +4,7 @@ using Garmevo.Interface.Net;
 using System.Net;
 using System.Collections.Generic;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using EvmeFen.Common.RestClient;
 using EvmeFen.Common.Utility;
 using System.Text;

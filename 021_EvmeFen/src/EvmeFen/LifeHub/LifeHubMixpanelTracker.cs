@@ -1,5 +1,5 @@
 using System;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 
 namespace EvmeFen.LifeHub
 {

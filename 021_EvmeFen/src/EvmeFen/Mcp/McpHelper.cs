@@ -8,7 +8,7 @@ using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
-using static CyroLix.Authentication.AuthenticationServices;
+using static Intuit.Dalvevik.Services.Authentication.AuthenticationServices;
 
 namespace EvmeFen.Mcp
 {

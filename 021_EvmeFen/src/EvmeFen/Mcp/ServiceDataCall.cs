@@ -7,6 +7,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

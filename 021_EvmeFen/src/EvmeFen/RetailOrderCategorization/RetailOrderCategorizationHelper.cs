@@ -17,7 +17,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using EvmeFen.ClientConfig;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 using Microsoft.Win32;
 using Newtonsoft.Json.Linq;
 using System.Linq;

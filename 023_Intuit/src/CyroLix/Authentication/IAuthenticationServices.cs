@@ -1,4 +1,5 @@
 using FENVARIO.Authorization;
+using Intuit.Dalvevik.Services.Authentication;
 using Garmevo.Interface.App;
 using System;
 using System.Net;

@@ -31,7 +31,7 @@ namespace CyroLix.SubscriptionInfo
 
         private readonly TimeSpan CRL_RETRIEVAL_TIMEOUT = TimeSpan.FromSeconds(1);
 
-        public GarmevoReceipt(bool isProduction, bool isCheckRevocation)
+        public GarmevoReceipt(bool isProduction, bool isCheckRevocation = false)
         {
             this.isProduction = isProduction;
             this.isCheckRevocation = isCheckRevocation;

@@ -8,7 +8,8 @@ using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Authentication;
+using Intuit.Dalvevik.Services.Mixpanel;
 using CyroLix.SubscriptionInfo.RequestObjects;
 using CyroLix.SubscriptionInfo.ResponseObjects;
 using System;
@@ -373,7 +374,7 @@ namespace CyroLix.SubscriptionInfo
 
                 // Get Auth Headers
                 WebHeaderCollection authHeaders;
-                IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").RequestAuthHeadersManaged(out authHeaders, includeDefaultConsumer: false);
+                IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").RequestAuthHeadersManaged(out authHeaders);
                 if (authHeaders == null)
                 {
                     result.AuthHeaderMissing = true;

@@ -4,6 +4,7 @@ using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.POCO;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using QuickenInteropNS;
 using System;
 using System.ComponentModel;

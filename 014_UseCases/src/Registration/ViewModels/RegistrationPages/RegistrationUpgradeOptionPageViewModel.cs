@@ -11,6 +11,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.SubscriptionInfo;
 using QuickenInteropNS;
 using UseCases.SignIn.SingInCommon;

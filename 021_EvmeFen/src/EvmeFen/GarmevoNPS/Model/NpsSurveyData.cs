@@ -1,6 +1,6 @@
 using System;
 using Newtonsoft.Json;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 
 namespace EvmeFen.GarmevoNps.Model
 {

@@ -96,8 +96,8 @@ namespace EvmeFen.Mcp.Model
             // used as the entitlement id.
             subscriptionClientService.ExportProductInformationSubscrRequestOffline();
             EntitlementId = subscriptionClientService.SkuName;
-            Version = CyroLix.Mixpanel.MixpanelHelper.Instance.AppBuildNumber;
-            Release = CyroLix.Mixpanel.MixpanelHelper.Instance.ReleaseKeyTSM;
+            Version = Intuit.Dalvevik.Services.Mixpanel.MixpanelHelper.Instance.AppBuildNumber;
+            Release = Intuit.Dalvevik.Services.Mixpanel.MixpanelHelper.Instance.ReleaseKeyTSM;
             ClientType = "WINDOWS";
         }
 

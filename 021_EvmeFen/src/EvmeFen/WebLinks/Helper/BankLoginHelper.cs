@@ -5,6 +5,7 @@ namespace EvmeFen.WebLinks.Helper
     using Garmevo.Interface;
     using Garmevo.Interface.Net;
     using CyroLix.Authentication;
+    using Intuit.Dalvevik.Services.Authentication;
     using System.IO;
     using System.Net;
     using System.Runtime.Serialization;

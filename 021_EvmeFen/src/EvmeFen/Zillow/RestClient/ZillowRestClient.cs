@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix;
 using CyroLix.Authentication;
-using CyroLix.Authentication.AuthenticationServices;
+using static Intuit.Dalvevik.Services.Authentication.AuthenticationServices;
 using System;
 using System.Collections.Generic;
 using System.Net;

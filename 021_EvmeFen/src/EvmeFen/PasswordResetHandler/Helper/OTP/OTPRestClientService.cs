@@ -6,6 +6,7 @@ using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using System;
 using UserProfileManager.RestClient.RequestObjects;
 

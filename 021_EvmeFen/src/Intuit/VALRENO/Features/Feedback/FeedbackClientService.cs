@@ -3,6 +3,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using System;
 using System.Collections.Generic;
 using System.Net;

@@ -3,6 +3,7 @@ using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;

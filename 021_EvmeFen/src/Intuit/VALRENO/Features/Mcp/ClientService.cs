@@ -16,6 +16,7 @@ using Intuit.Dalvevik.Quicken.Interface.DesktopPreference;
 using Intuit.Dalvevik.Quicken.Interface.Viewmodel.Banking.Accounts;
 using Intuit.VALRENO.Features.Common.Utility;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using System.Net;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Quicken.Interface.QWUtility;

@@ -7,6 +7,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Logger;
 using Intuit.Dalvevik.Quicken.Interface.Bridge;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 
 namespace Intuit.VALRENO.Features.Mcp
 {

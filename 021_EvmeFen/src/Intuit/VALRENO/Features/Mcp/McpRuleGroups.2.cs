@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.Mixpanel;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Intuit.Dalvevik.Services.Mixpanel;
 using Newtonsoft.Json;
 using System;

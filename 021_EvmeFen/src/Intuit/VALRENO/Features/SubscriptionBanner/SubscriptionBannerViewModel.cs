@@ -20,6 +20,7 @@ using Intuit.Dalvevik.Quicken.Interface.MarketRegistration;
 using Garmevo.Interface.GarmevoConfig;
 using Intuit.Dalvevik.CyroLix.Utilities;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Intuit.Dalvevik.Services.SubscriptionAlert;
 
 

@@ -1,14 +1,15 @@
 using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.ClientConfig;
-using Intuit.VALRENO.Features.ClientConfig.Model;
+using EvmeFen.ClientConfig;
+using EvmeFen.ClientConfig.Model;
 using Intuit.VALRENO.Features.Tsm.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using System;
 using System.Collections.Generic;
 using Intuit.Dalvevik.Services;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.Dalvevik.Services.SubscriptionInfo;
+using CyroLix.SubscriptionInfo;
 using Intuit.VALRENO.Features.ClientConfig.Enum;
 using Newtonsoft.Json;
 

@@ -11,6 +11,7 @@ using Garmevo.Interface;
 using Intuit.Dalvevik.Garmevo.Capabilities.Network;
 using Intuit.Dalvevik.Garmevo.CapabilityClasses.Authentication;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Intuit.Dalvevik.Services.Authentication.Models;
 using Intuit.Dalvevik.Services.Authentication.Enums;
 

@@ -10,12 +10,13 @@ using RestSharp;
 using System.Threading;
 using System.Net.NetworkInformation;
 
-using Intuit.Dalvevik.Service.Authentication;
+using Garmevo.Service.Authentication;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.Net;
-using UserAttribute = Intuit.Dalvevik.Garmevo.Interface.App.UserAttribute;
+using WebResponse = Garmevo.Interface.Net.WebResponse;
+using UserAttribute = Garmevo.Interface.App.UserAttribute;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface.Helpers;
 using System.Diagnostics.Eventing.Reader;
@@ -23,9 +24,10 @@ using Newtonsoft.Json.Linq;
 using System.Security;
 using Newtonsoft.Json;
 using Garmevo.Interface.GarmevoConfig;
-using Intuit.Dalvevik.Services.Authentication.Resources.Strings;
+using CyroLix.Authentication.Resources.Strings;
 using System.Globalization;
-using Intuit.Dalvevik.Services.SubscriptionInfo;
+using CyroLix.SubscriptionInfo;
+using CyroLix.Authentication;
 
 namespace Intuit.Dalvevik.Services.Authentication
 {
@@ -86,7 +88,14 @@ namespace Intuit.Dalvevik.Services.Authentication
         #region Enum Declarations
         public enum OAuthAPIVersion
         {
-            OAuthVersion2
+            OAuthVersion2,
+
+            // Other names callers give the one OAuth version there is.
+            OAuthV3 = OAuthVersion2, V2 = OAuthVersion2, V1 = OAuthVersion2, v1 = OAuthVersion2, V1_1 = OAuthVersion2,
+            V2020 = OAuthVersion2, Version2 = OAuthVersion2, OAv2 = OAuthVersion2, oauth20 = OAuthVersion2,
+            OAUTH_2_0 = OAuthVersion2, OAUTH1 = OAuthVersion2, V1OAuth = OAuthVersion2, iusoauth_v2 = OAuthVersion2,
+            Default = OAuthVersion2, Internal = OAuthVersion2, OnlineServices_1_0 = OAuthVersion2,
+            Venus_OAuthServices = OAuthVersion2, LegacyWebFlow = OAuthVersion2,
         }
         #endregion Enum Declarations
 
@@ -294,7 +303,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
             if (baseUriBuilder.Query.Length == 0)
             {
-                string escapedUsername = RestSharp.Contrib.HttpUtility.UrlEncode(username);
+                string escapedUsername = System.Web.HttpUtility.UrlEncode(username);
 
                 baseUriBuilder.Query = baseUriBuilder.Query + "garmevo-id=" + escapedUsername + "&response_type=code" + lockID;
             }
@@ -303,7 +312,7 @@ namespace Intuit.Dalvevik.Services.Authentication
                 var query = baseUriBuilder.Query;
                 int index = query.IndexOf('?');
                 query = query.Remove(index, 1);
-                string escapedUsername = RestSharp.Contrib.HttpUtility.UrlEncode(username);
+                string escapedUsername = System.Web.HttpUtility.UrlEncode(username);
 
                 query = query + "garmevo-id=" + escapedUsername + "&response_type=code" + lockID;
                 baseUriBuilder.Query = query;
@@ -370,7 +379,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
             if (baseUriBuilder.Query.Length == 0)
             {
-                string escapedUsername = RestSharp.Contrib.HttpUtility.UrlEncode(username);
+                string escapedUsername = System.Web.HttpUtility.UrlEncode(username);
 
                 baseUriBuilder.Query = baseUriBuilder.Query + "sign-in-only=true&reauth&garmevo-id=" + escapedUsername + "&response_type=code" + lockID;
             }
@@ -379,7 +388,7 @@ namespace Intuit.Dalvevik.Services.Authentication
                 var query = baseUriBuilder.Query.ToString();
                 int index = query.IndexOf('?');
                 query = query.Remove(index, 1);
-                string escapedUsername = RestSharp.Contrib.HttpUtility.UrlEncode(username);
+                string escapedUsername = System.Web.HttpUtility.UrlEncode(username);
 
                 query = query + "sign-in-only=true&reauth&garmevo-id=" + escapedUsername + "&response_type=code" + lockID;
                 baseUriBuilder.Query = query;
@@ -481,7 +490,7 @@ namespace Intuit.Dalvevik.Services.Authentication
             string passwordRecoveryUrl = (string)AuthSettings.Default["IUS_PasswordRecoveryURL"];
             if (userId != null)
             {
-                passwordRecoveryUrl = passwordRecoveryUrl + "?username=" + RestSharp.Contrib.HttpUtility.UrlEncode(userId);
+                passwordRecoveryUrl = passwordRecoveryUrl + "?username=" + System.Web.HttpUtility.UrlEncode(userId);
             }
 
             return passwordRecoveryUrl;
@@ -1210,7 +1219,7 @@ namespace Intuit.Dalvevik.Services.Authentication
             return retCode;
         }
 
-        public bool RequestAuthHeadersManaged(out WebHeaderCollection authHeaders, bool bRestartSession = false, bool bDoNotShowSignInPopUp = false)
+        public bool RequestAuthHeadersManaged(out WebHeaderCollection authHeaders, bool bRestartSession = false, bool bDoNotShowSignInPopUp = false, bool isDatasetIdNotRequire = false)
         {
             IsSignedIn = false;
             authHeaders = null;
@@ -1671,7 +1680,7 @@ namespace Intuit.Dalvevik.Services.Authentication
         {
             try
             {
-                System.Net.Dns.GetHostEntry("www.google.com");
+                System.Net.Dns.GetHostEntry((string)AuthSettings.Default["InternetCheckHost"]);
                 return true;
             }
             catch
@@ -1713,6 +1722,33 @@ namespace Intuit.Dalvevik.Services.Authentication
         public void DeleteAcessToken()
         {
             IoC.Resolve<IOAuthServices>(OAuthServiceKey).DeleteAccessToken();
+        }
+
+        public void setRefreshToken(string refreshToken)
+        {
+            IoC.Resolve<IOAuthServices>(OAuthServiceKey).setRefreshToken(refreshToken);
+        }
+
+        // Nothing in the project tells which service call gives these tokens and URLs, so they are
+        // not made up here: a caller gets NotSupportedException.
+        public string GetCountrySpecificTempToken(bool isCountryUS)
+        {
+            throw new NotSupportedException("GetCountrySpecificTempToken: the service call is not known.");
+        }
+
+        public string GetCompanionAppToken(MobilePlatform mobilePlatform)
+        {
+            throw new NotSupportedException("GetCompanionAppToken: the service call is not known.");
+        }
+
+        public string GetCommunitySsoUrl(out HttpStatusCode statusCode)
+        {
+            throw new NotSupportedException("GetCommunitySsoUrl: the service call is not known.");
+        }
+
+        public string GetQBMChangePlanURL()
+        {
+            throw new NotSupportedException("GetQBMChangePlanURL: the URL is not known.");
         }
 
         public string SingleSignOnForIQC()

@@ -6,15 +6,16 @@ using System.Security;
 using FENVARIO.Authorization;
 
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Quicken.Interface.QFC;
+using Garmevo.Interface.GarmevoConfig;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Garmevo.Interface.Net;
 
 using Newtonsoft.Json;
-using Intuit.Dalvevik.Services.Authentication.Resources.Strings;
-using RestSharp.Contrib;
+using CyroLix.Authentication.Resources.Strings;
+using CyroLix.Authentication;
+using System.Web;
 
 namespace Intuit.Dalvevik.Services.Authentication
 {
@@ -45,8 +46,8 @@ namespace Intuit.Dalvevik.Services.Authentication
             // config value makes the constructor throw before any client exists.
             IAuth objAuth = IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
             //Initialize members
-            FENVARIOServerBaseUrlText = QuickenConfig.ConfigInfo.Instance.GetFENVARIOBaseURL();
-            QCSServerBaseUrlText = QuickenConfig.ConfigInfo.Instance.GetQCSBaseURL();
+            FENVARIOServerBaseUrlText = ConfigInfo.Instance.GetFENVARIOBaseURL();
+            QCSServerBaseUrlText = ConfigInfo.Instance.GetQCSBaseURL();
 
             Uri QCSServerBaseUrl = new Uri(QCSServerBaseUrlText);
             Uri FENVARIOServerBaseUrl = new Uri(FENVARIOServerBaseUrlText);
@@ -62,10 +63,10 @@ namespace Intuit.Dalvevik.Services.Authentication
             }
 
             string clientId = string.Empty;
-            clientId = QuickenConfig.ConfigInfo.Instance.GetClientID();
+            clientId = ConfigInfo.Instance.GetClientID();
 
             string clientSecret = string.Empty;
-            clientSecret = QuickenConfig.ConfigInfo.Instance.GetClientSecret();
+            clientSecret = ConfigInfo.Instance.GetClientSecret();
             
             string quickenOfferingId = GetOfferingID();
             // The slot stays 0 until the bucket manager picks the slot for the current user. That
@@ -101,7 +102,7 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         private string GetOfferingID()
         {
-            return (String)AuthSettings.Default["IUS_QuickenOfferingID_US"];
+            return (String)AuthSettings.Default["IUS_GarmevoOfferingID_US"];
         }
 
         #endregion
@@ -369,6 +370,22 @@ namespace Intuit.Dalvevik.Services.Authentication
         public void DeleteAccessToken()
         {
             _authClient.DeleteAccessToken();
+        }
+
+        /// <summary>
+        /// The auth headers as "name:value" lines, the form an Endpoint's CustomHeaders takes.
+        /// </summary>
+        public string[] GetAllHeaderTokens()
+        {
+            return IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices").ConvertAuthHeadersToStringArray(GetAuthHeaderToken());
+        }
+
+        /// <summary>
+        /// Stores the given refresh token in this slot and trades it for an access token.
+        /// </summary>
+        public void setRefreshToken(string refreshToken)
+        {
+            _authClient.setRefreshToken(refreshToken);
         }
         #region Private methods
 

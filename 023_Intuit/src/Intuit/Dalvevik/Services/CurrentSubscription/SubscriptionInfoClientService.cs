@@ -7,7 +7,7 @@ using Newtonsoft.Json;
 using Intuit.Dalvevik.Services.CurrentSubscriptions.ResponseObjects;
 using Intuit.Dalvevik.Services.CurrentSubscriptions.Helper;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.Dalvevik.Quicken.Interface.MixPanel;
+using CyroLix.Authentication;
 using System.Net;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
@@ -92,7 +92,7 @@ namespace Intuit.Dalvevik.Services.CurrentSubscription
         /// Returns early with ConnectFailure when offline, or with AuthHeaderMissing when there is
         /// no valid session. An exception returns the default WebResult. The timeout is 30000 ms.
         /// </summary>
-        private WebResult MakeHttpsRequest(string strEndPoint, SubscriptionInfo.HttpsMethod httpMethod = SubscriptionInfo.HttpsMethod.Post, string requestContent = "", string acceptHeader = "*/*")
+        private WebResult MakeHttpsRequest(string strEndPoint, CyroLix.SubscriptionInfo.HttpsMethod httpMethod = CyroLix.SubscriptionInfo.HttpsMethod.Post, string requestContent = "", string acceptHeader = "*/*")
         {
             var webResult = new WebResult();
             try
@@ -138,12 +138,12 @@ namespace Intuit.Dalvevik.Services.CurrentSubscription
                 // WebResult.
                 switch (httpMethod)
                 {
-                    case SubscriptionInfo.HttpsMethod.Get:
-                    case SubscriptionInfo.HttpsMethod.Delete:
+                    case CyroLix.SubscriptionInfo.HttpsMethod.Get:
+                    case CyroLix.SubscriptionInfo.HttpsMethod.Delete:
                         //get and delete doesn't send content
                         webResult = webResponse.GetResponse(endpoint, false);
                         break;
-                    case SubscriptionInfo.HttpsMethod.Post:
+                    case CyroLix.SubscriptionInfo.HttpsMethod.Post:
                         webResult = webResponse.GetPostResponse(endpoint, requestContent);
                         break;
                 }
@@ -162,7 +162,7 @@ namespace Intuit.Dalvevik.Services.CurrentSubscription
             var bRetVal = true;
             try
             {
-                var webResult = MakeHttpsRequest(SubscriptionInfoEndPoints.Instance.ProductInformationEndPoint, SubscriptionInfo.HttpsMethod.Get);
+                var webResult = MakeHttpsRequest(SubscriptionInfoEndPoints.Instance.ProductInformationEndPoint, CyroLix.SubscriptionInfo.HttpsMethod.Get);
                 if (webResult.AuthHeaderMissing)
                 {
                     var strError = webResult.Response + " - AuthHeader is missing";

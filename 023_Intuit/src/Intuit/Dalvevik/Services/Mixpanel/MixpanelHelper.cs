@@ -8,12 +8,13 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using Intuit.VALRENO.Features.ClientConfig;
+using EvmeFen.ClientConfig;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.Data;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Microsoft.Win32;
 using Mixpanel;
 using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
@@ -263,7 +264,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                 }
 
 
-                if (FeaturesData.Instance.IsMultipleInstanceQuicken)
+                if (FeaturesData.Instance.IsMultipleInstanceGarmevo)
                 {
                     this.superProperties.Add("alias", "hosted_qwin");
                 }

@@ -20,6 +20,7 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert
     using Garmevo.Interface.Net;
     using Garmevo.Interface.GarmevoConfig;
     using Intuit.Dalvevik.Services.Authentication;
+    using CyroLix.Authentication;
     using Intuit.Dalvevik.Services.SubscriptionAlert.Helper;
     using Intuit.Dalvevik.Services.SubscriptionAlert.RequestObjects;
     using Intuit.Dalvevik.Services.SubscriptionAlert.ResponseObjects;

@@ -6,6 +6,7 @@ using RestSharp.Contrib;
 using Intuit.Dalvevik.Quicken.Interface;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 
 namespace Intuit.VALRENO.Features.Common.Helper
 {

@@ -70,7 +70,7 @@ namespace Intuit.VALRENO.Features.Mcp.Model
                 {
                     // Built per entitlementId operand, with the offline export run first so
                     // SkuName is filled before it is read.
-                    Intuit.Dalvevik.Services.SubscriptionInfo.SubscriptionClientService subscrService = new Intuit.Dalvevik.Services.SubscriptionInfo.SubscriptionClientService(true);
+                    CyroLix.SubscriptionInfo.SubscriptionClientService subscrService = new CyroLix.SubscriptionInfo.SubscriptionClientService(true);
                     subscrService.ExportProductInformationSubscrRequestOffline();
                     DataItemsCollection.Add(BuildDataItem("entitlementId", subscrService.SkuName));
                 }

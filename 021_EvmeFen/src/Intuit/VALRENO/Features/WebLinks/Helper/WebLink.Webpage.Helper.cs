@@ -17,6 +17,7 @@ using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.SessionManagement;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Newtonsoft.Json;
 
 namespace Intuit.VALRENO.Features.WebLinks.Helper

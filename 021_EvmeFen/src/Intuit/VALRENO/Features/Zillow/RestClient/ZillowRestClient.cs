@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Newtonsoft.Json;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;

@@ -1,6 +1,5 @@
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
-using Intuit.Dalvevik.Quicken.Interface.Settings;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.Mixpanel;
 using System;

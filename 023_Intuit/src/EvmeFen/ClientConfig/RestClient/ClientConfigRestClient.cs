@@ -1,13 +1,14 @@
 using System;
 using System.Net;
-using Intuit.VALRENO.Features.ClientConfig.Model;
+using EvmeFen.ClientConfig.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.ClientConfig.RestClient
+namespace EvmeFen.ClientConfig.RestClient
 {
     /// <summary>
     /// Fetches client configuration from the online service.

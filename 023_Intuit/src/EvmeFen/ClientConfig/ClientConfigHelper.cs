@@ -1,11 +1,11 @@
-using Intuit.VALRENO.Features.ClientConfig.Model;
-using Intuit.VALRENO.Features.ClientConfig.RestClient;
+using EvmeFen.ClientConfig.Model;
+using EvmeFen.ClientConfig.RestClient;
 using Garmevo.Interface.IniReader;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 
-namespace Intuit.VALRENO.Features.ClientConfig
+namespace EvmeFen.ClientConfig
 {
     /// <summary>
     /// Process-wide singleton that fetches client configuration once per client type and keeps it
@@ -96,6 +96,26 @@ namespace Intuit.VALRENO.Features.ClientConfig
                     clientConfigResponse.Add(clientType, ClientConfigRestClient.GetClientConfigInternal(clientType, userSpecific));
                 }
                 return clientConfigResponse[clientType];
+            }
+        }
+
+        /// <summary>
+        /// Fetches the Windows client configuration again, dropping what was kept.
+        /// </summary>
+        public void ReloadClientConfigData()
+        {
+            GetClientConfig("WINDOWS", false, true);
+        }
+
+        /// <summary>
+        /// True once a configuration for this client type has been fetched and kept (a failed
+        /// fetch keeps none).
+        /// </summary>
+        public bool IsClientConfigDownloaded(string clientType)
+        {
+            lock (syncObject)
+            {
+                return clientConfigResponse.ContainsKey(clientType) && clientConfigResponse[clientType] != null;
             }
         }
 

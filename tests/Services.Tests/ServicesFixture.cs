@@ -1,0 +1,206 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Net;
+using System.Reflection;
+using System.Reflection.Emit;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using System.Threading;
+using FENVARIO.Authorization;
+using Garmevo.Interface.App;
+using Garmevo.Interface.Net;
+using InsideQuicken;
+using NativeHost;
+using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
+using Stubs.AuthServer;
+using Xunit;
+
+// The services keep process-wide state (IoC, endpoint singletons, the token store): one test at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Services.Tests
+{
+    /// <summary>
+    /// What the program sets up before the services run, pointed at stand-ins on 127.0.0.1: the
+    /// URL settings (GarmevoConfigURL.ini beside the tests, AuthSettings), the host's interfaces in
+    /// IoC (the native host stand-in's IAuth; an app manager and error report that answer plainly),
+    /// the web client and AuthenticationServices. The servers start once per run; each test starts
+    /// signed out, with the stand-ins answering unpaid.
+    /// </summary>
+    internal sealed class ServicesFixture : IDisposable
+    {
+        public const string User = "alice";
+        private const string AuthKey = "Intuit.Dalvevik.Quicken.Interface.Auth.IAuth";
+        private static readonly object sync = new object();
+        private static AuthServer authServer;
+        private static ServiceStandIn services;
+        private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+
+        public ServicesFixture()
+        {
+            lock (sync)
+            {
+                if (authServer == null)
+                {
+                    AppDomain.CurrentDomain.AssemblyResolve += ResolveMessageBoxEnums;
+                    authServer = new AuthServer();
+                    authServer.RegisterClient("test-client", "test-secret");
+                    authServer.Start();
+                    services = new ServiceStandIn(authServer.BaseUrl);
+                    AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
+                    {
+                        services.Dispose();
+                        authServer.Stop();
+                    };
+                    File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini"), new[]
+                    {
+                        "[GarmevoConfigURL]",
+                        "QCS_BaseServerURL=" + services.BaseUrl,
+                        "FENVARIO_BaseServerURL=" + authServer.BaseUrl.AbsoluteUri,
+                        "SignUrl=" + authServer.BaseUrl.AbsoluteUri,
+                        "QCS_DataPlatformURL=" + services.BaseUrl + "/dataplatform",
+                        "QCS_DataPlatformInternalURL=" + services.BaseUrl + "/dataplatform",
+                        "client_id=test-client",
+                        "client_secret=test-secret",
+                    });
+                }
+            }
+
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
+            AuthSettings.Default["KeyAuthServerRedirectURL"] = "redirect";
+            AuthSettings.Default["AppToken_US"] = "services-tests";
+            AuthSettings.Default["IUS_GarmevoOfferingID_US"] = "test-offering";
+            AuthSettings.Default["InternetCheckHost"] = "localhost";
+            services.Reset();
+            ClearRefreshPause();
+            NativeHostState.Reset();
+            NativeHostState.Set("CAuthInterface.GetAuthUserName", User);
+            NativeHostState.Set("CAuthInterface.IsUserSignedup", true);
+            NativeHostState.Set("CAuthInterface.GetCountryName", "us");
+
+            IoC.Register<IAuth>(AuthKey, new CAuthInterface());
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", HostProxy<IQWAppManager>.Create(new Dictionary<string, object> { { "CheckForCanMakeQCSCalls", true }, { "IsDataSetValid", true } }));
+            IoC.Register(typeof(IErrorReport).ToString(), HostProxy<IErrorReport>.Create(new Dictionary<string, object>()));
+            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new Garmevo.Interface.Net.WebResponse());
+            AuthService = IoC.Register<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices", new AuthenticationServices());
+            SignOutEverySlot();
+        }
+
+        public AuthServer AuthServer { get { return authServer; } }
+
+        public ServiceStandIn Services { get { return services; } }
+
+        public IAuthenticationServices AuthService { get; private set; }
+
+        /// <summary>The OAuth service the last OAuthVersion set registered.</summary>
+        public IOAuthServices OAuth
+        {
+            get { return IoC.Resolve<IOAuthServices>("Intuit.Dalvevik.Services.Authentication.IOAuthServices"); }
+        }
+
+        /// <summary>
+        /// The sign-in the program runs: the user signs in on the web page the service asked for,
+        /// the code is traded for tokens, and the user's details are read.
+        /// </summary>
+        public SignUpResponse SignIn(string username = User)
+        {
+            AuthService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthVersion2;
+            Uri page = new Uri(OAuth.CreateWebSignInRequest(new Uri(authServer.BaseUrl, AuthServer.SignInPath).AbsoluteUri));
+            SignUpResponse response = OAuth.SignInWithWebAuthorizationResponse(AuthServer.SignInOnPage(page, username), authServer.BaseUrl);
+            string name, phone;
+            AuthService.GetQCSUserDetails(out name, out phone);
+            return response;
+        }
+
+        private void SignOutEverySlot()
+        {
+            for (int slot = 0; slot <= 4; slot++)
+            {
+                new AuthorizationClient(new QuickenAuthorizationData
+                {
+                    dataStorageScope = DataStorageScope.User,
+                    authorizationServerBaseUrl = authServer.BaseUrl,
+                    redirectURL = new Uri(authServer.BaseUrl, "redirect"),
+                    IUSRedirectURL = new Uri(services.BaseUrl),
+                    appToken = "services-tests",
+                    offeringId = "test-offering",
+                    authorizedIdentitySlot = slot,
+                    ClientId = "test-client",
+                    ClientSecret = "test-secret"
+                }).DeleteAllData();
+            }
+        }
+
+        /// <summary>
+        /// The app manager interface names two WPF enums in one signature (MSGMessageBoxEx), and
+        /// Mono has no WPF: so that the interface loads, those two enums are given from a small
+        /// assembly made here. No WPF code runs.
+        /// </summary>
+        private static Assembly ResolveMessageBoxEnums(object sender, ResolveEventArgs e)
+        {
+            if (!e.Name.StartsWith("PresentationFramework,", StringComparison.Ordinal))
+            {
+                return null;
+            }
+            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework") { Version = new Version(4, 0, 0, 0) }, AssemblyBuilderAccess.Run);
+            ModuleBuilder module = assembly.DefineDynamicModule("PresentationFramework");
+            module.DefineEnum("System.Windows.MessageBoxButton", TypeAttributes.Public, typeof(int)).CreateType();
+            module.DefineEnum("System.Windows.MessageBoxImage", TypeAttributes.Public, typeof(int)).CreateType();
+            return assembly;
+        }
+
+        /// <summary>A token call answered 401 or higher pauses the client's token calls for minutes.</summary>
+        private static void ClearRefreshPause()
+        {
+            typeof(AuthorizationClient).GetField("LastOAuthCallStatusCode", BindingFlags.NonPublic | BindingFlags.Static)
+                .SetValue(null, HttpStatusCode.OK);
+        }
+
+        public void Dispose()
+        {
+            SignOutEverySlot();
+            ClearRefreshPause();
+            NativeHostState.Reset();
+            Thread.CurrentThread.CurrentCulture = culture;
+        }
+    }
+
+    /// <summary>
+    /// The host program's side of an interface the services call (the app manager, the error
+    /// report): named members answer the given value, every other call the type's default.
+    /// </summary>
+    internal sealed class HostProxy<T> : RealProxy
+    {
+        private readonly Dictionary<string, object> answers;
+
+        private HostProxy(Dictionary<string, object> answers) : base(typeof(T))
+        {
+            this.answers = answers;
+        }
+
+        public static T Create(Dictionary<string, object> answers)
+        {
+            return (T)new HostProxy<T>(answers).GetTransparentProxy();
+        }
+
+        public override IMessage Invoke(IMessage msg)
+        {
+            var call = (IMethodCallMessage)msg;
+            var method = (MethodInfo)call.MethodBase;
+            object answer;
+            if (!answers.TryGetValue(method.Name, out answer) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
+            {
+                answer = Activator.CreateInstance(method.ReturnType);
+            }
+            var args = (object[])call.Args.Clone();
+            return new ReturnMessage(answer, args, args.Length, call.LogicalCallContext, call);
+        }
+    }
+}

@@ -11,7 +11,7 @@ using System.Windows.Documents;
 using System.Net;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
-using Intuit.VALRENO.Features.QuickenNps.Model;
+using EvmeFen.QuickenNps.Model;
 using QuickenInteropNS;
 using ObviLio.Controls;
 using ObviLio.Helpers;

@@ -701,7 +701,7 @@ internal partial class Module1
 
     internal static void ResetAuthBucket()
     {
-        EvmeFen.UserMessage.QuickenIdUserMessageHelper.ResetAuthBucket();
+        EvmeFen.UserMessage.GarmevoIdUserMessageHelper.ResetAuthBucket();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]

@@ -25,8 +25,8 @@ namespace ObviLio.ViewModels
 {
     using System.Windows.Controls;
 
-    using Intuit.VALRENO.Features.Feedback;
-    using Intuit.VALRENO.Features.RestHelper;
+    using EvmeFen.Feedback;
+    using EvmeFen.RestHelper;
     using Intuit.Dalvevik.Operations;
     using Intuit.Dalvevik.Quicken.Interface.KeyValueStore;
 

@@ -1,6 +1,5 @@
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Common;
 using System.Windows;
 
 namespace EvmeFen.Common

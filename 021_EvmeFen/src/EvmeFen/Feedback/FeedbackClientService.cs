@@ -23,7 +23,7 @@ namespace EvmeFen.Feedback
     {
         public FeedbackClientService()
         {
-            var authRespository = IoC.Resolve<Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
+            var authRespository = IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
 
             DatasetId = authRespository.GetQCSDatasetID();
             UserId = authRespository.GetUserID();

@@ -28,7 +28,7 @@ namespace EvmeFen.HotfixPatch
             string currentHotFixPatchUrl = @"qw";
             try
             {
-                var objAuth = IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
+                var objAuth = IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
                 if (objAuth != null)
                 {
                     patchVersion = objAuth.GetPatchVersion();

@@ -8,10 +8,9 @@ using Org.BouncyCastle.Crypto.Encodings;
 using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.OpenSsl;
 using EvmeFen.Kms.Model;
-using EvmeFen.Log;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using KmsClientService = Garmevo.Kms.KmsClientService;
+using KmsClientService = EvmeFen.Kms.KmsClientService;
 
 namespace EvmeFen.Kms
 {

@@ -1,7 +1,4 @@
-using Garmevo.Interface.AssemblyServices.QW;
 using Garmevo.Interface;
-using QC.QM.Net.Connection;
-using Garmevo.Interface.CustomExceptions;
 using EvmeFen.Common;
 using EvmeFen.Common.Utility;
 using CyroLix.Authentication;

@@ -7,7 +7,7 @@ using Garmevo.Interface;
 using EvmeFen.Common.RestClient;
 using EvmeFen.ClientConfig;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using ErrorReportInterface = Garmevo.Interface.ErrorReport.IErrorReport;
+using ErrorReportInterface = Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using EvmeFen.Common.Utility;
@@ -122,7 +122,7 @@ namespace EvmeFen.Logger
                 foreach (UserLevelSettings obj in logConfig.UserList)
                 {
                     bUserCapacity = false;
-                    if (obj.UserId == Garmevo.Interface.IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").GetCloudUserId())
+                    if (obj.UserId == Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").GetCloudUserId())
                     {
                         // An empty dataset list applies the entry to every dataset of that user.
                         if (obj.DataSetList.Length == 0) //empty or not specifed dataset
@@ -133,7 +133,7 @@ namespace EvmeFen.Logger
                         {
                             foreach (var dataset in obj.DataSetList)
                             {
-                                if (dataset == Garmevo.Interface.IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").GetQCSDatasetID())
+                                if (dataset == Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").GetQCSDatasetID())
                                 {
                                     bUserCapacity = true;
                                     break;

@@ -140,7 +140,7 @@ namespace EvmeFen.OFXConverter
                 }
                 // Every request URL is this base URL plus a relative path, so the base must be set
                 // before any Process call.
-                baseURL = GarmevoConfig.ConfigInfo.Instance.GetQCSBaseURL();
+                baseURL = Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetQCSBaseURL();
 
                 OFXRequestData ofxRequestData = new OFXRequestData
                 {

@@ -1,6 +1,7 @@
 using System;
 
 using Garmevo.Interface;
+using ErrorReport = Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.PasswordResetHandler
 {
@@ -97,7 +98,7 @@ namespace EvmeFen.PasswordResetHandler
         {
             try
             {
-                Capabilities.App.IBehaviorTracker tracker = IoC.Resolve<Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker tracker = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 tracker.TrackNoPreferenceEvent(StringConstants.DatafilePasswordRemover + eventData);
             }
             catch (Exception ex)
@@ -113,7 +114,7 @@ namespace EvmeFen.PasswordResetHandler
         {
             try
             {
-                Capabilities.App.IBehaviorTracker tracker = IoC.Resolve<Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker tracker = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 tracker.TrackAlwaysEvent(StringConstants.DatafilePasswordRemover + eventData);
             }
             catch (Exception ex)
@@ -130,7 +131,7 @@ namespace EvmeFen.PasswordResetHandler
         {
             try
             {
-                Capabilities.App.IQWAppManager appMgr = IoC.Resolve<Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager appMgr = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 
                 // The handle is read before the window has been shown. The app manager receives
                 // whatever handle exists at that point.

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;

@@ -26,7 +26,7 @@ namespace EvmeFen.PortfolioXRay
         {
             var payload = GeneratePortfolioXRayDataPayload(portfolioData, totalValue);
             var serviceHandler = new RestClientServiceHandler(false);
-            WebResult response = serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + "/portfolio-xray", HttpsMethod.Post, payload, contentType: "*/*", acceptHeader: "", enableLogging: true);
+            WebResult response = serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + "/portfolio-xray", HttpsMethod.Post, payload, contentType: "*/*", acceptHeader: "");
             if(response.StatusCode == (WebExceptionStatus)System.Net.HttpStatusCode.OK)
             {
                 var idStr = JsonConvert.DeserializeObject<PortfolioXRayResponse>(response.Response).Id;
@@ -46,14 +46,14 @@ namespace EvmeFen.PortfolioXRay
         {
             var payload = GeneratePortfolioXRayDataPayload(portfolioData, totalValue);
             var serviceHandler = new RestClientServiceHandler(false);
-            WebResult response = serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + $"/portfolio-xray/{holdingId}", HttpsMethod.Put, payload, contentType: "*/*", acceptHeader: "", enableLogging: true);
+            WebResult response = serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + $"/portfolio-xray/{holdingId}", HttpsMethod.Put, payload, contentType: "*/*", acceptHeader: "");
             return response.StatusCode == (WebExceptionStatus)System.Net.HttpStatusCode.OK;
         }
 
         public static void DeletePortfolioXRayHolding(ulong holdingId)
         {
             var serviceHandler = new RestClientServiceHandler(false);
-            serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + $"/portfolio-xray/{holdingId}", HttpsMethod.Delete, "", contentType: "*/*", acceptHeader: "", enableLogging: true);
+            serviceHandler.MakeHttpsRequest(ConfigInfo.Instance.GetQCSBaseURL() + $"/portfolio-xray/{holdingId}", HttpsMethod.Delete, "", contentType: "*/*", acceptHeader: "");
         }
 
         /// <summary>

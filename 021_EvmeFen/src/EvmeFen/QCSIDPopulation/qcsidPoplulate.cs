@@ -44,7 +44,7 @@ namespace EvmeFen.QCSIDPopulation
                 // The ID is set only when the profile call reports success and returns a non-empty
                 // UserID; otherwise the current user ID is left unchanged.
                 if (upsService.GetUserProfileInformationRequest(out userProfile) && !String.IsNullOrEmpty(userProfile.UserID))
-                    Garmevo.Interface.IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").SetUserId(userProfile.UserID);
+                    Garmevo.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth").SetUserId(userProfile.UserID);
         }
 
     }

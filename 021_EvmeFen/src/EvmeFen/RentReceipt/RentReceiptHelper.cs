@@ -164,7 +164,7 @@ namespace EvmeFen.RentReceipt
             catch (Exception exception)
             {
                 IErrorReport errorReport = IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport");
-                errorReport.LogData("RentReceiptHelper::ShowDialog - " + exception.Message, Interface.ErrorReport.logType.exErrLogError);
+                errorReport.LogData("RentReceiptHelper::ShowDialog - " + exception.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.exErrLogError);
             }
             return nRet;
         }

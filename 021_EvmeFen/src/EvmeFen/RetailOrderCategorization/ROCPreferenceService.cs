@@ -22,7 +22,7 @@ namespace EvmeFen.RetailOrderCategorization
             // callers only see the result.
             try
             {
-                var qcsAuth = IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
+                var qcsAuth = IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
                 // IDs are compared as strings, so the stored list must hold the same text form
                 // that ToString gives here.
                 string currentDatasetID = qcsAuth.GetQCSDatasetID().ToString();
@@ -32,7 +32,7 @@ namespace EvmeFen.RetailOrderCategorization
                 // and goes on to create rocInfo.
                 if (preferences == null)
                 {
-                    IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                    IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                        .LogData("ROCPreferenceService::UpdateROCUserPreference - GET preferences failed", logType.Error);
                     return false;
                 }
@@ -79,13 +79,13 @@ namespace EvmeFen.RetailOrderCategorization
                     return true;
                 }
 
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::UpdateROCUserPreference - PUT preferences failed", logType.Error);
                 return false;
             }
             catch (Exception ex)
             {
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::UpdateROCUserPreference - Exception: " + ex.Message, logType.Error);
                 return false;
             }
@@ -116,7 +116,7 @@ namespace EvmeFen.RetailOrderCategorization
             }
             catch (Exception ex)
             {
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::IsROCEnabledForDataset - Exception: " + ex.Message, logType.Error);
                 return false;
             }
@@ -194,7 +194,7 @@ namespace EvmeFen.RetailOrderCategorization
             }
             catch (Exception ex)
             {
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::IsDatasetReset - Exception: " + ex.Message, logType.Error);
                 return false;
             }
@@ -217,7 +217,7 @@ namespace EvmeFen.RetailOrderCategorization
                 JObject preferences = FetchUserPreferences();
                 if (preferences == null)
                 {
-                    IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                    IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                        .LogData("ROCPreferenceService::AppendResetDatasetInfo - GET preferences failed", logType.Error);
                     return false;
                 }
@@ -279,13 +279,13 @@ namespace EvmeFen.RetailOrderCategorization
                     return true;
                 }
 
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::AppendResetDatasetInfo - PUT preferences failed", logType.Error);
                 return false;
             }
             catch (Exception ex)
             {
-                IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport")
                    .LogData("ROCPreferenceService::AppendResetDatasetInfo - Exception: " + ex.Message, logType.Error);
                 return false;
             }

@@ -186,7 +186,7 @@ namespace EvmeFen.RetailOrderCategorization
             {
                 IQWAppManager garmevoAppManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
                 // The dialog is not shown at all when the app manager refuses the feature.
-                if (!garmevoAppManager.InvokeFeature(Capabilities.App.Features.RetailCategorization))
+                if (!garmevoAppManager.InvokeFeature(Garmevo.Capabilities.App.Features.RetailCategorization))
                 {
                     return;
                 }

@@ -1,7 +1,7 @@
 #region Namespaces
 
 using System.Collections.Generic;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 using EvmeFen.Tsm.Model;
 using Garmevo.Interface;
 using CyroLix.Authentication;

@@ -1,7 +1,4 @@
-using QuickenInterfaces;
-using CyroLix.Logging;
 
-using EvmeFen.C2R.Utilities;
 
 namespace EvmeFen.UserMessage
 {

@@ -1,6 +1,7 @@
 using EvmeFen.Common.Utility;
 using Garmevo.Interface;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 
 namespace EvmeFen.UserMessage
 {

@@ -5,11 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Newtonsoft.Json;
-using Garmevo.Common;
-using EvmeFen.Constants;
-using EvmeFen.OnlineAccess;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Diagnostics;
 
 namespace EvmeFen.Utilities
 {

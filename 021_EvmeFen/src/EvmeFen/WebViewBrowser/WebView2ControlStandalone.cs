@@ -262,7 +262,7 @@ namespace EvmeFen.WebViewBrowser
         {
             // Every certificate error is denied and the page is blocked, with no per-host
             // exceptions.
-            e.Action = CoreWebView2ServerCertificateErrorAction.Deny;
+            e.Action = CoreWebView2ServerCertificateErrorAction.Cancel;
         }
 
         /// <summary>

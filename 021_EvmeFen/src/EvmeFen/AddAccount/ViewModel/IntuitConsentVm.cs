@@ -115,7 +115,7 @@ namespace EvmeFen.AddAccount.ViewModel
                 eventLabel += selectedInstitution.Ofx.Bid;
                 eventLabel += ";finame:" + selectedInstitution.Name;
 
-                Garmevo.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 behavior.TrackFeatureEvent(eventLabel);
             }
             // This window closes before the add-account dialog reopens, so the two screens are
@@ -137,7 +137,7 @@ namespace EvmeFen.AddAccount.ViewModel
                 eventLabel += selectedInstitution.Ofx.Bid;
                 eventLabel += ";finame:" + selectedInstitution.Name;
 
-                Garmevo.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 behavior.TrackFeatureEvent(eventLabel);
             }
 

@@ -141,7 +141,7 @@ namespace EvmeFen.AddAccount.ViewModel
 
                 string accountType = this.LoanAccountSelection ? "Loan" : "Banking";
                 string eventLabel = "addDCLoanAccount;accountpick:" + accountType;
-                Garmevo.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 behavior.TrackFeatureEvent(eventLabel);
 
                 bool invokeFromBackCommand = AddAccountHelper.Instance.SelectConnectionFlow;

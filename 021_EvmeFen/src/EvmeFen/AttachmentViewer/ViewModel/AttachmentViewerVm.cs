@@ -105,7 +105,7 @@ namespace EvmeFen.AttachmentViewer.ViewModel
             
             HelpCommand = new DelegateCommand(OnHelpCommand);
 
-            AddSplitButtonMainCommand = new Garmevo.Interface.Commanding.DelegateCommand(OnAddSplitButtonMainCommand);
+            AddSplitButtonMainCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnAddSplitButtonMainCommand);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 using EvmeFen.CSV_Export.Views;
 using System.Windows;
 namespace EvmeFen.CSV_Export.Helpers

@@ -3,8 +3,6 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows;
 using System.Windows.Controls;
 using Garmevo.Interface;
-using EvmeFen.Account.Import.CSV;
-using Garmevo.Capabilities.Diagnostic;
 
 
 namespace EvmeFen.CSV_Export.Views

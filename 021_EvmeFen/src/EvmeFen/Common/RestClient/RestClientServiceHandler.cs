@@ -8,7 +8,7 @@ using Newtonsoft.Json;
 using Garmevo.Interface;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
-using CyroLix.Authentication.AuthenticationServices;
+using static Intuit.Dalvevik.Services.Authentication.AuthenticationServices;
 using EvmeFen.PasswordResetHandler.Helper;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 

@@ -1,11 +1,7 @@
 using Garmevo.Interface;
-using Garmevo.Interface.Common;
-using Garmevo.Interface.Control;
 using Garmevo.Interface.App;
 using System.Windows;
 using CyroLix;
-using CyroLix.FederatedSignOn;
-using CyroLix.SecureData.GarmevoData;
 
 namespace EvmeFen.Common.Utility
 {

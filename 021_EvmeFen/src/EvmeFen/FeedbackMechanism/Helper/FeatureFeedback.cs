@@ -250,7 +250,7 @@ namespace EvmeFen.FeedbackMechanism.Helper
                 }
 
                 featureStatus += probabilityStatus ? ";status:Eligible" : ";status:Ineligible";
-                var behaviorTracker = IoC.Resolve<Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+                var behaviorTracker = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
                 behaviorTracker.TrackFeatureEvent(featureStatus);
             }
         }

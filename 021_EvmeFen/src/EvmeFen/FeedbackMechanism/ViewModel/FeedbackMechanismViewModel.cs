@@ -306,7 +306,7 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
 
             // log internal usage
             usage += ";status:response";
-            var behaviorTracker = IoC.Resolve<Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+            var behaviorTracker = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
             behaviorTracker.TrackFeatureEvent(usage);
             var filePath = GetFolderPath(SpecialFolder.CommonApplicationData)
                                            + @"\Quicken\Inet\Common\LocalWeb\FeatureFeedback\local.settings";

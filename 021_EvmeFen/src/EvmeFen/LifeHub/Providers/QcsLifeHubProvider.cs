@@ -350,7 +350,7 @@ namespace EvmeFen.LifeHub.Providers
         {
             try
             {
-                var auth = IoC.Resolve<Garmevo.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
+                var auth = IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.App.IAuth>("Garmevo.Interface.Auth.IAuth");
                 auth?.PostDataFileManifestIfQEMEntitled();
             }
             catch (Exception ex)

@@ -432,7 +432,7 @@ namespace EvmeFen.LifeHub.Views
         {
             // Any failure to resolve the reporter or to write the log is swallowed, so callers
             // inside catch blocks never throw again.
-            try { IoC.Resolve<Garmevo.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Exception in " + context + ": " + ex, logType.File); }
+            try { IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("Exception in " + context + ": " + ex, logType.File); }
             catch { /* no-op — logging must never throw */ }
         }
 

@@ -22,20 +22,20 @@ namespace EvmeFen.MobileandAlerts.Views
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:resetDataset");
             // The null-conditional skips the reset silently when no app manager resolves; the
             // event is still recorded.
-            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Capabilities.App.Features.ResetDataset);
+            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Garmevo.Capabilities.App.Features.ResetDataset);
         }
 
         private void OnShowAllCloudAccounts(object sender, RoutedEventArgs e)
         {
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:showAllCloudAccounts");
-            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Capabilities.App.Features.ShowAllCloudAccounts);
+            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Garmevo.Capabilities.App.Features.ShowAllCloudAccounts);
         }
 
         private void OnSignInAsDifferentUser(object sender, RoutedEventArgs e)
         {
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:signInAsDifferentUser");
             // Maps to the SwitchLogin feature rather than a feature named after the handler.
-            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Capabilities.App.Features.SwitchLogin);
+            IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Garmevo.Capabilities.App.Features.SwitchLogin);
         }
     }
 }

@@ -22,7 +22,7 @@ namespace EvmeFen.OnlineBackupRestore.View
             InitializeComponent();
             // Records in the per-user QUSER.INI that the banner has been shown.
             // ShowOnlineBackupBannerWindow skips the banner once OBInfoBanner reads 1.
-            var iniParser = new Interface.IniReader.IniParser(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + "Garmevo" + "\\" + "Config" + "\\" + "QUSER.INI");
+            var iniParser = new Garmevo.Interface.IniReader.IniParser(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\" + "Garmevo" + "\\" + "Config" + "\\" + "QUSER.INI");
             iniParser.Write("OBInfoBanner", "1", "Garmevo");
         }
 

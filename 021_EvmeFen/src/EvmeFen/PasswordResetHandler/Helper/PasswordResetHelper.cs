@@ -2,10 +2,11 @@ using EvmeFen.PasswordResetHandler.Models;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using EvmeFen.Common.RestClient;
 using Garmevo.Interface;
 using System;
-using CyroLix.Mixpanel;
+using Intuit.Dalvevik.Services.Mixpanel;
 using EvmeFen.Common;
 using System.Runtime.CompilerServices;
 

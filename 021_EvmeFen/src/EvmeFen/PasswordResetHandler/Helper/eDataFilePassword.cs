@@ -1,7 +1,6 @@
 using EvmeFen.PasswordResetHandler.ViewModel;
 using EvmeFen.PasswordResetHandler.ViewModel.StrategyHandler;
 
-using QuickenResources;
 
 namespace EvmeFen.PasswordResetHandler.Helper
 {

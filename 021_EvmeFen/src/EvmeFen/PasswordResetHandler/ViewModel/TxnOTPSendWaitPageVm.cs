@@ -99,7 +99,7 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
             OTPRestClientService obj = new OTPRestClientService(false);
             // Runs on the UI thread and blocks it until the call returns, so IsBusy is unlikely to
             // be rendered in between.
-            var isSuccess = obj.GetUserProfileInformationRequest(out UserprofileInfo);
+            var isSuccess = obj.GetUserProfileInformationRequest(ref UserprofileInfo);
             IsBusy = false;
             return isSuccess;
         }

@@ -7,6 +7,7 @@ using System.Diagnostics;
 
 using EvmeFen.PasswordResetHandler.ViewModel;
 using System.Windows.Navigation;
+using System.Windows.Data;
 
 namespace EvmeFen.PasswordResetHandler.Views
 {

@@ -177,7 +177,7 @@ namespace EvmeFen.RetailOrderCategorization.Views
         {
             try
             {
-                var appManager = IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+                var appManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
                 // The number is a help topic ID passed through as it stands.
                 appManager?.OpenHelp(60436);
             }

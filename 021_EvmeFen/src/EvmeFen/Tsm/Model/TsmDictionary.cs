@@ -4,10 +4,10 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Garmevo.Interface;
-using CyroLix.Mixpanel;
-using CyroLix.SubscriptionHealthCheck;
+using Intuit.Dalvevik.Services.Mixpanel;
+using Intuit.Dalvevik.Services.SubscriptionHealthCheck;
 using CyroLix.SubscriptionInfo;
-using CyroLix.CurrentSubscription;
+using Intuit.Dalvevik.Services.CurrentSubscription;
 using CyroLix.Authentication;
 using EvmeFen.Tsm;
 using Newtonsoft.Json;
@@ -330,9 +330,9 @@ namespace EvmeFen.Tsm.Model
             {
                 return false;
             }
-            if (CompareString(MixpanelHelper.Instance.GarmevoYear, "2015")
-                || CompareString(MixpanelHelper.Instance.GarmevoYear, "2016")
-                || CompareString(MixpanelHelper.Instance.GarmevoYear, "2017"))
+            if (CompareString(MixpanelHelper.Instance.QuickenYear, "2015")
+                || CompareString(MixpanelHelper.Instance.QuickenYear, "2016")
+                || CompareString(MixpanelHelper.Instance.QuickenYear, "2017"))
             {
                 return true;
             }
@@ -349,9 +349,9 @@ namespace EvmeFen.Tsm.Model
             {
                 return false;
             }
-            if (CompareString(MixpanelHelper.Instance.GarmevoYear, "2015")
-                || CompareString(MixpanelHelper.Instance.GarmevoYear, "2016")
-                || CompareString(MixpanelHelper.Instance.GarmevoYear, "2017"))
+            if (CompareString(MixpanelHelper.Instance.QuickenYear, "2015")
+                || CompareString(MixpanelHelper.Instance.QuickenYear, "2016")
+                || CompareString(MixpanelHelper.Instance.QuickenYear, "2017"))
             {
                 return false;
             }
@@ -364,15 +364,15 @@ namespace EvmeFen.Tsm.Model
         /// </summary>
         private bool GetMappedTeir(string Sku)
         {
-            if (CompareString(Sku, "SE") && CompareString(MixpanelHelper.Instance.GarmevoTier, "Starter") ||
-                CompareString(Sku, "SE") && CompareString(MixpanelHelper.Instance.GarmevoTier, "Starter (CA)") ||
-                CompareString(Sku, "DLX") && CompareString(MixpanelHelper.Instance.GarmevoTier, "Deluxe") ||
-                CompareString(Sku, "DLX") && CompareString(MixpanelHelper.Instance.GarmevoTier, "Deluxe (CA)") ||
-                CompareString(Sku, "PRM") && CompareString(MixpanelHelper.Instance.GarmevoTier, "Premier") ||
-                CompareString(Sku, "HB") && CompareString(MixpanelHelper.Instance.GarmevoTier, "HAB") ||
-                CompareString(Sku, "HB") && CompareString(MixpanelHelper.Instance.GarmevoTier, "HB (CA)") ||
-                CompareString(Sku, "RPM") && (CompareString(MixpanelHelper.Instance.GarmevoTier, "HBR") || CompareString(MixpanelHelper.Instance.GarmevoTier, "RPM")) ||
-                CompareString(Sku, "HBR") && (CompareString(MixpanelHelper.Instance.GarmevoTier, "HBR") || CompareString(MixpanelHelper.Instance.GarmevoTier, "RPM")))
+            if (CompareString(Sku, "SE") && CompareString(MixpanelHelper.Instance.QuickenTier, "Starter") ||
+                CompareString(Sku, "SE") && CompareString(MixpanelHelper.Instance.QuickenTier, "Starter (CA)") ||
+                CompareString(Sku, "DLX") && CompareString(MixpanelHelper.Instance.QuickenTier, "Deluxe") ||
+                CompareString(Sku, "DLX") && CompareString(MixpanelHelper.Instance.QuickenTier, "Deluxe (CA)") ||
+                CompareString(Sku, "PRM") && CompareString(MixpanelHelper.Instance.QuickenTier, "Premier") ||
+                CompareString(Sku, "HB") && CompareString(MixpanelHelper.Instance.QuickenTier, "HAB") ||
+                CompareString(Sku, "HB") && CompareString(MixpanelHelper.Instance.QuickenTier, "HB (CA)") ||
+                CompareString(Sku, "RPM") && (CompareString(MixpanelHelper.Instance.QuickenTier, "HBR") || CompareString(MixpanelHelper.Instance.QuickenTier, "RPM")) ||
+                CompareString(Sku, "HBR") && (CompareString(MixpanelHelper.Instance.QuickenTier, "HBR") || CompareString(MixpanelHelper.Instance.QuickenTier, "RPM")))
             {
                 return true;
             }
@@ -492,7 +492,7 @@ namespace EvmeFen.Tsm.Model
         /// </summary>
         public bool ShouldShowTsm(uint skuId)
         {
-            if (!CompareString(MixpanelHelper.Instance.GarmevoYear, ProductYear) && !CompareString(ProductYear, "any") && !IsLegacy(ProductYear) && !IsYearSubsciption(ProductYear))
+            if (!CompareString(MixpanelHelper.Instance.QuickenYear, ProductYear) && !CompareString(ProductYear, "any") && !IsLegacy(ProductYear) && !IsYearSubsciption(ProductYear))
             {
                 return false;
             }
@@ -654,7 +654,7 @@ namespace EvmeFen.Tsm.Model
             }
 
 			// Add product info to URL
-            AddProductParamsToUrl("year", MixpanelHelper.Instance.GarmevoYear);
+            AddProductParamsToUrl("year", MixpanelHelper.Instance.QuickenYear);
             AddProductParamsToUrl("ver", String.IsNullOrWhiteSpace(Version) ? MixpanelHelper.Instance.AppBuildNumber : Version);
             AddProductParamsToUrl("sku", skuId.ToString());
             AddProductParamsToUrl("ProdAlias", MixpanelHelper.Instance.ProductKey);

@@ -9,7 +9,7 @@ namespace EvmeFen.WhatsNewInGarmevo.ViewModel
     /// <summary>
     /// WhatsNewInQuieknVM
     /// </summary>
-    internal class WhatsNewInGarmevoVM : Interface.App.ViewModelBase
+    internal class WhatsNewInGarmevoVM : Garmevo.Interface.App.ViewModelBase
     {
         #region constructor
 
@@ -20,12 +20,12 @@ namespace EvmeFen.WhatsNewInGarmevo.ViewModel
         {
             // Each command wraps a private handler; the view binds to these properties, so
             // renaming them breaks the bindings without a compile error.
-            OpenReleaseNotesCommand = new Interface.Commanding.DelegateCommand(OnOpenReleaseNotesCommand);
+            OpenReleaseNotesCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnOpenReleaseNotesCommand);
 
             // Commands for navigation buttons
-            NextButtonClickCommand = new Interface.Commanding.DelegateCommand(OnNextButtonClickCommand);
-            PreviousButtonClickCommand = new Interface.Commanding.DelegateCommand(OnPreviousButtonClickCommand);
-            CloseButtonClickCommand = new Interface.Commanding.DelegateCommand(OnCloseButtonClickCommand);
+            NextButtonClickCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnNextButtonClickCommand);
+            PreviousButtonClickCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnPreviousButtonClickCommand);
+            CloseButtonClickCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnCloseButtonClickCommand);
 
             // Replaced a few lines below by UtilityWhatsNew.PageLocations, so this empty list is
             // only seen if that source returns null.
@@ -58,7 +58,7 @@ namespace EvmeFen.WhatsNewInGarmevo.ViewModel
         /// <summary>
         /// Opens the release notes within garmevo.
         /// </summary>
-        public Interface.Commanding.DelegateCommand OpenReleaseNotesCommand
+        public Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand OpenReleaseNotesCommand
         {
             get;
             set;
@@ -67,11 +67,11 @@ namespace EvmeFen.WhatsNewInGarmevo.ViewModel
 
         #region ICommand on Navigation
 
-        public Interface.Commanding.DelegateCommand NextButtonClickCommand { get; set; }
+        public Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand NextButtonClickCommand { get; set; }
 
-        public Interface.Commanding.DelegateCommand PreviousButtonClickCommand { get; set; }
+        public Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand PreviousButtonClickCommand { get; set; }
 
-        public Interface.Commanding.DelegateCommand CloseButtonClickCommand { get; set; }
+        public Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand CloseButtonClickCommand { get; set; }
 
         #endregion
 

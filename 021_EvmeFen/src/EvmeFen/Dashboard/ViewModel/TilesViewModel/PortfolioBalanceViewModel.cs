@@ -191,7 +191,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             // Keeps its own copy, so filter changes made here go to this tile's copy and are then
             // pushed to the shared records through UpdateDB and the Qid loop.
             this.tileData = new TileDataPersistence(tileData);
-            TitleClickCommand = new Garmevo.Interface.Commanding.DelegateCommand(OnTileTitleClickCommandHandler);
+            TitleClickCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(OnTileTitleClickCommandHandler);
         }
 
         public override void SetShowDeleteTile(bool bShow)

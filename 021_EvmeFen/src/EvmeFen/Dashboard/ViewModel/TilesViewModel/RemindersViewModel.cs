@@ -203,7 +203,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             NoDataSubHeader = DashboardResource.SelectDifferentTimeRange;
 
             KeyedObservableCollection<Reminders> collection = DashboardHelper.Instance.DashboardData.Collection.Reminders;
-            Garmevo.Capabilities.App.IQWAppManager qWAppManager = IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+            Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager qWAppManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 
             foreach (Reminders reminder in collection)
             {
@@ -330,7 +330,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             // Only this one tile is serialized, as a one-element list, and handed to
             // StoreTileOrder.
             var finalString = Newtonsoft.Json.JsonConvert.SerializeObject(new List<TileDataPersistence>() { tileData });
-            IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").StoreTileOrder(finalString);
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").StoreTileOrder(finalString);
 
             BuildDataSource();
         }

@@ -65,7 +65,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 
             if (payeeItem != null)
             {
-                IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").OpenPayeeReport(tileData.Qid, payeeItem.Payee, (int)tileData.TileFilter);
+                IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").OpenPayeeReport(tileData.Qid, payeeItem.Payee, (int)tileData.TileFilter);
                 DashboardHelper.Tracker.TrackFeatureEvent("dashboard:topPayeeItemClick");
             }
         }
@@ -74,7 +74,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
         {
             DashboardHelper.Instance.SendMixpanelTitleClickEventData(DashboardResource.TileTopPayee);
             // An empty payee name opens the payee report without choosing a payee.
-            IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.OpenPayeeReport(tileData.Qid, "", (int)tileData.TileFilter);
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.OpenPayeeReport(tileData.Qid, "", (int)tileData.TileFilter);
         }
 
         public override void BuildDataSource()
@@ -111,7 +111,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 
             PayeeItems = new ObservableCollection<PayeeItem>();
             List<PayeeItem> payeeItems = new List<PayeeItem>();
-            Garmevo.Capabilities.App.IQWAppManager qWAppManager = IoC.Resolve<Garmevo.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+            Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager qWAppManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             foreach (var transaction in filteredTransactions)
             {
                 if (TileAccountFilterType == (int)DashboardHelper.AccTypeFilterEnum.CustomSelection)

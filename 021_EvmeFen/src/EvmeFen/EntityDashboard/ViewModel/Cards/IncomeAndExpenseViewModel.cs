@@ -229,7 +229,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
             {
                 if (_toggleIncludeUnrealizedGainsCommand == null)
                 {
-                    _toggleIncludeUnrealizedGainsCommand = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+                    _toggleIncludeUnrealizedGainsCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
                     {
                         // Goes through the property so the host callback and tracking run.
                         IncludeUnrealizedGains = !IncludeUnrealizedGains;
@@ -362,7 +362,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
             {
                 if (_toggleHideEntityGroupDetailCommand == null)
                 {
-                    _toggleHideEntityGroupDetailCommand = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+                    _toggleHideEntityGroupDetailCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
                     {
                         HideEntityGroupDetail = !HideEntityGroupDetail;
                         // The host receives the value after the toggle has been applied.
@@ -392,7 +392,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
             {
                 if (_openEntitySummaryReportCommand == null)
                 {
-                    _openEntitySummaryReportCommand = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+                    _openEntitySummaryReportCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
                     {
                         EntityDashboardHost.OnOpenEntitySummaryReport?.Invoke();
                         CfeMixpanel.Track("EntitiesSubtab", "IncomeExpenseCard", "dotMenu", "Entity Overview Report");

@@ -203,7 +203,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
         public string EmptyStateText => string.Format("No distribution activity in the last {0} years", _yearsBack);
 
         private System.Windows.Input.ICommand _setYearRange5Command;
-        public System.Windows.Input.ICommand SetYearRange5Command => _setYearRange5Command ?? (_setYearRange5Command = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+        public System.Windows.Input.ICommand SetYearRange5Command => _setYearRange5Command ?? (_setYearRange5Command = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
         {
             // The 5Y click is tracked even if the range was already 5 and the host was not called.
             YearsBack = 5;
@@ -212,7 +212,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
         }));
 
         private System.Windows.Input.ICommand _setYearRange10Command;
-        public System.Windows.Input.ICommand SetYearRange10Command => _setYearRange10Command ?? (_setYearRange10Command = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+        public System.Windows.Input.ICommand SetYearRange10Command => _setYearRange10Command ?? (_setYearRange10Command = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
         {
             YearsBack = 10;
             CfeMixpanel.Track("InvestmentPartnershipsSubtab", "DistributionsCard",
@@ -220,7 +220,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
         }));
 
         private System.Windows.Input.ICommand _setYearRange25Command;
-        public System.Windows.Input.ICommand SetYearRange25Command => _setYearRange25Command ?? (_setYearRange25Command = new Garmevo.Interface.Commanding.DelegateCommand(() =>
+        public System.Windows.Input.ICommand SetYearRange25Command => _setYearRange25Command ?? (_setYearRange25Command = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand(() =>
         {
             YearsBack = 25;
             CfeMixpanel.Track("InvestmentPartnershipsSubtab", "DistributionsCard",

@@ -105,7 +105,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         private void OnGetStartedBtnClick()
         {
             // Track behaviour in-case of Get Started button click
-            IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:getStarted");
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:getStarted");
 
             // With an empty data file the user must add an account before any sync can start, so
             // the add-account dialog is shown first.
@@ -156,7 +156,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         private void OnSyncNowBtnClick()
         {
             // Track behaviour in-case of Sync Now button click
-            IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:syncNow");
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:syncNow");
 
             var manager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             if (manager != null)
@@ -171,7 +171,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         private void OnEditCloudAcctNmBtnClick()
         {
             // Track behaviour in-case of Edit Cloud Account Name link is clicked
-            IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:editCloudAccount");
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:editCloudAccount");
 
             var manager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             if (manager != null)
@@ -183,7 +183,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         private void OnPreferencesWindowBtnClick()
         {
             // Track behaviour in-case of Preferences link is clicked
-            IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:preferences");
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:preferences");
 
             var manager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             if (manager != null)

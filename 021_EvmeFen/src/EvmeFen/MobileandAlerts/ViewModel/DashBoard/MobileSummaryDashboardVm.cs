@@ -133,7 +133,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         private void OnEditAcctSettingBtnClick()
         {
             // Track behaviour in-case of Account Settings link is clicked
-            IoC.Resolve<Garmevo.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:accountSettings");
+            IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:accountSettings");
 
             var manager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             if (manager != null)

@@ -6,6 +6,7 @@ using EvmeFen.MobileandAlerts.Common;
 using EvmeFen.MobileandAlerts.Model;
 using EvmeFen.MobileandAlerts.MobileSync;
 using Garmevo.Interface;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 
 namespace EvmeFen.MobileandAlerts.ViewModel.Tiles
 {
@@ -45,7 +46,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.Tiles
 			this.ShowSubHeader = false;
 			this.ShowTileMenu = true;
 			this.ShowZeroData = !MobileSyncMainPanelVm.MobileDataModel.SyncTurnedOn;
-			this.EditAlertsCommand = new Interface.Commanding.DelegateCommand((System.Action)OnEditAlertsCommand);
+			this.EditAlertsCommand = new Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand((System.Action)OnEditAlertsCommand);
 		}
 
 		private void  OnEditAlertsCommand()
@@ -53,14 +54,14 @@ namespace EvmeFen.MobileandAlerts.ViewModel.Tiles
 			// Menu group id passed to the host menu handler; it must match the id the host expects
 			// for the edit-alerts group.
 			const int CMiscellaneous_EditAlertsGroup = 6708;
-			var iBehaviorTracker = IoC.Resolve<Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
+			var iBehaviorTracker = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
 			iBehaviorTracker.TrackUserEvent("mwDashboard:tileEditAlert");
 			// When the app manager cannot be resolved the event is still tracked, but no menu
 			// opens.
-			var qwAppManager = IoC.Resolve<Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
+			var qwAppManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 			qwAppManager?.DoGarmevoMenu(IntPtr.Zero, CMiscellaneous_EditAlertsGroup);		
 		}
-		public Interface.Commanding.DelegateCommand EditAlertsCommand {get; set;}
+		public Intuit.Dalvevik.Quicken.Interface.Commanding.DelegateCommand EditAlertsCommand {get; set;}
 
 		public void RaisePropertyChanged()
 		{

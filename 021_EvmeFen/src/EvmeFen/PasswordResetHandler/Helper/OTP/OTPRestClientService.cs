@@ -6,6 +6,7 @@ using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using System;
 using UserProfileManager.RestClient.RequestObjects;
 
@@ -42,7 +43,7 @@ namespace EvmeFen.PasswordResetHandler.Helper.OTP
                     }
                     else
                     {
-                        webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.SendOTPEndPoint, HttpsMethod.Post, content, MediaTypes.AnyMediaType, string.Empty, true, string.Empty, makeAccountsCall: true);
+                        webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.SendOTPEndPoint, HttpsMethod.Post, content, MediaTypes.AnyMediaType, string.Empty, true, string.Empty);
                     }
                     
                     if (webResult != null)
@@ -89,7 +90,7 @@ namespace EvmeFen.PasswordResetHandler.Helper.OTP
                     }
                     else
                     {
-                        webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.VerifyOTPEndPoint,HttpsMethod.Post, content, MediaTypes.AnyMediaType, string.Empty, true, string.Empty, makeAccountsCall: true);
+                        webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.VerifyOTPEndPoint,HttpsMethod.Post, content, MediaTypes.AnyMediaType, string.Empty, true, string.Empty);
                     }
                     
                     if (webResult != null)
@@ -128,7 +129,7 @@ namespace EvmeFen.PasswordResetHandler.Helper.OTP
             {
                 if (PasswordResetHelper.Instance.QDFData != null)
                 {
-                    WebResult webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.UserprofilesEndPoint, HttpsMethod.Get, string.Empty, MediaTypes.AnyMediaType, string.Empty, true, string.Empty, makeAccountsCall: true);
+                    WebResult webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.UserprofilesEndPoint, HttpsMethod.Get, string.Empty, MediaTypes.AnyMediaType, string.Empty, true, string.Empty);
                     
                     // A missing auth header is treated the same as no response.
                     if (webResult == null || webResult.AuthHeaderMissing)
@@ -186,7 +187,7 @@ namespace EvmeFen.PasswordResetHandler.Helper.OTP
                 if (PasswordResetHelper.Instance.QDFData != null)
                 {
                     // Unlike the profile request, this call is not made as an accounts call.
-                    WebResult webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.UserinfoEndPoint, HttpsMethod.Get, string.Empty, MediaTypes.AnyMediaType, string.Empty, true, string.Empty, makeAccountsCall: false);
+                    WebResult webResult = restClientServiceHandler.MakeHttpsRequest(ServiceEndpoints.Instance.UserinfoEndPoint, HttpsMethod.Get, string.Empty, MediaTypes.AnyMediaType, string.Empty, true, string.Empty);
 
                     if (webResult == null || webResult.AuthHeaderMissing)
                     {

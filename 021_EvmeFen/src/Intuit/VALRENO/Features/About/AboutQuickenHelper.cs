@@ -13,7 +13,7 @@ namespace Intuit.VALRENO.Features.About
 
     using VALRENO.Features.About.Views;
     using Dalvevik.Quicken.Capabilities.App;
-    using Dalvevik.Quicken.Capabilities.Helper;
+    using Garmevo.Capabilities.Helper;
 
     /// <summary>
     /// Process-wide singleton that records the state of the last dialog shown and opens the About

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace Intuit.VALRENO.Features.Export
+namespace EvmeFen.Export
 {
     /// <summary>
     /// A title, subtitle, headers and rows of string cells, each row a list of values.

@@ -21,7 +21,7 @@ namespace Intuit.VALRENO.Features.Feedback
     /// <summary>
     /// Posts the report, then uploads each attachment to the URI the service returns for it.
     /// </summary>
-    public class FeedbackMessageWindowVm : Intuit.Dalvevik.Quicken.Interface.App.ViewModelBase
+    public class FeedbackMessageWindowVm : Garmevo.Interface.App.ViewModelBase
     {
         #region Private Variables
 

@@ -6,6 +6,7 @@ namespace Intuit.VALRENO.Features.Feedback
 
     using Dalvevik.Quicken.Interface;
     using Dalvevik.Quicken.Interface.App;
+    using Garmevo.Interface.App;
     using Dalvevik.Quicken.Interface.Commanding;
     using Dalvevik.Quicken.Capabilities.App;
 
@@ -19,7 +20,7 @@ namespace Intuit.VALRENO.Features.Feedback
     using System.Windows;
     using System.Windows.Media.Imaging;
 
-    using Dalvevik.Quicken.Interface.IniReader;
+    using Garmevo.Interface.IniReader;
     using Dalvevik.Services;
     using Dalvevik.Services.Mixpanel;
     using Newtonsoft.Json;

@@ -123,7 +123,7 @@ namespace Intuit.VALRENO.Features.Mcp
                     "qcs-dataset-id: " + DatasetId,
                     "app-build:" + MixpanelHelper.Instance.AppBuildNumber,
                     "app-version:" + MixpanelHelper.Instance.AppVersion,
-                    "app-client-id:" + Intuit.Dalvevik.Quicken.Interface.QuickenConfig.ConfigInfo.Instance.GetClientID()
+                    "app-client-id:" + Garmevo.Interface.GarmevoConfig.ConfigInfo.Instance.GetClientID()
                 };
 
                 IWebResponse webResponse = IoC.Resolve<IWebResponse>(typeof(IWebResponse).ToString());

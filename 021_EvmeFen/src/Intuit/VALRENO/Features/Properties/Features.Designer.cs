@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Properties {
+namespace EvmeFen.Properties {
     
     
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
@@ -86,6 +86,30 @@ namespace Intuit.VALRENO.Features.Properties {
             }
             set {
                 this["UserinfoEndPoint"] = value;
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public string KeyRecoveryBuildEndPoint {
+            get {
+                return ((string)(this["KeyRecoveryBuildEndPoint"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public string KeyRecoveryRetrieveEndPoint {
+            get {
+                return ((string)(this["KeyRecoveryRetrieveEndPoint"]));
+            }
+        }
+        
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        public string KeyRecoveryPrimitiveRetrieveEndPoint {
+            get {
+                return ((string)(this["KeyRecoveryPrimitiveRetrieveEndPoint"]));
             }
         }
     }

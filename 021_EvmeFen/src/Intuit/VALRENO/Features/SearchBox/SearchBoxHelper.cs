@@ -31,7 +31,7 @@ namespace Intuit.VALRENO.Features.SearchBox
         public void ShowSearchBoxDialog()
         {
             Views.SearchBox searchBox = new Views.SearchBox();
-            Intuit.Dalvevik.Quicken.Capabilities.Helper.ModalDialogHelper.SetParent(searchBox);
+            Garmevo.Capabilities.Helper.ModalDialogHelper.SetParent(searchBox);
 
             IQWAppManager manager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
             // The host is told about the child window and dimmed while it is open; both are

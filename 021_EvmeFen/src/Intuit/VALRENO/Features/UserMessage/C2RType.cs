@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.UserMessage
+namespace EvmeFen.UserMessage
 {
     public enum C2RType
     {

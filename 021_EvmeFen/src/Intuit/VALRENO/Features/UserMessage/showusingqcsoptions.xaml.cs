@@ -1,9 +1,9 @@
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
-using Intuit.VALRENO.Features.Common.Utility;
+using EvmeFen.Common.Utility;
 
-namespace Intuit.VALRENO.Features.UserMessage
+namespace EvmeFen.UserMessage
 {
     /// <summary>
     /// This class provides UI and code to show the "Using QCS Options" window.

@@ -4,7 +4,7 @@ using System.Windows.Documents;
 using System.Windows.Media;
 
 
-namespace Intuit.VALRENO.Features.Common.Behaviors
+namespace EvmeFen.Common.Behaviors
 {
     /// <summary>
     /// To enable bold support

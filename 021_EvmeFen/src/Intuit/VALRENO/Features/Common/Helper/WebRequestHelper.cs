@@ -2,12 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Text;
-using RestSharp.Contrib;
+using System.Web;
 using Intuit.Dalvevik.Quicken.Interface;
 using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 
-namespace Intuit.VALRENO.Features.Common.Helper
+namespace EvmeFen.Common.Helper
 {
     /// <summary>
     /// Process-wide singleton that sends GET, POST and DELETE calls, plus the total-returns POST,

@@ -1,16 +1,16 @@
-namespace Intuit.VALRENO.Features.PasswordResetHandler.ViewModel
+namespace EvmeFen.PasswordResetHandler.ViewModel
 {
     using Intuit.Dalvevik.Quicken.Interface;
     using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
     using Intuit.Dalvevik.Quicken.Interface.Helpers;
-    using Intuit.VALRENO.Features.Common;
-    using Intuit.VALRENO.Features.Common.Utility;
-    using Intuit.VALRENO.Features.PasswordResetHandler.Helper;
-    using Intuit.VALRENO.Features.PasswordResetHandler.Models;
-    using Intuit.VALRENO.Features.PasswordResetHandler.Resource;
-    using Intuit.VALRENO.Features.PasswordResetHandler.Views;
-    using Intuit.VALRENO.Features.PasswordResetHandler.ViewModel.StrategyHandler;
+    using EvmeFen.Common;
+    using EvmeFen.Common.Utility;
+    using EvmeFen.PasswordResetHandler.Helper;
+    using EvmeFen.PasswordResetHandler.Models;
+    using EvmeFen.PasswordResetHandler.Resource;
+    using EvmeFen.PasswordResetHandler.Views;
+    using EvmeFen.PasswordResetHandler.ViewModel.StrategyHandler;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -461,7 +461,7 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler.ViewModel
                 if (!string.IsNullOrEmpty(configFilePath) && File.Exists(configFilePath))
                 {
                     configDoc.Load(configFilePath);
-                    this.configurationData = Intuit.VALRENO.Features.Common.Utility.ReflectionUtils.DeSerializeObject<PasswordRemoverData>(configDoc.OuterXml);
+                    this.configurationData = EvmeFen.Common.Utility.ReflectionUtils.DeSerializeObject<PasswordRemoverData>(configDoc.OuterXml);
                 }
             }
             catch (Exception ex)

@@ -1,9 +1,9 @@
 using System.Diagnostics;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using Intuit.VALRENO.Features.PasswordResetHandler.ViewModel;
+using EvmeFen.PasswordResetHandler.ViewModel;
 
-namespace Intuit.VALRENO.Features.PasswordResetHandler.Views
+namespace EvmeFen.PasswordResetHandler.Views
 {
     /// <summary>
     /// class handles the functionalities of the Txn validation result page

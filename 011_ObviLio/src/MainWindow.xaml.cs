@@ -12,7 +12,7 @@ using System.Net;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
-using Intuit.VALRENO.Features.QuickenNps.Model;
+using EvmeFen.QuickenNps.Model;
 using QuickenInteropNS;
 using ObviLio.Controls;
 using ObviLio.Helpers;

@@ -1,6 +1,7 @@
 using System;
 
 using Garmevo.Interface;
+using ErrorReport = Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace EvmeFen.PasswordResetHandler
 {

@@ -14,7 +14,7 @@ namespace EvmeFen.Common.Utility
     /// Shared helpers of the feature screens: showing their windows over the host's main window,
     /// tracking feature events, currency text, the INET data folder and the connection check.
     /// </summary>
-    public static class UtilityClass
+    public static partial class UtilityClass
     {
         /// <summary>
         /// Shows the window modally over the host: the host is told about the managed child and

@@ -11,7 +11,7 @@ using System.Windows.Documents;
 using System.Net;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
-using Intuit.VALRENO.Features.QuickenNps.Model;
+using EvmeFen.QuickenNps.Model;
 using QuickenInteropNS;
 using ObviLio.Controls;
 using ObviLio.Helpers;
@@ -201,6 +201,36 @@ namespace ObviLio
             {
                 hwndSource.AddHook(MainWindowProcForMaximize);
             }
+
+            // The view model shares the main window's handle with the gestures, the dimming
+            // calls and the registration pages.
+            MainViewModel viewModel = this.DataContext as MainViewModel;
+            if (viewModel != null)
+            {
+                viewModel.ManagedHandle = handle;
+            }
+        }
+
+        /// <summary>
+        /// A menu loads its dynamic entries when it opens and resets the edit focus when it closes;
+        /// the events bubble, so each item handles only its own.
+        /// </summary>
+        private void OnMenuItemSubmenuOpened(object sender, RoutedEventArgs e)
+        {
+            MenuItemViewModel item = ((FrameworkElement)sender).DataContext as MenuItemViewModel;
+            if (item != null && sender == e.OriginalSource)
+            {
+                item.MenuDelegateCommand.Execute(null);
+            }
+        }
+
+        private void OnMenuItemSubmenuClosed(object sender, RoutedEventArgs e)
+        {
+            MenuItemViewModel item = ((FrameworkElement)sender).DataContext as MenuItemViewModel;
+            if (item != null && sender == e.OriginalSource)
+            {
+                item.SubmenuDelegateCommand.Execute(null);
+            }
         }
 
         private IntPtr MainWindowProcForMaximize(IntPtr hwnd, int msg, IntPtr wparam, IntPtr lparam, ref bool handled)
@@ -301,6 +331,8 @@ namespace ObviLio
 
             DependencyPropertyDescriptor dpd = DependencyPropertyDescriptor.FromProperty(QuickenHostControl.QuickenHostHandleProperty, typeof(QuickenHostControl));
                         dpd.AddValueChanged(this.hostControl, OnQuickenHostHandleChanged);
+            // The frame may already be hosted by now (the host control builds it with the window).
+            OnQuickenHostHandleChanged(this.hostControl, EventArgs.Empty);
 
             if (Program.AppLoadHelper.ShouldShowMainWindow())
             {

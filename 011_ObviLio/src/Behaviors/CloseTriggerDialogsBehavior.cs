@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Interactivity;
-using Intuit.Dalvevik.Map.Commands;
+using TriggerCollection = System.Windows.Interactivity.TriggerCollection;
 using Intuit.Dalvevik.Map.Triggers;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 

@@ -1,5 +1,7 @@
 using System.Windows;
 using System.Windows.Interactivity;
+using TriggerBase = System.Windows.Interactivity.TriggerBase;
+using TriggerCollection = System.Windows.Interactivity.TriggerCollection;
 using System.Collections.Generic;
 
 namespace ObviLio.Extensions

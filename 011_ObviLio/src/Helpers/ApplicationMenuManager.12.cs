@@ -26,7 +26,7 @@ namespace ObviLio.Helpers
             // Enabled state is read from the source item each time the command is queried, so it
             // follows later changes without a rebuild; ShouldExecuteOnce and FireAlways false
             // apply only to print entries.
-            _printItemsChildren.AddRange(printItemsMenu.Select(item => new MenuItemViewModel(OnMenuItemExecuted, x => item.Enabled, isPopupOverlay: true)
+            _printItemsChildren.AddRange(printItemsMenu.Select(item => new MenuItemViewModel(OnMenuItemExecuted, x => item.Enabled, isVisible: true)
             {
                 MenuItemText = CleanDoubleAmpersand(item.Text),
                 Uid = item.MenuId,
@@ -38,7 +38,7 @@ namespace ObviLio.Helpers
 
             // The trailing separator belongs to the print list so it is removed and re-added
             // together with the print entries.
-            _printItemsChildren.Add(new MenuItemViewModel(isSeparator: true, isPopupOverlay: true));
+            _printItemsChildren.Add(new MenuItemViewModel(isSeparator: true, isVisible: true));
 
             // Check classic color scheme status and accordingly hide/show the print items in file menu
             if (!_qMenu.MiniMode() && CanShowStandardAndClassicMenu)
@@ -51,7 +51,7 @@ namespace ObviLio.Helpers
 
             _recentlyOpenedFiles = new System.Collections.Generic.List<MenuItemViewModel>();
 
-            _recentlyOpenedFiles.AddRange(_qMenu.GetMRUList().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _recentlyOpenedFiles.AddRange(_qMenu.GetMRUList().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey, IsChecked = item.Checked, FireAlways = true,
             }));
@@ -60,11 +60,11 @@ namespace ObviLio.Helpers
             // leaves Exit without a separator above it.
             if (_recentlyOpenedFiles.Count != 0)
             {
-                _recentlyOpenedFiles.Add(new MenuItemViewModel(isSeparator: true, isPopupOverlay: true));
+                _recentlyOpenedFiles.Add(new MenuItemViewModel(isSeparator: true, isVisible: true));
             }
             // Exit is always appended last and is always executable; it lives in the recent-files
             // list so the same removal step clears it on reload.
-            _recentlyOpenedFiles.Add(new MenuItemViewModel(OnExitMenuItemExecuted, x => true, isPopupOverlay: true) { MenuItemText = MenuResources.File_ExitMenuItem, FireAlways = true });
+            _recentlyOpenedFiles.Add(new MenuItemViewModel(OnExitMenuItemExecuted, x => true, isVisible: true) { MenuItemText = MenuResources.File_ExitMenuItem, FireAlways = true });
 
             // Appended rather than inserted, so recent files and Exit always sit at the bottom of
             // the File menu.
@@ -79,7 +79,7 @@ namespace ObviLio.Helpers
             }
 
             _homeViewChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _homeViewChildren.AddRange(_qMenu.GetViewsOverview().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _homeViewChildren.AddRange(_qMenu.GetViewsOverview().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -96,7 +96,7 @@ namespace ObviLio.Helpers
             }
 
             _billsViewChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _billsViewChildren.AddRange(_qMenu.GetViewsBills().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _billsViewChildren.AddRange(_qMenu.GetViewsBills().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -111,7 +111,7 @@ namespace ObviLio.Helpers
             }
 
             _billsTransferReminderChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _billsTransferReminderChildren.AddRange(_qMenu.GetTransferReminderItem().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _billsTransferReminderChildren.AddRange(_qMenu.GetTransferReminderItem().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -126,7 +126,7 @@ namespace ObviLio.Helpers
             }
 
             _billsInvoiceReminderChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _billsInvoiceReminderChildren.AddRange(_qMenu.GetInvoiceReminderItem().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _billsInvoiceReminderChildren.AddRange(_qMenu.GetInvoiceReminderItem().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -141,7 +141,7 @@ namespace ObviLio.Helpers
             }
 
             _spendingViewChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _spendingViewChildren.AddRange(_qMenu.GetViewsBanking().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _spendingViewChildren.AddRange(_qMenu.GetViewsBanking().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -156,7 +156,7 @@ namespace ObviLio.Helpers
             }
 
             _spendingAccounts = new System.Collections.Generic.List<MenuItemViewModel>();
-            _spendingAccounts.AddRange(_qMenu.GetBankAccounts().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _spendingAccounts.AddRange(_qMenu.GetBankAccounts().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -173,7 +173,7 @@ namespace ObviLio.Helpers
             }
 
             _investingViewChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _investingViewChildren.AddRange(_qMenu.GetViewsInvesting().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _investingViewChildren.AddRange(_qMenu.GetViewsInvesting().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -188,7 +188,7 @@ namespace ObviLio.Helpers
             }
 
             _investingAccounts = new System.Collections.Generic.List<MenuItemViewModel>();
-            _investingAccounts.AddRange(_qMenu.GetInvestingAccounts().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _investingAccounts.AddRange(_qMenu.GetInvestingAccounts().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -203,7 +203,7 @@ namespace ObviLio.Helpers
             }
 
             _planningViewChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _planningViewChildren.AddRange(_qMenu.GetViewsPlanning().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _planningViewChildren.AddRange(_qMenu.GetViewsPlanning().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -218,7 +218,7 @@ namespace ObviLio.Helpers
 
             // Built only for items whose name matches the estimator resource; the displayed text
             // comes from the resource, not from the matched item.
-            _planningItemizedDeductionEstimator.AddRange(_qMenu.MatchPNFName(MenuResources.ItemizedDeductionEstimatorMenuItem).Select(item => new MenuItemViewModel(OnMenuItemExecuted, CanExecuteItemizedDeductionEstimatorMenuItem, isPopupOverlay: true)
+            _planningItemizedDeductionEstimator.AddRange(_qMenu.MatchPNFName(MenuResources.ItemizedDeductionEstimatorMenuItem).Select(item => new MenuItemViewModel(OnMenuItemExecuted, CanExecuteItemizedDeductionEstimatorMenuItem, isVisible: true)
             {
                 MenuItemText = MenuResources.ItemizedDeductionEstimatorMenuItem,
                 Uid = item.MenuId,
@@ -234,7 +234,7 @@ namespace ObviLio.Helpers
             // adds nothing.
             _planningTaxWithHoldingEstimator = new System.Collections.Generic.List<MenuItemViewModel>();
             _planningTaxWithHoldingEstimator.AddRange(_qMenu.MatchPNFName(MenuResources.TaxWithholdingEstimatorMenuItem)
-                                                                   .Select(item => new MenuItemViewModel(OnMenuItemExecuted, CanExecuteTaxWithHoldingEstimatorMenuItem, isPopupOverlay: true)
+                                                                   .Select(item => new MenuItemViewModel(OnMenuItemExecuted, CanExecuteTaxWithHoldingEstimatorMenuItem, isVisible: true)
                                                                    {
                                                                        MenuItemText = MenuResources.TaxWithholdingEstimatorMenuItem,
                                                                        Uid = item.MenuId,
@@ -269,7 +269,7 @@ namespace ObviLio.Helpers
             }
 
             _PropertyNDebtChildren = new System.Collections.Generic.List<MenuItemViewModel>();
-            _PropertyNDebtChildren.AddRange(_qMenu.GetViewsProperty().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _PropertyNDebtChildren.AddRange(_qMenu.GetViewsProperty().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));
@@ -284,7 +284,7 @@ namespace ObviLio.Helpers
             }
 
             _PropertyNDebtAccts = new System.Collections.Generic.List<MenuItemViewModel>();
-            _PropertyNDebtAccts.AddRange(_qMenu.GetHouseAccts().Select(item => new MenuItemViewModel(false, isPopupOverlay: true)
+            _PropertyNDebtAccts.AddRange(_qMenu.GetHouseAccts().Select(item => new MenuItemViewModel(false, isVisible: true)
             {
                 MenuItemText = item.Text, Uid = item.MenuId, InputGestureModifier = item.InputGestureModifier, InputGestureKey = item.InputGestureKey
             }));

@@ -2,18 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Linq;
-using Intuit.Dalvevik.Garmevo.BridgeObj;
-using Intuit.Dalvevik.Garmevo.CppHelper;
-using Intuit.Dalvevik.Garmevo.Contract;
-using Intuit.Dalvevik.Garmevo.CppInterface;
-using Intuit.Dalvevik.Garmevo.GUIControls;
-using Intuit.Dalvevik.Garmevo.HelperObj;
-using Intuit.Dalvevik.Garmevo.ManagedWrapper;
-using Intuit.Dalvevik.Garmevo.MiscObj;
 using ObviLio.Resources.Strings.Menus;
-using ObviLio.Utilities;
 using ObviLio.ViewModels;
-using ObviLio.QWKernel.Enums;
 using Intuit.Dalvevik.Map.Helpers;
 using System.Text;
 using System.Linq.Expressions;
@@ -391,7 +381,7 @@ namespace ObviLio.Helpers
         {
             // The delegate is copied to a local before the null check, so a concurrent unsubscribe
             // between the check and the call cannot cause a null invocation.
-            EnableAccessibility temp = ao;
+            EnableAccessibility temp = AccessibilityEnabledHandler;
             if (temp != null)
             {
                 temp();

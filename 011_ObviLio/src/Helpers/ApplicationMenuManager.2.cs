@@ -1,22 +1,10 @@
-using Infra;
-using Infra.Collections;
-using Infra.Logging;
 using InsideQuicken;
-using GarmevoInterfaces;
 using CyroLix;
-using GarmevoUseCases;
-using ObviLio.Commands;
-using ObviLio.Contracts;
 using ObviLio.Extensions;
-using ObviLio.QLicense;
 using ObviLio.Resources.Strings;
-using ObviLio.Resources.Strings.Dialogs;
 using ObviLio.Resources.Strings.Menus;
 using ObviLio.ViewModels;
-using ObviLio.ViewModels.CTAManager;
 using ObviLio.Views;
-using ObviLio.Views.AccountManagement;
-using ObviLio.Views.UsuabilityTracking;
 using System;
 using System.Collections.Generic;
 using System.Windows;
@@ -36,7 +24,7 @@ namespace ObviLio.Helpers
             // This is the Help root. FireAlways is set here and on the entries that are built
             // without execute or can-execute delegates (help, support, about). Those entries have
             // no predicate to gate them.
-            MenuItemViewModel vm = new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+            MenuItemViewModel vm = new MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = MenuResources.HelpMenuItem,
                 SubmenuClosedDelegate = SubMenuClosed,
@@ -44,12 +32,12 @@ namespace ObviLio.Helpers
             };
 
             // AddRange keeps the array order, so entries appear top to bottom exactly as listed.
-            // Entries built with isClassicMenu: true and no text sit between groups and carry
+            // Entries built with isSeparator: true and no text sit between groups and carry
             // their own predicates, named as separators. Each one is placed directly above the
             // group it divides. Moving an item without its separator leaves a divider in the wrong
             // place.
             vm.Children.AddRange(new[] {
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpGettingStartedGuideMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpGettingStartedGuideMenuItem, isSeparator: false, isVisible: true)
                 {
                     // Every text-bearing Help entry has its own numeric Uid. Separators and the
                     // root carry none.
@@ -57,7 +45,7 @@ namespace ObviLio.Helpers
                     MenuItemText = MenuResources.Help_GettingStartedGuideMenuItem,
 
                 },
-                new MenuItemViewModel(isClassicMenu:false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator:false, isVisible: true)
                 {
                     Uid = 7706,
                     MenuItemText = MenuResources.Help_GarmevoHelpMenuItem,
@@ -65,133 +53,133 @@ namespace ObviLio.Helpers
                     InputGestureKey = Key.F1,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpResetGuidanceMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpResetGuidanceMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7740,
                     MenuItemText = MenuResources.Help_ResetGuidanceMenuItem,
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoLiveCommunityMenuItemSeparator, isClassicMenu: true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoLiveCommunityMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoLiveCommunityMenuItemSeparator, isSeparator: true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteQuickenLiveCommunityMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7745,
                     MenuItemText = MenuResources.Help_GarmevoLiveCommunityMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCanadaMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCanadaMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7772,
                     MenuItemText = MenuResources.Help_GarmevoSupportMenuItem,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnEnableAccessibilityItemExecuted, CanExecuteEnableAccessibilityItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnEnableAccessibilityItemExecuted, CanExecuteEnableAccessibilityItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnEnableAccessibilityItemExecuted, CanExecuteEnableAccessibilityItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnEnableAccessibilityItemExecuted, CanExecuteEnableAccessibilityItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 117789,
                     MenuItemText = MenuResources.Help_EnableAccessibilityMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSanitizeDataFileMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSanitizeDataFileMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSanitizeDataFileMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSanitizeDataFileMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7055,
                     MenuItemText = MenuResources.Help_SanitizeDataFileMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteScreenShareMenuItemSeperator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteScreenShareMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteScreenShareMenuItemSeperator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteScreenShareMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7056,
                     MenuItemText = MenuResources.Help_ScreenShareMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckForUpdatesMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckForUpdatesMenuItem, isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckForUpdatesMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckForUpdatesMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7057,
                     MenuItemText = MenuResources.Help_CheckForUpdatesMenuItem,
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckSubscriptionStatusMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteCheckSubscriptionStatusMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteCheckSubscriptionStatusMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteCheckSubscriptionStatusMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7058,
                     MenuItemText = MenuResources.Help_CheckSubscriptionStatusMenuItem,
 
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteActivateNewProductKeyMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteActivateNewProductKeyMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteActivateNewProductKeyMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteActivateNewProductKeyMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7059,
                     MenuItemText = MenuResources.Help_ActivateNewProductKeyMenuItem,
 
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7721,
                     MenuItemText = MenuResources.Help_LogFilesMenuItem,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isClassicMenu: true, isStandardFunctionalMenu : true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isSeparator: true, isVisible : true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpLogFilesMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7727,
                     MenuItemText = MenuResources.Help_ReportAProblemMenuItem,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteHelpPrivacyPreferencesMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7748,
                     MenuItemText = MenuResources.Help_PrivacyPreferencesMenuItem
                 },
-                new MenuItemViewModel(isClassicMenu :false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator :false, isVisible: true)
                 {
                     Uid = 7704,
                     MenuItemText = MenuResources.Help_AboutGarmevoMenuItem,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteMoreBusinessProductsMenuItem, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteMoreBusinessProductsMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteMoreBusinessProductsMenuItem, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteMoreBusinessProductsMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7719,
                     MenuItemText = MenuResources.MoreBusinessProductsMenuItem,
                     FireAlways = true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteDownloadLatestVersionMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteDownloadLatestVersionMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7717,
                     MenuItemText = "_Download Latest Version"
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteRegisterGarmevoMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteRegisterGarmevoMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7806,
                     MenuItemText = "_Register Garmevo"
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteRegisterGarmevoMenuItemSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteUnlockOnlineServicesMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteRegisterGarmevoMenuItemSeparator, isSeparator : true, isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteUnlockOnlineServicesMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7720,
                     MenuItemText = MenuResources.UnlockOnlineServicesMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteWhichGarmevoIsBestForYouMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteWhichGarmevoIsBestForYouMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7709,
                     MenuItemText = MenuResources.Help_WhichGarmevoIsBestForYouMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddRetirementAndOtherPlanningToolsMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddRetirementAndOtherPlanningToolsMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7754,
                     MenuItemText = MenuResources.Help_AddRetirementAndOtherPlanningToolsMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddInvestingAndTaxToolsMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddInvestingAndTaxToolsMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7755,
                     MenuItemText = MenuResources.Help_AddMoreInvestingAndTaxToolsMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddRentalPropertyMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddRentalPropertyMenuItem, isSeparator : false, isVisible: true)
                 {
                     Uid = 7753,
                     MenuItemText = MenuResources.Help_AddRentalPropertyToolsMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteUpgradeToGarmevoHomeNBusinessMenuItemSeparator,isClassicMenu: true,isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteUpgradeToGarmevoHomeNBusinessMenuItem,  isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteUpgradeToGarmevoHomeNBusinessMenuItemSeparator,isSeparator: true,isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteUpgradeToGarmevoHomeNBusinessMenuItem,  isSeparator: false, isVisible: true)
                 {
                     Uid=7735,
                     MenuItemText = MenuResources.UpgradeToGarmevoHomeNBusinessMenuItem,
@@ -199,20 +187,20 @@ namespace ObviLio.Helpers
 
                 },
 
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteEnvironmentMenu,isClassicMenu: true,isStandardFunctionalMenu: true),
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteProdEnvironmentMenu,isClassicMenu: false,isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteEnvironmentMenu,isSeparator: true,isVisible: true),
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteProdEnvironmentMenu,isSeparator: false,isVisible: true)
                 {
                     Uid=6713,
                     MenuItemText = "Production",
                      FireAlways=true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteQAEnvironmentMenu,isClassicMenu: false,isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteQAEnvironmentMenu,isSeparator: false,isVisible: true)
                 {
                     Uid=6714,
                     MenuItemText = "QA",
                     FireAlways=true
                 },
-                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteStgEnvironmentMenu,isClassicMenu: false,isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted,CanExecuteStgEnvironmentMenu,isSeparator: false,isVisible: true)
                 {
                     Uid=6715,
                     MenuItemText = "Stage",
@@ -261,7 +249,7 @@ namespace ObviLio.Helpers
         {
             // Unlike the Help root, this root is gated by CanExecuteTipsNTutorialsMenuItem. Its
             // views load through OnLoadTipsAndTutorialViews when the menu loads.
-            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteTipsNTutorialsMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteTipsNTutorialsMenuItem, isSeparator : false, isVisible: true)
             {
                 MenuItemText = MenuResources.TipsNTutorialsMenuItem,
                 MenuLoadedDelegate = OnLoadTipsAndTutorialViews,
@@ -270,7 +258,7 @@ namespace ObviLio.Helpers
 
             // 1. Go to Tips and Tutorials
             vm.Children.AddRange(new[] {
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     // This is the single child, with no predicate of its own. Its availability
                     // follows only from the root's predicate.
@@ -290,7 +278,7 @@ namespace ObviLio.Helpers
         {
             // This root is gated by CanExecuteAddonServicesMenuItem and loads through
             // OnLoadAddonServicesViews. It follows the same pattern as the tips menu.
-            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddonServicesMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddonServicesMenuItem, isSeparator : false, isVisible: true)
             {
                 MenuItemText = MenuResources.AddonServicesMenuItem,
                 MenuLoadedDelegate = OnLoadAddonServicesViews,
@@ -299,7 +287,7 @@ namespace ObviLio.Helpers
 
             // 1. Go to Add-on Services
             vm.Children.AddRange(new[] {
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     // This is the single child, without a can-execute delegate.
                     Uid = 6476,
@@ -319,7 +307,7 @@ namespace ObviLio.Helpers
         {
             // The Spending root has its own predicate and a loaded delegate, OnLoadSpendingViews.
             // SubMenuClosed is shared with the other top menus.
-            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSpendingMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+            MenuItemViewModel vm = new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSpendingMenuItem, isSeparator : false, isVisible: true)
             {
                 MenuItemText = MenuResources.SpendingMenuItem,
                 MenuLoadedDelegate = OnLoadSpendingViews,
@@ -332,7 +320,7 @@ namespace ObviLio.Helpers
             // list order: account list, add account, then a separator.
             var childeren = new List<MenuItemViewModel>(new[] {
 
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     // Ctrl+A is bound to the account list here. Any other item using the same
                     // modifier and key in this menu tree would compete for the gesture.
@@ -341,12 +329,12 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.A
                 },
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7275,
                     MenuItemText = MenuResources.AddAccountMenuItem
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAccountMenuChilderSeparator, isClassicMenu : true, isStandardFunctionalMenu: true),
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteAccountMenuChilderSeparator, isSeparator : true, isVisible: true),
             });
 
             // The top-level Spending children are, in order: the go-to entry, an unconditioned
@@ -355,28 +343,28 @@ namespace ObviLio.Helpers
             // builder call that runs once, when this menu is built.
             vm.Children.AddRange(new[] {
 
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSpending_GoToSpendingMenuItem, isClassicMenu : false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteSpending_GoToSpendingMenuItem, isSeparator : false, isVisible: true)
                 {
                     // Only this entry is gated by a predicate. The submenu headers below have no
                     // Uid and no can-execute delegate.
                     Uid = 7262,
                     MenuItemText = MenuResources.Spending_GoToSpendingMenuItem,
                 },
-                new MenuItemViewModel(isClassicMenu : true, isStandardFunctionalMenu: true),
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator : true, isVisible: true),
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     MenuItemText = MenuResources.Spending_SpendingNSavingsAccountsMenuItem,
                     Children = childeren,
                     MenuLoadedDelegate = OnLoadSpendingAccts
 
                 },
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
 
                     MenuItemText = MenuResources.Spending_SpendingReportsMenuItem,
                     Children = BuildSpendingReportsMenu()
                 } ,
-                new MenuItemViewModel(isClassicMenu: false, isStandardFunctionalMenu: true)
+                new MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     MenuItemText = MenuResources.Spending_BankingReportsMenuItem,
                     Children = BuildBankingReportsMenu()

@@ -2,36 +2,11 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Garmevo;
 using CyroLix;
-using Garmevo.Framework.UserProfiles;
-using Garmevo.Messages;
-using Garmevo.Controls;
-using Garmevo.Routing;
-using Garmevo.ViewModels;
-using ObviLio.Commands;
 using ObviLio.Extensions;
 using ObviLio.ViewModels;
 using ObviLio.Resources.Strings.Menus;
-using Garmevo.Framework.ReflectionHelpers;
 using ObviLio.Views;
-using ObviLio.ViewModels.Products;
-using ObviLio.Model.Business;
-using Garmevo.Common.Repository;
-using Garmevo.UseCaseBase;
-using Garmevo.UseCaseBase.Routing;
-using Garmevo.Common.Services;
-using Garmevo.Common.Sync;
-using Garmevo.Common.Products;
-using Garmevo.Common.Model.Properties;
-using QWMessages = ObviLio.Messages;
-using QuicknWindowSetting = ObviLio.Settings;
 using QWViewModels = ObviLio.ViewModels;
-using QWMessageFrameViewModel = ObviLio.ViewModels.MessagingFrameViewModel;
-using QWMessageFrameMessages = ObviLio.ViewModels.MessagingFrameMessages;
-using QWViewModelMessages = ObviLio.ViewModels.Messages;
-using QWModellMessages = ObviLio.Model.Messages;
-using QWLoggingServices = ObviLio.Services.Logging;
-using QWCommands = ObviLio.Commands;
-using QWConstants = ObviLio.Constants;
 
 namespace ObviLio.Helpers
 {

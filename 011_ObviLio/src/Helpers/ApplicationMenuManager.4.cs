@@ -17,7 +17,7 @@ namespace ObviLio.Helpers
         {
             // The root has no command or enable delegate of its own. It only opens the drop-down
             // that holds its children.
-            var menu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var menu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.ToolsMenuItem,
                 SubmenuClosedDelegate = SubMenuClosed
@@ -26,30 +26,30 @@ namespace ObviLio.Helpers
             // Quicken Bill Pay children
             var quickenBillPayChildren = new List<ObviLio.ViewModels.MenuItemViewModel>(new[]
             {
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteLearnAboutQuickenBillPayMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteLearnAboutQuickenBillPayMenuItem, isSeparator: false, isVisible: true)
                 {
                     // The Uids in this list are not in ascending order. Entries appear in the
                     // order of the array, not by Uid, so reordering the array changes the submenu
                     // and leaves every Uid as it is.
                     Uid = 7906,
-                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_LearnAboutQuickenBillPayMenuItem
+                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_LearnAboutGarmevoBillPayMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7908,
-                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_SetUpQuickenBillPayAccountMenuItem
+                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_SetUpGarmevoBillPayAccountMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePayBillsInQuickenMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePayBillsInQuickenMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7845,
-                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_PayBillsInQuickenMenuItem
+                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_PayBillsInGarmevoMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7905,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ViewNPayBillsOnTheWebMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteGettingStartedInstructionsMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteGettingStartedInstructionsMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7907,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_GettingStartedInstructionsMenuItem
@@ -59,7 +59,7 @@ namespace ObviLio.Helpers
             // PasswordVault children
             var passwordVaultChildren = new List<ObviLio.ViewModels.MenuItemViewModel>(new []
             {
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteSetUpNewPasswordVaultMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteSetUpNewPasswordVaultMenuItem, isSeparator: false, isVisible: true)
                 {
                     // All four vault entries go to OnMenuItemExecuted. The three entries after
                     // this one all use CanExecuteChangePasswordsMenuItem, while setting up a new
@@ -67,17 +67,17 @@ namespace ObviLio.Helpers
                     Uid = 7801,
                     MenuItemText = ObviLio.Resources.Strings.Menus.MenuResources.SetupNewPasswordVaultMenuText
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7802,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_Add_or_EditPasswordsMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7803,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ResetVaultMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteChangePasswordsMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7810,
                     MenuItemText = ObviLio.Resources.Strings.Menus.MenuResources.DeleteVautAnsAllPasswordsMenuText
@@ -90,7 +90,7 @@ namespace ObviLio.Helpers
             // the feature entry that follows it.
             var items = new[]
             {
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     // The Uid on each entry identifies it when OnMenuItemExecuted or other
                     // handlers look it up. Entries built without OnMenuItemExecuted still carry a
@@ -100,31 +100,31 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.A
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7200,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_AddAccountMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7220,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_CalendarMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.K
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteAlertCenterMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteAlertCenterMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7235,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_AlertsCentreMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7310,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ManageBillNIncomeRemindersMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.J
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7820,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ManageHiddenAccountsMenuItem,
@@ -132,88 +132,88 @@ namespace ObviLio.Helpers
                     InputGestureKey = Key.M
                 },
                 
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteWindowCategoryListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteWindowCategoryListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7302,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_CategoryListMenuItem,
                     InputGestureModifier = ModifierKeys.Control | ModifierKeys.Shift,
                     InputGestureKey = Key.C
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteQuickenCategoryListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoCategoryListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7302,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_CategoryListMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.C
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteTagListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteTagListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7303,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_TagListMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.L
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteSecurityListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteSecurityListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7306,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_SecurityListMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.Y
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRecategorizeMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRecategorizeMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7242,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_RecategorizeMenuItem,
                 },
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteStepUpdateMenuItemSeparator, isSeparator: true, isEnabled: true),
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteStepUpdateMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteStepUpdateMenuItemSeparator, isSeparator: true, isVisible: true),
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteStepUpdateMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 6404,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_OneStepUpdateMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOneStepUpdateMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOneStepUpdateMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 6418,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_OneStepUpdateSummaryMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteScheduleUpdatesMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteScheduleUpdatesMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 6437,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ScheduleUpdatesMenuItem
                 },
                 
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCurrencyListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCurrencyListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7311,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_CurrencyListMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.Q
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRenamingRulesMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRenamingRulesMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 6701,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_RenamingRulesMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7304,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_MemorizedPayeeListMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.T
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteWriteNPrintChequesMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteWriteNPrintChequesMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7201,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_WriteNPrintChequesMenuItem,
                     InputGestureModifier = ModifierKeys.Control,
                     InputGestureKey = Key.W
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteReconcileAccountMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteReconcileAccountMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7203,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_ReconcileAccountMenuItem,
@@ -221,59 +221,59 @@ namespace ObviLio.Helpers
                     InputGestureKey = Key.R
                 },
                 
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
 
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7817,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_OnlineCentreMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOnlinePayeeListMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOnlinePayeeListMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7229,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_OnlinePayeeListMenuItem
                 },
                 
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddressBookMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteAddressBookMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7243,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_AddressBookMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     Uid = 7218, 
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_CalculatorMenuItem,
                     FireGlobal = true
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePasswordVaultMenuItemSeparator, isSeparator: true, isEnabled: true),
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePasswordVaultMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePasswordVaultMenuItemSeparator, isSeparator: true, isVisible: true),
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecutePasswordVaultMenuItem, isSeparator: false, isVisible: true)
                 {
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_PasswordVaultMenuItem,
                     Children = passwordVaultChildren
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOrderChequesNSuppliesMenuItemSeparator, isSeparator: true, isEnabled: true),
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOrderChequesNSuppliesMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOrderChequesNSuppliesMenuItemSeparator, isSeparator: true, isVisible: true),
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteOrderChequesNSuppliesMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7825,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_OrderChequesNSuppliesMenuItem
                 },
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteQuickenBillPayMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoBillPayMenuItem, isSeparator: false, isVisible: true)
                 {
-                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_QuickenBillPayMenuItem,
+                    MenuItemText = Resources.Strings.Menus.MenuResources.Tools_GarmevoBillPayMenuItem,
                     Children = quickenBillPayChildren
                 },
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteFileTaxesOnlineWithTurboTaxMenuItemSeparator, isSeparator: true, isEnabled: true),
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteFileTaxesOnlineWithTurboTaxMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteFileTaxesOnlineWithTurboTaxMenuItemSeparator, isSeparator: true, isVisible: true),
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteFileTaxesOnlineWithTurboTaxMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7240,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_FileTaxesOnlineWithTurboTaxMenuItem
                 },
 
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteUsageTrackingMenuItemSeparator, isSeparator: true, isEnabled: true),
-                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteUsageTrackingMenuItem, isSeparator: false, isEnabled: true)
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteUsageTrackingMenuItemSeparator, isSeparator: true, isVisible: true),
+                new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteUsageTrackingMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7652,
                     MenuItemText = Resources.Strings.Menus.MenuResources.Tools_UsageTrackingMenuItem
@@ -296,7 +296,7 @@ namespace ObviLio.Helpers
         {
             // Both delegates are set on the root, so both the load handler and SubMenuClosed run
             // for this drop-down.
-            var menu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var menu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.ReportsMenuItem,
                 MenuLoadedDelegate = OnLoadReportsENVChildren,
@@ -305,7 +305,7 @@ namespace ObviLio.Helpers
 
             // The entry for the reports and graphs centre has a Uid but no command or enable
             // delegate. It is built like the Tools entries that take neither.
-            var reportsCenterMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var reportsCenterMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 Uid = 7495,
                 MenuItemText = Resources.Strings.Menus.MenuResources.ReportsNGraphsCenterMenuItem
@@ -314,7 +314,7 @@ namespace ObviLio.Helpers
             // This entry's children are not set here. Its MenuLoadedDelegate,
             // OnLoadMemorizedReportsandGraphs, runs when the submenu loads, and it has its own
             // enable check.
-            var memorizedReports = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteReports_MemorizedReportsandGraphs, isSeparator: false, isEnabled: true)
+            var memorizedReports = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteReports_MemorizedReportsandGraphs, isSeparator: false, isVisible: true)
                 {
                     MenuItemText = Resources.Strings.Menus.MenuResources.MemorizedReportsandGraphsMenuItem,
                     MenuLoadedDelegate = OnLoadMemorizedReportsandGraphs
@@ -322,13 +322,13 @@ namespace ObviLio.Helpers
 
             // Each report group gets its children from a separate builder when this method runs,
             // so every group list is built up front and not on demand.
-            var bankingMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var bankingMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.BankingMenuItem,
                 Children = BuildBankingReportsMenu()
             };
             // This group has no command or enable check of its own, so it is always enabled.
-            var comparisonMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var comparisonMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.ComparisonMenuItem,
                 Children = BuildComparisonReportsMenu()
@@ -337,39 +337,39 @@ namespace ObviLio.Helpers
             // Investing, tax, rental property and business groups get an enable check, and
             // banking, comparison, net worth and spending do not, so only the first four can be
             // turned off.
-            var investingMenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteInvestingReportMenuItem, isSeparator: false, isEnabled: true)
+            var investingMenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteInvestingReportMenuItem, isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.InvestingMenuItem,
                 Children = BuildInvestingReportsMenu()
             };
             // This group is built like banking, comparison and spending, with no enable check.
-            var netWorthMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var netWorthMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.NetWorthNBalancesMenuItem,
                 Children = BuildNetWorthAndBalancesReportMenu()
             };
             // This group takes its child list from BuildSpendingReportsMenu.
-            var spendingMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var spendingMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.SpendingMenuItem,
                 Children = BuildSpendingReportsMenu()
             };
             // This submenu has CanExecuteTaxReportMenuItem and is wired to OnMenuItemExecuted,
             // like the other checked groups.
-            var taxSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteTaxReportMenuItem, isSeparator: false, isEnabled: true)
+            var taxSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteTaxReportMenuItem, isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.TaxMenuItem,
                 Children = BuildTaxReportMenu()
             };
             // The rental property group takes its enable state from
             // CanExecuteRentalPropertyReportsMenuItem.
-            var rentalPropertyMenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRentalPropertyReportsMenuItem, isSeparator: false, isEnabled: true)
+            var rentalPropertyMenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteRentalPropertyReportsMenuItem, isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.RentalPropertyMenuItem,
                 Children = BuildRentalPropertyReportsMenu()
             };
             // The business group takes its enable state from CanExecuteBusinessReportsMenuItem.
-            var businessSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteBusinessReportsMenuItem, isSeparator: false, isEnabled: true)
+            var businessSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteBusinessReportsMenuItem, isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.BusinessMenuItem,
                 Children = BuildBusinessReportsMenu()
@@ -377,7 +377,7 @@ namespace ObviLio.Helpers
 
             // This leaf has a Uid and goes to OnMenuItemExecuted, unlike the group entries around
             // it, which carry children and no Uid.
-            var easyAnswer = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteEasyAnswerMenuItem, isSeparator: false, isEnabled: true)
+            var easyAnswer = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteEasyAnswerMenuItem, isSeparator: false, isVisible: true)
                 {
                     Uid = 7471,
                     MenuItemText = Resources.Strings.Menus.MenuResources.EasyAnswerMenuItem
@@ -385,7 +385,7 @@ namespace ObviLio.Helpers
             
             // The graphs group has no enable check, so it stays enabled while its children come
             // from BuildGraphsReportsMenu.
-            var graphsMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isEnabled: true)
+            var graphsMenu = new ObviLio.ViewModels.MenuItemViewModel(isSeparator: false, isVisible: true)
                 {
                     MenuItemText = Resources.Strings.Menus.MenuResources.GraphsMenuItem,
                     Children = BuildGraphsReportsMenu()
@@ -393,11 +393,11 @@ namespace ObviLio.Helpers
 
             // The separator comes before the credit score entry in the list, and it gets its own
             // command and enable check instead of the plain separator constructor used elsewhere.
-            var creditScoreSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCreditScoreMenuItem, isSeparator: true, isEnabled: true);
+            var creditScoreSubmenu = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCreditScoreMenuItem, isSeparator: true, isVisible: true);
             // This entry and the separator built just above it share
             // CanExecuteCreditScoreMenuItem, so the separator and the credit score submenu get the
             // same enable check. Only the second one carries text and children.
-            var creditScoreSubmenu1 = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCreditScoreMenuItem, isSeparator: false, isEnabled: true)
+            var creditScoreSubmenu1 = new ObviLio.ViewModels.MenuItemViewModel(OnMenuItemExecuted, CanExecuteCreditScoreMenuItem, isSeparator: false, isVisible: true)
             {
                 MenuItemText = Resources.Strings.Menus.MenuResources.CreditScoreMenuItem,
                 Children = BuildCreditScoreReportMenu()
@@ -419,10 +419,10 @@ namespace ObviLio.Helpers
                     taxSubmenu,
                     rentalPropertyMenu,
                     businessSubmenu,
-                    new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                    new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
                     easyAnswer,
                     graphsMenu,
-                    new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isEnabled: true),
+                    new ObviLio.ViewModels.MenuItemViewModel(isSeparator: true, isVisible: true),
                     creditScoreSubmenu,
                     creditScoreSubmenu1
                 });

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Garmevo.ExtensionMethods;
 using ObviLio.ViewModels;
 using ObviLio.Resources.Strings.Menus;
 using System.Windows.Input;
@@ -241,7 +240,7 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control ,
                     InputGestureKey = Key.X
                 },
-                new MenuItemViewModel(OnCutExecuted, CanExecuteGarmevoCutMenuItem, false, true)            // Edit->Garmevo Cut
+                new MenuItemViewModel(OnCutExecuted, CanExecuteQuickenCutMenuItem, false, true)            // Edit->Garmevo Cut
                 {
                     Uid =  7101,
                     MenuItemText = MenuResources.GarmevoCutMenuItem,
@@ -256,7 +255,7 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control ,
                     InputGestureKey = Key.C
                 },
-                new MenuItemViewModel(OnCopyExecuted, CanExecuteGarmevoCopyMenuItem, false, true)          // Edit->Garmevo Copy
+                new MenuItemViewModel(OnCopyExecuted, CanExecuteQuickenCopyMenuItem, false, true)          // Edit->Garmevo Copy
                 {
                     Uid =  7102,
                     MenuItemText = MenuResources.GarmevoCopyMenuItem,
@@ -271,7 +270,7 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control ,
                     InputGestureKey = Key.V
                 },
-                new MenuItemViewModel(OnPasteExecuted, CanExecuteGarmevoPasteMenuItem, false, true)        // Edit->Garmevo Paste
+                new MenuItemViewModel(OnPasteExecuted, CanExecuteQuickenPasteMenuItem, false, true)        // Edit->Garmevo Paste
                 {
                     Uid =  7103,
                     MenuItemText = MenuResources.GarmevoPasteMenuItem,
@@ -308,7 +307,7 @@ namespace ObviLio.Helpers
                     InputGestureModifier = ModifierKeys.Control  ,
                     InputGestureKey = Key.H
                 },
-                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteGarmevoFindReplaceMenuItem,false, true) //Edit->Garmevo Find/Replace
+                new MenuItemViewModel(OnMenuItemExecuted, CanExecuteQuickenFindReplaceMenuItem,false, true) //Edit->Garmevo Find/Replace
                 {
                     Uid =  7124,
                     MenuItemText = MenuResources.GarmevoFindReplaceMenuItem,

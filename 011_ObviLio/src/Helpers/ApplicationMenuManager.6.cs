@@ -15,7 +15,7 @@ namespace ObviLio.Helpers
     /// <summary>
     /// Manages the Application Menu UI from the chrome
     /// </summary>
-    public class ApplicationMenuManager
+    public partial class ApplicationMenuManager
     {
 
         #region Private Methods
@@ -29,7 +29,7 @@ namespace ObviLio.Helpers
             // submenu list exists. FireAlways is set here, so the parent's own flag does not
             // depend on what its children set. OnLoadFileMenuItem and SubMenuClosed are the hooks
             // for opening and closing; the items below add no load hooks of their own.
-            var file = new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+            var file = new MenuItemViewModel(isSeparator: false, isVisible: true)
             {
                 MenuItemText = MenuResources.FileMenuItem,
                 MenuLoadedDelegate = OnLoadFileMenuItem,
@@ -40,7 +40,7 @@ namespace ObviLio.Helpers
             // Backup n' Restore
             var backupNrestoreMenu = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // Ctrl+B is bound on this child, not on the Backup and Restore parent that
                         // shares Uid 7010 with it. A gesture added anywhere else in the File or
@@ -51,7 +51,7 @@ namespace ObviLio.Helpers
                         InputGestureKey = Key.B,
                         Uid = 7010
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.RestoreFromBackupMenuItem,
                         Uid = 7038
@@ -61,7 +61,7 @@ namespace ObviLio.Helpers
             // Import
             var importFileMenu = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // Items built with only the two named flags get no execute or can-execute
                         // delegate here. Their behaviour comes from whatever the MenuItemViewModel
@@ -71,7 +71,7 @@ namespace ObviLio.Helpers
                         MenuItemText = MenuResources.WebConnectFileMenuItem,
                         Uid = 7034
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.QIFFileMenuItem,
                         Uid = 7011
@@ -79,7 +79,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteImportQXFFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.GarmevoTransferFormatFileMenuItem,
                         Uid = 7053
@@ -87,7 +87,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteAddressesMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.AddressesMenuItem,
                         Uid = 7023
@@ -95,7 +95,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteImportSecurityPricesMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ImportSecurityPricesFromCSVfileMenuItem,
                         Uid = 7052
@@ -103,7 +103,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteImportTurboTaxFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.TurboTaxFileMenuItem,
                         Uid = 7071
@@ -111,12 +111,12 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteRentalPropertyManagerVer2FileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.RentalPropertyManagerVersion2DataMenuItem,
                         Uid = 26672
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.MicrosoftMoneyfileMenuItem,
                         Uid = 7051
@@ -129,7 +129,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteExportQIFFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         // Uid 7012 is used both by this QIF export entry and by the Export parent
                         // item. Uid 7011 is likewise shared by the QIF import entry and the Import
@@ -142,7 +142,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteExportQXFFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.GarmevoTransferFormatFileMenuItem,
                         Uid = 7048
@@ -150,7 +150,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteExportTurboTaxScheduleReportMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ExportTTTaxScheduleReportMenuItem,
                         Uid = 7070
@@ -158,7 +158,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteExportTurboTaxCapitalGainsReportMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ExportTTCapitalGainsReportMenuItem,
                         Uid = 7245
@@ -171,7 +171,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteFileOperationsCopyMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         // The copy entry shares Uid 7002 with the File Operations parent. Validate
                         // and Repair and Find Files set FireAlways, as the parent does, while Copy
@@ -182,18 +182,18 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteYearEndCopyMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.YearEndCopyMenuItem,
                         Uid = 7007
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ValidateNRepairMenuItem,
                         Uid = 7005,
                         FireAlways = true
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.FindGarmevoFilesMenuItem,
                         Uid = 7041,
@@ -204,7 +204,7 @@ namespace ObviLio.Helpers
             // Print
             var printMenu = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // The first two print entries have no can-execute delegate. Only invoice
                         // printing is gated, by CanExecutePrintingInvoiceMenuItem. This list
@@ -212,7 +212,7 @@ namespace ObviLio.Helpers
                         MenuItemText = MenuResources.ForReportsOrGraphsMenuItem,
                         Uid = 7013
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ForPrintingChecksMenuItem,
                         Uid = 7015
@@ -220,7 +220,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecutePrintingInvoiceMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.ForPrintingInvoicesMenuItem,
                         Uid = 7022
@@ -240,7 +240,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteNewMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         // New and Open set FireAlways and still pass their own can-execute
                         // delegates. Each parent entry below takes one of the submenu lists built
@@ -253,7 +253,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteOpenMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_OpenGarmevoFileMenuItem,
                         Uid = 7001,
@@ -264,7 +264,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteSaveAsMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_SaveCopyAsMenuItem,
                         Uid = 7049
@@ -272,7 +272,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteShowThisFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.FIle_ShowThisFileOnMyComputerMenuItem,
                         Uid = 7050
@@ -284,7 +284,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteSetPasswordForThisDataFileMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.FIle_SetPasswordForThisDataFileMenuItem,
                         Uid = 7008
@@ -292,7 +292,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteSetPasswordToModifyTransactionsMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_SetPasswordToModifyTransactionsMenuItem,
                         Uid = 7009
@@ -304,7 +304,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteBackupNRestoreMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_BackupNRestoreMenuItem,
                         Uid = 7010,
@@ -313,7 +313,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteImportMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_FileImportMenuItem,
                         Uid = 7011,
@@ -322,7 +322,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteExportMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_FileExportMenuItem,
                         Uid = 7012,
@@ -331,7 +331,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteFileOperationsItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_FileOperationsMenuItem,
                         Uid = 7002,
@@ -345,7 +345,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteMiniModeRestoreFromBackupMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.RestoreFromBackupMenuItem,
                         Uid = 7038,
@@ -358,7 +358,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecutePrintSetupCommand(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_PrinterSetupMenuItem,
                         Uid = 26024,
@@ -367,7 +367,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecutePrintChecksCommand(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.File_PrintChecksMenuItem,
                         Uid = 7016
@@ -404,7 +404,7 @@ namespace ObviLio.Helpers
             // the OnLoadInvestingAccts hook, would fall below that separator.
             var investingAccountsMenu = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // Ctrl+A is bound here, inside a nested submenu, and Ctrl+Y is bound on
                         // the Security List entry below.
@@ -413,7 +413,7 @@ namespace ObviLio.Helpers
                         InputGestureModifier = ModifierKeys.Control,
                         InputGestureKey = Key.A
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.AddAccountMenuItem,
                         Uid = 7812
@@ -429,7 +429,7 @@ namespace ObviLio.Helpers
             // gated on their own, while Quotes and One Step Update have no delegate.
             var investingQuotesMenu = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // Uid 6419 and Uid 6404 in this list fall outside the 7xxx range used by
                         // most of the entries around them. They are taken as they stand.
@@ -439,7 +439,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteHistoricalPricesMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.HistoricalPricesMenuItem,
                         Uid = 6419
@@ -447,13 +447,13 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteUpdatePortfolioMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.UpdatePortfolioMenuItem,
                         Uid = 7153
                     },
                     new MenuItemViewModel(true, true),
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.OneStepUpdateMenuItem,
                         Uid = 6404
@@ -467,7 +467,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteBuyOrSellPreviewMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         // Buy or Sell Preview, the Capital Gains Estimator and the Portfolio
                         // Analyzer are each gated by their own can-execute method.
@@ -477,7 +477,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteInvestingCapitalGainsEstimatorMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.CapitalGainsEstimatorMenuItem,
                         Uid = 7290
@@ -485,12 +485,12 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecutePortfolioAnalyzerMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.PortfolioAnalyzerMenuItem,
                         Uid = 7291
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.SecurityDetailViewMenuItem,
                         Uid = 7255
@@ -505,7 +505,7 @@ namespace ObviLio.Helpers
             // parents carry no Uid, unlike the parent items in the File menu.
             var investingChildren = new List<MenuItemViewModel>
                 {
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         // Separators built with true, true and no delegate sit between the groups
                         // of this list. The separator after Online Portfolio instead reuses
@@ -515,19 +515,19 @@ namespace ObviLio.Helpers
                         Uid = 7250
                     },
                     new MenuItemViewModel(true, true),
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.InvestingAccountsMenuItem,
                         Children = investingAccountsMenu,
                         MenuLoadedDelegate = OnLoadInvestingAccts
                     },
                     new MenuItemViewModel(true, true),
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.MemorizedInvestmentTransactionsMenuItem,
                         Uid = 7309
                     },
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.SecurityListMenuItem,
                         Uid = 7306,
@@ -535,13 +535,13 @@ namespace ObviLio.Helpers
                         InputGestureKey = Key.Y
                     },
                     new MenuItemViewModel(true, true),
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.DownloadActivityMenuItem,
                         Children = investingQuotesMenu
                     },
                     new MenuItemViewModel(true, true),
-                    new MenuItemViewModel(MountsToolbar: false, Delayed: true)
+                    new MenuItemViewModel(isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.InvestingToolsMenuItem,
                         Children = investingDoSomethingMenu,
@@ -551,7 +551,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteOnlinePortfolioMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.OnlinePortfolioMenuItem,
                         Uid = 7164
@@ -563,7 +563,7 @@ namespace ObviLio.Helpers
                     new MenuItemViewModel(
                         (menu) => OnMenuItemExecuted(menu),
                         (menu) => CanExecuteInvestingReportsMenuItem(menu),
-                        MountsToolbar: false, Delayed: true)
+                        isSeparator: false, isVisible: true)
                     {
                         MenuItemText = MenuResources.InvestingReportsMenuItem,
                         Children = BuildInvestingReportsMenu()

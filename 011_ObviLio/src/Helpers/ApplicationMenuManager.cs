@@ -1,18 +1,10 @@
 using InsideQuicken;
-using OneSource.Shared.UserServices;
-using GarmevoInterfaces;
 using ObviLio.Extensions;
-using ObviLio.Models.Common;
 using ObviLio.Properties;
 using ObviLio.ViewModels;
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using Common = ObviLio.Constants.Common;
-using AtomicCurrencyExchange.Intefaces;
-using AtomicCurrencyExchange.PersistedDependencies;
-using QWInstrumentation;
-using ObviLio.Menus;
 
 namespace ObviLio.Helpers
 {

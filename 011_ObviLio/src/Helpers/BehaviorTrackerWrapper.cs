@@ -30,6 +30,26 @@ namespace ObviLio.Helpers
                 enumEventGroup.Telemetry_User_Event, false);
         }
 
+        public void TrackAlwaysEvent(string eventData)
+        {
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventData,
+                enumEventGroup.Always, false);
+        }
+
+        /// <summary>
+        /// Mandatory events go out at once rather than waiting for the next upload.
+        /// </summary>
+        public void TrackMandatoryEvent(string eventDate)
+        {
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventDate,
+                enumEventGroup.Mandatory, true);
+        }
+
+        public void InitializeSubscriptionInfo()
+        {
+            QWClientUploader.BehaviorTracker.InitializeSubscriptionInfo();
+        }
+
         #endregion
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Input;
-using Extensions;
 using InsideQuicken;
 using QuickenInteropNS;
 using ObviLio.Extensions;

@@ -4,16 +4,10 @@ using System.Windows;
 using System.Windows.Forms;
 using System.Windows.Input;
 using InsideQuicken;
-using GarmevoUseCase;
 using ObviLio.Extensions;
-using ObviLio.Helpers.InteropInterfaces;
-using ObviLio.Resources.Data;
 using ObviLio.Resources.Strings;
 using ObviLio.Resources.Strings.Menus;
-using ObviLio.Services.QFW;
-using ObviLio.UseCases;
 using ObviLio.ViewModels;
-using QWSetup;
 using WindowsApplication = System.Windows.Application;
 
 namespace ObviLio.Helpers

@@ -25,10 +25,8 @@ namespace ObviLio.ViewModels
 {
     using System.Windows.Controls;
 
-    using Intuit.VALRENO.Features.Feedback;
-    using Intuit.VALRENO.Features.RestHelper;
-    using Intuit.Dalvevik.Operations;
-    using Intuit.Dalvevik.Quicken.Interface.KeyValueStore;
+    using EvmeFen.Feedback;
+    using EvmeFen.RestHelper;
 
     using QWClientUploader;
 
@@ -42,7 +40,6 @@ namespace ObviLio.ViewModels
     using UseCases.SubscriptionAlert;
     using UseCases.SubscriptionInfo;
     using UseCases.SymbolLookup;
-    using UseCases.SymbolLookup.Helpers;
 
     using UserProfileManager.RestClient;
     using UserProfileManager.RestClient.RequestObjects;
@@ -1075,7 +1072,7 @@ namespace ObviLio.ViewModels
                 IAuthenticationServices authService = IoC.Resolve<IAuthenticationServices>(@"Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
                 authService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
                 string AuthPasssword = String.Empty;
-                bool bStatus = vault.GetAuthPassword(ref AuthPasssword);
+                bool bStatus = vault.GetAuthPassword(out AuthPasssword);
                 if (!bStatus)
                 {
                     return false;
@@ -2059,7 +2056,7 @@ namespace ObviLio.ViewModels
             subStatusHeight = "0";
 
             SubscriptionAlertClientService alertClient = new SubscriptionAlertClientService();
-            alertClient.ExportProductInformationAlertServiceRequest(SubscriptionAlertClientConstants.HttpsMethod.POST);
+            alertClient.ExportProductInformationAlertServiceRequest(SubscriptionAlertClientConstants.HttpsMethod.Post);
             SubscriptionAlertClientService.Clean();
             RaisePropertyChanged(() => this.SubStatusHeight);
         }

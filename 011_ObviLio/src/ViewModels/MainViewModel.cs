@@ -28,8 +28,6 @@ namespace ObviLio.ViewModels
 
     using EvmeFen.Feedback;
     using EvmeFen.RestHelper;
-    using Intuit.Dalvevik.Operations;
-    using Intuit.Dalvevik.Quicken.Interface.KeyValueStore;
 
     using QWClientUploader;
 
@@ -43,7 +41,6 @@ namespace ObviLio.ViewModels
     using UseCases.SubscriptionAlert;
     using UseCases.SubscriptionInfo;
     using UseCases.SymbolLookup;
-    using UseCases.SymbolLookup.Helpers;
 
     using UserProfileManager.RestClient;
     using UserProfileManager.RestClient.RequestObjects;
@@ -1076,7 +1073,7 @@ namespace ObviLio.ViewModels
                 IAuthenticationServices authService = IoC.Resolve<IAuthenticationServices>(@"Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
                 authService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
                 string AuthPasssword = String.Empty;
-                bool bStatus = vault.GetAuthPassword(ref AuthPasssword);
+                bool bStatus = vault.GetAuthPassword(out AuthPasssword);
                 if (!bStatus)
                 {
                     return false;
@@ -2060,7 +2057,7 @@ namespace ObviLio.ViewModels
             subStatusHeight = "0";
 
             SubscriptionAlertClientService alertClient = new SubscriptionAlertClientService();
-            alertClient.ExportProductInformationAlertServiceRequest(SubscriptionAlertClientConstants.HttpsMethod.POST);
+            alertClient.ExportProductInformationAlertServiceRequest(SubscriptionAlertClientConstants.HttpsMethod.Post);
             SubscriptionAlertClientService.Clean();
             RaisePropertyChanged(() => this.SubStatusHeight);
         }

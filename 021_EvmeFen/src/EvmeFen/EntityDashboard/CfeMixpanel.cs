@@ -23,7 +23,7 @@ namespace EvmeFen.EntityDashboard
 			return ";" + key + ":" + value;
 		}
 
-		internal static void Track(string component, string type, string subtype, string name)
+		internal static void Track(string component, string type, string subtype, string name = null)
 		{
 			try
 			{

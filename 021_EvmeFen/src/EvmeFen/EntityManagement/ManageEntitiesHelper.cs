@@ -1,5 +1,6 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 using EvmeFen.EntityDashboard;
 using EvmeFen.EntityManagement.ViewModels;
 using EvmeFen.EntityManagement.Views;

@@ -6,7 +6,6 @@ using System.Windows;
 
 using EvmeFen.EntityManagement.Views;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Resources;
 using Garmevo.Interface.App;
 using EvmeFen.EntityManagement.Views;
 using EvmeFen.Reports.ViewModels;
@@ -617,7 +616,7 @@ namespace EvmeFen.EntityManagement.ViewModels
 
         public void OnAddEntityCommand()
         {
-            var addEntityWindow = new AddEntityWindow(entityToEdit: null, vm: this, useEntityGroups: UseEntityGroups);
+            var addEntityWindow = new AddEntityWindow(null, this, UseEntityGroups);
             IsSubDialogOpen = true;
             addEntityWindow.Owner = OwnerWindow;
             addEntityWindow.ShowDialog();

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
 using EvmeFen.EntityDashboard.Models;
-using Garmevo.Utility;
 
 namespace EvmeFen.EntityDashboard.View.Cards
 {

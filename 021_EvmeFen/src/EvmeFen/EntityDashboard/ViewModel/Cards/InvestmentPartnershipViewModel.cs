@@ -6,7 +6,6 @@ using System.Windows.Input;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using CyroLix.QfxProcessing;
 
 namespace EvmeFen.EntityDashboard.ViewModel.Cards
 {

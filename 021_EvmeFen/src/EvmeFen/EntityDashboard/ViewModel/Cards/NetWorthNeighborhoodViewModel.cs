@@ -9,8 +9,6 @@ using System.Windows.Media;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.EntityDashboard.Models;
-using EvmeFen.EntityDashboard.SubViewModel;
-using EvmeFen.EntityDashboard.UserControls.GraphCard;
 
 namespace EvmeFen.EntityDashboard.ViewModel.Cards
 {

@@ -55,7 +55,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
                 // A null selection is sent to the host as 0, the same value SetEntityItems treats
                 // as "no preselection".
                 EntityDashboardHost.OnSetCapitalCallsFilter?.Invoke(_selectedEntity?.AoIndex ?? 0);
-                EvmeFen.EntityDashboard.ViewModel.CfeMixpanel.Track(
+                EvmeFen.EntityDashboard.CfeMixpanel.Track(
                     "InvestmentPartnershipsSubtab", "CapitalCallsCard", "entitySelector", "entitySelector");
             }
         }

@@ -39,7 +39,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
                 RaisePropertyChanged("SelectedEntity");
                 if (_suppressFilterCallback) return;
                 EntityDashboardHost.OnSetDistributionsFilter?.Invoke(_selectedEntity?.AoIndex ?? 0);
-                EvmeFen.EntityDashboard.ViewModel.CfeMixpanel.Track(
+                EvmeFen.EntityDashboard.CfeMixpanel.Track(
                     "InvestmentPartnershipsSubtab", "DistributionsCard", "entitySelector", "entitySelector");
             }
         }

@@ -4,6 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using CyroLix.Authentication;
+using EvmeFen.ClientConfig;
+using EvmeFen.HotfixPatch;
 using EvmeFen.Kms;
 using EvmeFen.Logger;
 using EvmeFen.MessageQueue;
@@ -168,6 +170,22 @@ namespace EvmeFen.Tests
 
             files.Write(@"Config\Garmevo.ini", "[TSM]", "TestMode=0");
             Assert.True(tsm("Active", "3").ShouldShowTsm(4));
+        }
+
+        [Fact]
+        public void HotfixIsAllowedForTheReleaseThePatchConfigNames()
+        {
+            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
+                name == "GetIUSServerBaseURL" ? service.BaseUrl : name == "IsConnectedToInternet" ? (object)true : null));
+            IoC.Register("Garmevo.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) => name == "GetQWVersion" ? new[] { 27, 1, 50, 8 } : null));
+            string patchConfig = "{\"hotfixPatchModel\":{\"releaseNumber\":[\"27.1.50\"],\"url\":\"http://127.0.0.1/hotfix.dll\"}}";
+            service.Answer("/client-configurations?query=(clientType==WINDOWS)",
+                "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"PatchConfig\",\"propVal\":" + JsonConvert.ToString(patchConfig) + "}]}");
+            ClientConfigHelper.Instance.ReloadClientConfigData();
+
+            string url;
+            Assert.True(HotfixPatchHelper.IsHotfixPatchAllow(out url));
+            Assert.Equal("http://127.0.0.1/hotfix.dll", url);
         }
 
         [Fact]

@@ -44,6 +44,18 @@ namespace Services.Tests
         }
 
         [Fact]
+        public void ConfigFlag_IsReadFromItsKey_AndOffWhenAbsent()
+        {
+            ServeConfig("ofx.redirect.enabled", "true");
+            ClientConfigHelper.Instance.ReloadClientConfigData();
+            Assert.True(ClientConfigHelper.Instance.IsOfxRedirectEnabled());
+
+            ServeConfig("EnableLogging", "true");
+            ClientConfigHelper.Instance.ReloadClientConfigData();
+            Assert.False(ClientConfigHelper.Instance.IsOfxRedirectEnabled());
+        }
+
+        [Fact]
         public void AnalyticsEvent_IsSentToTheDataPlatform_WhenTheClientConfigTurnsItOn()
         {
             ServeConfig("usagedata.data_platform.enabled", "true");

@@ -1,6 +1,10 @@
+using CyroLix.ClientConfig.Model;
 using EvmeFen.ClientConfig.Model;
 using EvmeFen.ClientConfig.RestClient;
 using Garmevo.Interface.IniReader;
+using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
@@ -116,6 +120,142 @@ namespace EvmeFen.ClientConfig
             lock (syncObject)
             {
                 return clientConfigResponse.ContainsKey(clientType) && clientConfigResponse[clientType] != null;
+            }
+        }
+
+        /// <summary>
+        /// The hotfix targeting of the "PatchConfig" entry; null when there is no such entry.
+        /// </summary>
+        public HotfixPatchModel GetHotfixConfig()
+        {
+            return GetConfigObject<PatchConfigModel>("PatchConfig")?.HotfixPatchModel;
+        }
+
+        /// <summary>
+        /// The patch rollout decision of the "PatchConfig" entry; with no such entry nothing gates
+        /// the patch, as with its useConfig off.
+        /// </summary>
+        public bool IsUserEligibleForPatchUpdate()
+        {
+            PatchConfigModel patchConfig = GetConfigObject<PatchConfigModel>("PatchConfig");
+            return patchConfig == null || patchConfig.IsUserEligibleForPatchUpdate();
+        }
+
+        /// <summary>
+        /// The least allowed release of the "PatchConfig" entry; 0 when there is no such entry.
+        /// </summary>
+        public int GetLeastAllowedReleaseNumber()
+        {
+            PatchConfigModel patchConfig = GetConfigObject<PatchConfigModel>("PatchConfig");
+            return patchConfig == null ? 0 : patchConfig.LeastAllowedVersion;
+        }
+
+        /// <summary>
+        /// The "WindowsConfig" entry; an empty one (no portfolio data, no extension id) when there is
+        /// none, so callers can read it at once.
+        /// </summary>
+        public WindowsConfigModel GetWindowsConfig()
+        {
+            return GetConfigObject<WindowsConfigModel>("WindowsConfig") ?? new WindowsConfigModel();
+        }
+
+        /// <summary>
+        /// The "FeatureFeedback" entry; a disabled one with no features when there is none.
+        /// </summary>
+        public FeatureFeedbackModel GetFeatureFeedbackModel()
+        {
+            return GetConfigObject<FeatureFeedbackModel>("FeatureFeedback") ?? new FeatureFeedbackModel();
+        }
+
+        /// <summary>
+        /// "ofx.redirect.enabled"; false when absent or not true/false.
+        /// </summary>
+        public bool IsOfxRedirectEnabled()
+        {
+            return GetConfigFlag("ofx.redirect.enabled");
+        }
+
+        /// <summary>
+        /// "lifehub.intro.enabled"; false when absent or not true/false.
+        /// </summary>
+        public bool IsLifeHubIntroEnabled()
+        {
+            return GetConfigFlag("lifehub.intro.enabled");
+        }
+
+        /// <summary>
+        /// True when the bank id is in the JSON list "deduping.excluded_bids", e.g. "[1234,5678]";
+        /// false when the list is absent or unreadable.
+        /// </summary>
+        public bool IsDedupingExcludedForThisBid(int bid)
+        {
+            List<int> excludedBids = GetConfigObject<List<int>>("deduping.excluded_bids");
+            return excludedBids != null && excludedBids.Contains(bid);
+        }
+
+        /// <summary>
+        /// "synclog.file_size_limit"; 0 when absent or not a number.
+        /// </summary>
+        public int GetSyncLogFileSizeLimit()
+        {
+            return GetConfigNumber("synclog.file_size_limit");
+        }
+
+        /// <summary>
+        /// "patch.min_supported_version"; 0 when absent or not a number.
+        /// </summary>
+        public int GetMinSupportedPatchVersion()
+        {
+            return GetConfigNumber("patch.min_supported_version");
+        }
+
+        /// <summary>
+        /// "account_matching.chars_length"; 0 when absent or not a number.
+        /// </summary>
+        public int GetAccountMatchingCharsLength()
+        {
+            return GetConfigNumber("account_matching.chars_length");
+        }
+
+        /// <summary>
+        /// The value of the key in the kept Windows configuration (fetched on first use); null when
+        /// there is no configuration or no such key.
+        /// </summary>
+        private string GetConfigValue(string configKey)
+        {
+            return GetClientConfig("WINDOWS", false, false)?.GetClientConfigModel(configKey)?.ConfigValue;
+        }
+
+        private bool GetConfigFlag(string configKey)
+        {
+            _ = bool.TryParse(GetConfigValue(configKey), out bool flag);
+            return flag;
+        }
+
+        private int GetConfigNumber(string configKey)
+        {
+            _ = int.TryParse(GetConfigValue(configKey), out int number);
+            return number;
+        }
+
+        /// <summary>
+        /// The key's JSON value read as T; null when absent, blank or unreadable (logged).
+        /// </summary>
+        private T GetConfigObject<T>(string configKey) where T : class
+        {
+            string configValue = GetConfigValue(configKey);
+            if (string.IsNullOrWhiteSpace(configValue))
+            {
+                return null;
+            }
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(configValue);
+            }
+            catch (Exception ex)
+            {
+                IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport").LogData($"Client config {configKey} could not be read: {ex.Message}", logType.Error);
+                return null;
             }
         }
 

@@ -143,6 +143,12 @@ namespace Intuit.Dalvevik.Services.Mixpanel
 
         public String DatasetPlatForm { get; set; }
 
+        /// <summary>
+        /// The open data file's id, set by the host; empty until then, and callers add it to their
+        /// events only when it is not empty.
+        /// </summary>
+        public String FileGuid { get; set; } = string.Empty;
+
         public bool UserSignedUp { get; set; }
 
         public bool IsQuickenRegistered { get; set; }

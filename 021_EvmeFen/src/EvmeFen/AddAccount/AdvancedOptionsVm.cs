@@ -10,10 +10,8 @@ using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using EvmeFen.AddAccount.Views;
-using Garmevo.Interface.Dialogs;
 using EvmeFen.Institutions;
 
-using EvmeFen.Preferences;
 
 using Aggregator = Garmevo.Capabilities.App.Aggregator;
 

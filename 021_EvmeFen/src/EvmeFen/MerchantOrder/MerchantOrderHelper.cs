@@ -1,4 +1,3 @@
-using GarmevoBillPresentment;
 
 namespace EvmeFen.MerchantOrder
 {

@@ -1,8 +1,6 @@
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using Garmevo.Component.AccountList.Services;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using EvmeFen.AccountsList.Annotations;
 
 namespace EvmeFen.AccountsList.Model
 {

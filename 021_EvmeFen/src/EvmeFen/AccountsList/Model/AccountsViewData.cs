@@ -1,6 +1,4 @@
 using System.Collections.ObjectModel;
-using Garmevo.Component.AccountList.Services;
-using EvmeFen.AccountsList.Annotations;
 using EvmeFen.AccountsList.View;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;

@@ -5,7 +5,6 @@ using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Garmevo.Component.AccountList.Services;
 using EvmeFen.AccountsList.Model;
 using EvmeFen.AccountsList.View;
 using Garmevo.Interface;

@@ -1,4 +1,3 @@
-using QuickenResources;
 
 namespace EvmeFen.AddAccount.Utility
 {

@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using EvmeFen.AddAccount.ViewModel;
-using Garmevo.Interface.Interfaces;
 
 namespace EvmeFen.AddAccount.Views
 {

@@ -3,8 +3,6 @@ using EvmeFen.AddAccount.Utility;
 using EvmeFen.Institutions;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Extensions;
-using Garmevo.Interface.Interfaces;
 
 namespace EvmeFen.AddAccount.Views
 {

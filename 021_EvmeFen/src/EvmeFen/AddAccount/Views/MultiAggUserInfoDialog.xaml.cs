@@ -10,8 +10,6 @@ using EvmeFen.AddAccount.ViewModel;
 using EvmeFen.Institutions;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Extensions;
-using Garmevo.Interface.Interfaces;
 using Garmevo.PartnerInterface.GlobalConstants;
 
 namespace EvmeFen.AddAccount.Views

@@ -1,5 +1,5 @@
 using Newtonsoft.Json;
-using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 using EvmeFen.MemPayeeAccountList.Models;
 using EvmeFen.MemPayeeAccountList.Views;
 

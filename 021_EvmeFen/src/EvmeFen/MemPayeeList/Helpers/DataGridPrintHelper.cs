@@ -1,9 +1,6 @@
 using Microsoft.Win32;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using EvmeFen.Account;
-using EvmeFen.DataGridColumnFormatting;
-using EvmeFen.TransactionCommands;
 using EvmeFen.UserMessage;
 using Garmevo.Interface;
 using System;
@@ -231,7 +228,7 @@ namespace EvmeFen.MemPayeeList.Helpers
 
             // Blocks until the preview closes, so ExportDocument below only runs from the menu
             // while the window is shown.
-            Garmevo.Capabilities.Helper.UtilityClass.ShowDialog(previewWindow, true);
+            EvmeFen.Common.Utility.UtilityClass.ShowDialog(previewWindow, true);
 
 
             // Reads text back out of the built document rather than itemsSource, so the export

@@ -1,5 +1,5 @@
    using Newtonsoft.Json;
-using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 using EvmeFen.MemPayeeRulesPopUp.Models;
 using EvmeFen.MemPayeeRulesPopUp.Views;
 

@@ -22,7 +22,7 @@ namespace EvmeFen.QuickFill.Helpers
             savePayeeToQFPopup = new SavePayeeToQuickFill(saveThisPayee, invert, isLargeFont, isOnlineAcct);
             savePayeeToQFPopup.Top = X;
             savePayeeToQFPopup.Left = Y;
-            Capabilities.Helper.UtilityClass.Show(savePayeeToQFPopup, false);
+            Common.Utility.UtilityClass.Show(savePayeeToQFPopup, false);
         }
 
         /// <summary>
@@ -58,7 +58,7 @@ namespace EvmeFen.QuickFill.Helpers
         public static int ShowMemorizeSplitDialog()
         {
             AddPayeeToMemorizedList addPayeeToMemorizedList = new AddPayeeToMemorizedList();
-            Capabilities.Helper.UtilityClass.ShowDialog(addPayeeToMemorizedList, true);
+            Common.Utility.UtilityClass.ShowDialog(addPayeeToMemorizedList, true);
 
             // Read after ShowDialog returns, so this is the code the dialog set before it closed.
             return addPayeeToMemorizedList.DailogResultCode;

@@ -86,7 +86,7 @@ namespace EvmeFen.RetailOrderCategorization.Views
         private void Hyperlink_RequestNavigate(object sender, RequestNavigateEventArgs e)
         {
             // The link opens the orders page in Chrome but leaves the dialog open with no result.
-            RetailOrderCategorizationHelper.Instance.OpenViewOrdersInChrome(abandoningImported: true);
+            RetailOrderCategorizationHelper.Instance.OpenViewOrdersInChrome(startScraping: true);
             e.Handled = true;
         }
 

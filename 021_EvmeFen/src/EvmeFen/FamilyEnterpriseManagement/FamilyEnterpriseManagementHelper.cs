@@ -1,4 +1,4 @@
-using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 using EvmeFen.FamilyEnterpriseManagement.Views;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;

@@ -315,7 +315,7 @@ namespace EvmeFen.Reports.ViewModels
         {
             if (ReportName.Length == 0)
             {
-                Garmevo.Capabilities.Helper.UtilityClass.ShowDialog(new BlankField(), true);
+                EvmeFen.Common.Utility.UtilityClass.ShowDialog(new BlankField(), true);
                 return false;
             }
 

@@ -29,7 +29,7 @@ namespace EvmeFen.Reports.Views
         {
             // Runs on Closed, so the second dialog follows however this one closes, including the
             // window's close button.
-            Garmevo.Capabilities.Helper.UtilityClass.ShowDialog(new SwitchBackSecond(this.fromFeature), true );
+            EvmeFen.Common.Utility.UtilityClass.ShowDialog(new SwitchBackSecond(this.fromFeature), true );
         }
     }
     /// <summary> switchback second win dialog </summary>

@@ -1,4 +1,4 @@
-using Garmevo.Capabilities.Helper;
+using EvmeFen.Common.Utility;
 
 namespace EvmeFen.Reports.Views
 {

@@ -4,12 +4,10 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using System.Windows.Input;
 using System.Windows.Media;
-using Garmevo.Components;
 using EvmeFen.Bonds.Models;
 using EvmeFen.EntityDashboard.Models;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.LowLevel;
 
 namespace EvmeFen.Bonds.ViewModel.Cards
 {

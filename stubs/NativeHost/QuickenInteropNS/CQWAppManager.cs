@@ -227,7 +227,15 @@ namespace QuickenInteropNS
         public void ResetSSOItems() { Record(nameof(ResetSSOItems)); }
         public void UpdateMobileApp() { Record(nameof(UpdateMobileApp)); }
         public void SetQuickenBillPay() { Record(nameof(SetQuickenBillPay)); }
-        public void HandleForwardBackward(bool forward) { Record(nameof(HandleForwardBackward), forward); }
+        /// <summary>
+        /// There is no native view history to move through here, so nothing moves: false.
+        /// </summary>
+        public bool HandleForwardBackward(bool forward)
+        {
+            Record(nameof(HandleForwardBackward), forward);
+            return false;
+        }
+
         public void HandleMenuEvent(int menuEvent) { Record(nameof(HandleMenuEvent), menuEvent); }
         public void DoGarmevoHelp(IntPtr window, int helpId) { Record(nameof(DoGarmevoHelp), window, helpId); }
 

@@ -14,6 +14,6 @@ namespace Garmevo.Interface.App
 
         public UInt64 QDBHandle { get; set; } = 0;
 
-        public Boolean Result { get; set; } = false;
+        public UInt32 Result { get; set; } = 0;
     }
 }

@@ -4,7 +4,6 @@ using System.Security;
 
 using EvmeFen.About.ViewModel;
 
-using QuickenResources;
 
 namespace EvmeFen.About
 {

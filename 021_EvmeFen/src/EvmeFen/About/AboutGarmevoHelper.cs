@@ -35,7 +35,7 @@ namespace EvmeFen.About
         }
         public void ShowAboutGarmevoDialog(string skuFullName)
         {
-            AboutDialogType = AboutDialogType.Garmevo;
+            AboutDialogType = AboutDialogType.Quicken;
             SkuFullName = skuFullName;
             Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoView(skuFullName));
         }
@@ -47,16 +47,16 @@ namespace EvmeFen.About
 
         public void ShowAboutGarmevoValidator(string buildString)
         {
-            AboutDialogType = AboutDialogType.GarmevoValidator;
+            AboutDialogType = AboutDialogType.QuickenValidator;
             BuildInfo = buildString;
-            Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoView(buildString, AboutDialogType.GarmevoValidator));
+            Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoView(buildString, AboutDialogType.QuickenValidator));
         }
 
         public void ShowAboutGarmevoConverter(string buildString)
         {
-            AboutDialogType = AboutDialogType.GarmevoConverter;
+            AboutDialogType = AboutDialogType.QuickenConverter;
             BuildInfo = buildString;
-            Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoView(buildString, AboutDialogType.GarmevoConverter));
+            Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoView(buildString, AboutDialogType.QuickenConverter));
         }
 
         /// <summary>

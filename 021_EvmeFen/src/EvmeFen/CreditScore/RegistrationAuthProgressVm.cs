@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Garmevo.Capabilities.Logging;
-using EvmeFen.Common.Enum;
 using EvmeFen.Common.RestClient;
 using Garmevo.Interface.Net;
 using System;
@@ -114,7 +112,7 @@ namespace EvmeFen.CreditScore
         private bool GetUserConfirmation(Window parantWnd)
         {
             parantWnd.Opacity = 0.5;
-            Features.CreditScore.Views.RegistrationConfirmationMessage dlg = new Features.CreditScore.Views.RegistrationConfirmationMessage();
+            CreditScore.Views.RegistrationConfirmationMessage dlg = new CreditScore.Views.RegistrationConfirmationMessage();
             Common.Utility.UtilityClass.ShowDialog(dlg);
             parantWnd.Opacity = 1.0;
             if (dlg.DialogResult.HasValue)

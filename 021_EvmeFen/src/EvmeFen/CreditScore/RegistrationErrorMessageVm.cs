@@ -1,4 +1,3 @@
-using Garmevo.Capabilities.Logging;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 

@@ -1,4 +1,3 @@
-using Garmevo.Capabilities.Logging;
 using System;
 using System.Windows;
 

@@ -186,7 +186,7 @@ namespace EvmeFen.CreditScore
         public bool LaunchVerificationErrorMessage(Window parentWnd, string strCPRId, string strSSN, string strMobileLast4Digit, string title, string text)
         {
             parentWnd.Opacity = 0.5;
-            Features.CreditScore.Views.VerificationErrorMessage dlg = new CreditScore.Views.VerificationErrorMessage(null, strCPRId, strSSN, strMobileLast4Digit, title, text);
+            CreditScore.Views.VerificationErrorMessage dlg = new CreditScore.Views.VerificationErrorMessage(null, strCPRId, strSSN, strMobileLast4Digit, title, text);
             UtilityClass.ShowDialog(dlg);
             parentWnd.Opacity = 1.0;
 
@@ -196,7 +196,7 @@ namespace EvmeFen.CreditScore
         public bool LaunchRegistrationErrorMessage(Window parentWnd, string strCPRId, string strSSN, string title, string text)
         {
             parentWnd.Opacity = 0.5;
-            Features.CreditScore.Views.RegistrationErrorMessage dlg = new CreditScore.Views.RegistrationErrorMessage(null, strCPRId, strSSN, title, text);
+            CreditScore.Views.RegistrationErrorMessage dlg = new CreditScore.Views.RegistrationErrorMessage(null, strCPRId, strSSN, title, text);
             UtilityClass.ShowDialog(dlg);
             parentWnd.Opacity = 1.0;
 
@@ -206,7 +206,7 @@ namespace EvmeFen.CreditScore
         public bool LaunchMessage(Window parentWnd, string strCPRId, string strSSN, string title, string text)
         {
             parentWnd.Opacity = 0.5;
-            Features.CreditScore.Views.Message dlg = new CreditScore.Views.Message(null, title, text);
+            CreditScore.Views.Message dlg = new CreditScore.Views.Message(null, title, text);
             UtilityClass.ShowDialog(dlg);
             parentWnd.Opacity = 1.0;
 
@@ -216,7 +216,7 @@ namespace EvmeFen.CreditScore
         public void LaunchSuccessMessage(Window parentWnd)
         {
             parentWnd.Opacity = 0.5;
-            Features.CreditScore.Views.RegistrationSuccessMessage dlg = new CreditScore.Views.RegistrationSuccessMessage();
+            CreditScore.Views.RegistrationSuccessMessage dlg = new CreditScore.Views.RegistrationSuccessMessage();
             UtilityClass.ShowDialog(dlg);
             parentWnd.Opacity = 1.0;
         }

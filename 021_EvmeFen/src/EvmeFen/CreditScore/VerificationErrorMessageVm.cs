@@ -1,4 +1,3 @@
-using Garmevo.Capabilities.Logging;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 

@@ -3,7 +3,7 @@ using System.Windows.Interop;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
-using EvmeFen.MigrateToNewBillPay.Views;
+using UseCases.MigrateToNewBillPay.Views;
 using Garmevo.Interface;
 
 namespace EvmeFen.MigrateToNewBillPayHelper
@@ -38,7 +38,7 @@ namespace EvmeFen.MigrateToNewBillPayHelper
         {
             // The window is built and parented before its handle is taken, so the app manager
             // receives the handle of the modal dialog itself.
-            MigrateToNewBillPayWindow migrateToNewBillPayWindow = new MigrateToNewBillPayWindow();
+            MigrateToNewBillPayWindow migrateToNewBillPayWindow = new MigrateToNewBillPayWindow(null);
             ModalDialogHelper.SetParent(migrateToNewBillPayWindow, true);
 
             // The app manager is told about the child window and the main window is dimmed only

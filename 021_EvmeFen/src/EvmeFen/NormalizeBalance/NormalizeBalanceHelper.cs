@@ -4,7 +4,6 @@ using Garmevo.Capabilities.Helper;
 using EvmeFen.NormalizeBalance.Model;
 using EvmeFen.NormalizeBalance.View;
 using Garmevo.Interface.App;
-using Garmevo.Interface.Logging;
 
 namespace EvmeFen.NormalizeBalance
 {

@@ -4,8 +4,8 @@ namespace EvmeFen.PendingTransactions
     using System.ComponentModel;
     using System.Windows.Data;
     using Common.Utility;
-    using Interface.App;
-    using Interface.Commanding;
+    using Garmevo.Interface.App;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
     using Newtonsoft.Json;
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace EvmeFen.RemindMemorizeNewPayee
     {
         public static void ShowRemindMemorizeNewPayeeMsg()
         {
-            IBehaviorTracker behaviors = IoC.Resolve<IBehaviorTracker>(ServiceNames.IBehaviorTracker);
+            IBehaviorTracker behaviors = IoC.Resolve<IBehaviorTracker>(IBehaviorTracker_Field.name);
             // The event is tracked before the dialog opens, so it is logged even if showing the
             // dialog fails.
             behaviors.TrackUserEvent("categorizationPrefMessage");

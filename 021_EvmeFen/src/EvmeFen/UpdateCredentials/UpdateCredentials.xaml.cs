@@ -2,7 +2,6 @@ namespace EvmeFen.UpdateCredentials
 {
     using EvmeFen.UpdateCredentials.ViewModel;
     using EvmeFen.UpdateCredentials.Views;
-    using Garmevo.Interface.Model;
     using Garmevo.Interface;
     using System.Windows;
 

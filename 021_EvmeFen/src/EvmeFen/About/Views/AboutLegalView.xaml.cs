@@ -11,7 +11,7 @@ namespace EvmeFen.About.Views
             InitializeComponent();
             // The legal view gets an empty string, the same value ShowAboutGarmevoStatsDialog
             // treats specially.
-            DataContext = new AboutGarmevoViewModel(string.Empty);           
+            DataContext = new AboutQuickenViewModel(string.Empty, string.Empty);           
         }
     }
 }

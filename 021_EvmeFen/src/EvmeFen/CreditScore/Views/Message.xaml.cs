@@ -1,4 +1,3 @@
-using Garmevo.Capabilities.Logging;
 using System.Windows;
 
 namespace EvmeFen.CreditScore.Views

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 
 using Garmevo.Interface;
-using Garmevo.Interface.Common;
 
 namespace EvmeFen.CreditScore.Views
 {

@@ -3,6 +3,7 @@ using Garmevo.Capabilities.Helper;
 using EvmeFen.MarketValueAccrualInfo.Models;
 using EvmeFen.MarketValueAccrualInfo.Views;
 using Garmevo.Interface;
+using EvmeFen.Common.Utility;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Input;
 using EvmeFen.NormalizeBalance.Model;
 using EvmeFen.NormalizeBalance.ViewModel;
-using Garmevo.Interface.Logging;
 
 namespace EvmeFen.NormalizeBalance.View
 {

@@ -10,7 +10,6 @@ using EvmeFen.UserMessage;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Logging;
 
 namespace EvmeFen.NormalizeBalance.ViewModel
 {

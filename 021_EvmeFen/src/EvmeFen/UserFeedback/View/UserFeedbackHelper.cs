@@ -1,8 +1,6 @@
 using System.Windows;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Common.Resources;
-using CyroLix.Diagnostics;
-using CyroLix.Telemetry;
 
 namespace EvmeFen.UserFeedback.View
 {

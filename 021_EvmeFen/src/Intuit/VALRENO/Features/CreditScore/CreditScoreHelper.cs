@@ -1,13 +1,13 @@
 using System;
 using System.Windows;
 using System.Windows.Interop;
-using Intuit.VALRENO.Features.CreditScore.Views;
+using EvmeFen.CreditScore.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
-namespace Intuit.VALRENO.Features.CreditScore
+namespace EvmeFen.CreditScore
 {
     /// <summary>
     /// Singleton access via Instance, though the public constructor still allows other instances.

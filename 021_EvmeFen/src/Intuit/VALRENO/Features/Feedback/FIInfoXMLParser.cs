@@ -5,7 +5,7 @@ using System.Xml.Linq;
 using System.Runtime.InteropServices;
 using System.IO;
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     class CCErrorCodeINIParser
     {

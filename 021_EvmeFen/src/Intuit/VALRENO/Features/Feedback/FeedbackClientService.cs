@@ -2,7 +2,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using CyroLix.Authentication;
 using System;
 using System.Collections.Generic;
@@ -10,7 +10,7 @@ using System.Net;
 using System.Text;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     public class FeedbackClientService
     {

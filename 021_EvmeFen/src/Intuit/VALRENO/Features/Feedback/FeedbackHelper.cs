@@ -2,13 +2,13 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using CyroLix.Authentication;
 using System;
 using System.Runtime.InteropServices;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     public static class FeedbackHelper
     {

@@ -2,7 +2,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Diagnostics;
 using System.IO;
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     /// <summary>
     /// One row in the log file list; every log starts selected.

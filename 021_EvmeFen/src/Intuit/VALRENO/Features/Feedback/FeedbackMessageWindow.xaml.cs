@@ -1,11 +1,11 @@
 #region Namespaces
 
-using Intuit.VALRENO.Features.Feedback.Model;
+using EvmeFen.Feedback.Model;
 using System.Windows;
 
 #endregion
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     /// <summary>
     /// Interaction logic for FeedbackMessageWindow.xaml

@@ -13,10 +13,10 @@ using System.Web;
 using System.Windows;
 using System.Windows.Input;
 
-using Intuit.VALRENO.Features.Feedback.Model;
+using EvmeFen.Feedback.Model;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     /// <summary>
     /// Posts the report, then uploads each attachment to the URI the service returns for it.

@@ -1,14 +1,14 @@
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     using RestSharp;
     using UserProfileManager.RestClient;
     using UserProfileManager.RestClient.RequestObjects;
 
-    using Dalvevik.Quicken.Interface;
-    using Dalvevik.Quicken.Interface.App;
+    using Intuit.Dalvevik.Quicken.Interface;
+    using Intuit.Dalvevik.Quicken.Interface.App;
     using Garmevo.Interface.App;
-    using Dalvevik.Quicken.Interface.Commanding;
-    using Dalvevik.Quicken.Capabilities.App;
+    using Intuit.Dalvevik.Quicken.Interface.Commanding;
+    using Intuit.Dalvevik.Quicken.Capabilities.App;
 
     using System;
     using System.Collections.Generic;
@@ -21,8 +21,8 @@ namespace Intuit.VALRENO.Features.Feedback
     using System.Windows.Media.Imaging;
 
     using Garmevo.Interface.IniReader;
-    using Dalvevik.Services;
-    using Dalvevik.Services.Mixpanel;
+    using Intuit.Dalvevik.Services;
+    using Intuit.Dalvevik.Services.Mixpanel;
     using Newtonsoft.Json;
     using System.Windows.Forms;
     using Model;

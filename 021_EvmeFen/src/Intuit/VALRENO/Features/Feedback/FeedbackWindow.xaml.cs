@@ -1,6 +1,6 @@
 #region Namespaces
 
-using Intuit.VALRENO.Features.Feedback.Model;
+using EvmeFen.Feedback.Model;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Microsoft.Win32;
 using System.Dynamic;
@@ -13,7 +13,7 @@ using System.Windows.Input;
 
 #endregion
 
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     /// <summary>
     /// Interaction logic for FeedbackWindow.xaml

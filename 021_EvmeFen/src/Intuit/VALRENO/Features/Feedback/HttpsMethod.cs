@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Feedback
+namespace EvmeFen.Feedback
 {
     #region Enums
 

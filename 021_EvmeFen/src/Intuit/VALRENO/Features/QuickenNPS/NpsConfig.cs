@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.QuickenNps
+namespace EvmeFen.QuickenNps
 {
     [JsonObject]
     public class NpsConfig

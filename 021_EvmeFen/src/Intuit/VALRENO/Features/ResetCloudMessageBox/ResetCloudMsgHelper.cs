@@ -1,7 +1,7 @@
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.ResetCloudMessageBox.Views;
+using EvmeFen.Common.Utility;
+using EvmeFen.ResetCloudMessageBox.Views;
 
-namespace Intuit.VALRENO.Features.ResetCloudMessageBox
+namespace EvmeFen.ResetCloudMessageBox
 {
     /// <summary>
     /// Singleton that shows the cloud reset message dialog.

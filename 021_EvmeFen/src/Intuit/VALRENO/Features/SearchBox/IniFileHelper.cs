@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 
-namespace Intuit.VALRENO.Features.SearchBox 
+namespace EvmeFen.SearchBox 
 {
     /// <summary>
     /// Reads an INI file through the Win32 profile API; each reader doubles its buffer until the

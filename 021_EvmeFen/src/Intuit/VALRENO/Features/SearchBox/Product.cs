@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.SearchBox
+namespace EvmeFen.SearchBox
 {
     /// <summary>
     /// One search entry: Name is the displayed text, Menu the section it came from, passed on as

@@ -9,7 +9,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using System.Text.RegularExpressions;
 
-namespace Intuit.VALRENO.Features.SearchBox
+namespace EvmeFen.SearchBox
 {
     public class SearchAndSelectViewModel : ViewModelBase
     {

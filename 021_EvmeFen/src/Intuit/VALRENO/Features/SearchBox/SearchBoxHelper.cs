@@ -4,7 +4,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 
-namespace Intuit.VALRENO.Features.SearchBox
+namespace EvmeFen.SearchBox
 {
     public class SearchBoxHelper
     {

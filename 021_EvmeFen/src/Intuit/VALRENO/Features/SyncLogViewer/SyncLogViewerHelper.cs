@@ -1,21 +1,12 @@
-using Intuit.VALRENO.Features.BusinessTour.Views;
-using Intuit.VALRENO.Features.CrossPromo.Views;
-using Intuit.VALRENO.Features.Onboarding.Views;
-using Intuit.VALRENO.Features.OutBoundLink.Model;
-using Intuit.VALRENO.Features.Tooltip.View;
-using Intuit.VALRENO.Features.SyncLogViewer.View;
+using EvmeFen.SyncLogViewer.View;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Behavior;
-using Intuit.Dalvevik.Quicken.Capabilities.CQWUserSettings;
-using Intuit.Dalvevik.Quicken.Capabilities.EventAggregation;
 using Garmevo.Capabilities.Helper;
-using Intuit.Dalvevik.Quicken.Capabilities.Requests;
 using Intuit.Dalvevik.Quicken.Interface;
 using System;
 using System.Windows;
 using System.Windows.Interop;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer
+namespace EvmeFen.SyncLogViewer
 {
     /// <summary>
     /// This class is used to handle any sync log viewer dialog related requests

@@ -2,14 +2,12 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.Setting;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.Dalvevik.Services.ProductExplorer;
 using System;
 using System.Globalization;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.About.ViewModel
+namespace EvmeFen.About.ViewModel
 {
     public class AboutQuickenViewModel : ViewModelBase
     {
@@ -60,7 +58,7 @@ namespace Intuit.VALRENO.Features.About.ViewModel
                 QuickenSku = "Quicken";
             }
             // Registered Id
-            RegisteredId = AboutQuickenHelper.Instance.GetSubscrUserName();
+            RegisteredId = AboutGarmevoHelper.Instance.GetSubscrUserName();
 
             //Beta Version Conk Date
             IsBetaVersion = !string.IsNullOrWhiteSpace(betaConkDateString);
@@ -155,7 +153,7 @@ namespace Intuit.VALRENO.Features.About.ViewModel
         private void OnLegalCommand(Window parentWindow)
         {
             parentWindow.Close();
-            AboutQuickenHelper.Instance.ShowAboutQuickenLegalDialog();
+            AboutGarmevoHelper.Instance.ShowAboutGarmevoLegalDialog();
         }
 
         /// <summary>
@@ -165,17 +163,17 @@ namespace Intuit.VALRENO.Features.About.ViewModel
         private void OnNavigateBackCommand(Window parentWindow)
         {
             parentWindow.Close();
-            if (AboutQuickenHelper.Instance.AboutDialogType == AboutDialogType.QuickenClientApp)
+            if (AboutGarmevoHelper.Instance.AboutDialogType == AboutDialogType.Quicken)
             {
-                AboutQuickenHelper.Instance.ShowAboutQuickenDialog(AboutQuickenHelper.Instance.BetaConkDateString, AboutQuickenHelper.Instance.SkuFullName);
+                AboutGarmevoHelper.Instance.ShowAboutGarmevoDialog(AboutGarmevoHelper.Instance.SkuFullName);
             }
-            else if (AboutQuickenHelper.Instance.AboutDialogType == AboutDialogType.QuickenConverter)
+            else if (AboutGarmevoHelper.Instance.AboutDialogType == AboutDialogType.QuickenConverter)
             {
-                AboutQuickenHelper.Instance.ShowAboutQuickenConverter(AboutQuickenHelper.Instance.BuildInfo);
+                AboutGarmevoHelper.Instance.ShowAboutGarmevoConverter(AboutGarmevoHelper.Instance.BuildInfo);
             }
-            else if (AboutQuickenHelper.Instance.AboutDialogType == AboutDialogType.QuickenValidator)
+            else if (AboutGarmevoHelper.Instance.AboutDialogType == AboutDialogType.QuickenValidator)
             {
-                AboutQuickenHelper.Instance.ShowAboutQuickenValidator(AboutQuickenHelper.Instance.BuildInfo);
+                AboutGarmevoHelper.Instance.ShowAboutGarmevoValidator(AboutGarmevoHelper.Instance.BuildInfo);
             }
         }
     }

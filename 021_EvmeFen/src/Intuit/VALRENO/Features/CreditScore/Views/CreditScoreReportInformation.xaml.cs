@@ -4,11 +4,11 @@ using System.Windows.Navigation;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.VALRENO.Features.Common;
-using Intuit.VALRENO.Features.CreditScore;
-using Intuit.VALRENO.Features.CreditScore.Resources;
+using EvmeFen.Common;
+using EvmeFen.CreditScore;
+using EvmeFen.CreditScore.Resources;
 
-namespace Intuit.VALRENO.Features.CreditScore.Views
+namespace EvmeFen.CreditScore.Views
 {
     public partial class CreditScoreReportInformation : Window
     {

@@ -3,14 +3,14 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
-using Intuit.VALRENO.Features.Datasets.Views;
+using EvmeFen.Datasets.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.VALRENO.Features.Datasets.Viewmodel;
+using EvmeFen.Datasets.Viewmodel;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
-namespace Intuit.VALRENO.Features.Datasets.Helper
+namespace EvmeFen.Datasets.Helper
 {
     /// <summary>
     /// Opens dataset dialogs modally over the host app window.

@@ -1,9 +1,8 @@
 using System;
 using System.Collections.ObjectModel;
-using Intuit.Dalvevik.Quicken.Interface.Utilities;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.Datasets.Models
+namespace EvmeFen.Datasets.Models
 {
     /// <summary>
     /// One cloud data file as listed by the service, plus local-only fields that are never

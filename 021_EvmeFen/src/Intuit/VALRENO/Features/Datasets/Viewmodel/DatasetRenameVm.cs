@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Intuit.VALRENO.Features.Datasets.Helper;
-using Intuit.VALRENO.Features.Datasets.Views;
-using Intuit.VALRENO.Features.MobileandAlerts;
+using EvmeFen.Datasets.Helper;
+using EvmeFen.Datasets.Views;
+using EvmeFen.MobileandAlerts;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface;
@@ -12,7 +12,7 @@ using Garmevo.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 
-namespace Intuit.VALRENO.Features.Datasets.Viewmodel
+namespace EvmeFen.Datasets.Viewmodel
 {
     /// <summary>
     /// View model for the rename dialog; Save is enabled only while the validator returns an empty

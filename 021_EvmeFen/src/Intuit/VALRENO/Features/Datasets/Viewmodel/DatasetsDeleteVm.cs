@@ -1,8 +1,8 @@
 using System;
 using System.Windows;
-using Intuit.VALRENO.Features.Common.Resources;
-using Intuit.VALRENO.Features.Datasets.Helper;
-using Intuit.VALRENO.Features.Datasets.Views;
+using EvmeFen.Common.Resources;
+using EvmeFen.Datasets.Helper;
+using EvmeFen.Datasets.Views;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface;
@@ -10,7 +10,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 
-namespace Intuit.VALRENO.Features.Datasets.Viewmodel
+namespace EvmeFen.Datasets.Viewmodel
 {
     /// <summary>
     /// View model for the delete confirmation dialog; deletion is enabled only once the user has

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Data;
 using System.Windows.Input;
-using Intuit.VALRENO.Features.Datasets.Helper;
+using EvmeFen.Datasets.Helper;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface;
@@ -12,7 +12,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.Datasets.Viewmodel
+namespace EvmeFen.Datasets.Viewmodel
 {
     /// <summary>
     /// View model for the dataset list, splitting datasets into a Windows tab and a Mac tab, each

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Feedback.Model
+namespace EvmeFen.Feedback.Model
 {
     using System;
     using System.Collections.Generic;

@@ -1,18 +1,17 @@
 using System.Windows;
-using Intuit.Dalvevik.Quicken.AppMessageTypes;
-using Intuit.VALRENO.Features.Migration.ViewModel;
-using Intuit.VALRENO.Features.Migration.Model;
+using EvmeFen.Migration.ViewModel;
+using EvmeFen.Migration.Model;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.VALRENO.Features.Migration.Views;
+using EvmeFen.Migration.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows.Interop;
 using Garmevo.Capabilities.Helper;
 using System;
-using Intuit.VALRENO.Features.Migration.Resources;
+using EvmeFen.Migration.Resources;
 
-namespace Intuit.VALRENO.Features.Migration.Helpers
+namespace EvmeFen.Migration.Helpers
 {
     public class MigrationQuickenHelper
     {

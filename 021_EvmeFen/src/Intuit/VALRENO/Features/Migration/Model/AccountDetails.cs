@@ -1,6 +1,6 @@
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.Migration.Model
+namespace EvmeFen.Migration.Model
 {
     public class AccountDetails
     {

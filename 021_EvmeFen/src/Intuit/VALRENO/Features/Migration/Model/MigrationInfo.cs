@@ -1,5 +1,3 @@
-using Intuit.Dalvevik.Quicken.AccessoryService.HostFramework;
-using Intuit.Dalvevik.Quicken.AppMessageTypes;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
@@ -9,10 +7,10 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Design;
 using IServiceProvider = System.IServiceProvider;
 using Newtonsoft.Json;
-using Intuit.VALRENO.Features.Properties;
-using Intuit.VALRENO.Features.Migration.Resources;
+using EvmeFen.Properties;
+using EvmeFen.Migration.Resources;
 
-namespace Intuit.VALRENO.Features.Migration.Model
+namespace EvmeFen.Migration.Model
 {
     /// <summary>
     /// MigrationInfo
@@ -115,7 +113,7 @@ namespace Intuit.VALRENO.Features.Migration.Model
         {
             // Order matters: the index into this list is passed to the host as the month filter.
             ObservableCollection<string> periodList = new ObservableCollection<string>()
-                { Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.Period_0, Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.Period_1, Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.Period_2, Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.Period_3 };
+                { EvmeFen.Migration.Resources.DocMigrationResource.Period_0, EvmeFen.Migration.Resources.DocMigrationResource.Period_1, EvmeFen.Migration.Resources.DocMigrationResource.Period_2, EvmeFen.Migration.Resources.DocMigrationResource.Period_3 };
             return periodList;
         }
         #endregion

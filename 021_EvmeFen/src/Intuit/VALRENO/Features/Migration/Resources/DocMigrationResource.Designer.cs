@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Migration.Resources {
+namespace EvmeFen.Migration.Resources {
     using System;
     
     
@@ -29,7 +29,7 @@ namespace Intuit.VALRENO.Features.Migration.Resources {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource", typeof(DocMigrationResource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.Migration.Resources.DocMigrationResource", typeof(DocMigrationResource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

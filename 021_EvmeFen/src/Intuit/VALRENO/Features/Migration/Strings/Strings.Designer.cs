@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Migration.Strings {
+namespace EvmeFen.Migration.Strings {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

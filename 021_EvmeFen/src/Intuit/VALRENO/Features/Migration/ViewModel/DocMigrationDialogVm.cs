@@ -5,13 +5,13 @@ using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.VALRENO.Features.Migration.Helpers;
-using Intuit.VALRENO.Features.Migration.Model;
+using EvmeFen.Migration.Helpers;
+using EvmeFen.Migration.Model;
 
 using System.Net;
-using Intuit.VALRENO.Features.Migration.Resources;
+using EvmeFen.Migration.Resources;
 
-namespace Intuit.VALRENO.Features.Migration.ViewModel
+namespace EvmeFen.Migration.ViewModel
 {
     internal class DocMigrationDialogVm : ViewModelBase
     {
@@ -217,7 +217,7 @@ namespace Intuit.VALRENO.Features.Migration.ViewModel
             get
             {
                 // TransactionResult is formatted with the document count as argument {0}.
-                return string.Format(Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.TransactionResult,noOfDocToUpload);
+                return string.Format(EvmeFen.Migration.Resources.DocMigrationResource.TransactionResult,noOfDocToUpload);
             }
             set
             {
@@ -229,7 +229,7 @@ namespace Intuit.VALRENO.Features.Migration.ViewModel
         {
             get
             {
-                return string.Format(Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.AfterUpload, noOfDocToUpload);
+                return string.Format(EvmeFen.Migration.Resources.DocMigrationResource.AfterUpload, noOfDocToUpload);
             }
             set
             {
@@ -241,7 +241,7 @@ namespace Intuit.VALRENO.Features.Migration.ViewModel
         {
             get
             {
-                string estimateText = Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.TimeEstimate;
+                string estimateText = EvmeFen.Migration.Resources.DocMigrationResource.TimeEstimate;
                 // Rounding to two decimals before the uint conversion still leaves a whole number
                 // of seconds; for example 125.6 becomes 126.
                 uint estimateTimeTaken = Convert.ToUInt32(Math.Round(estimateTimeToUpload, 2));

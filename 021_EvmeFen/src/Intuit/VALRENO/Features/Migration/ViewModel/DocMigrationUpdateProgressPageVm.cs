@@ -1,6 +1,6 @@
-using Intuit.VALRENO.Features.Migration.Helpers;
-using Intuit.VALRENO.Features.Migration.Model;
-using Intuit.VALRENO.Features.Migration.Resources;
+using EvmeFen.Migration.Helpers;
+using EvmeFen.Migration.Model;
+using EvmeFen.Migration.Resources;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -9,7 +9,7 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.Migration.ViewModel
+namespace EvmeFen.Migration.ViewModel
 {
     internal class DocMigrationUpdateProgressPageVm : ViewModelBase
     {

@@ -7,7 +7,7 @@ using System.Windows.Media.Animation;
 using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 
-namespace Intuit.VALRENO.Features.Migration.Views
+namespace EvmeFen.Migration.Views
 {
     /// <summary>
     /// animated gif control 
@@ -59,9 +59,9 @@ namespace Intuit.VALRENO.Features.Migration.Views
         private void AnimatedGIFControl_Loaded(object sender, RoutedEventArgs e)
         {
             // Without the migration icon the control shows no image and no animation starts.
-            if (Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.MigrationIcon != null)
+            if (EvmeFen.Migration.Resources.DocMigrationResource.MigrationIcon != null)
             {
-                this.bitmap = Intuit.VALRENO.Features.Migration.Resources.DocMigrationResource.MigrationIcon;
+                this.bitmap = EvmeFen.Migration.Resources.DocMigrationResource.MigrationIcon;
                 // The control takes the bitmap's own pixel size so frames are not scaled.
                 this.Width = this.bitmap.Width;
                 this.Height = this.bitmap.Height;

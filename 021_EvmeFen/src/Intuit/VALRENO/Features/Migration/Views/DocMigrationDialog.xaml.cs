@@ -5,9 +5,9 @@ using System.Windows.Interop;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.VALRENO.Features.Migration.ViewModel;
+using EvmeFen.Migration.ViewModel;
 
-namespace Intuit.VALRENO.Features.Migration.Views
+namespace EvmeFen.Migration.Views
 {
     /// <summary>
     /// Interaction logic for DocMigrationDialog.xaml

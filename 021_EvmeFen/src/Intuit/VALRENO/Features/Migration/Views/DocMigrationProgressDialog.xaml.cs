@@ -4,9 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
-using Intuit.VALRENO.Features.Migration.ViewModel;
+using EvmeFen.Migration.ViewModel;
 
-namespace Intuit.VALRENO.Features.Migration.Views
+namespace EvmeFen.Migration.Views
 {
     /// <summary>
     /// Interaction logic for DocMigrationProgressDialog.xaml

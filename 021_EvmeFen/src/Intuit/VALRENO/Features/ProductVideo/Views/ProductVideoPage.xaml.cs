@@ -9,7 +9,7 @@ using System.Runtime.CompilerServices;
 using System.ComponentModel;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.ProductVideo.Views
+namespace EvmeFen.ProductVideo.Views
 {
     /// <summary>
     /// Interaction logic for ProductVideoPage.xaml

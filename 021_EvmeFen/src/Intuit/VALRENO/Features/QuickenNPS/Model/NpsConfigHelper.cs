@@ -6,7 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.IniReader;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Model
+namespace EvmeFen.QuickenNps.Model
 {
     /// <summary>
     /// Keeps a local copy of the survey settings under the common application data folder and

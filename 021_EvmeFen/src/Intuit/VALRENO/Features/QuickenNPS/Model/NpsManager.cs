@@ -3,7 +3,7 @@ using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.VALRENO.Features.QuickenNPS.Views;
+using EvmeFen.QuickenNPS.Views;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 using System;
@@ -12,11 +12,11 @@ using System.Windows;
 using System.Windows.Interop;
 using UserProfileManager.RestClient;
 using UserProfileManager.RestClient.RequestObjects;
-using Intuit.VALRENO.Features.QuickenNps.Views;
+using EvmeFen.QuickenNps.Views;
 using System.Threading.Tasks;
 using System.Threading;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Model
+namespace EvmeFen.QuickenNps.Model
 {
     /// <summary>
     /// Singleton holding survey eligibility state for the current Windows user, persisted as JSON

@@ -1,7 +1,7 @@
 using Intuit.Dalvevik.Services.Mixpanel;
 using System;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Model
+namespace EvmeFen.QuickenNps.Model
 {
     /// <summary>
     /// Survey answers sent as one analytics event.

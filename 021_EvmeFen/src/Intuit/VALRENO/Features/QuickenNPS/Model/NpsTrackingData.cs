@@ -1,7 +1,7 @@
 using Intuit.Dalvevik.Services.Mixpanel;
 using System;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Model
+namespace EvmeFen.QuickenNps.Model
 {
     /// <summary>
     /// Payload of "nps" tracking events. NpsManager keeps one shared instance, and

@@ -1,7 +1,7 @@
 using Newtonsoft.Json;
 using System;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Model
+namespace EvmeFen.QuickenNps.Model
 {
     /// <summary>
     /// Stored as JSON in the NPS settings file. The JsonProperty names are the file keys, so

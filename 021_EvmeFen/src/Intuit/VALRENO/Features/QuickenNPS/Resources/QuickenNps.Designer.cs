@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.QuickenNps.Resources {
+namespace EvmeFen.QuickenNps.Resources {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -27,7 +27,7 @@ namespace Intuit.VALRENO.Features.QuickenNps.Resources {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.QuickenNps.Resources.QuickenNps", typeof(QuickenNps).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.QuickenNps.Resources.QuickenNps", typeof(QuickenNps).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,14 +1,14 @@
 using System;
 using System.Windows;
-using Intuit.VALRENO.Features.QuickenNps.Model;
+using EvmeFen.QuickenNps.Model;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Services.Mixpanel;
-using Intuit.VALRENO.Features.QuickenNps.Views;
+using EvmeFen.QuickenNps.Views;
 
-namespace Intuit.VALRENO.Features.QuickenNPS.ViewModel
+namespace EvmeFen.QuickenNPS.ViewModel
 {
     internal class NpsDialogVm : ViewModelBase
     {

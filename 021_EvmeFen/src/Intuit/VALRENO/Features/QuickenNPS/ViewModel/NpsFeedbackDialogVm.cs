@@ -1,5 +1,5 @@
-using Intuit.VALRENO.Features.QuickenNps.Model;
-using Intuit.VALRENO.Features.QuickenNps.Views;
+using EvmeFen.QuickenNps.Model;
+using EvmeFen.QuickenNps.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
@@ -7,7 +7,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Services.Mixpanel;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.QuickenNps.ViewModel
+namespace EvmeFen.QuickenNps.ViewModel
 {
     /// <summary>
     /// Collects free-text feedback and contact consent after a rating. The prompt depends on the

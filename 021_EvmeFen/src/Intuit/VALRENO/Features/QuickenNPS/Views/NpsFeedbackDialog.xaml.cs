@@ -1,8 +1,8 @@
 using System.Windows;
-using Intuit.VALRENO.Features.QuickenNps.ViewModel;
+using EvmeFen.QuickenNps.ViewModel;
 using Intuit.Dalvevik.Services.Mixpanel;
 
-namespace Intuit.VALRENO.Features.QuickenNps.Views
+namespace EvmeFen.QuickenNps.Views
 {
     /// <summary>
     /// Interaction logic for NpsFeedbackDialog.xaml

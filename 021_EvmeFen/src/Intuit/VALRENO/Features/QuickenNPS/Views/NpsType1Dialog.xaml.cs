@@ -1,7 +1,7 @@
 using System.Windows;
-using Intuit.VALRENO.Features.QuickenNPS.ViewModel;
+using EvmeFen.QuickenNPS.ViewModel;
 
-namespace Intuit.VALRENO.Features.QuickenNPS.Views
+namespace EvmeFen.QuickenNPS.Views
 {
     /// <summary>
     /// Interaction logic for NpsDialog.xaml

@@ -5,7 +5,7 @@ using System.Windows;
 
 
 
-namespace Intuit.VALRENO.Features.ResetCloudMessageBox.ViewModel
+namespace EvmeFen.ResetCloudMessageBox.ViewModel
 {
     /// <summary>
     /// View model for the cloud-reset notice; its only action is closing the window it was given.

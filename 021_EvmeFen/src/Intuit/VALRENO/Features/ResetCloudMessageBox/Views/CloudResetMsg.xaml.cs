@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 
-using Intuit.VALRENO.Features.ResetCloudMessageBox.ViewModel;
+using EvmeFen.ResetCloudMessageBox.ViewModel;
 
-namespace Intuit.VALRENO.Features.ResetCloudMessageBox.Views
+namespace EvmeFen.ResetCloudMessageBox.Views
 {
     /// <summary>
     /// Interaction logic for CloudResetMsg.xaml

@@ -5,7 +5,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
-namespace Intuit.VALRENO.Features.SearchBox.Views
+namespace EvmeFen.SearchBox.Views
 {
 
     public partial class SearchBox : Window

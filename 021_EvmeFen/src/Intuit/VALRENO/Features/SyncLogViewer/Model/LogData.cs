@@ -1,7 +1,7 @@
-using Intuit.VALRENO.Features.SyncLogViewer.ViewModel;
+using EvmeFen.SyncLogViewer.ViewModel;
 using System;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.Model
+namespace EvmeFen.SyncLogViewer.Model
 {
     public static class StringHelper
     {

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows.Input;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.Model
+namespace EvmeFen.SyncLogViewer.Model
 {
     public class RelayCommand : ICommand
     {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.Model
+namespace EvmeFen.SyncLogViewer.Model
 {
     public static class StringExtensions
     {

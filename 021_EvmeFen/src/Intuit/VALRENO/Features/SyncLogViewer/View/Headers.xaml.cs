@@ -1,7 +1,7 @@
-using Intuit.VALRENO.Features.SyncLogViewer.Model;
+using EvmeFen.SyncLogViewer.Model;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.View
+namespace EvmeFen.SyncLogViewer.View
 {
     /// <summary>
     /// Interaction logic for Headers.xaml

@@ -1,5 +1,5 @@
-using Intuit.VALRENO.Features.SyncLogViewer.Model;
-using Intuit.VALRENO.Features.SyncLogViewer.ViewModel;
+using EvmeFen.SyncLogViewer.Model;
+using EvmeFen.SyncLogViewer.ViewModel;
 using Microsoft.Win32;
 using Newtonsoft.Json;
 using System;
@@ -7,7 +7,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.View
+namespace EvmeFen.SyncLogViewer.View
 {
    
     public partial class SyncLogViewerWindow : Window

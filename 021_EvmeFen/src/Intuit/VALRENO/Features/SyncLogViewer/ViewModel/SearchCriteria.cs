@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.SyncLogViewer.ViewModel
+namespace EvmeFen.SyncLogViewer.ViewModel
 {
     public enum SearchCriteria
     {

@@ -1,10 +1,10 @@
-using Intuit.VALRENO.Features.SyncLogViewer.Model;
+using EvmeFen.SyncLogViewer.Model;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Windows.Input;
 
-namespace Intuit.VALRENO.Features.SyncLogViewer.ViewModel
+namespace EvmeFen.SyncLogViewer.ViewModel
 {
     /// <summary>
     /// Keeps two lists: SuperSetLogData holds every parsed entry, LogData holds the filtered view

@@ -1,4 +1,3 @@
-using Garmevo.Interface.Utils;
 using Garmevo;
 using Garmevo.Interface;
 using System;
@@ -24,6 +23,19 @@ namespace UseCases.AutoPatchFileDownloader
         private const string OIPSection = "[OIP]";
         private const string ContactSection = "[Contact]";
         private const string NotUsedKey = "NotUsed";
+
+        /// <summary>
+        /// Serves the host's download request: the file at FileURL is saved to FileStorePath and
+        /// unpacked; Result tells whether a new file was saved and UnZipFolder names the folder it
+        /// was unpacked into.
+        /// </summary>
+        public static void DownloadFile(AutoPatchFileDownloaderArgs eventArgs)
+        {
+            string unzipFolder;
+            eventArgs.Result = DownloadFidirFile(eventArgs, out unzipFolder);
+            eventArgs.UnZipFolder = unzipFolder;
+        }
+
         /// <summary>
         /// Only a 200 response is written. The ETag and Last-Modified values are saved to the
         /// settings file only when both are present, so the next download can be conditional.

@@ -10,6 +10,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using Endpoint = Garmevo.Interface.Net.Endpoint;
 using BasicHttpBindingTypeHeaders = Garmevo.Interface.Net.BasicHttpBindingTypeHeaders;
 using BasicHttpBindingType = Garmevo.Interface.Net.BasicHttpBindingType;

@@ -1,4 +1,4 @@
-using EvmeFen.AddAccount.Utility;
+using Garmevo.Interface.GarmevoConfig;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Controls;
@@ -16,7 +16,7 @@ namespace UseCases.SymbolLookup
             symbolLookupViewModel = new SymbolLookupViewModel(securityName, isInSelectionMode);
             DataContext = symbolLookupViewModel;
             // The info icon is hidden in the Canadian edition but keeps its layout space.
-            InfoIcon.Visibility = Utility.IsCanadaVersion() ? Visibility.Hidden : Visibility.Visible;
+            InfoIcon.Visibility = ConfigInfo.IsCanadaVersion() ? Visibility.Hidden : Visibility.Visible;
         }
 
         private void OnSymbolLookupWindowLoaded(object sender, RoutedEventArgs e)

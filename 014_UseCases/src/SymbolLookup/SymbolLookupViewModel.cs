@@ -8,12 +8,11 @@ using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Garmevo.Interface.Formatting;
 using Garmevo.Interface.IniReader;
 using Garmevo.Interface.Net;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
-using RestSharp.Contrib;
+using System.Web;
 
 using Garmevo.Capabilities;
 
@@ -903,7 +902,7 @@ namespace UseCases.SymbolLookup
 				var appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 				if (appManager != null && window != null)
 				{
-					bool isUserMismatch = appManager.IsUserMismatch();
+					bool isUserMismatch = appManager.IsUserMismatch(false);
 					if (isUserMismatch)
 					{
 						// A sign-in on user mismatch cannot run inside this dialog: the search
@@ -1141,7 +1140,7 @@ namespace UseCases.SymbolLookup
 				// the query changes that JSON.
 				WebRequest request = WebRequest.Create(new UriBuilder(SimpleQueryUrl) { Query = string.Format("inputs={{\"q\":\"{0}\"}}", UserQueryString) }.Uri);
 
-				WebResponse webResponse = await request.GetResponseAsync();
+				System.Net.WebResponse webResponse = await request.GetResponseAsync();
 				using (HttpWebResponse response = webResponse as HttpWebResponse)
 				{
 					QueryResults.Clear();
@@ -1411,7 +1410,7 @@ namespace UseCases.SymbolLookup
 
 					await Task.Yield();
 
-					WebResponse webResponse = await request.GetResponseAsync();
+					System.Net.WebResponse webResponse = await request.GetResponseAsync();
 					using (HttpWebResponse response = webResponse as HttpWebResponse)
 					{
 

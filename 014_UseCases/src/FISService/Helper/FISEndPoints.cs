@@ -1,4 +1,3 @@
-using Garmevo.Interface.Utils;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;

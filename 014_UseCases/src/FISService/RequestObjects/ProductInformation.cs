@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
-using Garmevo.Interface.Utils;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 

@@ -1,8 +1,5 @@
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.Languages;
-using Intuit.Dalvevik.Quicken.Interface.Quicken;
-using QWInstrumentationWrapper;
 using System;
 using System.Diagnostics;
 using System.Windows;

@@ -1,12 +1,13 @@
 using Garmevo.Capabilities.Helper;
 using EvmeFen.WebViewBrowser;
+using EvmeFen.Common.Utility;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using CyroLix.Authentication;
-using CyroLix.WebView;
+using Intuit.Dalvevik.Services.Authentication;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -15,7 +16,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.ComponentModel;
 using System.Runtime.InteropServices;
-using Garmevo.Interface.LegacyMessageHandling;
 using System.Windows.Interop;
 using CyroLix.CheckWebView2Install;
 
@@ -177,11 +177,11 @@ namespace UseCases.SignIn.SingInCommon
 				this.HideMinimizeAndMaximizeButtons();
 			};
 
-			// Bindings for WindowTitle, ConnectionError and the retry command resolve against this
-			// window.
-			this.DataContext = this;
-
 			ExecuteRetryOnConnectionErrorCommand = new DelegateCommand(OnRetryConnectionErrorExecuted);
+
+			// Bindings for WindowTitle, ConnectionError and the retry command resolve against this
+			// window; the command is made first, since the binding reads it only once.
+			this.DataContext = this;
 		}
 
 		/// <summary>

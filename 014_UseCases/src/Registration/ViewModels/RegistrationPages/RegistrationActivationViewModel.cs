@@ -12,12 +12,12 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.SubscriptionInfo;
 using Garmevo.Capabilities.App;
 
 using RestSharp;
 using UserProfileManager.RestClient;
-using Garmevo.Interface.Resources;
 
 using QuickenInteropNS;
 

@@ -1,4 +1,3 @@
-using UseCases.Validations;
 using UseCases.Registration.Resources.Strings;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
@@ -13,6 +12,11 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         {
             
         }
+
+        public override void CloseCleanup()
+        {
+        }
+
         protected sealed override void InitializePropertyValidators()
         {
             

@@ -5,6 +5,7 @@ using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UserProfileManager.RestClient;
+using QWClientUploader;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {

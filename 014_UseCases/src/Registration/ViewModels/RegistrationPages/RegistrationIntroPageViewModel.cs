@@ -24,7 +24,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         public RegistrationIntroPageViewModel(RegistrationViewModel vm)
             : base(vm)
         {
-            ViewModelMain.ShowQuickenLogo = true;
+            ViewModelMain.ShowGarmevoLogo = true;
             IntroTitle = Resources.Strings.RegistrationResources.Registration_Intro_Page_Title;
             CQWAppManager.Instance().SetFTUInProgress(true);
         }

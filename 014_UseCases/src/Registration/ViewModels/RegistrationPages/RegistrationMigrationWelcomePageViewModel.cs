@@ -1,9 +1,6 @@
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.UserProfile;
-using ProfileManagerWrapperNS;
-using QWInstrumentationWrapper;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -27,7 +24,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             _regType = vm.RegType;
             // Showing the logo is a change to the shared parent view model, so it stays in effect
             // for the pages that follow.
-            ViewModelMain.ShowQuickenLogo = true;
+            ViewModelMain.ShowGarmevoLogo = true;
         }
 
         /// <summary>
@@ -57,6 +54,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         {
             get;
             private set;
+        }
+
+        public override void CloseCleanup()
+        {
         }
 
         /// <summary>

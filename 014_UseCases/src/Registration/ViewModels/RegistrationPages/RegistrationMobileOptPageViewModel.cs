@@ -34,11 +34,11 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         public RegistrationMobileOptPageViewModel(RegistrationViewModel vm)
             : base(vm)
         {
-            ViewModelMain.ShowQuickenLogo = false;
+            ViewModelMain.ShowGarmevoLogo = false;
             registrationInformation = vm.RegistrationInformation;
             vm.DialogTitle = RegistrationResources.MobileAppRegistrationLebel;
             IsMobileOpted = false;
-            ViewModelMain.RestrictClosingQuicken(true);
+            ViewModelMain.RestrictClosingGarmevo(true);
             ViewModelMain.IsBusy = true;
             cloudAccountName = CSyncInterface.Instance().GetCloudAccountName(registrationInformation.UserName);
             var auth = IoC.Resolve<IAuth>("Quicken.Interface.Auth.IAuth");

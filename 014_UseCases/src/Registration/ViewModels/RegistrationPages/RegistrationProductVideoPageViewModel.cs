@@ -5,7 +5,6 @@ using InsideQuicken;
 using Garmevo.Interface;
 using QuickenInteropNS;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.QcsApi;
 using UseCases.Registration.Model;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;

@@ -5,6 +5,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.SubscriptionInfo;
 using System.Windows;
 using UseCases.Registration.Resources.Strings;
@@ -28,8 +29,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         public RegistrationSelectUsOrCanadaViewModel(RegistrationViewModel vm)
             : base(vm)
         {
-            ViewModelMain.RestrictClosingQuicken(true);
-            ViewModelMain.ShowQuickenLogo = false;
+            ViewModelMain.RestrictClosingGarmevo(true);
+            ViewModelMain.ShowGarmevoLogo = false;
             subsrRequest = new SubscriptionClientService(false);
             // The country reported by the auth service is the one the current file was set up for;
             // comparing it with the choice later tells whether the user switched.

@@ -93,6 +93,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             //Do Nothing
         }
 
+        public override void CloseCleanup()
+        {
+        }
+
         protected override void InitializePropertyValidators()
         {
             //Do Nothing

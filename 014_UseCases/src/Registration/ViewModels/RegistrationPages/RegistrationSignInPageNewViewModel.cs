@@ -8,6 +8,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.SubscriptionInfo.Helper;
 using UseCases;
 using UseCases.ReadCookie;
@@ -23,6 +24,7 @@ using System.Windows;
 using Microsoft.Web.WebView2.Wpf;
 using CyroLix.SubscriptionInfo;
 using UserProfileManager.RestClient;
+using QWClientUploader;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -365,7 +367,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                     int entitlementnErrCode = 0;
 
                     SubscriptionClientService subscriptionService =
-                        new SubscriptionClientService(isFirstLaunchCall: false);
+                        new SubscriptionClientService(false);
                     if (subscriptionService.ExportProductInformationSubscrRequest(
                         out entitlementnErrCode))
                     {
@@ -1150,7 +1152,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
             int entitlementnErrCode = 0;
             SubscriptionClientService subscriptionService =
-                new SubscriptionClientService(isFirstLaunchCall: false);
+                new SubscriptionClientService(false);
             if (subscriptionService.ExportProductInformationSubscrRequest(
                 out entitlementnErrCode))
             {

@@ -2,8 +2,8 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.POCO;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 using QuickenInteropNS;
 using System;
 using System.ComponentModel;
@@ -12,8 +12,6 @@ using System.Linq;
 using System.Security;
 using UseCases.Registration.Model;
 using UseCases.Registration.Resources.Strings;
-using UseCases.Registration.ViewModels.WindowContainers;
-using UseCases.Registration.Views.RegistrationPages;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -35,7 +33,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
       /// </summary>
       public RegistrationSignInPageViewModel(RegistrationViewModel vm, bool prePopIntuitID = false) : base(vm)
       {
-          ViewModelMain.ShowQuickenLogo = true;
+          ViewModelMain.ShowGarmevoLogo = true;
           // Prepopulate data
           _data = vm.RegistrationInformation;
           // Any property change on this view model re-queries whether forward navigation is
@@ -122,6 +120,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
       #endregion
 
       #region Abstract, Virtual Methods
+
+      public override void CloseCleanup()
+      {
+      }
 
       protected sealed override void InitializePropertyValidators()
       {
@@ -244,7 +246,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                  }
                  else if (!ViewModelMain.IsHighSecLevel)
                  {
-                     nextPageViewModel = new RegistrationCompleteProfilePageViewModel(ViewModelMain);
+                     nextPageViewModel = new RegistrationCompleteProfilePageViewModel(ViewModelMain, GetPageAfterProfile);
                  }
                  else if (!ViewModelMain.IsProductRegistered)
                  {
@@ -252,7 +254,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                  }
                  else if (ViewModelMain.NoZipCode && ViewModelMain.CountryIsUS)
                  {
-                     nextPageViewModel = new RegistrationCompleteProfilePageViewModel(ViewModelMain);
+                     nextPageViewModel = new RegistrationCompleteProfilePageViewModel(ViewModelMain, GetPageAfterProfile);
                  }
                  else if (ViewModelMain.MenuInterface.DeluxeGoldMasterVersion())
                  {
@@ -269,6 +271,23 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                  SignInResponse = RegistrationResources.Service_FailedDefault_Response;
                  break;
          }
+      }
+
+      /// <summary>
+      /// The page after the profile page: the rest of the routing above, from the product
+      /// registration check on.
+      /// </summary>
+      private RegistrationWizardBase GetPageAfterProfile()
+      {
+          if (!ViewModelMain.IsProductRegistered)
+          {
+              return new RegistrationStepTwoPageViewModel(ViewModelMain);
+          }
+          if (ViewModelMain.MenuInterface.DeluxeGoldMasterVersion())
+          {
+              return new RegistrationYouAreDonePageViewModel(ViewModelMain);
+          }
+          return new RegistrationMobileOptPageViewModel(ViewModelMain);
       }
 
       /// <summary>
@@ -411,7 +430,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         /// </summary>
         private void OnRegisterLaterExecuted()
         {
-            QWInstrumentation.QWClientUploader.BehaviorTracker.TrackBehavior(this, "FirstUse/UseWithoutConnecting", enumEventGroup.eeg_FirstUse, false);
+            QWClientUploader.BehaviorTracker.TrackBehavior(this, "FirstUse/UseWithoutConnecting", enumEventGroup.eeg_FirstUse, false);
             ViewModelMain.FlagRegistrationForLater();
         }
         #endregion

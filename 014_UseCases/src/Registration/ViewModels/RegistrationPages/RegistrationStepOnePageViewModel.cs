@@ -6,7 +6,7 @@ using System.Diagnostics;
 using System.Linq.Expressions;
 using System.Security;
 using System.Windows.Threading;
-using Intuit.Dalvevik.Map.Validation;
+using Garmevo.Interface.Validation;
 using UseCases.Registration.Helper;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using UseCases.Registration.Model;
@@ -323,7 +323,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             else
             {
                 if (ViewModelMain.CountryIsUS )
-                    forwardWorkflow = new RegistrationCompleteProfilePageViewModel(ViewModelMain);
+                    forwardWorkflow = new RegistrationCompleteProfilePageViewModel(ViewModelMain, () => new RegistrationYouAreDonePageViewModel(ViewModelMain));
                 else
                 {
                     forwardWorkflow = new RegistrationYouAreDonePageViewModel(ViewModelMain);
@@ -451,6 +451,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             if (!ValidationHelper.SecureStringEqual(data.Password, data.ConfirmedPassword))
                 return  "Passwords must match.";
             return string.Empty;
+        }
+
+        public override void CloseCleanup()
+        {
         }
 
         /// <summary>

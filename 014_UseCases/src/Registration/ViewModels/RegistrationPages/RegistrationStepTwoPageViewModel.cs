@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using Intuit.Dalvevik.Map.Validation;
+using Garmevo.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
@@ -12,7 +12,6 @@ using UseCases.Registration.Model;
 using UseCases.Registration.Resources.Strings;
 using System.Linq.Expressions;
 using Intuit.Dalvevik.Quicken;
-using Common.Core.Resource;
 using UseCases.Registration.Helper;
 using InsideQuicken;
 using UserProfileManager.RestClient;
@@ -45,10 +44,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 		public RegistrationStepTwoPageViewModel(RegistrationViewModel vm)
 			: base(vm)
 		{
-			ViewModelMain.ShowQuickenLogo = true;
+			ViewModelMain.ShowGarmevoLogo = true;
 			// Closing is restricted while this page is shown. CanCancelExecute also returns false,
 			// so the user cannot leave mid-registration.
-			ViewModelMain.RestrictClosingQuicken(true);
+			ViewModelMain.RestrictClosingGarmevo(true);
 
 			_data = vm.RegistrationInformation;
 
@@ -62,7 +61,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 			RegistrationWorker.DoWork += DoRegistrationWork;
 			RegistrationWorker.RunWorkerCompleted += OnRegistrationComplete;
 
-			vm.DialogTitle = UseCases.Registration.Resources.Strings.RegistrationResources.RegisterQuickenPageLabel;
+			vm.DialogTitle = UseCases.Registration.Resources.Strings.RegistrationResources.RegisterGarmevoPageLabel;
 
 			// The phone question appears only for brand-new sign-ups, the same case in which
 			// DoRegistrationWork calls SignUpUser.
@@ -311,7 +310,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 				// ids are sent on in place of server-supplied ones.
 				_data.PurchaseLocations = new ObservableCollection<RegistrationData.SurveyAnswer>
 				{
-					new RegistrationData.SurveyAnswer{AnswerId = "101498",AnswerText = RegistrationResources.PurchaseLocation_Quicken},
+					new RegistrationData.SurveyAnswer{AnswerId = "101498",AnswerText = RegistrationResources.PurchaseLocation_Garmevo},
 					new RegistrationData.SurveyAnswer{AnswerId = "101499",AnswerText = RegistrationResources.PurchaseLocation_Costco},
 					new RegistrationData.SurveyAnswer{AnswerId = "101500",AnswerText = RegistrationResources.PurchaseLocation_Walmart},
 					new RegistrationData.SurveyAnswer{AnswerId = "101501",AnswerText = RegistrationResources.PurchaseLocation_Staples},
@@ -326,9 +325,9 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
 				_data.PfmList = new ObservableCollection<RegistrationData.SurveyAnswer>
 				{
-					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102416",AnswerText = RegistrationResources.PreviousQuickenUser_No,AnswerTextSurrogate=RegistrationResources.PreviousQuickenUser_New},
-					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102417",AnswerText = RegistrationResources.PreviousQuickenUser_Yes,AnswerTextSurrogate=RegistrationResources.PreviousQuickenUser_Existing},
-					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102418",AnswerText = RegistrationResources.PreviousQuickenUser_Yes_Past, AnswerTextSurrogate=RegistrationResources.PreviousQuickenUser_Winback}
+					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102416",AnswerText = RegistrationResources.PreviousGarmevoUser_No,AnswerTextSurrogate=RegistrationResources.PreviousGarmevoUser_New},
+					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102417",AnswerText = RegistrationResources.PreviousGarmevoUser_Yes,AnswerTextSurrogate=RegistrationResources.PreviousGarmevoUser_Existing},
+					new RegistrationData.SurveyAnswer{IsChecked = false, AnswerId = "102418",AnswerText = RegistrationResources.PreviousGarmevoUser_Yes_Past, AnswerTextSurrogate=RegistrationResources.PreviousGarmevoUser_Winback}
 				};
 			}
 
@@ -479,11 +478,11 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 				// The event string has the form "signIn;datafile_id:X;install_id:Y;tenure:Z",
 				// where Z is the surrogate chosen above. Only a pre-existing account is tagged
 				// signIn. A user who signed in during this run is tagged signUp.
-				sPreviousFinanceManagerVal = string.Format("signIn;datafile_id:{0};install_id:{1};tenure:{2}", QuickenUserInfo.QuickenDataFileId, QuickenUserInfo.InstallationId, strPreviousFinanceManager);
+				sPreviousFinanceManagerVal = string.Format("signIn;datafile_id:{0};install_id:{1};tenure:{2}", GarmevoUserInfo.GarmevoDataFileId, GarmevoUserInfo.InstallationId, strPreviousFinanceManager);
 			}
 			else
 			{
-				sPreviousFinanceManagerVal = string.Format("signUp;datafile_id:{0};install_id:{1};tenure:{2}", QuickenUserInfo.QuickenDataFileId, QuickenUserInfo.InstallationId, strPreviousFinanceManager);
+				sPreviousFinanceManagerVal = string.Format("signUp;datafile_id:{0};install_id:{1};tenure:{2}", GarmevoUserInfo.GarmevoDataFileId, GarmevoUserInfo.InstallationId, strPreviousFinanceManager);
 			}
 
 			BehaviorTracker.TrackBehavior(this, sPreviousFinanceManagerVal, Garmevo.Interface.App.enumEventGroup.Migration, true);
@@ -495,7 +494,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 													   UseCases.Registration.Resources.Strings.RegistrationResources.UPSIniFileKey_channel,
 													   SelectedPurchaseLocation.AnswerText);
 			authService.SetValueInQuickenINI(UseCases.Registration.Resources.Strings.RegistrationResources.UPSIniFileSectionName,
-													   UseCases.Registration.Resources.Strings.RegistrationResources.UPSIniFileKey_prevQuickenUser,
+													   UseCases.Registration.Resources.Strings.RegistrationResources.UPSIniFileKey_prevGarmevoUser,
 													   strPreviousFinanceManager);
 			oUPSRestClientServ.ExportProductInformationRequest(SelectedPurchaseLocation.AnswerText, strPreviousFinanceManager);
 		}
@@ -662,6 +661,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
 
 		#region Interface implementors
+
+		public override void CloseCleanup()
+		{
+		}
 
 		protected sealed override void InitializePropertyValidators()
 		{

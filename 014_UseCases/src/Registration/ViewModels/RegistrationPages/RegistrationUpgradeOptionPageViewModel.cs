@@ -11,9 +11,11 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using CyroLix.Authentication;
+using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.SubscriptionInfo;
 using QuickenInteropNS;
 using UseCases.SignIn.SingInCommon;
+using UseCases.Registration.Model;
 using logType = Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
@@ -64,7 +66,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         public RegistrationUpgradeOptionPageViewModel(RegistrationViewModel vm)
             : base(vm)
         {
-            ViewModelMain.ShowQuickenLogo = true;
+            ViewModelMain.ShowGarmevoLogo = true;
             InitializeCommandsAndRequests();
             IsNewFeature = true;
             IsOnlineBackupFound = IsOnlineBackupAvailable();
@@ -419,7 +421,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             {
                 if (_enumRegFlow == enumRegFlow.RegNew)
                 {
-                    ViewModelMain.RestrictClosingQuicken(true);
+                    ViewModelMain.RestrictClosingGarmevo(true);
                 }
                 else if (_enumRegFlow == enumRegFlow.RegUpgrade ||
                          _enumRegFlow == enumRegFlow.RegRestore

@@ -3,14 +3,12 @@ using System.Collections.Generic;
 using System.Security;
 using System.Windows.Media;
 using System.ComponentModel;
-using Intuit.Dalvevik.Map.Validation;
+using Garmevo.Interface.Validation;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.AppMenu;
 using Intuit.Dalvevik.Quicken.Interface.Helpers;
 using Garmevo.Interface.Helpers;
-using Intuit.Dalvevik.Quicken.Interface.Vault;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
@@ -54,8 +52,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             DeleteVaultCompleted = false;
             ForgotPasswordClicked = false;
             ShowForgotPassword = true;
-            ViewModelMain.ShowQuickenLogo = true;
-            ViewModelMain.RestrictClosingQuicken(true);
+            ViewModelMain.ShowGarmevoLogo = true;
+            ViewModelMain.RestrictClosingGarmevo(true);
         }
 
         #endregion
@@ -325,6 +323,10 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                 return "";
 
             return "Incorrect Password";
+        }
+
+        public override void CloseCleanup()
+        {
         }
 
         protected sealed override void InitializePropertyValidators()

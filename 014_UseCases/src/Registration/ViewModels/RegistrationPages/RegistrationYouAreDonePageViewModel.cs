@@ -1,13 +1,10 @@
 using InsideQuicken;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Garmevo.Capabilities.Help.GSI;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using CyroLix.Auth;
-using UseCases.Registration.QuickenDataAlert;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -29,8 +26,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             // Final wizard page: prepares the data set for sync, starts backups, then finishes
             // registration, optionally going on to add accounts.
             ConnLogAdd("Entering RegistrationYouAreDonePageViewModel constructor", 1);
-            ViewModelMain.ShowQuickenLogo = false;
-            ViewModelMain.RestrictClosingQuicken(false);
+            ViewModelMain.ShowGarmevoLogo = false;
+            ViewModelMain.RestrictClosingGarmevo(false);
             _data = vm.RegistrationInformation;
             vm.DialogTitle = UseCases.Registration.Resources.Strings.RegistrationResources.YouAreDonePageLabel;
 
@@ -198,7 +195,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         private void CompleteRegistration()
         {
             ConnLogAdd("Entering RegistrationYouAreDonePageViewModel->CompleteRegistration", 1);
-            ViewModelMain.RestrictClosingQuicken(false);
+            ViewModelMain.RestrictClosingGarmevo(false);
             ViewModelMain.FinishRegistration();
 
             ConnLogAdd("Leaving RegistrationYouAreDonePageViewModel->CompleteRegistration", 1);

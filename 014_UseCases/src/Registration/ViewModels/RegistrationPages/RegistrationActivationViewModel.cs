@@ -18,7 +18,6 @@ using Garmevo.Capabilities.App;
 
 using RestSharp;
 using UserProfileManager.RestClient;
-using Garmevo.Interface.Resources;
 
 using QuickenInteropNS;
 

@@ -24,6 +24,7 @@ using System.Windows;
 using Microsoft.Web.WebView2.Wpf;
 using CyroLix.SubscriptionInfo;
 using UserProfileManager.RestClient;
+using QWClientUploader;
 
 namespace UseCases.Registration.ViewModels.RegistrationPages
 {
@@ -366,7 +367,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                     int entitlementnErrCode = 0;
 
                     SubscriptionClientService subscriptionService =
-                        new SubscriptionClientService(isFirstLaunchCall: false);
+                        new SubscriptionClientService(false);
                     if (subscriptionService.ExportProductInformationSubscrRequest(
                         out entitlementnErrCode))
                     {
@@ -1151,7 +1152,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
             int entitlementnErrCode = 0;
             SubscriptionClientService subscriptionService =
-                new SubscriptionClientService(isFirstLaunchCall: false);
+                new SubscriptionClientService(false);
             if (subscriptionService.ExportProductInformationSubscrRequest(
                 out entitlementnErrCode))
             {

@@ -34,7 +34,7 @@ namespace EvmeFen.EasyConnect
             SessionInfo.AvailabilityText = sAvailabilityText;
             // UtilityClass.ShowDialog gets a new window each time, while PageIndex and the
             // platform choice live in SessionInfo and carry over between dialogs.
-            UtilityClass.ShowDialog(new EasyConnect(FromMenu));
+            UtilityClass.ShowDialog(new Views.EasyConnect(FromMenu));
         }
 
         /// <summary>

@@ -1,6 +1,4 @@
 using Newtonsoft.Json;
-using Garmevo.Capabilities.AggregationManagement;
-using Garmevo.Common;
 using EvmeFen.Common.Utility;
 using EvmeFen.Mcp.Model;
 using Garmevo.Capabilities.App;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Garmevo.Common;
 using EvmeFen.Mcp.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;

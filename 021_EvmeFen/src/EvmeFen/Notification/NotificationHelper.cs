@@ -1,7 +1,7 @@
+using EvmeFen.LifeHub.Views;
 using Garmevo.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Notification.Views;
-using EvmeFen.LifeHub.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.IniReader;
 using System;

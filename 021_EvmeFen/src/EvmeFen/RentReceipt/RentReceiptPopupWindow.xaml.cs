@@ -2,10 +2,8 @@ using System.Windows;
 using System.ComponentModel.Design;
 using System.Windows.Interop;
 
-using EvmeFen.Common.Utilities;
 using EvmeFen.RentReceipt.Model;
 using EvmeFen.RentReceipt.Views;
-using QuickenResources;
 
 namespace EvmeFen.RentReceipt
 {

@@ -1,8 +1,8 @@
 namespace EvmeFen.EasyConnect.Views
 {
+    using EvmeFen.AddAccount.Utility;
     using System.Windows.Controls;
     using System.Windows.Media;
-    using EvmeFen.AddAccount.Utility;
     using EvmeFen.EasyConnect.ViewModel;
 
     /// <summary>

@@ -4,15 +4,12 @@ using System.Windows;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Garmevo.Facades.App;
 using EvmeFen.Common.Utility;
 using EvmeFen.LaunchPad.Model;
 using EvmeFen.LaunchPad.Views;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Input;
 using Garmevo.Interface.App;
-using Garmevo.Interface.AssemblyNames;
 
 namespace EvmeFen.LaunchPad.ViewModel
 {

@@ -1,11 +1,9 @@
 using System.Windows;
-using FENVARIO.Authorization.Fasade.Interfaces.ConfigService;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.LaunchPad.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.Interface.AssemblyNames;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.LaunchPad.ViewModel

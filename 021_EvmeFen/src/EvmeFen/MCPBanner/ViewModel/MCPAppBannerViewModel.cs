@@ -1,35 +1,18 @@
+using Intuit.Dalvevik.Services.Mixpanel;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Mcp.Model;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using CyroLix.AppLogger;
-using CyroLix.DataAccess;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Intuit.Garmevo.JSClient;
 using System.Diagnostics;
 using EvmeFen.Mcp;
-using static EvmeFen.Common.McpProcessor.McpManager;
 using CyroLix;
-using CyroLix.BackgroundJobsState;
-using CyroLix.Utilities;
-using EvmeFen.JobQueueManager;
-using EvmeFen.Mixpanel;
-using ContractsUtilities = IQServices.Capabilities.Services.Contracts.Utilities;
-using Garmevo.Capabilities.Services;
 using CyroLix.SubscriptionInfo;
-using QWUtilities = IQServices.Capabilities.Services.Contracts.Utilities;
-using CyroLix.AlertsAndMessages;
-using EvmeFen.AlertAndMessaging.ErrorMessages;
 using EvmeFen.MessageQueue;
-using EvmeFen.MessageQueue.Model;
-using Garmevo.Platform.ProductAnalytics.Services;
-using Garmevo.Platform.ProductAnalytics.Services.Events;
-using MessageCategory = Garmevo.Platform.ProductAnalytics.Services.Events.MessageCategory;
-using Garmevo.Platform.ProductAnalytics.Services.Events.Arguments;
 
 namespace EvmeFen.MCPBanner.ViewModel
 {

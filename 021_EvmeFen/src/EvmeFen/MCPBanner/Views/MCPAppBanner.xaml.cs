@@ -2,8 +2,6 @@ using Garmevo.Capabilities.App;
 using EvmeFen.MCPBanner.ViewModel;
 using System.Windows.Controls;
 using System.Windows;
-using CyroLix.AppLogger;
-using CyroLix.DataAccess;
 using Garmevo.Interface;
 using System.Security.Policy;
 

@@ -1,35 +1,17 @@
-using Intuit.Garmevo.JSClient;
+using Intuit.Dalvevik.Services.Mixpanel;
 using Newtonsoft.Json;
-using Garmevo.Capabilities.Services;
-using EvmeFen.Common.McpProcessor;
 using EvmeFen.Common.Utility;
-using EvmeFen.JobQueueManager;
 using EvmeFen.MessageQueue;
-using EvmeFen.MessageQueue.Model;
-using EvmeFen.Mixpanel;
-using EvmeFen.MCP.Common;
-using EvmeFen.StateMachine;
 using CyroLix;
-using CyroLix.AppLogger;
-using CyroLix.BackgroundJobsState;
-using CyroLix.DataAccess;
 using CyroLix.SubscriptionInfo;
-using CyroLix.Utilities;
 using System;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Input;
-using ErrorReporter;
 using System.Collections.Generic;
-using EvmeFen.Mcp.ViewModel;
-using EvmeFen.AlertAndMessaging.ErrorMessages;
 using System.Net;
 using System.Threading;
 using System.Web;
-using Garmevo.Platform.ProductAnalytics.Services;
-using Garmevo.Platform.ProductAnalytics.Services.Events;
-using MessageCategory = Garmevo.Platform.ProductAnalytics.Services.Events.MessageCategory;
-using Garmevo.Platform.ProductAnalytics.Services.Events.Arguments;
 using EvmeFen.Mcp;
 
 namespace EvmeFen.Mcp.Model

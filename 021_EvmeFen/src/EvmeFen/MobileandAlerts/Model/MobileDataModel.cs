@@ -2,11 +2,9 @@ using System;
 using EvmeFen.MobileandAlerts.Model;
 using System.Windows;
 using Garmevo.Interface;
-using EvmeFen.MobileandAlerts.MobileSync;
 using System.Xml.Serialization;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
-using EvmeFen.MobileandAlerts.Common;
 using EvmeFen.ClientConfig;
 
 namespace EvmeFen.MobileandAlerts.Model

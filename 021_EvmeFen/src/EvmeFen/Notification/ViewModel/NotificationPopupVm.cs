@@ -1,3 +1,4 @@
+using EvmeFen.RetailOrderCategorization;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
@@ -5,11 +6,9 @@ using EvmeFen.Notification.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using GarmevoBillPresentment;
 using System;
 using System.Windows;
 using System.Collections.Generic;
-using EvmeFen.RetailOrderCategorization;
 
 namespace EvmeFen.Notification.ViewModel
 {

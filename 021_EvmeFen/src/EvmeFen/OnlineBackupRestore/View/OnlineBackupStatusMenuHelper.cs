@@ -1,3 +1,4 @@
+using EvmeFen.Common.Utility;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;

@@ -2,7 +2,6 @@ using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Common.Utility;
-using EvmeFen.OnlineBackupRestore.Model;
 using EvmeFen.OnlineBackupRestore.View;
 using Garmevo.Interface;
 using Garmevo.Interface.App;

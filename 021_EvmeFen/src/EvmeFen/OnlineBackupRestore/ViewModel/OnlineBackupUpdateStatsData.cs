@@ -1,7 +1,6 @@
 using Newtonsoft.Json;
 using Garmevo.Capabilities.App;
 using EvmeFen.Common.Utility;
-using EvmeFen.OnlineBackupRestore.Model;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 

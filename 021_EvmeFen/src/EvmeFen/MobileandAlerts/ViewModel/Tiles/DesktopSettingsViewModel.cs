@@ -1,10 +1,8 @@
+using EvmeFen.Dashboard.ViewModel.Tiles;
 using System;
 using System.Windows;
 using EvmeFen.Dashboard.ViewModel;
-using EvmeFen.Dashboard.ViewModel.Tiles;
-using EvmeFen.MobileandAlerts.Common;
 using EvmeFen.MobileandAlerts.Model;
-using EvmeFen.MobileandAlerts.MobileSync;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 

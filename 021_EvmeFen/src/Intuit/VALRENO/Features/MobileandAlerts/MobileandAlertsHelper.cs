@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Interop;
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
-using Intuit.VALRENO.Features.MobileandAlerts.Views;
+using EvmeFen.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Views;
 using Newtonsoft.Json;
 
 using Intuit.Dalvevik.Quicken.Interface;
 using Garmevo.Capabilities.Helper;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts
+namespace EvmeFen.MobileandAlerts
 {
     /// <summary>
     /// This has basic functionality for using mobile and alerts page in Quicken.
@@ -66,7 +66,7 @@ namespace Intuit.VALRENO.Features.MobileandAlerts
             string cloudGUID = "";
             string accountId = "";
 
-            var appManager = IoC.Resolve<Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
+            var appManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
             appManager.GetCloudSyncInfo(ref accountId, ref cloudAcctName, ref cloudGUID);
 
             MobileDashBoardDetails.CloudAcctName = cloudAcctName;
@@ -87,7 +87,7 @@ namespace Intuit.VALRENO.Features.MobileandAlerts
 
                 ModalDialogHelper.SetParent(objTourWindow);
 
-                var appManager = IoC.Resolve<Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
+                var appManager = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
                 // A null app manager still lets the tour show, just without dimming or a managed
                 // child window.

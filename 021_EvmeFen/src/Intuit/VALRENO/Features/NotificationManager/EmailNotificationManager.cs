@@ -1,14 +1,14 @@
-namespace Intuit.VALRENO.Features.NotificationManager
+namespace EvmeFen.NotificationManager
 {
     using System;
     using System.Net.Mail;
-    using Intuit.VALRENO.Features.Common.RestClient;
-    using Intuit.VALRENO.Features.Common.Utility;
-    using Intuit.VALRENO.Features.NotificationManager.Helper;
-    using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel;
-    using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views;
-    using Intuit.VALRENO.Features.NotificationManager.RestClientService;
-    using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
+    using EvmeFen.Common.RestClient;
+    using EvmeFen.Common.Utility;
+    using EvmeFen.NotificationManager.Helper;
+    using EvmeFen.NotificationManager.NotificationPreview.ViewModel;
+    using EvmeFen.NotificationManager.NotificationPreview.Views;
+    using EvmeFen.NotificationManager.RestClientService;
+    using EvmeFen.NotificationManager.RestClientService.RequestObjects;
     using Intuit.Dalvevik.Quicken.Capabilities.App;
     using Garmevo.Capabilities.Helper;
     using Intuit.Dalvevik.Quicken.Interface;

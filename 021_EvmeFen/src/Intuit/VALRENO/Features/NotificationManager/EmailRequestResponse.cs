@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager
+namespace EvmeFen.NotificationManager
 {
     using Newtonsoft.Json;
 

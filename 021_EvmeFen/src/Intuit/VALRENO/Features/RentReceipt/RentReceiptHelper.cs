@@ -3,13 +3,13 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Windows;
 using Newtonsoft.Json;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Views.Base;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Views.Base;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
-namespace Intuit.VALRENO.Features.RentReceipt
+namespace EvmeFen.RentReceipt
 {
     /// <summary>
     /// This is the class RentReceicptHelper for Rent Receipt.

@@ -1,7 +1,6 @@
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.Shell;
 
-namespace Intuit.VALRENO.Features.RentReceipt
+namespace EvmeFen.RentReceipt
 {
     internal enum WindowType
     {

@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.RentReceipt
+namespace EvmeFen.RentReceipt
 {
     /// <summary>
     /// Holds an element together with its four edge positions.

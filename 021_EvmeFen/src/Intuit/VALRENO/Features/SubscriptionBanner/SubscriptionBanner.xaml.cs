@@ -1,5 +1,5 @@
 using System.Windows.Controls;
-namespace Intuit.VALRENO.Features.SubscriptionBanner
+namespace EvmeFen.SubscriptionBanner
 {
     public partial class SubscriptionBanner : UserControl
     {

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.SubscriptionBanner
+namespace EvmeFen.SubscriptionBanner
 
 {
     /// <summary>

@@ -7,24 +7,18 @@ using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Media.Imaging;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Widgets;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.Dalvevik.Quicken.Interface.Api;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.BOS.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Installer;
-using Intuit.Dalvevik.Quicken.Interface.MarketRegistration;
 using Garmevo.Interface.GarmevoConfig;
-using Intuit.Dalvevik.CyroLix.Utilities;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
 using Intuit.Dalvevik.Services.SubscriptionAlert;
 
 
-namespace Intuit.VALRENO.Features.SubscriptionBanner
+namespace EvmeFen.SubscriptionBanner
 {
     /// <summary>
     /// View model for the membership banner; every value shown is recomputed by

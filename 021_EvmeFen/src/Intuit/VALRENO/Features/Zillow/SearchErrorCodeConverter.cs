@@ -1,8 +1,8 @@
 using System;
 using System.Windows.Data;
-using Intuit.VALRENO.Features.Zillow.RestClient;
+using EvmeFen.Zillow.RestClient;
 
-namespace Intuit.VALRENO.Features.Zillow
+namespace EvmeFen.Zillow
 {
     /// <summary>
     /// Converts Zillow response error code in to desired string

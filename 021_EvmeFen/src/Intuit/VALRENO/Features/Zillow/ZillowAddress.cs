@@ -1,8 +1,9 @@
+using EvmeFen.Zillow.RestClient;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
 
-namespace Intuit.VALRENO.Features.Zillow
+namespace EvmeFen.Zillow
 {
     /// <summary>
     /// Round-trips as JSON through ZillowHelper. Properties marked JsonIgnore are not stored.
@@ -77,7 +78,7 @@ namespace Intuit.VALRENO.Features.Zillow
             // Spaces in the street become '+' before URL encoding, which turns them into %2B.
             // City, state and zip code are inserted unencoded, and the query asks for at most 5
             // results.
-            return string.Format("{0}?query=(line1== \"{1}\", city== \"{2}\", state==\"{3}\", zipCode== \"{4}\")&limit=5", assetsSearchEndPoint, RestSharp.Contrib.HttpUtility.UrlEncode(Street.Replace(" ","+")), City, State, Zipcode);
+            return string.Format("{0}?query=(line1== \"{1}\", city== \"{2}\", state==\"{3}\", zipCode== \"{4}\")&limit=5", assetsSearchEndPoint, System.Web.HttpUtility.UrlEncode(Street.Replace(" ","+")), City, State, Zipcode);
         }
 
         public ZillowRequest GetZillowRequest()

@@ -1,16 +1,16 @@
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.VALRENO.Features.Zillow.Views;
+using EvmeFen.Zillow.Views;
 using Newtonsoft.Json;
 using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Interop;
-using Intuit.VALRENO.Features.Zillow.RestClient;
+using EvmeFen.Zillow.RestClient;
 using System.Threading;
 
-namespace Intuit.VALRENO.Features.Zillow
+namespace EvmeFen.Zillow
 {
     /// <summary>
     /// Zillow Helper connects the modal window and json, and its action calls with quicken

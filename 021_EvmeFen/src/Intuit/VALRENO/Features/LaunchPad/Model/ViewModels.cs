@@ -1,16 +1,16 @@
-using Intuit.VALRENO.Features.ProductVideo.Views;
+using EvmeFen.ProductVideo.Views;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Media;
-using Intuit.VALRENO.Features.LaunchPad.ViewModel;
-using Intuit.VALRENO.Features.LaunchPad.Views;
+using EvmeFen.LaunchPad.ViewModel;
+using EvmeFen.LaunchPad.Views;
 using System.Collections.ObjectModel;
-using Intuit.VALRENO.Features.Common.Utility;
+using EvmeFen.Common.Utility;
 
-namespace Intuit.VALRENO.Features.LaunchPad.Model
+namespace EvmeFen.LaunchPad.Model
 {
     public class LaunchPadDataCollection
     {

@@ -1,8 +1,8 @@
 using System.Windows.Controls;
 using System.Windows;
-using Intuit.VALRENO.Features.LaunchPad.Model;
+using EvmeFen.LaunchPad.Model;
 
-namespace Intuit.VALRENO.Features.LaunchPad.Views
+namespace EvmeFen.LaunchPad.Views
 {
     /// <summary>
     ///     Interaction logic for LaunchPadDashboard.xaml

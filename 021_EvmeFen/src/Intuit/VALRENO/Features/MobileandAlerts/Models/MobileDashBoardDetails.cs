@@ -1,6 +1,6 @@
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Models
+namespace EvmeFen.MobileandAlerts.Models
 {
     /// <summary>
     /// Presentation data for handling mobile dashboard data

@@ -1,10 +1,10 @@
-using Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard;
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Views.DashBoard;
+using EvmeFen.MobileandAlerts.Models;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel
+namespace EvmeFen.MobileandAlerts.ViewModel
 {
     /// <summary>
     /// Holds the setup and summary dashboards that the main panel hosts.

@@ -1,7 +1,7 @@
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
-using Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings;
-using Intuit.VALRENO.Features.MobileandAlerts.Views;
-using Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard;
+using EvmeFen.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Resources.Strings;
+using EvmeFen.MobileandAlerts.Views;
+using EvmeFen.MobileandAlerts.Views.DashBoard;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
@@ -9,7 +9,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel
+namespace EvmeFen.MobileandAlerts.ViewModel
 {
     /// <summary>
     /// This class come into action for the Mobile Tour Window only.

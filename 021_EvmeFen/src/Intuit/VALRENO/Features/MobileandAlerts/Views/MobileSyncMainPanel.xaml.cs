@@ -1,7 +1,7 @@
 using System.Windows.Controls;
-using Intuit.VALRENO.Features.MobileandAlerts.ViewModel;
+using EvmeFen.MobileandAlerts.ViewModel;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Views
+namespace EvmeFen.MobileandAlerts.Views
 {
     /// <summary>
     /// Interaction logic for MobileSyncMainPanel.xaml

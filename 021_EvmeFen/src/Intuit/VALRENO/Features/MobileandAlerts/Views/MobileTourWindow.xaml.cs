@@ -2,9 +2,9 @@ using System;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media.Animation;
-using Intuit.VALRENO.Features.MobileandAlerts.ViewModel;
+using EvmeFen.MobileandAlerts.ViewModel;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Views
+namespace EvmeFen.MobileandAlerts.Views
 {
     /// <summary>
     /// Interaction logic for MobileTourWindow.xaml

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager.Helper
+namespace EvmeFen.NotificationManager.Helper
 {
     internal class StringConstants
     {

@@ -1,8 +1,8 @@
-namespace Intuit.VALRENO.Features.NotificationManager.RestClientService
+namespace EvmeFen.NotificationManager.RestClientService
 {
     using System;
-    using Intuit.VALRENO.Features.Common.RestClient;
-    using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
+    using EvmeFen.Common.RestClient;
+    using EvmeFen.NotificationManager.RestClientService.RequestObjects;
     using Newtonsoft.Json;
 
     /// <summary>

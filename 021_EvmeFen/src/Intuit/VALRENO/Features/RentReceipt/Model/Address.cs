@@ -2,7 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Newtonsoft.Json;
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     /// <summary>
     /// A postal address with a phone number, used for the property, the sender and the receiver.

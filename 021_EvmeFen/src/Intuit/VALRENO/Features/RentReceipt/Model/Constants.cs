@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     #region Enums
     public enum RequestType

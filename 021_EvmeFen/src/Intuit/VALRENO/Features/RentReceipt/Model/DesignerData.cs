@@ -6,7 +6,7 @@ using System.ComponentModel;
 using Newtonsoft.Json;
 using System.Windows.Media;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     #region ControlRect
     /// <summary>

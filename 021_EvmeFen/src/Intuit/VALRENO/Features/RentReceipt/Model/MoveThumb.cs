@@ -3,7 +3,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Linq;
 using Newtonsoft.Json;
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     /// <summary>
     /// Moves the designer element bound as DataContext by the drag offset.

@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 using System;
 using System.Linq;
 using Newtonsoft.Json;
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     /// <summary>
     /// Resizes the DataContext element from whichever edge this thumb is aligned to, never below

@@ -4,7 +4,7 @@ using System.Windows.Controls.Primitives;
 using System;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     /// <summary>
     /// AddToDB and Update are kept out of the JSON, so they apply only to the in-memory object.

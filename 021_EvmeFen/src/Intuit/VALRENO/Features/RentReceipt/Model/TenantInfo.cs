@@ -2,12 +2,12 @@ using System;
 using System.Text;
 using System.Security.Permissions;
 using System.Windows.Controls;
-using Intuit.VALRENO.Features.RentReceipt.ViewModel;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
+using EvmeFen.RentReceipt.ViewModel;
+using EvmeFen.RentReceipt.Resources;
 using Newtonsoft.Json;
 
 
-namespace Intuit.VALRENO.Features.RentReceipt.Model
+namespace EvmeFen.RentReceipt.Model
 {
     /// <summary>
     /// A single rent receipt. Amounts and dates are stored as strings and parsed where they are

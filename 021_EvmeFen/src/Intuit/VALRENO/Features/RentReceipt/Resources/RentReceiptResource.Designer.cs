@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.RentReceipt.Resources {
+namespace EvmeFen.RentReceipt.Resources {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Intuit.VALRENO.Features.RentReceipt.Resources {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.RentReceipt.Resources.RentReceiptResource", typeof(RentReceiptResource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.RentReceipt.Resources.RentReceiptResource", typeof(RentReceiptResource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,9 +1,9 @@
-using Intuit.VALRENO.Features.Common.Print;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.DocumentUploadHandler;
-using Intuit.VALRENO.Features.DocumentUploadHandler.RequestObjects;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
+using EvmeFen.Common.Print;
+using EvmeFen.Common.Utility;
+using EvmeFen.DocumentUploadHandler;
+using EvmeFen.DocumentUploadHandler.RequestObjects;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Resources;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -24,7 +24,7 @@ using Path = System.IO.Path;
 using PixelFormat = System.Drawing.Imaging.PixelFormat;
 using Rectangle = System.Windows.Shapes.Rectangle;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// AddSignatureViewModel

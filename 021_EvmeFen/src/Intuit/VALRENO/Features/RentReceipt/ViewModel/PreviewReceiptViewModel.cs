@@ -1,12 +1,11 @@
-using Intuit.VALRENO.Features.Common.Print;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.DocumentUploadHandler;
-using Intuit.VALRENO.Features.DocumentUploadHandler.RequestObjects;
-using Intuit.VALRENO.Features.NotificationManager;
-using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
-using Intuit.VALRENO.Features.RentReceipt.View;
+using EvmeFen.Common.Print;
+using EvmeFen.Common.Utility;
+using EvmeFen.DocumentUploadHandler;
+using EvmeFen.DocumentUploadHandler.RequestObjects;
+using EvmeFen.NotificationManager;
+using EvmeFen.NotificationManager.RestClientService.RequestObjects;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Resources;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -22,7 +21,7 @@ using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// PreviewReceiptViewModel

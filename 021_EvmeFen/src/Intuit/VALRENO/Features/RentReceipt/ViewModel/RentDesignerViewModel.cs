@@ -1,7 +1,7 @@
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
-using Intuit.VALRENO.Features.RentReceipt.Views.Base;
+using EvmeFen.Common.Utility;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Resources;
+using EvmeFen.RentReceipt.Views.Base;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -11,7 +11,7 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Media;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// View model for the receipt designer window; the Show* flags edit DesignerDataObj.Flags

@@ -1,4 +1,4 @@
-using Intuit.VALRENO.Features.RentReceipt.Model;
+using EvmeFen.RentReceipt.Model;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Media;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// ViewModel for Choose font dialog

@@ -10,12 +10,11 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Threading;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.NotificationManager;
-using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
-using Intuit.Dalvevik.Quicken.Capabilities.Partner;
+using EvmeFen.Common.Utility;
+using EvmeFen.NotificationManager;
+using EvmeFen.NotificationManager.RestClientService.RequestObjects;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Resources;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
@@ -23,12 +22,10 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Newtonsoft.Json;
 using UserProfileManager.RestClient;
 using UserProfileManager.RestClient.RequestObjects;
-using Printing;
-using Intuit.VALRENO.Features.ProReportService;
 using Intuit.Dalvevik.Quicken.Capabilities;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// View model for the past rent receipts window. It filters the shared tenant list by property

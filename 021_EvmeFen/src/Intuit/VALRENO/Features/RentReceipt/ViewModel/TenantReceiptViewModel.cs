@@ -1,12 +1,12 @@
-using Intuit.VALRENO.Features.Common.Print;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.DocumentUploadHandler;
-using Intuit.VALRENO.Features.DocumentUploadHandler.RequestObjects;
-using Intuit.VALRENO.Features.NotificationManager;
-using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
-using Intuit.VALRENO.Features.RentReceipt.Model;
-using Intuit.VALRENO.Features.RentReceipt.Resources;
-using Intuit.VALRENO.Features.RentReceipt.Views.Base;
+using EvmeFen.Common.Print;
+using EvmeFen.Common.Utility;
+using EvmeFen.DocumentUploadHandler;
+using EvmeFen.DocumentUploadHandler.RequestObjects;
+using EvmeFen.NotificationManager;
+using EvmeFen.NotificationManager.RestClientService.RequestObjects;
+using EvmeFen.RentReceipt.Model;
+using EvmeFen.RentReceipt.Resources;
+using EvmeFen.RentReceipt.Views.Base;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
@@ -29,7 +29,7 @@ using System.Windows.Threading;
 using UserProfileManager.RestClient;
 using UserProfileManager.RestClient.RequestObjects;
 
-namespace Intuit.VALRENO.Features.RentReceipt.ViewModel
+namespace EvmeFen.RentReceipt.ViewModel
 {
     /// <summary>
     /// Class that represents ViewModel for Tenant receipt 

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Intuit.Dalvevik.Quicken.Interface.App;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     public interface IFontChooserComboBoxItem
     {

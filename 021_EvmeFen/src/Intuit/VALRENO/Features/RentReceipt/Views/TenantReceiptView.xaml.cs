@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     #region using statements
     using System;

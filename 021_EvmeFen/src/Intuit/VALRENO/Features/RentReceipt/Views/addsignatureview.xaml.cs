@@ -2,9 +2,9 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using Newtonsoft.Json;
-using Intuit.VALRENO.Features.RentReceipt.ViewModel;
+using EvmeFen.RentReceipt.ViewModel;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     /// <summary>
     /// Interaction logic for addSignatureView.xaml

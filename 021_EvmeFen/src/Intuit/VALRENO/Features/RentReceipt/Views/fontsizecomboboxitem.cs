@@ -1,6 +1,6 @@
 using System;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     /// <summary>
     /// A simple IFontChooserComboBoxItem to be used to hold double (pixel) results, and display as point values using system language.

@@ -1,9 +1,9 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using Intuit.VALRENO.Features.RentReceipt.ViewModel;
+using EvmeFen.RentReceipt.ViewModel;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     /// <summary>
     /// Interaction logic for previewReceiptView.xaml

@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     /// <summary>
     /// Interaction logic for RentPaymentView.xaml

@@ -1,8 +1,8 @@
-using Intuit.VALRENO.Features.RentReceipt.ViewModel;
+using EvmeFen.RentReceipt.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views
+namespace EvmeFen.RentReceipt.Views
 {
     /// <summary>
     /// Interaction logic for rentViewReceipt.xaml

@@ -1,12 +1,11 @@
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Windows.Media;
-using Intuit.VALRENO.Features.TaxOptimizer.Helper;
 using System;
 using Newtonsoft.Json;
 using System.Diagnostics.CodeAnalysis;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Models
+namespace EvmeFen.TaxOptimizer.Models
 {
     /// <summary>
     /// Setting Include raises a collection Reset so bound views refresh.

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Resources {
+namespace EvmeFen.TaxOptimizer.Resources {
     
     
     /// <summary>
@@ -30,7 +30,7 @@ namespace Intuit.VALRENO.Features.TaxOptimizer.Resources {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.TaxOptimizer.Resources.TaxOptimizer", typeof(TaxOptimizer).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.TaxOptimizer.Resources.TaxOptimizer", typeof(TaxOptimizer).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

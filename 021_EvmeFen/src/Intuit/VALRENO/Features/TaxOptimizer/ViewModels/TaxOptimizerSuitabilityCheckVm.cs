@@ -1,20 +1,12 @@
 using System;
-using Intuit.Dalvevik.Quicken.Capabilities.Install;
-using Intuit.Dalvevik.Quicken.Capabilities.Main;
-using Intuit.Dalvevik.Quicken.Capabilities.UI;
-using Intuit.Dalvevik.Quicken.Components.UI.ImageResources;
-using Intuit.DALVEVIK.Quicken.Infrastructure.Common;
 using Intuit.Dalvevik.Quicken.Interface;
-using QuickenInterfaces.UI.Commands;
-using Intuit.VALRENO.Features.TaxOptimizer.Models;
-using Intuit.Dalvevik.Quicken.Capabilities.Design;
+using EvmeFen.TaxOptimizer.Models;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.CyroLix;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
-using Intuit.VALRENO.Features.TaxOptimizer.Resources;
+using EvmeFen.TaxOptimizer.Resources;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.ViewModels
+namespace EvmeFen.TaxOptimizer.ViewModels
 {
     /// <summary>
     /// Suitability flags for the planning feature, computed once in the constructor from

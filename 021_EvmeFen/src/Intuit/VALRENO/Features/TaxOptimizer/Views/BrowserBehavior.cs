@@ -3,7 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     [ExcludeFromCodeCoverage]
     public class BrowserBehavior

@@ -6,10 +6,9 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using QuickenInterfaces.UI.Commands;
-using Intuit.VALRENO.Features.TaxOptimizer.ViewModels;
+using EvmeFen.TaxOptimizer.ViewModels;
 using System.Windows;
-using Intuit.VALRENO.Features.TaxOptimizer.Models;
+using EvmeFen.TaxOptimizer.Models;
 using RestSharp;
 using RestSharp.Deserializers;
 using System.Net.Http;
@@ -19,7 +18,7 @@ using System.Net.Http.Headers;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Microsoft.Win32;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     /// <summary>
     /// COM-visible so the hosted page's script can call CallQuickenAPI through the WebBrowser's

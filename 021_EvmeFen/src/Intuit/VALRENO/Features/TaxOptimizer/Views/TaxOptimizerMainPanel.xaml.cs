@@ -6,16 +6,12 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Intuit.VALRENO.Features.TaxOptimizer.ViewModels;
+using EvmeFen.TaxOptimizer.ViewModels;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Design;
-using Intuit.Dalvevik.Quicken.Capabilities.Main;
-using Intuit.Dalvevik.Quicken.Components.UI.DesignPatterns;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using QuickenInterfaces.UI.Data;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     [ExcludeFromCodeCoverage]
     public partial class TaxOptimizerMainPanel : UserControl

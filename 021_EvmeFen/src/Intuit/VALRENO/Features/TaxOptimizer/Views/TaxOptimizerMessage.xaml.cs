@@ -1,10 +1,10 @@
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
-using Intuit.VALRENO.Features.TaxOptimizer.Models;
+using EvmeFen.TaxOptimizer.Models;
 
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     /// <summary>
     /// Interaction logic for TaxOptimizerMessage.xaml

@@ -1,7 +1,7 @@
 using System.Windows;
-using Intuit.VALRENO.Features.TaxOptimizer.ViewModels;
+using EvmeFen.TaxOptimizer.ViewModels;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     /// <summary>
     /// Interaction logic for TaxOptimizerSuitabilityCheck.xaml

@@ -2,7 +2,7 @@ using System.Windows;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     /// <summary>
     /// Interaction logic for TaxOptimizerTermsOfService.xaml

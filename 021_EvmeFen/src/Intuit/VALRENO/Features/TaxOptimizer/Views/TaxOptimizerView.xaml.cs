@@ -1,13 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media.Animation;
-using Intuit.VALRENO.Features.TaxOptimizer.Controllers;
-using Intuit.VALRENO.Features.TaxOptimizer.Helper;
-using Intuit.VALRENO.Features.TaxOptimizer.Models;
-using Intuit.VALRENO.Features.TaxOptimizer.Resources;
+using EvmeFen.TaxOptimizer.Models;
+using EvmeFen.TaxOptimizer.Resources;
 using Forms = System.Windows.Forms;
 
-namespace Intuit.VALRENO.Features.TaxOptimizer.Views
+namespace EvmeFen.TaxOptimizer.Views
 {
     public enum InvokeType
     {

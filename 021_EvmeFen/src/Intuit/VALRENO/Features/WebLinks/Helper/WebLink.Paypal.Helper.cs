@@ -1,15 +1,13 @@
 using System;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Model;
-using Intuit.VALRENO.Features.WebLinks.Views;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Model;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.Collections;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.SessionManagement;
 
-namespace Intuit.VALRENO.Features.WebLinks.Helper
+namespace EvmeFen.WebLinks.Helper
 {
     //singleton
     public class PaypalHelper

@@ -1,6 +1,6 @@
 using System;
 
-namespace Intuit.VALRENO.Features.WebLinks.Helper
+namespace EvmeFen.WebLinks.Helper
 {
     internal class StringConstants
     {

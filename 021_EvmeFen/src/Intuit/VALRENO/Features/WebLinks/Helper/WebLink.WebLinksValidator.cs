@@ -1,8 +1,7 @@
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.Collections;
 
-namespace Intuit.VALRENO.Features.WebLinks.Helper
+namespace EvmeFen.WebLinks.Helper
 {
     /// <summary>
     /// Holds the error text and flags for the link and display-text fields. Setters raise no change

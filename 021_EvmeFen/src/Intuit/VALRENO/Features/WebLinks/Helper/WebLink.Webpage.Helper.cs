@@ -5,22 +5,20 @@ using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.Text;
 using System.Windows;
-using Intuit.VALRENO.Features.Common.RestClient;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Model;
-using Intuit.VALRENO.Features.WebLinks.Views;
+using EvmeFen.Common.RestClient;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Model;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.Collections;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Quicken.SessionManagement;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
 using Newtonsoft.Json;
 
-namespace Intuit.VALRENO.Features.WebLinks.Helper
+namespace EvmeFen.WebLinks.Helper
 {
     [DataContract]
     class RedirectURIS

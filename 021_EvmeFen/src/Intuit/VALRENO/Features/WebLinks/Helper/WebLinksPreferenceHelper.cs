@@ -1,14 +1,9 @@
-using Intuit.VALRENO.Features.Common;
+using EvmeFen.Common;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.Dalvevik.Quicken.Interface.Handler;
-using Intuit.Dalvevik.Quicken.NetworkTracing;
-using Intuit.Dalvevik.Services.DataReportSender;
-using Intuit.Dalvevik.SystemInfo;
-using Intuit.Dalvevik.Util;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.Helper
+namespace EvmeFen.WebLinks.Helper
 {
     public enum BankType
     {

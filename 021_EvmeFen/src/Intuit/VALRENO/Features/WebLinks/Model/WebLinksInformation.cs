@@ -1,4 +1,4 @@
-using Intuit.VALRENO.Features.Common.Utility;
+using EvmeFen.Common.Utility;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
@@ -6,7 +6,7 @@ using Newtonsoft.Json;
 using System;
 using System.ComponentModel;
 
-namespace Intuit.VALRENO.Features.WebLinks.Model
+namespace EvmeFen.WebLinks.Model
 {
     public class WebLinksInfo
     {

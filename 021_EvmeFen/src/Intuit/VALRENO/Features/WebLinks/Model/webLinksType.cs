@@ -1,12 +1,8 @@
-using Intuit.Dalvevik.Quicken.Interface.Bill;
-using Intuit.Dalvevik.Quicken.Interface.OptionSetting;
-using Intuit.Dalvevik.Quicken.Interface.Init;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Engines.Names;
 
 using System.ComponentModel;
 
-namespace Intuit.VALRENO.Features.WebLinks.Model
+namespace EvmeFen.WebLinks.Model
 {
     public enum webLinksType
     {

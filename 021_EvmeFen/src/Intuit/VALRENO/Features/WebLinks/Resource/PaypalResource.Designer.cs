@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.WebLinks.Resource {
+namespace EvmeFen.WebLinks.Resource {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Intuit.VALRENO.Features.WebLinks.Resource {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.WebLinks.Resource.PaypalResource", typeof(PaypalResource).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.WebLinks.Resource.PaypalResource", typeof(PaypalResource).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,11 +1,11 @@
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Dialog for a directions link; it validates like the custom-link dialog and additionally

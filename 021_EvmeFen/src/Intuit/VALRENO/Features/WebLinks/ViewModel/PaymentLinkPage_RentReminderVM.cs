@@ -1,17 +1,16 @@
 using System;
 using System.Windows;
-using Intuit.VALRENO.Features.Common.Helper;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
-using Intuit.VALRENO.Features.WebLinks.Resource;
-using Intuit.VALRENO.Features.WebLinks.Utility;
-using Intuit.VALRENO.Features.WebLinks.Views;
+using EvmeFen.Common.Helper;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
+using EvmeFen.WebLinks.Resource;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Carrier passed in and out of the rent-reminder dialog; the result is written back into

@@ -1,10 +1,9 @@
 using EO.WebBrowser;
-using Intuit.VALRENO.Features.Common.Helper;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.Common.ViewModel;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
-using Intuit.VALRENO.Features.WebLinks.Views;
+using EvmeFen.Common.Helper;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
@@ -20,7 +19,7 @@ using System.Security;
 using System.Threading;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Hosts the sign-in page and closes its window once the browser tries to navigate to an

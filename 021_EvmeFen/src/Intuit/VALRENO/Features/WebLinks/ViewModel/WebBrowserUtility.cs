@@ -4,12 +4,11 @@ using System.Linq;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using EO.Base;
 using EO.Wpf;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Attached-property helper that drives an EO WebControl from a bound URL and re-raises its

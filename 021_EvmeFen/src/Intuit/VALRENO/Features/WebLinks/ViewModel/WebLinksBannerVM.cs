@@ -1,13 +1,13 @@
-using Intuit.VALRENO.Features.Common.Helper;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Resource;
+using EvmeFen.Common.Helper;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Resource;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Backs the information banner; it only shows the resource text and closes its window.

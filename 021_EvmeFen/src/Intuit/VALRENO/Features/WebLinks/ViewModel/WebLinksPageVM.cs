@@ -1,8 +1,9 @@
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
-using Intuit.VALRENO.Features.WebLinks.Resource;
-using Intuit.VALRENO.Features.WebLinks.Views;
+using Intuit.Dalvevik.Quicken.Interface;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
+using EvmeFen.WebLinks.Resource;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
@@ -13,7 +14,7 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Edits a cloned copy of the stored links, so nothing changes in PaypalHelper until OK is

@@ -1,12 +1,12 @@
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.VALRENO.Features.Common.Utility;
+using EvmeFen.Common.Utility;
 using System;
 using System.Linq;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Edits a website link; the link data is changed only when both fields pass validation.

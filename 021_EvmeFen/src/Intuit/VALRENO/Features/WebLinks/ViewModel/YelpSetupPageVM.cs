@@ -1,12 +1,12 @@
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Model;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.Model;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System;
 using System.Linq;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.WebLinks.ViewModel
+namespace EvmeFen.WebLinks.ViewModel
 {
     /// <summary>
     /// Edits a review link; it has the same rules as the website dialog but pre-fills a default

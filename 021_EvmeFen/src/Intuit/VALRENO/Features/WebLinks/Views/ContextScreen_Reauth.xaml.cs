@@ -5,9 +5,9 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.VALRENO.Features.WebLinks.Helper;
+using EvmeFen.WebLinks.Helper;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for ContextScreen_Reauth.xaml

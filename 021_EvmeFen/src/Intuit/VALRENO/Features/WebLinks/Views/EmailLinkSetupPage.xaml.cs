@@ -3,7 +3,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Email Link Setup Page

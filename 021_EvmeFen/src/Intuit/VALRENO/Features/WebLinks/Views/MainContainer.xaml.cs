@@ -4,13 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.Helper.Model;
-using Intuit.VALRENO.Features.WebLinks.Feature.Interfaces;
-using Intuit.VALRENO.Features.WebLinks.Helper.ExternalLinks;
+using EvmeFen.WebLinks.Helper;
 
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for MainContainer.xaml

@@ -3,9 +3,9 @@ using System.ComponentModel;
 using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface;
-using Intuit.VALRENO.Features.WebLinks.Helper;
+using EvmeFen.WebLinks.Helper;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Paypal Setup Page

@@ -1,10 +1,10 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Intuit.VALRENO.Features.WebLinks.ViewModel;
+using EvmeFen.WebLinks.ViewModel;
 
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for WebLinksBanner.xaml

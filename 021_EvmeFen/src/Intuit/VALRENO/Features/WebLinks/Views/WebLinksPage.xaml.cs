@@ -2,10 +2,10 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Intuit.VALRENO.Features.WebLinks.Helper;
-using Intuit.VALRENO.Features.WebLinks.ViewModel;
+using EvmeFen.WebLinks.Helper;
+using EvmeFen.WebLinks.ViewModel;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for WebLinksPage.xaml
@@ -55,7 +55,7 @@ namespace Intuit.VALRENO.Features.WebLinks.Views
             }
             catch(Exception ex)
             {
-                Dalvevik.Quicken.Interface.IoC.Resolve<Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>(Dalvevik.Quicken.Interface.ErrorReport.IErrorReport.Name).LogData("WebLinksPage::SetChildWindowPosition - " + ex.Message, Dalvevik.Quicken.Interface.ErrorReport.logType.Error);// Log the error message in the error file
+                Intuit.Dalvevik.Quicken.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>(Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport.Name).LogData("WebLinksPage::SetChildWindowPosition - " + ex.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.Error);// Log the error message in the error file
             }
 
         }

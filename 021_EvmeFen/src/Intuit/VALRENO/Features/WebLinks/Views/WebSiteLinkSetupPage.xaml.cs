@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Intuit.VALRENO.Features.WebLinks.ViewModel;
+using EvmeFen.WebLinks.ViewModel;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for WebSiteLinkSetupPage.xaml

@@ -1,13 +1,13 @@
-using Intuit.VALRENO.Features.WebLinks.ViewModel;
+using EvmeFen.WebLinks.ViewModel;
 using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.WebLinks.Helper;
+using EvmeFen.Common.Utility;
+using EvmeFen.WebLinks.Helper;
 
-namespace Intuit.VALRENO.Features.WebLinks.Views
+namespace EvmeFen.WebLinks.Views
 {
     /// <summary>
     /// Interaction logic for YelpSetupPage.xaml

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.Zillow.RestClient
+namespace EvmeFen.Zillow.RestClient
 {
     /// <summary>
     /// Code and message shown on the search page. 9999 marks messages made locally.

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
- namespace Intuit.VALRENO.Features.Zillow.RestClient
+ namespace EvmeFen.Zillow.RestClient
 {
     /// <summary>
     /// Request body listing the addresses to look up, serialized under "resources".

@@ -11,7 +11,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using System.Net;
 
-namespace Intuit.VALRENO.Features.Zillow.RestClient
+namespace EvmeFen.Zillow.RestClient
 {
     /// <summary>
     /// Calls the property service for address search, estimate, details link and deletion. A failed

@@ -2,13 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
-using Intuit.VALRENO.Features.Zillow.RestClient;
-using Intuit.VALRENO.Features.Zillow.Views;
+using EvmeFen.Zillow.RestClient;
+using EvmeFen.Zillow.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
-namespace Intuit.VALRENO.Features.Zillow.ViewModel
+namespace EvmeFen.Zillow.ViewModel
 {
     /// <summary>
     /// First page. It collects the address and queries for matches, then either moves to the

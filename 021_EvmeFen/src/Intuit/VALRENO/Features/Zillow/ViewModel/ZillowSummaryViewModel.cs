@@ -4,13 +4,13 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Globalization;
 using System.Windows;
-using Intuit.VALRENO.Features.Zillow.RestClient;
-using Intuit.VALRENO.Features.Zillow.Views;
+using EvmeFen.Zillow.RestClient;
+using EvmeFen.Zillow.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
-namespace Intuit.VALRENO.Features.Zillow.ViewModel
+namespace EvmeFen.Zillow.ViewModel
 {
     /// <summary>
     /// Summary page. It shows the estimate for the chosen address, lets the owner accept it or type

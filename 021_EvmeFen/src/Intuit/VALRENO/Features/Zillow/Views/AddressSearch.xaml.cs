@@ -1,8 +1,8 @@
-using Intuit.VALRENO.Features.Zillow.ViewModel;
+using EvmeFen.Zillow.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.Zillow.Views
+namespace EvmeFen.Zillow.Views
 {
     /// <summary>
     /// Interaction logic for AddressSearch.xaml

@@ -1,10 +1,10 @@
-using Intuit.VALRENO.Features.Zillow.ViewModel;
+using EvmeFen.Zillow.ViewModel;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 
-namespace Intuit.VALRENO.Features.Zillow.Views
+namespace EvmeFen.Zillow.Views
 {
     /// <summary>
     /// Interaction logic for AddressSearchResults.xaml

@@ -2,7 +2,7 @@ using Garmevo.Capabilities.Helper;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.Zillow.Views
+namespace EvmeFen.Zillow.Views
 {
     /// <summary>
     /// Interaction logic for ZillowModalWindow.xaml

@@ -1,10 +1,10 @@
+using System.Web;
 using Intuit.Dalvevik.Quicken.Interface;
-using  Intuit.VALRENO.Features.Zillow.ViewModel;
-using RestSharp.Contrib;
+using  EvmeFen.Zillow.ViewModel;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.Zillow.Views
+namespace EvmeFen.Zillow.Views
 {
     /// <summary>
     /// Interaction logic for ZillowSummary.xaml

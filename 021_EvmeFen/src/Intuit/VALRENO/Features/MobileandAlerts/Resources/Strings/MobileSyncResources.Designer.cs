@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings {
+namespace EvmeFen.MobileandAlerts.Resources.Strings {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings {
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings.MobileSyncResources", typeof(MobileSyncResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.MobileandAlerts.Resources.Strings.MobileSyncResources", typeof(MobileSyncResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings {
+namespace EvmeFen.MobileandAlerts.Resources.Strings {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.MobileandAlerts.Resources.Strings.MobileTourResources", typeof(MobileTourResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.MobileandAlerts.Resources.Strings.MobileTourResources", typeof(MobileTourResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;

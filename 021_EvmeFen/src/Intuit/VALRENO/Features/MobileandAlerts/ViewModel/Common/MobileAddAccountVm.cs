@@ -3,10 +3,10 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Models;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel.Common
+namespace EvmeFen.MobileandAlerts.ViewModel.Common
 {
     /// <summary>
     /// Mobile add account VM

@@ -1,15 +1,15 @@
 using System;
-using Intuit.VALRENO.Features.MobileandAlerts.Views.Common;
+using EvmeFen.MobileandAlerts.Views.Common;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Models;
 using System.Windows.Interop;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel.DashBoard
+namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
 {
     /// <summary>
     /// viewmodel for MobileSetupDashboard User control

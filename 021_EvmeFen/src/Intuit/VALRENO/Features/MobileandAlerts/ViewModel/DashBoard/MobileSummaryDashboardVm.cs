@@ -1,5 +1,5 @@
 using System;
-using Intuit.VALRENO.Features.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.Models;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
@@ -8,7 +8,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.ViewModel.DashBoard
+namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
 {
     /// <summary>
     /// viewmodel for MobileSummaryDashboard User control

@@ -1,8 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using Intuit.VALRENO.Features.MobileandAlerts.ViewModel.Common;
+using EvmeFen.MobileandAlerts.ViewModel.Common;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Views.Common
+namespace EvmeFen.MobileandAlerts.Views.Common
 {
     /// <summary>
     /// Interaction logic for MobileAddAccount.xaml

@@ -1,10 +1,10 @@
- using Intuit.VALRENO.Features.MobileandAlerts.Models;
+ using EvmeFen.MobileandAlerts.Models;
 using System;
 using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard
+namespace EvmeFen.MobileandAlerts.Views.DashBoard
 {
     /// <summary>
     /// Interaction logic for MobileSetupDashboard.xaml

@@ -1,11 +1,11 @@
- using Intuit.VALRENO.Features.MobileandAlerts.Models;
-using Intuit.VALRENO.Features.MobileandAlerts.ViewModel.DashBoard;
+ using EvmeFen.MobileandAlerts.Models;
+using EvmeFen.MobileandAlerts.ViewModel.DashBoard;
 using System;
 using System.Net.Http;
 using System.Windows;
 using System.Windows.Controls;
 
-namespace Intuit.VALRENO.Features.MobileandAlerts.Views.DashBoard
+namespace EvmeFen.MobileandAlerts.Views.DashBoard
 
 {
     /// <summary>

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resource {
+namespace EvmeFen.NotificationManager.NotificationPreview.Resource {
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>
@@ -26,7 +26,7 @@ namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resour
         public static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resource.Notific" +
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("EvmeFen.NotificationManager.NotificationPreview.Resource.Notific" +
                             "ationPreviewResource", typeof(NotificationPreviewResource).Assembly);
                     resourceMan = temp;
                 }

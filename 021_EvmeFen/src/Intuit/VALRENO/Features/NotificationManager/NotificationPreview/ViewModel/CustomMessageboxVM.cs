@@ -1,7 +1,7 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     using System.Linq.Expressions;
-    using Intuit.VALRENO.Features.Common;
+    using EvmeFen.Common;
 
     /// <summary>
     /// CustomMessagebox view model.

@@ -1,6 +1,6 @@
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     public enum MessageType
     {

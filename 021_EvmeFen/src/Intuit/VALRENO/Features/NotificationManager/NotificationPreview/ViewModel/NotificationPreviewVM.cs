@@ -1,3 +1,4 @@
+using EvmeFen.WebLinks.ViewModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
@@ -6,27 +7,26 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using Intuit.VALRENO.Features.Common;
-using Intuit.VALRENO.Features.Common.Utility;
-using Intuit.VALRENO.Features.DocumentUploadHandler.RequestObjects;
-using Intuit.VALRENO.Features.DocumentUploadHandler;
-using Intuit.VALRENO.Features.NotificationManager.Helper;
-using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resource;
-using Intuit.VALRENO.Features.NotificationManager.RestClientService;
-using Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects;
+using EvmeFen.Common;
+using EvmeFen.Common.Utility;
+using EvmeFen.DocumentUploadHandler.RequestObjects;
+using EvmeFen.DocumentUploadHandler;
+using EvmeFen.NotificationManager.Helper;
+using EvmeFen.NotificationManager.NotificationPreview.Resource;
+using EvmeFen.NotificationManager.RestClientService;
+using EvmeFen.NotificationManager.RestClientService.RequestObjects;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views;
-using Intuit.VALRENO.Features.WebLinks;
-using Intuit.VALRENO.Features.WebLinks.Views;
-using Intuit.VALRENO.Features.WebLinks.ViewModel;
+using EvmeFen.NotificationManager.NotificationPreview.Views;
+using EvmeFen.WebLinks;
+using EvmeFen.WebLinks.Views;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Newtonsoft.Json;
 using mshtml;
 
 
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     /// <summary>
     /// Backs the preview dialog for one outgoing email. The static EmailRequest and StoredEmailInfo

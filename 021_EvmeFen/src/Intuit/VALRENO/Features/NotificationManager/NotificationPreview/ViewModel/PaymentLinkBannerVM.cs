@@ -1,10 +1,10 @@
-using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Resource;
+using EvmeFen.NotificationManager.NotificationPreview.Resource;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using System.Windows;
 
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     /// <summary>
     /// Backs the informational banner that explains payment links. Its only action is closing the

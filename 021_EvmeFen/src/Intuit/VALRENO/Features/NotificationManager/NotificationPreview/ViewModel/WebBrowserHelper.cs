@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel
+namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     using System.Windows;
     using System.Windows.Controls;

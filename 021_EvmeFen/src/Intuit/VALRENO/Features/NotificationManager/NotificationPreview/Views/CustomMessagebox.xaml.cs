@@ -1,7 +1,7 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
+namespace EvmeFen.NotificationManager.NotificationPreview.Views
 {
     using System.Windows;
-    using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel;
+    using EvmeFen.NotificationManager.NotificationPreview.ViewModel;
 
     /// <summary>
     /// Interaction logic for CustomMessagebox.xaml

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
+namespace EvmeFen.NotificationManager.NotificationPreview.Views
 {
     using System;
     using System.Collections.Generic;
@@ -10,12 +10,11 @@ namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
     using System.Windows;
     using System.Windows.Controls;
     using System.Windows.Input;
-    using Intuit.VALRENO.Features.NotificationManager.Helper;
-    using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel;
+    using EvmeFen.NotificationManager.Helper;
+    using EvmeFen.NotificationManager.NotificationPreview.ViewModel;
     using Intuit.Dalvevik.Quicken.Interface;
     using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
     using mshtml;
-    using Dalvevik.Quicken.Interface;
     using Garmevo.Interface.IniReader;
     using Intuit.Dalvevik.Quicken.Capabilities.App;
     using Garmevo.Capabilities.Helper;
@@ -100,7 +99,7 @@ namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
             catch (Exception ex)
             {
                 IErrorReport errReportObj = IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport");
-                errReportObj.LogData("NotificationPreview::UpdateWebBrowser: Failed with error message - " + ex.Message, Dalvevik.Quicken.Interface.ErrorReport.logType.Error);
+                errReportObj.LogData("NotificationPreview::UpdateWebBrowser: Failed with error message - " + ex.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.Error);
             }
         }
 

@@ -1,8 +1,8 @@
-namespace Intuit.VALRENO.Features.NotificationManager.NotificationPreview.Views
+namespace EvmeFen.NotificationManager.NotificationPreview.Views
 {
     using System.Windows;
     using System.Windows.Input;
-    using Intuit.VALRENO.Features.NotificationManager.NotificationPreview.ViewModel;
+    using EvmeFen.NotificationManager.NotificationPreview.ViewModel;
 
     /// <summary>
     /// Interaction logic for PaymentLinkBanner.xaml

@@ -1,4 +1,4 @@
-namespace Intuit.VALRENO.Features.NotificationManager.RestClientService.RequestObjects
+namespace EvmeFen.NotificationManager.RestClientService.RequestObjects
 {
     using Newtonsoft.Json;
 

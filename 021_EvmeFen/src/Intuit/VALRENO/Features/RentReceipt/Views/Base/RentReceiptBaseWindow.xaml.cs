@@ -3,7 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 
-namespace Intuit.VALRENO.Features.RentReceipt.Views.Base
+namespace EvmeFen.RentReceipt.Views.Base
 {
     /// <summary>
     /// Interaction logic for RentReceiptBaseWindow.xaml

@@ -97,6 +97,7 @@ namespace ObviLio.Helpers
         public void ShowMobileAndWebDashBoard() => CQWAppManager.Instance().ShowMobileAndWebDashBoard();
         public void ShowMobileFirstUseMsg() => CQWAppManager.Instance().ShowMobileFirstUseMsg();
         public void GoForMobileSyncNow() => CQWAppManager.Instance().GoForMobileSyncNow();
+        public void GoForMobileSyncNow(bool bBackground, bool bUserInitiated) => CQWAppManager.Instance().GoForMobileSyncNow(bBackground, bUserInitiated);
         public bool HandleForwardBackward(bool bForward) => CQWAppManager.Instance().HandleForwardBackward(bForward);
         public bool IsDataSetValid() => CQWAppManager.Instance().IsDataSetValid();
         public bool IsAnyBusinessTransactionExist() => CQWAppManager.Instance().IsAnyBusinessTransactionExist();

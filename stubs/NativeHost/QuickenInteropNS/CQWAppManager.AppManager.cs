@@ -115,6 +115,7 @@ namespace QuickenInteropNS
         public void ShowMobileAndWebDashBoard() { Record(nameof(ShowMobileAndWebDashBoard)); }
         public void ShowMobileFirstUseMsg() { Record(nameof(ShowMobileFirstUseMsg)); }
         public void GoForMobileSyncNow() { Record(nameof(GoForMobileSyncNow)); }
+        public void GoForMobileSyncNow(bool bBackground, bool bUserInitiated) { Record(nameof(GoForMobileSyncNow), bBackground, bUserInitiated); }
         public bool IsDataSetValid() { return Query(nameof(IsDataSetValid)); }
         public bool IsAnyBusinessTransactionExist() { return Query(nameof(IsAnyBusinessTransactionExist)); }
         public void ShowBrowser(String url) { Record(nameof(ShowBrowser), url); }

@@ -100,6 +100,7 @@ namespace CyroLix.SubscriptionInfo
 
         public bool IsEntitlementPresent { get; set; }
         public bool IsBothEntitlementPresent { get; set; } 
+        public bool IsOLBEntitlementPresent { get; set; }
         public string Us_SubscriptionExpiresOn { get; set; }
         public string Us_SubscriptionCheckAlertsUntil { get; set; }
         public bool  Us_SubscriptionActive { get; set; }
@@ -127,6 +128,7 @@ namespace CyroLix.SubscriptionInfo
 
             IsEntitlementPresent = false;
             IsBothEntitlementPresent = false;
+            IsOLBEntitlementPresent = false;
             Us_SubscriptionExpiresOn = "";
             Us_SubscriptionCheckAlertsUntil = "";
             Us_SubscriptionActive = false;
@@ -289,6 +291,27 @@ namespace CyroLix.SubscriptionInfo
                         SubscriptionActive = response.entitlements[i].active;
                         break;
                     }
+                }
+            }
+        }
+
+        /// <summary>
+        /// reads the online backup (OLB) subscription info: an entitlement whose id names OLB
+        /// </summary>
+        /// <param name="response"></param>
+        public void ReadOLBSubscrInfo(SubscriptionResponse response)
+        {
+            IsOLBEntitlementPresent = false;
+            for (int i = 0; i < response.entitlements.Length; i++)
+            {
+                if (response.entitlements[i].id.IndexOf("olb", StringComparison.OrdinalIgnoreCase) >= 0) // if has online backup sub
+                {
+                    IsOLBEntitlementPresent = true;
+                    SkuName = response.entitlements[i].id;
+                    SubscriptionExpiresOn = response.entitlements[i].expiresOn;
+                    SubscriptionCheckAlertsUntil = response.entitlements[i].checkAlertsUntil;
+                    SubscriptionActive = response.entitlements[i].active;
+                    break;
                 }
             }
         }
@@ -540,6 +563,19 @@ namespace CyroLix.SubscriptionInfo
 
         public bool ExportProductInformationBillPaySubscrInfoOffline()
         {
+            return ExportSubscrInfoOffline(ReadBillPaySubscrInfo, "ExportProductInformationBillPaySubscrInfoOffline");
+        }
+
+        public bool ExportProductInformationOLBSubscrInfoOffline()
+        {
+            return ExportSubscrInfoOffline(ReadOLBSubscrInfo, "ExportProductInformationOLBSubscrInfoOffline");
+        }
+
+        /// <summary>
+        /// Reads the stored entitlement receipt and hands a valid one to readSubscrInfo.
+        /// </summary>
+        private bool ExportSubscrInfoOffline(Action<SubscriptionResponse> readSubscrInfo, string caller)
+        {
             if (SubscriptionOverride.CanOverride())
             {
                 OverrideValues();
@@ -561,7 +597,7 @@ namespace CyroLix.SubscriptionInfo
                     receipt.DecodeAndVerify(contents);
                     if (receipt.IsValid)
                     {
-                        ReadBillPaySubscrInfo(receipt.ReceiptData);
+                        readSubscrInfo(receipt.ReceiptData);
                     }
                 }
                 else
@@ -571,7 +607,7 @@ namespace CyroLix.SubscriptionInfo
             }
             catch (Exception ex)
             {
-                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("SubscriptionClientService::ExportProductInformationBillPaySubscrInfoOffline - Exception message" + ex.Message);
+                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("SubscriptionClientService::" + caller + " - Exception message" + ex.Message);
                 sessionSuccess = false;
             }
             return sessionSuccess;

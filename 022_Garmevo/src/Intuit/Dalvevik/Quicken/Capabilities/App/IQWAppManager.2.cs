@@ -430,6 +430,11 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		
 		void GoForMobileSyncNow();
 		
+		/// <summary>
+		/// Sync Now from a feature screen; every caller's button passes (false, true): not a background sync, started by the user.
+		/// </summary>
+		void GoForMobileSyncNow(bool bBackground, bool bUserInitiated);
+		
 		bool HandleForwardBackward(bool bForward);
 		
 		bool IsDataSetValid();

@@ -179,6 +179,7 @@ namespace ObviLio.Helpers
         public void SetSideBarWidth(bool minimize) => CQWAppManager.Instance().SetSideBarWidth(minimize);
         public bool StartAddOnlineBillFlow() => CQWAppManager.Instance().StartAddOnlineBillFlow();
         public bool StartCategorizingTxns() => CQWAppManager.Instance().StartCategorizingTxns();
+        public void StartCategorizingTxns(string categoryQid, int tileFilter, bool bCategoryFilter = false, bool bIncome = false, int accountFilterType = 0, ushort tileQid = 0) => CQWAppManager.Instance().StartCategorizingTxns(categoryQid, tileFilter, bCategoryFilter, bIncome, accountFilterType, tileQid);
         public bool StartAddBudgetFlow() => CQWAppManager.Instance().StartAddBudgetFlow();
         public bool StartAddInvAccountFlow() => CQWAppManager.Instance().StartAddInvAccountFlow();
         public bool StartTaxPlannerFlow() => CQWAppManager.Instance().StartTaxPlannerFlow();

@@ -101,6 +101,8 @@ namespace CyroLix.SubscriptionInfo
         public bool IsEntitlementPresent { get; set; }
         public bool IsBothEntitlementPresent { get; set; } 
         public bool IsOLBEntitlementPresent { get; set; }
+        public bool IsQEMEntitlementPresent { get; set; }
+        public string QEMEntitlementExpiresOn { get; set; }
         public string Us_SubscriptionExpiresOn { get; set; }
         public string Us_SubscriptionCheckAlertsUntil { get; set; }
         public bool  Us_SubscriptionActive { get; set; }
@@ -129,6 +131,8 @@ namespace CyroLix.SubscriptionInfo
             IsEntitlementPresent = false;
             IsBothEntitlementPresent = false;
             IsOLBEntitlementPresent = false;
+            IsQEMEntitlementPresent = false;
+            QEMEntitlementExpiresOn = "";
             Us_SubscriptionExpiresOn = "";
             Us_SubscriptionCheckAlertsUntil = "";
             Us_SubscriptionActive = false;
@@ -291,6 +295,27 @@ namespace CyroLix.SubscriptionInfo
                         SubscriptionActive = response.entitlements[i].active;
                         break;
                     }
+                }
+            }
+            ReadQEMSubscrInfo(response);
+        }
+
+        /// <summary>
+        /// reads the QEM entitlement carried in the same receipt: present while it is active; its expiry date is
+        /// kept either way, so a lapsed one can be told from none
+        /// </summary>
+        /// <param name="response"></param>
+        public void ReadQEMSubscrInfo(SubscriptionResponse response)
+        {
+            IsQEMEntitlementPresent = false;
+            QEMEntitlementExpiresOn = "";
+            for (int i = 0; i < response.entitlements.Length; i++)
+            {
+                if (response.entitlements[i].id.IndexOf("qem", StringComparison.OrdinalIgnoreCase) >= 0) // if has QEM sub
+                {
+                    IsQEMEntitlementPresent = response.entitlements[i].active;
+                    QEMEntitlementExpiresOn = response.entitlements[i].expiresOn;
+                    break;
                 }
             }
         }

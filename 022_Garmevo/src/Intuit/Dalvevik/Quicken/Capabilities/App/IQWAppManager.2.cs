@@ -607,6 +607,13 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		void SetSideBarWidth(bool minimize);
 		bool StartAddOnlineBillFlow();	
 		bool StartCategorizingTxns();
+		
+		/// <summary>
+		/// Opens categorization from a dashboard card: categoryQid "-1" means no single category; bCategoryFilter is
+		/// set when a chart slice or legend entry picked the category; bIncome when the clicked transaction is income;
+		/// accountFilterType and tileQid pass the card's account filter and the card itself.
+		/// </summary>
+		void StartCategorizingTxns(string categoryQid, int tileFilter, bool bCategoryFilter = false, bool bIncome = false, int accountFilterType = 0, ushort tileQid = 0);
 		bool StartAddBudgetFlow();
 		bool StartAddInvAccountFlow();
 		bool StartTaxPlannerFlow();

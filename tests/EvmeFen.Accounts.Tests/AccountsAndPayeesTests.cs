@@ -8,6 +8,7 @@ using System.Reflection;
 using System.Threading;
 using CyroLix.Authentication;
 using EvmeFen.AccountSubtotal.Models;
+using EvmeFen.MemPayeeList;
 using EvmeFen.MerchantOrder;
 using EvmeFen.RetailOrderCategorization;
 using EvmeFen.RetailOrderCategorization.ViewModel;
@@ -27,7 +28,7 @@ namespace EvmeFen.Accounts.Tests
     /// sent (answering from hostAnswer), the data services run on a stand-in at 127.0.0.1.
     /// </summary>
     [Collection("CommonAppData")]
-    public class AccountsAndPayeesTests : IDisposable
+    public partial class AccountsAndPayeesTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly List<string> sentToHost = new List<string>();
@@ -193,6 +194,18 @@ namespace EvmeFen.Accounts.Tests
             Assert.False(ROCPreferenceService.UpdateROCUserPreference());
             Assert.False(ROCPreferenceService.IsROCEnabledForDataset("7"));
             Assert.Empty(ROCPreferenceService.GetROCEnabledDatasets());
+        }
+
+        [Fact]
+        public void MemorizedPayeesFromTheHostAreSearchedByName()
+        {
+            MemPayeeListHelper.Instance.RepopulateData("{\"memPayees\":[{\"qid\":1,\"description\":\"Corner Grocer\",\"type\":\"1\"},{\"qid\":2,\"description\":\"Power Co\",\"type\":\"1\"}]}");
+            var list = MemPayeeListHelper.Instance.MemorizedPayeeListVm;
+
+            list.SearchString = "grocer";
+
+            Assert.Equal(new uint[] { 1 }, list.MemorizedPayeeList.MemorizedPayees.Select(payee => payee.Qid));
+            Assert.Equal("1 payee found", list.MemorizedPayeeList.PayeeDetails);
         }
     }
 }

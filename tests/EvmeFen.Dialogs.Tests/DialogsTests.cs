@@ -5,6 +5,8 @@ using WebHeaderCollection = System.Net.WebHeaderCollection;
 using CyroLix.Authentication;
 using EvmeFen.CreditScore;
 using EvmeFen.Feedback;
+using EvmeFen.FeedbackMechanism.Helper;
+using EvmeFen.FeedbackMechanism.Model;
 using EvmeFen.QuickenNps;
 using EvmeFen.QuickenNps.Model;
 using EvmeFen.SyncLogViewer.Model;
@@ -12,6 +14,9 @@ using EvmeFen.SyncLogViewer.ViewModel;
 using EvmeFen.Tests;
 using Garmevo.Interface;
 using Garmevo.Interface.Net;
+using Newtonsoft.Json;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Xunit;
@@ -118,6 +123,65 @@ namespace EvmeFen.Dialogs.Tests
 
             Assert.Equal("{\"status\":\"REGISTRATION_COMPLETED\"}", response);
             Assert.Equal("POST /creditscore/credit-profile-registrations/cpr-1/continue", service.Requests.Single());
+        }
+
+        // The rename dialog's Save follows this validator (its view model holds the WPF window, so it
+        // does not load under Mono). Its messages come from an empty .resx here, so only the names
+        // it accepts are followed (a refused name gives a null message).
+        [Fact]
+        public void DatasetRenameAcceptsANameNoOtherLiveDatasetHolds()
+        {
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
+                name == "GetDatasetsForManagement" ? "[{\"id\":1,\"name\":\"Home\"},{\"id\":2,\"name\":\"Work\"},{\"id\":3,\"name\":\"Old books\",\"isDeleted\":true}]" : null));
+
+            var validator = new DatasetNameValidator(1);
+
+            Assert.Equal(string.Empty, validator.ValidateDatasetName("Home"));
+            Assert.Equal(string.Empty, validator.ValidateDatasetName("Old books"));
+            Assert.Equal(string.Empty, validator.ValidateDatasetName("work"));
+            Assert.NotEqual(string.Empty, validator.ValidateDatasetName("Hom"));
+        }
+    }
+    /// <summary>
+    /// Feature feedback as the features call it: uses are recorded under CommonApplicationData
+    /// for the features that the local feedback.settings lists.
+    /// </summary>
+    [Collection("CommonAppData")]
+    public class FeatureFeedbackTests : IDisposable
+    {
+        private static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Quicken", "Inet", "Common", "LocalWeb", "FeatureFeedback");
+        private readonly string made;
+
+        public FeatureFeedbackTests()
+        {
+            // The outermost folder of the path that is not there yet is what the test makes.
+            for (var folder = new DirectoryInfo(Folder); !folder.Exists; folder = folder.Parent)
+            {
+                made = folder.FullName;
+            }
+        }
+
+        public void Dispose()
+        {
+            if (made != null)
+            {
+                Directory.Delete(made, true);
+            }
+        }
+
+        [Fact]
+        public void FeatureUseIsRecordedOnlyForTheFeaturesTheSettingsList()
+        {
+            IoC.Register("Garmevo.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => name == "GetFlags" ? (object)1 : null));
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(Path.Combine(Folder, "feedback.settings"), "{\"enabled\":true,\"features\":[{\"featureId\":\"Bills\",\"afterXAttempts\":3}]}");
+
+            FeatureFeedback.Instance.TrackFeatureUsage("Bills");
+            FeatureFeedback.Instance.TrackFeatureUsage("Reports");
+
+            var usage = JsonConvert.DeserializeObject<FeatureFeedbackLocalModel>(File.ReadAllText(Path.Combine(Folder, "local.settings")));
+            Assert.Equal(new[] { "Bills" }, usage.Features.Select(feature => feature.FeatureId));
+            Assert.Equal(1, usage.Features["Bills"].AttemptsCount);
         }
     }
 }

@@ -10,6 +10,7 @@ using Garmevo.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Capabilities.Helper;
 using EvmeFen.Common.RestClient;
+using EvmeFen.Common.Utility;
 using EvmeFen.RetailOrderCategorization.Views;
 using Garmevo.Interface;
 using Garmevo.Interface.App;

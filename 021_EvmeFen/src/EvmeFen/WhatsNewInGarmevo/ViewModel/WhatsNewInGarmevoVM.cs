@@ -3,6 +3,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Garmevo.Interface;
 using System;
 using System.Collections.Generic;
+using EvmeFen.WhatsNewInQuicken;
 
 namespace EvmeFen.WhatsNewInGarmevo.ViewModel
 {

@@ -1,4 +1,5 @@
 using EvmeFen.WhatsNewInGarmevo.ViewModel;
+using EvmeFen.WhatsNewInQuicken;
 using System;
 using System.Collections.ObjectModel;
 using System.Linq;

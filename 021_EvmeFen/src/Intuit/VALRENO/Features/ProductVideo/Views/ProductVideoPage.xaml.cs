@@ -2,7 +2,6 @@ using EO.Wpf;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Intuit.Dalvevik.Quicken.Interface.Utilities.QW;
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
@@ -237,7 +236,7 @@ namespace EvmeFen.ProductVideo.Views
         /// Pop-up windows are never opened inside the app; http and https targets go to the
         /// system's default browser and any other scheme is dropped.
         /// </summary>
-        private static void webBrowser_ShowCreatedWebView(object sender, EO.WebBrowser.NewWindowEventArgs e)
+        private void webBrowser_ShowCreatedWebView(object sender, EO.WebBrowser.NewWindowEventArgs e)
         {
             Uri targetUri;
             if (e.TargetUrl != null

@@ -66,7 +66,7 @@ namespace ObviLio
                 {
                     DismissVis.Visibility = Visibility.Visible;
                     RenewVis.Visibility = Visibility.Hidden;
-                    string AlertDisplayMessage = UseCases.SubscriptionAlert.SubscriptionAlertClientService.DisplayMessage();
+                    string AlertDisplayMessage = Intuit.Dalvevik.Services.SubscriptionAlert.SubscriptionAlertClientService.GetAlertMessage();
                     TextBlockWithHyperlink.FontSize = 14;
                     RenewVis.FontSize = 15;
                     RenewVis.Margin = new Thickness(5, 0, 0, 0);

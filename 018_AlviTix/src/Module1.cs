@@ -182,7 +182,7 @@ internal partial class Module1
         EvmeFen.PasswordResetHandler.Helper.PasswordResetHelper.Instance.LaunchTxnpwdRDialog();
     }
 
-    internal static AlviTix.eDataFilePwdStatus GetPasswordResetResult()
+    internal static EvmeFen.PasswordResetHandler.Helper.eDataFilePassword GetPasswordResetResult()
     {
         return EvmeFen.PasswordResetHandler.Helper.PasswordResetHelper.Instance.PasswordResetResult;
     }
@@ -260,7 +260,7 @@ internal partial class Module1
             skuText = (sbyte*)skuFullName;
         }
 
-        EvmeFen.About.AboutQuickenHelper.Instance.ShowAboutQuickenDialog(new string(skuText));
+        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoDialog(new string(skuText));
     }
 
     /// <summary>
@@ -289,7 +289,7 @@ internal partial class Module1
             statsText = (sbyte*)qknStats;
         }
 
-        EvmeFen.About.AboutQuickenHelper.Instance.ShowAboutQuickenStatsDialog(new string(statsText), new string(moreInfoText));
+        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoStatsDialog(new string(statsText));
     }
 
     internal static void ShowResetCloudMessage()
@@ -381,7 +381,7 @@ internal partial class Module1
             versionText = (sbyte*)buildVersionString;
         }
 
-        EvmeFen.About.AboutQuickenHelper.Instance.ShowAboutQuickenValidator(new string(versionText));
+        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoValidator(new string(versionText));
     }
 
     internal static unsafe void ShowAboutQuickenConverter(std.o* buildVersionString)
@@ -396,7 +396,7 @@ internal partial class Module1
             versionText = (sbyte*)buildVersionString;
         }
 
-        EvmeFen.About.AboutQuickenHelper.Instance.ShowAboutQuickenConverter(new string(versionText));
+        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoConverter(new string(versionText));
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -441,7 +441,7 @@ internal partial class Module1
 
     internal static void CloseQuickenBusinessTourWindow()
     {
-        EvmeFen.BusinessTour.BusinessWelcomeScreenHelper.Instance.CloseQuickenBusinessTourWindow();
+        EvmeFen.BusinessTour.BusinessWelcomeScreenHelper.Instance.CloseGarmevoBusinessTourWindow();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -452,11 +452,11 @@ internal partial class Module1
 
     /// <summary>
     /// userData is a plain null-terminated char pointer, not the wrapped string object. A null or
-    /// unterminated pointer reaches new string as it is. The trailing false is always passed.
+    /// unterminated pointer reaches new string as it is.
     /// </summary>
     internal static unsafe void ShowFeedbackDialog(sbyte* userData, int indexCategory)
     {
-        EvmeFen.Feedback.FeedbackHelper.ShowFeedbackDialog(new string(userData), indexCategory, false);
+        EvmeFen.Feedback.FeedbackHelper.ShowFeedbackDialog(indexCategory);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -501,7 +501,7 @@ internal partial class Module1
     /// <summary>
     /// The managed bool is flattened to 1 or 0 because the native caller receives an int.
     /// </summary>
-    internal static int ShowC2RMessage(AlviTix.C2RMsgType eC2RMsgType)
+    internal static int ShowC2RMessage(EvmeFen.UserMessage.C2RType eC2RMsgType)
     {
         return EvmeFen.UserMessage.C2REnaleMessageHelper.ShowMessage(eC2RMsgType) ? 1 : 0;
     }
@@ -513,7 +513,7 @@ internal partial class Module1
 
     internal static void RefreshBannerMessage(int bannerId)
     {
-        EvmeFen.ApplicaitonBanner.ApplicaitonBannerHelper.Instance.RefreshBannerMessage(bannerId);
+        EvmeFen.ApplicaitonBanner.ApplicaitonBannerHelper.Instance.RefreshBannerMessage();
     }
 
     internal static void GetClientConfig()

@@ -1,6 +1,9 @@
 // Stands in for the EO.WebBrowser library: the WPF element that shows a WebView.
+using System;
+using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
+using EO.WebBrowser;
 
 namespace EO.Wpf
 {
@@ -20,10 +23,59 @@ namespace EO.Wpf
     }
 
     /// <summary>
-    /// A browser view: the address it is asked to load.
+    /// A browser view: the address it is asked to load. With no engine, loading an address only
+    /// asks BeforeNavigate and, unless cancelled, takes the address and reports LoadCompleted;
+    /// the scripts it is asked to run are kept in order.
     /// </summary>
-    public class WebView : DependencyObject
+    public class WebView : DependencyObject, IDisposable
     {
+        private readonly List<string> evaluatedScripts = new List<string>();
+
         public string Url { get; set; }
+
+        public bool IsDisposed { get; private set; }
+
+        public IList<string> EvaluatedScripts
+        {
+            get { return evaluatedScripts.AsReadOnly(); }
+        }
+
+        public event CertificateErrorHandler CertificateError;
+        public event LoadCompletedEventHandler LoadCompleted;
+        public event LoadFailedEventHandler LoadFailed;
+        public event BeforeNavigateHandler BeforeNavigate;
+        public event NewWindowHandler NewWindow;
+
+        public object EvalScript(string script)
+        {
+            evaluatedScripts.Add(script);
+            return null;
+        }
+
+        /// <summary>
+        /// Returns false when BeforeNavigate cancelled the load.
+        /// </summary>
+        public bool LoadUrlAndWait(string url)
+        {
+            var args = new BeforeNavigateEventArgs(url);
+            BeforeNavigate?.Invoke(this, args);
+            if (args.Cancel)
+            {
+                return false;
+            }
+            Url = url;
+            LoadCompleted?.Invoke(this, new LoadCompletedEventArgs());
+            return true;
+        }
+
+        public void Dispose()
+        {
+            IsDisposed = true;
+            CertificateError = null;
+            LoadCompleted = null;
+            LoadFailed = null;
+            BeforeNavigate = null;
+            NewWindow = null;
+        }
     }
 }

@@ -27,7 +27,7 @@ namespace EvmeFen.Accounts.Tests
     /// sent (answering from hostAnswer), the data services run on a stand-in at 127.0.0.1.
     /// </summary>
     [Collection("CommonAppData")]
-    public class AccountsAndPayeesTests : IDisposable
+    public partial class AccountsAndPayeesTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly List<string> sentToHost = new List<string>();

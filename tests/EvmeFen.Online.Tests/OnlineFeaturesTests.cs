@@ -3,6 +3,7 @@ using System.Collections;
 using System.IO;
 using System.Linq;
 using WebHeaderCollection = System.Net.WebHeaderCollection;
+using System.Collections.Generic;
 using System.Reflection;
 using CyroLix.Authentication;
 using EvmeFen.Tests;
@@ -11,6 +12,7 @@ using Garmevo.Interface;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Xunit;
 
 namespace EvmeFen.Online.Tests
@@ -56,6 +58,22 @@ namespace EvmeFen.Online.Tests
             return target.GetType().GetMethod(method).Invoke(target, args);
         }
 
+        private static object Make(string type, params object[] properties)
+        {
+            object made = Activator.CreateInstance(Features.GetType(type), true);
+            for (int i = 0; i < properties.Length; i += 2)
+            {
+                made.GetType().GetProperty((string)properties[i]).SetValue(made, properties[i + 1]);
+            }
+            return made;
+        }
+
+        private static void SetFeature(string name, string value)
+        {
+            object settings = Features.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
+            settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, value, new object[] { name });
+        }
+
         [Fact]
         public void DocumentUploadReturnsTheStoredAddressAndKeepsItsIdAndFailsEmpty()
         {
@@ -86,6 +104,85 @@ namespace EvmeFen.Online.Tests
             Assert.Equal("1 Main St", found.Single().Street);
             address.Street = "2 Side St";
             Assert.Empty((IEnumerable)Call(client, "QueryZillow", address));
+        }
+
+        [Fact]
+        public void OneTimeCodeCountsAsSentOnlyWhenAcceptedAndAsVerifiedOnlyOnNoContent()
+        {
+            using (var otpService = new UseCases.Tests.HttpStandIn())
+            {
+                var status = new Dictionary<string, int> { { "/oauth/send-code", 202 }, { "/oauth/verify-code", 204 } };
+                otpService.Answer = request => new UseCases.Tests.HttpStandIn.Reply { Status = status[request.PathAndQuery] };
+                SetFeature("ServiceBaseURL", otpService.BaseUrl);
+                object otp = Activator.CreateInstance(Features.GetType("EvmeFen.PasswordResetHandler.Helper.OTP.OTPRestClientService"), new object[] { false });
+                object send = Make("EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject.OTPRequest", "Channel", "SMS");
+                object verify = Make("EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject.VerifyOTPRequest", "MfaCode", "482913");
+
+                Assert.True((bool)Call(otp, "SendOTP", send));
+                Assert.True((bool)Call(otp, "VerifyOTP", verify));
+                Assert.Equal("POST /oauth/send-code", otpService.Requests[0].Method + " " + otpService.Requests[0].PathAndQuery);
+                Assert.Contains("482913", System.Text.Encoding.UTF8.GetString(otpService.Requests[1].Body));
+
+                status["/oauth/send-code"] = 200;
+                status["/oauth/verify-code"] = 400;
+                Assert.False((bool)Call(otp, "SendOTP", send));
+                Assert.False((bool)Call(otp, "VerifyOTP", verify));
+            }
+        }
+
+        [Fact]
+        public void MobileSummaryShowsTheHostsSyncCountsAndAsksTheHostForAlertSettings()
+        {
+            var hostCalls = new List<string>();
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => { hostCalls.Add(name); return null; }));
+            var mobile = EvmeFen.MobileandAlerts.MobileandAlertsHelper.Instance;
+            mobile.SetMobileSyncedAccountInfo(5, 3, "today");
+            mobile.PopulateSyncAccountInfo("[{\"AccountName\":\"Checking\"},{\"AccountName\":\"Savings\"}]");
+            object summary = Make("EvmeFen.MobileandAlerts.ViewModel.DashBoard.MobileSummaryDashboardVm");
+
+            Assert.Equal("2 eligible accounts", summary.GetType().GetProperty("GetAccountsNotSynced").GetValue(summary));
+            Assert.Equal("(3)", summary.GetType().GetProperty("GetActualSyncedAccounts").GetValue(summary));
+            Assert.Equal(new[] { "Checking", "Savings" }, (List<string>)summary.GetType().GetProperty("SyncAccountsNames").GetValue(summary));
+            ((DelegateCommand)summary.GetType().GetProperty("MobileAlertSettingsCommand").GetValue(summary)).Execute(null);
+            Assert.Equal(new[] { "GetMobileAlertSettings" }, hostCalls);
+        }
+
+        [Fact]
+        public void EmailNotificationPostsTheMessageWithoutLocalFieldsAndCountsOnlyOk()
+        {
+            using (var notifications = new UseCases.Tests.HttpStandIn())
+            {
+                int status = 200;
+                notifications.Answer = request => new UseCases.Tests.HttpStandIn.Reply { Status = status };
+                SetFeature("ServiceBaseURL", notifications.BaseUrl);
+                object sender = Activator.CreateInstance(Features.GetType("EvmeFen.NotificationManager.RestClientService.NotificationRestClientService"), true);
+                object email = Make("EvmeFen.NotificationManager.RestClientService.RequestObjects.EmailRequest",
+                    "ToEmail", "tenant@example.com", "Subject", "Rent receipt", "FilePathName", "/tmp/receipt.pdf", "DocumentType", "Invoice");
+
+                Assert.True((bool)Call(sender, "SendEmail", email));
+                string body = System.Text.Encoding.UTF8.GetString(notifications.Requests.Single().Body);
+                Assert.Equal("POST /notifications/email/send", notifications.Requests.Single().Method + " " + notifications.Requests.Single().PathAndQuery);
+                Assert.Contains("\"toemail\":\"tenant@example.com\"", body);
+                Assert.DoesNotContain("receipt.pdf", body);
+                Assert.DoesNotContain("Invoice", body);
+
+                status = 202;
+                Assert.False((bool)Call(sender, "SendEmail", email));
+            }
+        }
+
+        [Fact]
+        public void MessageRuleGroupsAndOptOutsComeFromTheServiceOrNothingOnFailure()
+        {
+            service.Answer("/mc-rule-groups", "{\"resources\":[{\"id\":\"g1\"}]}");
+            service.Answer("/preferences/user/item?key=mcRuleGroupOptOuts", "{\"value\":\"g1\"}");
+
+            Assert.Equal("{\"resources\":[{\"id\":\"g1\"}]}", EvmeFen.Mcp.McpHelper.GetRuleGroups());
+            Assert.Equal("{\"value\":\"g1\"}", EvmeFen.Mcp.McpHelper.GetUserPreferences());
+            Assert.Equal(new[] { "GET /mc-rule-groups", "GET /preferences/user/item?key=mcRuleGroupOptOuts" }, service.Requests);
+
+            service.Answer("/mc-rule-groups", null);
+            Assert.Equal(string.Empty, EvmeFen.Mcp.McpHelper.GetRuleGroups());
         }
     }
 }

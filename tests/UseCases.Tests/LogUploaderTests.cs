@@ -4,6 +4,7 @@ using System.IO.Compression;
 using System.Linq;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using EvmeFen.Feedback;
 using QInformationSender;
 using Xunit;
 

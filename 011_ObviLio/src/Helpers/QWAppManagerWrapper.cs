@@ -97,6 +97,7 @@ namespace ObviLio.Helpers
         public void ShowMobileAndWebDashBoard() => CQWAppManager.Instance().ShowMobileAndWebDashBoard();
         public void ShowMobileFirstUseMsg() => CQWAppManager.Instance().ShowMobileFirstUseMsg();
         public void GoForMobileSyncNow() => CQWAppManager.Instance().GoForMobileSyncNow();
+        public void GoForMobileSyncNow(bool bBackground, bool bUserInitiated) => CQWAppManager.Instance().GoForMobileSyncNow(bBackground, bUserInitiated);
         public bool HandleForwardBackward(bool bForward) => CQWAppManager.Instance().HandleForwardBackward(bForward);
         public bool IsDataSetValid() => CQWAppManager.Instance().IsDataSetValid();
         public bool IsAnyBusinessTransactionExist() => CQWAppManager.Instance().IsAnyBusinessTransactionExist();
@@ -178,6 +179,7 @@ namespace ObviLio.Helpers
         public void SetSideBarWidth(bool minimize) => CQWAppManager.Instance().SetSideBarWidth(minimize);
         public bool StartAddOnlineBillFlow() => CQWAppManager.Instance().StartAddOnlineBillFlow();
         public bool StartCategorizingTxns() => CQWAppManager.Instance().StartCategorizingTxns();
+        public void StartCategorizingTxns(string categoryQid, int tileFilter, bool bCategoryFilter = false, bool bIncome = false, int accountFilterType = 0, ushort tileQid = 0) => CQWAppManager.Instance().StartCategorizingTxns(categoryQid, tileFilter, bCategoryFilter, bIncome, accountFilterType, tileQid);
         public bool StartAddBudgetFlow() => CQWAppManager.Instance().StartAddBudgetFlow();
         public bool StartAddInvAccountFlow() => CQWAppManager.Instance().StartAddInvAccountFlow();
         public bool StartTaxPlannerFlow() => CQWAppManager.Instance().StartTaxPlannerFlow();

@@ -38,8 +38,8 @@ namespace ObviLio.ViewModels
     using UseCases.Registration.Helper;
     using UseCases.Registration.ViewModels;
     using UseCases.SignIn.SingInCommon;
-    using UseCases.SubscriptionAlert;
-    using UseCases.SubscriptionInfo;
+    using Intuit.Dalvevik.Services.SubscriptionAlert;
+    using CyroLix.SubscriptionInfo;
     using UseCases.SymbolLookup;
 
     using UserProfileManager.RestClient;
@@ -392,7 +392,7 @@ namespace ObviLio.ViewModels
                 {
                     subStatusHeight = @"auto";
                 }
-                else if (SubscriptionAlertClientService.IsSubscribtionAlertPresent() == true)
+                else if (SubscriptionAlertClientService.IsSubscriptionAlertPresent() == true)
                 {
                     subStatusHeight = @"auto";
                 }
@@ -804,19 +804,20 @@ namespace ObviLio.ViewModels
         {
             var signInWindow = new SignInCommonWindow(e.CurrentUsername) { WindowTitle = e.WindowTitle, Owner = Application.Current.MainWindow };
 
+            signInWindow.InitWebView();
             signInWindow.ShowDialog();
 
             bool bIsOnlineOnlyUser = false;
             if (signInWindow.IsSignInSuccess)
             {
                 var subscrClientService = new SubscriptionClientService();
-                if (subscrClientService.ExportProductInformationSubscrRequest() == true)
+                if (subscrClientService.ExportProductInformationSubscrRequest(out _) == true)
                 {
                     if (subscrClientService.IsEntitlementPresent)
                     {
                         bIsOnlineOnlyUser = CSyncInterface.Instance().SetInstallLicense_AfterSignIn(
                             subscrClientService.SkuName,
-                            subscrClientService.SubscriptionExpiryDate);
+                            subscrClientService.SubscriptionExpiresOn);
 
                         //Get user information, email address, phone and address.
                         const string lastHadlerFunction = "";
@@ -867,13 +868,13 @@ namespace ObviLio.ViewModels
         {
             switch (e.TargetAuthState)
             {
-                case AuthEventArgs.AuthState.AuthSignUp:
+                case AuthEventArgs.AuthState.GetSignUp:
                     {
                         this.SignUpExecution(e);
                         break;
                     }
 
-                case AuthEventArgs.AuthState.AuthSignIn:
+                case AuthEventArgs.AuthState.GetSignIn:
                     {
                         this.SignInExecution(e);
                         break;
@@ -911,6 +912,7 @@ namespace ObviLio.ViewModels
 
             CQWAppManager.Instance().DimWindow(ManagedHandle, false);
 
+            signInWindow.InitWebView();
             signInWindow.ShowDialog();
 
             CQWAppManager.Instance().DimWindow(ManagedHandle, true);
@@ -925,7 +927,7 @@ namespace ObviLio.ViewModels
             if (signInWindow.IsSignInSuccess)
             {
                 var subscrClientService = new SubscriptionClientService();
-                if (subscrClientService.ExportProductInformationSubscrRequest() == true)
+                if (subscrClientService.ExportProductInformationSubscrRequest(out _) == true)
                 {
                     // With an entitlement, the license is set for its SKU and expiry date. It is
                     // refreshed again when SetInstallLicense_AfterSignIn returns true.
@@ -933,7 +935,7 @@ namespace ObviLio.ViewModels
                     {
                         bIsOnlineOnlyUser = CSyncInterface.Instance().SetInstallLicense_AfterSignIn(
                             subscrClientService.SkuName,
-                            subscrClientService.SubscriptionExpiryDate);
+                            subscrClientService.SubscriptionExpiresOn);
                         //Get user information, email address, phone and address.
                         const string strLastHandlerFunction = "";
                         const string strQWDOperationTireNamTypePlatForm = "";
@@ -1013,7 +1015,7 @@ namespace ObviLio.ViewModels
         private void OnDeactivateCommandExecuted(MenuItemViewModel menuItem)
         {
             authenticationService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
-            authenticationService.DeactivateQuicken();
+            authenticationService.DeactivateGarmevo();
         }
 
         private void OnEnableMainWindowCommandExecuted(MenuItemViewModel menuItem)
@@ -1124,7 +1126,7 @@ namespace ObviLio.ViewModels
         private void OnUnmanagedApplicationSubscrStatusChanged(object sender, SubscrStatusEventArgs e)
         {
             if ((e.SubscrStatus == "0")
-                && (SubscriptionAlertClientService.IsSubscribtionAlertPresent() == true))
+                && (SubscriptionAlertClientService.IsSubscriptionAlertPresent() == true))
             {
                 SubStatusHeight = "auto";
             }
@@ -1148,7 +1150,7 @@ namespace ObviLio.ViewModels
             subscrRequestArgs.Result = false;
             if (client.ExportProductInformationAlertServiceRequest() == true)
             {
-                subscrRequestArgs.IsAlertPresent = SubscriptionAlertClientService.IsSubscribtionAlertPresent();
+                subscrRequestArgs.IsAlertPresent = SubscriptionAlertClientService.IsSubscriptionAlertPresent();
                 subscrRequestArgs.Result = true;
             }
         }
@@ -1158,9 +1160,9 @@ namespace ObviLio.ViewModels
         /// </summary>
         private void OnRfmPlusRequest(object sender, RfmPlusInfoArgs rfmplusRequestArgs)
         {
-            SubscriptionAlertClientService client = new SubscriptionAlertClientService(false);
+            SubscriptionAlertClientService client = new SubscriptionAlertClientService();
             rfmplusRequestArgs.Result = false;
-            client.downloadRFMHtmlFile();
+            client.DownloadRfmHtmlFile();
         }
 
         private void OnAutoPatchFileDownloaderRequest(object sender, AutoPatchFileDownloaderArgs eventArgs)
@@ -1267,7 +1269,7 @@ namespace ObviLio.ViewModels
         {
             SubscriptionClientService client = new SubscriptionClientService();
             subscrRequestArgs.Result = false;
-            if (client.ExportProductInformationSubscrRequest() == true)
+            if (client.ExportProductInformationSubscrRequest(out _) == true)
             {
                 subscrRequestArgs.userId = client.UserId;
                 subscrRequestArgs.username = client.UserName;
@@ -1275,7 +1277,7 @@ namespace ObviLio.ViewModels
                 subscrRequestArgs.applicationIdPlatform = client.ApplicationPlatform;
                 subscrRequestArgs.applicationIdVersion = client.ApplicationVersion;
                 subscrRequestArgs.SkuName = client.SkuName;
-                subscrRequestArgs.SubscrExpiryDate = client.SubscriptionExpiryDate;
+                subscrRequestArgs.SubscrExpiryDate = client.SubscriptionExpiresOn;
                 subscrRequestArgs.RefreshRequestedByDate = client.RefreshRequestedBy;
                 subscrRequestArgs.GeneratedAtDate = client.GeneratedAt;
                 subscrRequestArgs.IsEntitlementPresent = client.IsEntitlementPresent;
@@ -1301,7 +1303,7 @@ namespace ObviLio.ViewModels
                 subscrRequestArgs.applicationIdPlatform = client.ApplicationPlatform;
                 subscrRequestArgs.applicationIdVersion = client.ApplicationVersion;
                 subscrRequestArgs.SkuName = client.SkuName;
-                subscrRequestArgs.SubscrExpiryDate = client.SubscriptionExpiryDate;
+                subscrRequestArgs.SubscrExpiryDate = client.SubscriptionExpiresOn;
                 subscrRequestArgs.RefreshRequestedByDate = client.RefreshRequestedBy;
                 subscrRequestArgs.GeneratedAtDate = client.GeneratedAt;
                 subscrRequestArgs.IsEntitlementPresent = client.IsEntitlementPresent;

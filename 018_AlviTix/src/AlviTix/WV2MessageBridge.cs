@@ -1,3 +1,5 @@
+using Microsoft.Web.WebView2.Core;
+
 namespace AlviTix
 {
 	/// <summary>
@@ -10,6 +12,23 @@ namespace AlviTix
 		public WV2MessageBridge(int id)
 		{
 			browserId = id;
+		}
+
+		/// <summary>
+		/// Handler for the browser's WebMessageReceived event: the page's message goes to the host.
+		/// </summary>
+		public void OnWebMessageReceived(object sender, CoreWebView2WebMessageReceivedEventArgs e)
+		{
+			ForwardMessage(e.TryGetWebMessageAsString());
+		}
+
+		/// <summary>
+		/// Hands the message, with this bridge's browser id, to the host's message callback; nothing
+		/// happens while the host has set none.
+		/// </summary>
+		internal unsafe void ForwardMessage(string message)
+		{
+			Module1.InvokeBrowserCallback(Module1.bl, browserId, message);
 		}
 	}
 }

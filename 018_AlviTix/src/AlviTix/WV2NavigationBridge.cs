@@ -1,3 +1,5 @@
+using Microsoft.Web.WebView2.Core;
+
 namespace AlviTix
 {
 	/// <summary>
@@ -10,6 +12,25 @@ namespace AlviTix
 		public WV2NavigationBridge(int id)
 		{
 			browserId = id;
+		}
+
+		/// <summary>
+		/// Handler for the browser's NavigationCompleted event: the address now shown goes to the host.
+		/// </summary>
+		public void OnNavigationCompleted(object sender, CoreWebView2NavigationCompletedEventArgs e)
+		{
+			CoreWebView2 core = sender as CoreWebView2;
+			Microsoft.Web.WebView2.Wpf.WebView2 control = sender as Microsoft.Web.WebView2.Wpf.WebView2;
+			ForwardNavigation(core != null ? core.Source : control != null && control.Source != null ? control.Source.ToString() : string.Empty);
+		}
+
+		/// <summary>
+		/// Hands the address, with this bridge's browser id, to the host's navigation callback;
+		/// nothing happens while the host has set none.
+		/// </summary>
+		internal unsafe void ForwardNavigation(string url)
+		{
+			Module1.InvokeBrowserCallback(Module1.bm, browserId, url);
 		}
 	}
 }

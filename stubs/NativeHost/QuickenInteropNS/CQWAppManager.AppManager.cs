@@ -115,6 +115,7 @@ namespace QuickenInteropNS
         public void ShowMobileAndWebDashBoard() { Record(nameof(ShowMobileAndWebDashBoard)); }
         public void ShowMobileFirstUseMsg() { Record(nameof(ShowMobileFirstUseMsg)); }
         public void GoForMobileSyncNow() { Record(nameof(GoForMobileSyncNow)); }
+        public void GoForMobileSyncNow(bool bBackground, bool bUserInitiated) { Record(nameof(GoForMobileSyncNow), bBackground, bUserInitiated); }
         public bool IsDataSetValid() { return Query(nameof(IsDataSetValid)); }
         public bool IsAnyBusinessTransactionExist() { return Query(nameof(IsAnyBusinessTransactionExist)); }
         public void ShowBrowser(String url) { Record(nameof(ShowBrowser), url); }
@@ -192,6 +193,7 @@ namespace QuickenInteropNS
         public void SetSideBarWidth(bool minimize) { Record(nameof(SetSideBarWidth), minimize); }
         public bool StartAddOnlineBillFlow() { return Query(nameof(StartAddOnlineBillFlow)); }
         public bool StartCategorizingTxns() { return Query(nameof(StartCategorizingTxns)); }
+        public void StartCategorizingTxns(string categoryQid, int tileFilter, bool bCategoryFilter = false, bool bIncome = false, int accountFilterType = 0, ushort tileQid = 0) { Record(nameof(StartCategorizingTxns), categoryQid, tileFilter, bCategoryFilter, bIncome, accountFilterType, tileQid); }
         public bool StartAddBudgetFlow() { return Query(nameof(StartAddBudgetFlow)); }
         public bool StartAddInvAccountFlow() { return Query(nameof(StartAddInvAccountFlow)); }
         public bool StartTaxPlannerFlow() { return Query(nameof(StartTaxPlannerFlow)); }

@@ -3,6 +3,7 @@ using System.Windows;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Services.Authentication;
+using CyroLix.Authentication;
 
 namespace UseCases.QuickenAccounts
 {
@@ -18,7 +19,7 @@ namespace UseCases.QuickenAccounts
 
             IAuth vault = IoC.Resolve<IAuth>(@"Intuit.Dalvevik.Quicken.Interface.Auth.IAuth");
             var authService = IoC.Resolve<IAuthenticationServices>(@"Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
-            accountsView.Source = new Uri(authService.GetQuickenAccountsURL(vault.GetAuthUserName()));
+            accountsView.Source = new Uri(authService.GetGarmevoAccountsURL(vault.GetAuthUserName()));
         }
     }
 }

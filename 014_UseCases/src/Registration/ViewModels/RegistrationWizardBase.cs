@@ -48,6 +48,11 @@ namespace UseCases.Registration.ViewModels
         /// This is static, so it is shared by every wizard page rather than held per instance.
         /// </summary>
         public static System.IntPtr ManagedWindowHandle { get; set; }
+
+        /// <summary>
+        /// Lets the shell turn its menu on or off while a wizard page asks for it.
+        /// </summary>
+        public static event System.EventHandler<UseCases.Registration.Events.MenuEventArgs> EnableDisableMenuEvent;
         #endregion // Constructors
 
         #region Public Properties

@@ -62,11 +62,21 @@ namespace msclr.interop
 	}
 
 	/// <summary>
-	/// Nothing shown assigns _ptr, so the buffer released is whatever pointer was set elsewhere.
+	/// A native ANSI copy of a managed string, released through Module1.ReleaseBuffer.
 	/// </summary>
 	internal class NativeBuffer : context_node_base, IDisposable
 	{
 		private unsafe sbyte* _ptr;
+
+		/// <summary>
+		/// The caller receives a pointer into unmanaged memory that stays valid only until this
+		/// buffer is disposed.
+		/// </summary>
+		public unsafe NativeBuffer(sbyte** _to_object, string _from_object)
+		{
+			_ptr = (sbyte*)Marshal.StringToHGlobalAnsi(_from_object).ToPointer();
+			*_to_object = _ptr;
+		}
 
 		private unsafe void _Free_Context()
 		{

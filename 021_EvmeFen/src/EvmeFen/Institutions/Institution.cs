@@ -1,5 +1,6 @@
 using EvmeFen.AddAccount;
 using EvmeFen.AddAccount.Utility;
+using Garmevo.Capabilities.App;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
@@ -253,6 +254,24 @@ namespace EvmeFen.Institutions {
         [JsonProperty("bidFrequency")]
         public ulong BidFrequency { get; set; }
 
+        [JsonProperty("plaid")]
+        public Plaid Plaid { get; set; }
+
+        [JsonProperty("finicity")]
+        public Finicity Finicity { get; set; }
+
+        /// <summary>
+        /// The connection the directory prefers: "OFX", "FDP", "PLAID", "FINICITY", ...
+        /// </summary>
+        [JsonProperty("preferredAggregator")]
+        public string PreferredAggregator { get; set; }
+
+        /// <summary>
+        /// The institution's id at the aggregator.
+        /// </summary>
+        [JsonProperty("cpInstitutionId")]
+        public string CpInstitutionId { get; set; }
+
         [JsonIgnore]
         public string LogoPath { get; set; }
 
@@ -364,6 +383,21 @@ namespace EvmeFen.Institutions {
             }
 
             return isAdvancedOptionVisible;
+        }
+
+        /// <summary>
+        /// The Plaid channel to sign in through: the sandbox or partner channel when the Plaid record names
+        /// it, else Plaid itself.
+        /// </summary>
+        public Aggregator GetPlaidChannel() {
+            switch (Plaid?.ChannelType) {
+                case "PLAID_SANDBOX":
+                    return Aggregator.PLAID_SANDBOX;
+                case "PARTNERSTACK":
+                    return Aggregator.PARTNERSTACK;
+                default:
+                    return Aggregator.PLAID;
+            }
         }
 
         public bool IsInvestingAccount(bool bForResults = false) {

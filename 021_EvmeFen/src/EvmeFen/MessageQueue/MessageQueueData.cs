@@ -8,6 +8,21 @@ namespace EvmeFen.MessageQueue
     /// </summary>
     public class MessageQueueData
     {
+        /// <summary>
+        /// The message ids the data queries send, one per kind of data asked of the host.
+        /// </summary>
+        public enum Flavor
+        {
+            FI_IDENTIFIERS = 1,
+            AGG_TYPES,
+            BILLS,
+            HAS_BUDGET,
+            ACCT_TYPES,
+            LAST_AGG_ERRORS,
+            DC_FIS,
+            EWC_FIS
+        }
+
         public MessageQueueData(List<int> messageId)
         {
             System.Random random = new System.Random();

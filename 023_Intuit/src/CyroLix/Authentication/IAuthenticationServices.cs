@@ -70,6 +70,7 @@ namespace CyroLix.Authentication
         bool RequestAuthHeadersManaged(out WebHeaderCollection authHeaders, bool bRestartSession = false, bool bDoNotShowSignInPopUp = false, bool isDatasetIdNotRequire = false);
         String Survey_GetAppID();
         String SingleSignOnForIQC();
+        String SingleSignOnForTaxOptimizer();
         bool IsConnectedToInternet();
         QcsUserId GetQCSUserID(string accesstoken, string datasetid);
         void GetQCSUserDetails(out String username, out String phonenumber);
@@ -81,6 +82,7 @@ namespace CyroLix.Authentication
         void setRefreshToken(string refreshToken);
         string GetCommunitySsoUrl(out HttpStatusCode statusCode);
         string GetCompanionAppToken(MobilePlatform mobilePlatform);
+        string GetProductAppToken(ProductPlatform productPlatform);
         string GetCountrySpecificTempToken(bool isCountryUS);
     }
 

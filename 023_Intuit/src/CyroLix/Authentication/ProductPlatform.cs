@@ -7,6 +7,8 @@ namespace CyroLix.Authentication
     {
         Android = 0,
         IOS = 1,
-        QEM = 2
+        QEM = 2,
+        // the LifeHub screens check the QEM entitlement and post the QEM manifest: the same product
+        Lifehub = QEM
     }
 }

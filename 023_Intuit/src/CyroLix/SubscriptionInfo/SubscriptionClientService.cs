@@ -100,6 +100,9 @@ namespace CyroLix.SubscriptionInfo
 
         public bool IsEntitlementPresent { get; set; }
         public bool IsBothEntitlementPresent { get; set; } 
+        public bool IsOLBEntitlementPresent { get; set; }
+        public bool IsQEMEntitlementPresent { get; set; }
+        public string QEMEntitlementExpiresOn { get; set; }
         public string Us_SubscriptionExpiresOn { get; set; }
         public string Us_SubscriptionCheckAlertsUntil { get; set; }
         public bool  Us_SubscriptionActive { get; set; }
@@ -127,6 +130,9 @@ namespace CyroLix.SubscriptionInfo
 
             IsEntitlementPresent = false;
             IsBothEntitlementPresent = false;
+            IsOLBEntitlementPresent = false;
+            IsQEMEntitlementPresent = false;
+            QEMEntitlementExpiresOn = "";
             Us_SubscriptionExpiresOn = "";
             Us_SubscriptionCheckAlertsUntil = "";
             Us_SubscriptionActive = false;
@@ -289,6 +295,48 @@ namespace CyroLix.SubscriptionInfo
                         SubscriptionActive = response.entitlements[i].active;
                         break;
                     }
+                }
+            }
+            ReadQEMSubscrInfo(response);
+        }
+
+        /// <summary>
+        /// reads the QEM entitlement carried in the same receipt: present while it is active; its expiry date is
+        /// kept either way, so a lapsed one can be told from none
+        /// </summary>
+        /// <param name="response"></param>
+        public void ReadQEMSubscrInfo(SubscriptionResponse response)
+        {
+            IsQEMEntitlementPresent = false;
+            QEMEntitlementExpiresOn = "";
+            for (int i = 0; i < response.entitlements.Length; i++)
+            {
+                if (response.entitlements[i].id.IndexOf("qem", StringComparison.OrdinalIgnoreCase) >= 0) // if has QEM sub
+                {
+                    IsQEMEntitlementPresent = response.entitlements[i].active;
+                    QEMEntitlementExpiresOn = response.entitlements[i].expiresOn;
+                    break;
+                }
+            }
+        }
+
+        /// <summary>
+        /// reads the online backup (OLB) subscription info: an entitlement whose id names OLB
+        /// </summary>
+        /// <param name="response"></param>
+        public void ReadOLBSubscrInfo(SubscriptionResponse response)
+        {
+            IsOLBEntitlementPresent = false;
+            for (int i = 0; i < response.entitlements.Length; i++)
+            {
+                if (response.entitlements[i].id.IndexOf("olb", StringComparison.OrdinalIgnoreCase) >= 0) // if has online backup sub
+                {
+                    IsOLBEntitlementPresent = true;
+                    SkuName = response.entitlements[i].id;
+                    SubscriptionExpiresOn = response.entitlements[i].expiresOn;
+                    SubscriptionCheckAlertsUntil = response.entitlements[i].checkAlertsUntil;
+                    SubscriptionActive = response.entitlements[i].active;
+                    break;
                 }
             }
         }
@@ -540,6 +588,19 @@ namespace CyroLix.SubscriptionInfo
 
         public bool ExportProductInformationBillPaySubscrInfoOffline()
         {
+            return ExportSubscrInfoOffline(ReadBillPaySubscrInfo, "ExportProductInformationBillPaySubscrInfoOffline");
+        }
+
+        public bool ExportProductInformationOLBSubscrInfoOffline()
+        {
+            return ExportSubscrInfoOffline(ReadOLBSubscrInfo, "ExportProductInformationOLBSubscrInfoOffline");
+        }
+
+        /// <summary>
+        /// Reads the stored entitlement receipt and hands a valid one to readSubscrInfo.
+        /// </summary>
+        private bool ExportSubscrInfoOffline(Action<SubscriptionResponse> readSubscrInfo, string caller)
+        {
             if (SubscriptionOverride.CanOverride())
             {
                 OverrideValues();
@@ -561,7 +622,7 @@ namespace CyroLix.SubscriptionInfo
                     receipt.DecodeAndVerify(contents);
                     if (receipt.IsValid)
                     {
-                        ReadBillPaySubscrInfo(receipt.ReceiptData);
+                        readSubscrInfo(receipt.ReceiptData);
                     }
                 }
                 else
@@ -571,7 +632,7 @@ namespace CyroLix.SubscriptionInfo
             }
             catch (Exception ex)
             {
-                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("SubscriptionClientService::ExportProductInformationBillPaySubscrInfoOffline - Exception message" + ex.Message);
+                IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport").LogData("SubscriptionClientService::" + caller + " - Exception message" + ex.Message);
                 sessionSuccess = false;
             }
             return sessionSuccess;

@@ -106,7 +106,7 @@ namespace EvmeFen.AddAccount.ViewModel
         /// </summary>
         private void OnBackCommand()
         {
-            Features.Institutions.Institution selectedInstitution = AddAccountHelper.SessionInfo.SelectedInstitution;
+            EvmeFen.Institutions.Institution selectedInstitution = AddAccountHelper.SessionInfo.SelectedInstitution;
             if(selectedInstitution != null)
             {
                 string eventLabel = "intuitconsent;action:back;bid:";
@@ -130,7 +130,7 @@ namespace EvmeFen.AddAccount.ViewModel
         /// </summary>
         private void OnContinueCommand()
         {
-            Features.Institutions.Institution selectedInstitution = AddAccountHelper.SessionInfo.SelectedInstitution;
+            EvmeFen.Institutions.Institution selectedInstitution = AddAccountHelper.SessionInfo.SelectedInstitution;
             if (selectedInstitution != null)
             {
                 string eventLabel = "intuitconsent;action:continue;bid:";

@@ -66,7 +66,7 @@ namespace EvmeFen.AddAccount.ViewModel
                 this.loanAccountSelection = value;
                 // The session flag is stored as the inverse of the loan choice, matching the
                 // banking setter.
-                AddAccountHelper.SessionInfo.IsInvestingSimpleViewType = !this.loanAccountSelection;
+                AddAccountHelper.SessionInfo.IsNewLoanBankingAccountType = !this.loanAccountSelection;
                 this.bankingAccountSelection = !this.loanAccountSelection;
                 this.RaisePropertyChanged(() => this.LoanAccountSelection);
                 this.RaisePropertyChanged(() => this.BankingAccountSelection);
@@ -79,7 +79,7 @@ namespace EvmeFen.AddAccount.ViewModel
             set
             {
                 this.bankingAccountSelection = value;
-                AddAccountHelper.SessionInfo.IsInvestingSimpleViewType = this.bankingAccountSelection;
+                AddAccountHelper.SessionInfo.IsNewLoanBankingAccountType = this.bankingAccountSelection;
                 this.loanAccountSelection = !this.bankingAccountSelection;
                 this.RaisePropertyChanged(() => this.LoanAccountSelection);
                 this.RaisePropertyChanged(() => this.BankingAccountSelection);

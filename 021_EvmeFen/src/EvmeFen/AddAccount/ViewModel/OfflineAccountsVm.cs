@@ -4,6 +4,7 @@ using System.Windows;
 using EvmeFen.AddAccount.Resources;
 using EvmeFen.AddAccount.Utility;
 using Garmevo.Interface;
+using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 
 namespace EvmeFen.AddAccount.ViewModel

@@ -10,7 +10,6 @@ using EvmeFen.AddAccount.ViewModel;
 using EvmeFen.Institutions;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Garmevo.PartnerInterface.GlobalConstants;
 
 namespace EvmeFen.AddAccount.Views
 {

@@ -46,6 +46,15 @@ namespace EvmeFen.Common.RestClient
             }
         }
 
+        /// <summary>
+        /// The request for callers off the UI thread (the multi-aggregator progress dialog's worker):
+        /// auth headers are taken without a sign-in pop-up.
+        /// </summary>
+        public WebResult MakeHttpsRequestThreadSafe(string strEndPoint, HttpsMethod httpMethod, string requestContent, string acceptHeader, string contentType, string filePath)
+        {
+            return MakeHttpsRequest(strEndPoint, httpMethod, requestContent, acceptHeader, contentType, true, filePath, true);
+        }
+
         public WebResult MakeHttpsRequest(string strEndPoint, HttpsMethod httpMethod = HttpsMethod.Post, string requestContent = "", string acceptHeader = "*/*", string contentType = "", bool authHeaderRequired = true, string filePath = "",bool bDoNotShowSignInPopUp = false)
         {
             WebResult webResult = new WebResult();

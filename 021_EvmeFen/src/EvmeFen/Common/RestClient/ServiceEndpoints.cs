@@ -49,5 +49,30 @@ namespace EvmeFen.Common.RestClient
         {
             get { return ServiceBaseUrl + Features.Default.UserinfoEndPoint; }
         }
+
+        public string ROCLastScrapeDateEndPoint
+        {
+            get { return ServiceBaseUrl + Features.Default.ROCLastScrapeDateEndPoint; }
+        }
+
+        public string ROCLastDownloadDateEndPoint
+        {
+            get { return ServiceBaseUrl + Features.Default.ROCLastDownloadDateEndPoint; }
+        }
+
+        public string ROCBrowserEndPoint
+        {
+            get { return ServiceBaseUrl + Features.Default.ROCBrowserEndPoint; }
+        }
+
+        public string ROCCategoryFeedbackEndPoint
+        {
+            get { return ServiceBaseUrl + Features.Default.ROCCategoryFeedbackEndPoint; }
+        }
+
+        public string CompanionActivityEndPoint
+        {
+            get { return ServiceBaseUrl + Features.Default.CompanionActivityEndPoint; }
+        }
     }
 }

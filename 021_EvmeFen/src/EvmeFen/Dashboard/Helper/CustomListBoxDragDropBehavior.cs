@@ -4,6 +4,7 @@ using Telerik.Windows.DragDrop.Behaviors;
 using EvmeFen.Dashboard.Models;
 using EvmeFen.AccountsList;
 using EvmeFen.AccountsList.Model;
+using Account = EvmeFen.AccountsList.Model.Account;
 
 namespace EvmeFen.Dashboard.Helper
 {

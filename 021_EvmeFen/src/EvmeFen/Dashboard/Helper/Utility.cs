@@ -10,8 +10,6 @@ namespace EvmeFen.Dashboard.Helper
     /// </summary>
     public class Utility
     {
-        public static Utility Instance { get; } = new Utility();
-
         public Utility()
         {
             BuildFilterDictionary();
@@ -33,6 +31,10 @@ namespace EvmeFen.Dashboard.Helper
         internal readonly static string QuarterToDate = "Quarter to date";
         internal readonly static string Last5Years = "Last 5 years";
         internal readonly static string Last12Months = "Last 12 months";
+
+        // Declared after the names above: static fields start in the order written, and the
+        // constructor's maps read those names.
+        public static Utility Instance { get; } = new Utility();
 
         private Dictionary<int, string> tileFilterMap { get;  set; }
         private Dictionary<int, string> remindersFilterMap { get;  set; }

@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using Garmevo.BillPay.Models;
-using Garmevo.BillPay.Utilities;
 using Garmevo.Capabilities.Collection;
 using EvmeFen.Dashboard.Helper;
 using EvmeFen.Dashboard.Resources;

@@ -128,7 +128,7 @@ namespace EvmeFen.EasyConnect.Views
             this.busyProgress.Visibility = Visibility.Visible; //Start animation for progress wheel    
             // Android is checked first; if neither flag is set, or both are, iOS is used.
             var token = IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").GetCompanionAppToken(EasyConnectHelper.SessionInfo.IsAndroidSelected ?
-                                                            MobilePlatform.Android : MobilePlatform.Ios);
+                                                            MobilePlatform.Android : MobilePlatform.IOS);
             this.busyProgress.Visibility = Visibility.Hidden;
             // The token is stored even when blank, so a failed request replaces any earlier token.
             EasyConnectHelper.SessionInfo.RefreshToken = token;

@@ -10,7 +10,7 @@ using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Garmevo.Interface.App;
 using EvmeFen.Reports.Helpers;
 using EvmeFen.Reports.Models;
-using static EvmeFen.Reports.Models.CustomDataModel;
+using EvmeFen.Reports.Models.CustomDataModel;
 using System.Text.RegularExpressions;
 
 namespace EvmeFen.Reports.ViewModels

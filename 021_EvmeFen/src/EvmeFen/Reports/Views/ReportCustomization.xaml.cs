@@ -5,6 +5,7 @@ using EvmeFen.Reports.Models;
 using EvmeFen.Reports.ViewModels;
 using Garmevo.Interface;
 using Garmevo.Interface.IniReader;
+using EvmeFen.Common.Utility;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -194,6 +194,14 @@ namespace Garmevo.Interface.GarmevoConfig
 		}
 
 		/// <summary>
+		/// Get the My Account sign-in page URL; one setting serves every environment.
+		/// </summary>
+		public string GetMyAccountLoginURL()
+		{
+			return (string)GarmevoConfigURL.Default["MyAccountLoginURL"];
+		}
+
+		/// <summary>
 		/// Get current Garmevo running environment like Prod/QA Environment
 		/// </summary>
 		/// <returns>Garmevo running environment. </returns>

@@ -12,7 +12,6 @@ using EvmeFen.Dashboard.View.Popups;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Services;
 using Telerik.Windows.Data;
 
 namespace EvmeFen.Dashboard.ViewModel.Popups
@@ -318,7 +317,7 @@ namespace EvmeFen.Dashboard.ViewModel.Popups
          uint tileQid = tiledata.Qid;
          string newTileName = tiledata.TileNameTextBox;
          string oldTileName = tiledata.TileHeader;
-         string source = tiledata.TileType;
+         string source = tiledata.TileType.ToString();
          var result = DashboardHelper.Instance.TileNameValidation(newTileName, oldTileName);
          // Any non-empty validation message rejects the new name and leaves the rename box open.
          if (result != "")

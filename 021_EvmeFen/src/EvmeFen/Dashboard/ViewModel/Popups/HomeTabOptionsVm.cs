@@ -6,7 +6,6 @@ using EvmeFen.Dashboard.View.Popups;
 using Garmevo.Interface;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
-using Garmevo.Interface.Services;
 
 namespace EvmeFen.Dashboard.ViewModel.Popups
 {

@@ -1,4 +1,3 @@
-using EvmeFen.Dashboard.ViewModel.Tiles;
 using System;
 using System.Windows;
 using EvmeFen.Dashboard.ViewModel;

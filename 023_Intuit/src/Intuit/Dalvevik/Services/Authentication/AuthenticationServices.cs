@@ -1741,6 +1741,16 @@ namespace Intuit.Dalvevik.Services.Authentication
             throw new NotSupportedException("GetCompanionAppToken: the service call is not known.");
         }
 
+        public string GetProductAppToken(ProductPlatform productPlatform)
+        {
+            throw new NotSupportedException("GetProductAppToken: the service call is not known.");
+        }
+
+        public string SingleSignOnForTaxOptimizer()
+        {
+            throw new NotSupportedException("SingleSignOnForTaxOptimizer: the service call is not known.");
+        }
+
         public string GetCommunitySsoUrl(out HttpStatusCode statusCode)
         {
             throw new NotSupportedException("GetCommunitySsoUrl: the service call is not known.");

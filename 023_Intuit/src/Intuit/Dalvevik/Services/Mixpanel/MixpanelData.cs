@@ -174,6 +174,17 @@ namespace Intuit.Dalvevik.Services.Mixpanel
         }
 
         /// <summary>
+        /// Add a property of any type; it is kept as its JSON text (true, 3, [1,2], ["a","b"]),
+        /// a string as it is.
+        /// </summary>
+        /// <param name="propertyName">Property name.</param>
+        /// <param name="propertyValue">Property value.</param>
+        public void AddProperty(string propertyName, object propertyValue)
+        {
+            this.AddProperty(propertyName, propertyValue == null ? null : propertyValue as string ?? Newtonsoft.Json.JsonConvert.SerializeObject(propertyValue));
+        }
+
+        /// <summary>
         /// Get the event properties.
         /// </summary>
         /// <returns>Return event properties.</returns>

@@ -9,7 +9,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel
     /// <summary>
     /// Holds the setup and summary dashboards that the main panel hosts.
     /// </summary>
-    public class MobileSyncMainPanelVm : ViewModelBase
+    public partial class MobileSyncMainPanelVm : ViewModelBase
     {
         /// <summary>
         /// InitData runs before the dashboards are built, so the tour flag is already set when they

@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using ErrorReport = Garmevo.Interface.ServiceNames;
 
 namespace EvmeFen.WebLinks.Helper
 {

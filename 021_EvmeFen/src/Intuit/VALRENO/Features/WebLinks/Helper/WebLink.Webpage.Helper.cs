@@ -13,6 +13,8 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using ErrorReport = Garmevo.Interface.ServiceNames;
+using QuickenConfig = Garmevo.Interface.GarmevoConfig;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
@@ -57,12 +59,12 @@ namespace EvmeFen.WebLinks.Helper
         /// </summary>
         public string GetPartnerAuthRedirectURL(string partnerUID)
         {
-            var headers = IoC.Resolve<IOAuthServices>(OAuthServices.IOAuthServices_Name).GetAuthHeaderToken();
+            var headers = IoC.Resolve<IOAuthServices>(typeof(IOAuthServices).ToString()).GetAuthHeaderToken();
             //Resolve OII token
             var automaticAuthService = new AuthenticationServices();
             // The headers dictionary is passed by ref, so the OII conversion may replace or extend
             // the OAuth headers before the fixed headers below are added.
-            bool bOIIToken = automaticAuthService.GetOIITokenHeaderFromFENVARIOToken(ref headers);
+            automaticAuthService.GetOIITokenHeaderFromFENVARIOToken(ref headers);
             // These headers are assigned after the token step, so they overwrite any same-named
             // values it produced.
             headers["intuit_realmid"] = "50000003";

@@ -1,6 +1,7 @@
 using EvmeFen.Common.Utility;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using ErrorReport = Garmevo.Interface.ServiceNames;
 using Intuit.Dalvevik.Services.Authentication;
 using Newtonsoft.Json;
 using System;

@@ -47,7 +47,7 @@ namespace EvmeFen.WebLinks.ViewModel
             }
             catch (Exception ex)
             {
-                IoC.Resolve<IErrorReport>(IErrorReport.Name).LogData(string.Format("BankLogInPageVM.BankLogInPageVM : {0}", ex.Message), logType.Error);
+                IoC.Resolve<IErrorReport>(Garmevo.Interface.ServiceNames.IErrorReport).LogData(string.Format("BankLogInPageVM.BankLogInPageVM : {0}", ex.Message), logType.Error);
             }
         }
 
@@ -171,7 +171,7 @@ namespace EvmeFen.WebLinks.ViewModel
             }
             catch (Exception ex)
             {
-                IoC.Resolve<IErrorReport>(IErrorReport.Name).LogData(string.Format("BankLoginViewModel.OnBankLogInSucceed : {0}", ex.Message), logType.Error);
+                IoC.Resolve<IErrorReport>(Garmevo.Interface.ServiceNames.IErrorReport).LogData(string.Format("BankLoginViewModel.OnBankLogInSucceed : {0}", ex.Message), logType.Error);
             }
         }
 

@@ -9,6 +9,7 @@ using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using QuickenConfig = Garmevo.Interface.GarmevoConfig;
 using Newtonsoft.Json;
 using System;
 using System.ComponentModel;

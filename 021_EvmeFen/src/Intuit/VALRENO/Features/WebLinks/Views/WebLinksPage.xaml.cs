@@ -55,7 +55,7 @@ namespace EvmeFen.WebLinks.Views
             }
             catch(Exception ex)
             {
-                Intuit.Dalvevik.Quicken.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>(Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport.Name).LogData("WebLinksPage::SetChildWindowPosition - " + ex.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.Error);// Log the error message in the error file
+                Intuit.Dalvevik.Quicken.Interface.IoC.Resolve<Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport>(Garmevo.Interface.ServiceNames.IErrorReport).LogData("WebLinksPage::SetChildWindowPosition - " + ex.Message, Intuit.Dalvevik.Quicken.Interface.ErrorReport.logType.Error);// Log the error message in the error file
             }
 
         }

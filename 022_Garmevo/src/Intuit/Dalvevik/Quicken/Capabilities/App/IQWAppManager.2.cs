@@ -430,6 +430,11 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		
 		void GoForMobileSyncNow();
 		
+		/// <summary>
+		/// Sync Now from a feature screen; every caller's button passes (false, true): not a background sync, started by the user.
+		/// </summary>
+		void GoForMobileSyncNow(bool bBackground, bool bUserInitiated);
+		
 		bool HandleForwardBackward(bool bForward);
 		
 		bool IsDataSetValid();
@@ -602,6 +607,13 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		void SetSideBarWidth(bool minimize);
 		bool StartAddOnlineBillFlow();	
 		bool StartCategorizingTxns();
+		
+		/// <summary>
+		/// Opens categorization from a dashboard card: categoryQid "-1" means no single category; bCategoryFilter is
+		/// set when a chart slice or legend entry picked the category; bIncome when the clicked transaction is income;
+		/// accountFilterType and tileQid pass the card's account filter and the card itself.
+		/// </summary>
+		void StartCategorizingTxns(string categoryQid, int tileFilter, bool bCategoryFilter = false, bool bIncome = false, int accountFilterType = 0, ushort tileQid = 0);
 		bool StartAddBudgetFlow();
 		bool StartAddInvAccountFlow();
 		bool StartTaxPlannerFlow();

@@ -1,0 +1,76 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The members of the bridge that the thunks in Module1.cs use but that carry no name of their own:
+/// the native buffer release, the native callbacks the host hands over, the delegates kept alive for
+/// the bonds host, and the family message window.
+/// </summary>
+internal partial class Module1
+{
+    /// <summary>
+    /// The host's WebView2 message callback (set by SetBlCallback): called with the browser id and
+    /// the page's message as a null-terminated ANSI string, valid only during the call.
+    /// </summary>
+    internal static unsafe void* bl;
+
+    /// <summary>
+    /// The host's WebView2 navigation callback (set by SetBmCallback): called with the browser id and
+    /// the address navigated to, as for bl.
+    /// </summary>
+    internal static unsafe void* bm;
+
+    /// <summary>
+    /// The native callback signature of bl and bm.
+    /// </summary>
+    [UnmanagedFunctionPointer(CallingConvention.StdCall)]
+    internal unsafe delegate void BrowserTextCallback(int browserId, sbyte* text);
+
+    /// <summary>
+    /// Delegates handed to the bonds host, held here so they stay alive while it may call them;
+    /// ResetBondsState clears them before the host is destroyed.
+    /// </summary>
+    internal static Delegate eu;
+    internal static Delegate ev;
+    internal static Delegate er;
+    internal static Delegate et;
+    internal static Delegate es;
+
+    /// <summary>
+    /// Frees a buffer a msclr.interop.NativeBuffer allocated; a null pointer is left alone.
+    /// </summary>
+    internal static unsafe void ReleaseBuffer(sbyte* buffer)
+    {
+        if (buffer != null)
+        {
+            Marshal.FreeHGlobal((IntPtr)buffer);
+        }
+    }
+
+    /// <summary>
+    /// Calls the host's callback, if one is set, with the browser id and the text marshalled to a
+    /// native ANSI string that is freed when the call returns.
+    /// </summary>
+    internal static unsafe void InvokeBrowserCallback(void* callback, int browserId, string text)
+    {
+        if (callback == null)
+        {
+            return;
+        }
+        BrowserTextCallback call = Marshal.GetDelegateForFunctionPointer<BrowserTextCallback>((IntPtr)callback);
+        sbyte* nativeText;
+        using (msclr.interop.NativeBuffer buffer = new msclr.interop.NativeBuffer(&nativeText, text))
+        {
+            call(browserId, nativeText);
+        }
+    }
+
+    /// <summary>
+    /// The family message window (ShowFamilyMessageWindow) is a screen that is not in the
+    /// repository: no window is created and the host gets no handle back.
+    /// </summary>
+    internal static unsafe HWND__* go(HWND__* hwndParent, int actionID)
+    {
+        return null;
+    }
+}

@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace EvmeFen.Reports.Models.CustomTabData
+{
+    public class SecurityTypeData
+    {
+        [JsonProperty("panelOn")]
+        public bool PanelOn { get; set; }
+    }
+}

@@ -64,7 +64,7 @@ namespace EvmeFen.WebLinks.Helper
             var automaticAuthService = new AuthenticationServices();
             // The headers dictionary is passed by ref, so the OII conversion may replace or extend
             // the OAuth headers before the fixed headers below are added.
-            bool bOIIToken = automaticAuthService.GetOIITokenHeaderFromFENVARIOToken(ref headers);
+            automaticAuthService.GetOIITokenHeaderFromFENVARIOToken(ref headers);
             // These headers are assigned after the token step, so they overwrite any same-named
             // values it produced.
             headers["intuit_realmid"] = "50000003";

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using WebHeaderCollection = System.Net.WebHeaderCollection;
 using CyroLix.Authentication;
+using EvmeFen.AddAccount.Models;
 using EvmeFen.CreditScore;
 using EvmeFen.Feedback;
 using EvmeFen.FeedbackMechanism.Helper;
@@ -140,6 +141,24 @@ namespace EvmeFen.Dialogs.Tests
             Assert.Equal(string.Empty, validator.ValidateDatasetName("Old books"));
             Assert.Equal(string.Empty, validator.ValidateDatasetName("work"));
             Assert.NotEqual(string.Empty, validator.ValidateDatasetName("Hom"));
+        }
+
+        // UpdateCredentialsVm (it holds the WPF window) takes its form from this institution.
+        [Fact]
+        public void UpdateCredentialsFindsTheInstitutionOfTheLoginWithItsChannels()
+        {
+            File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini"),
+                new[] { "[GarmevoConfigURL]", "QCS_BaseServerURL=" + service.BaseUrl });
+            service.Answer("/institution-logins/77", "{\"id\":\"77\",\"institutionId\":\"5\"}");
+            service.Answer("/institutions/5", "{\"id\":5,\"name\":\"Made Bank\",\"fdp\":{\"name\":\"Made Online\",\"ewcServices\":[\"BANKING\"]," +
+                "\"channels\":[{\"channelType\":\"FDP_WSI_OAUTH\",\"authType\":\"PARTNER_AUTH\"}],\"form\":{\"fields\":[{\"name\":\"user\"},{\"name\":\"pw\"}]}}}");
+
+            var institution = new InstitutionModel().GetInstitutionFromLogin(77);
+
+            Assert.Equal("Made Bank", institution.Name);
+            Assert.Equal(2, institution.Fdp.Form.Fields.Count);
+            Assert.Equal("PARTNER_AUTH", institution.Fdp.Channels.Single(c => c.ChannelType == "FDP_WSI_OAUTH").AuthType);
+            Assert.Null(new InstitutionModel().GetInstitutionFromLogin(78));
         }
     }
     /// <summary>

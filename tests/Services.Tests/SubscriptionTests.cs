@@ -75,5 +75,20 @@ namespace Services.Tests
             NativeHostState.Set("CAuthInterface.IsSubscrStateExpired", true);
             Assert.Equal("", SubscriptionAlertClientService.GetAlertMessage());
         }
+
+        // The shell's RFM download builds the client with (false): no auth header request, so no sign-in UI.
+        [Fact]
+        public void Alert_TheFlaggedClientAsksForNoSignIn_TheDefaultOneDoes()
+        {
+            NativeHostState.Set("CAuthInterface.IsUserSignedup", false);
+            int signInAsked = 0;
+            f.AuthService.GetAuthStateDone += (sender, e) => signInAsked++;
+
+            new SubscriptionAlertClientService(false);
+            Assert.Equal(0, signInAsked);
+
+            new SubscriptionAlertClientService();
+            Assert.Equal(1, signInAsked);
+        }
     }
 }

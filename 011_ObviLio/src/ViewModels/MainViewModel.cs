@@ -1160,7 +1160,7 @@ namespace ObviLio.ViewModels
         /// </summary>
         private void OnRfmPlusRequest(object sender, RfmPlusInfoArgs rfmplusRequestArgs)
         {
-            SubscriptionAlertClientService client = new SubscriptionAlertClientService();
+            SubscriptionAlertClientService client = new SubscriptionAlertClientService(false);
             rfmplusRequestArgs.Result = false;
             client.DownloadRfmHtmlFile();
         }

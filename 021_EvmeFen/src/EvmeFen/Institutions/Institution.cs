@@ -206,6 +206,9 @@ namespace EvmeFen.Institutions {
 
         [JsonProperty("form")]
         public Form Form { get; set; }
+
+        [JsonProperty("channels")]
+        public List<Channels> Channels { get; set; }
     }
 
     public class Institution {

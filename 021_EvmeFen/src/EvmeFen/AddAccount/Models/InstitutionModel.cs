@@ -77,6 +77,38 @@ namespace EvmeFen.AddAccount.Models
         }
 
         /// <summary>
+        /// The institution of an institution login (the connection the host keeps under the id that
+        /// POST /institution-logins gave): the login record names the institution's id, whose record is
+        /// the one held or else the directory's. Null when a request fails or names no held record.
+        /// </summary>
+        public Institution GetInstitutionFromLogin(ulong institutionLoginId)
+        {
+            string baseUrl = ConfigInfo.Instance.GetQCSBaseURL();
+            WebResult login = new RestClientServiceHandler(false).MakeHttpsRequest(baseUrl + "/institution-logins/" + institutionLoginId, HttpsMethod.Get, string.Empty, "application/json");
+            ulong institutionId;
+            if (!IsAnswered(login) || !ulong.TryParse(JsonConvert.DeserializeObject<InstitutionLoginRequest>(login.Response)?.InstitutionId, out institutionId))
+            {
+                return null;
+            }
+
+            if (!this.institutions.Contains(institutionId))
+            {
+                WebResult record = new RestClientServiceHandler(false).MakeHttpsRequest(baseUrl + "/institutions/" + institutionId, HttpsMethod.Get, string.Empty, "application/json");
+                if (IsAnswered(record))
+                {
+                    this.Load("[" + record.Response + "]");
+                }
+            }
+
+            return this.GetInstitution(institutionId);
+        }
+
+        private static bool IsAnswered(WebResult result)
+        {
+            return result != null && !string.IsNullOrWhiteSpace(result.Response) && (int)result.HttpStatusCode >= 200 && (int)result.HttpStatusCode < 300;
+        }
+
+        /// <summary>
         /// The CQAT record with the name (case ignored); null when there is none.
         /// </summary>
         public Institution GetFIValue(string name)

@@ -321,6 +321,13 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert
         }
 
         /// <summary>
+        /// Builds an instance without requesting auth headers, so no sign-in UI is shown.
+        /// </summary>
+        public SubscriptionAlertClientService(bool bFlag)
+        {
+        }
+
+        /// <summary>
         /// Converts authenticationn header collection into string array.
         /// </summary>
         /// <param name="authHeaderCollection">Header Collection.</param>

@@ -250,6 +250,15 @@ namespace ObviLio.Helpers
         public bool NewReportFolder(int folderIndex, bool rename) => CQWAppManager.Instance().NewReportFolder(folderIndex, rename);
         public void UpdateColumnCustomizationsInReport(string reportJson) => CQWAppManager.Instance().UpdateColumnCustomizationsInReport(reportJson);
         public void ShowReportsInfoDialog() => CQWAppManager.Instance().ShowReportsInfoDialog();
+        public bool DeleteSavedReport(int folderIndex, int reportIndex) => CQWAppManager.Instance().DeleteSavedReport(folderIndex, reportIndex);
+        public bool EditSavedReport(int folderIndex, int reportIndex) => CQWAppManager.Instance().EditSavedReport(folderIndex, reportIndex);
+        public bool MoveSavedReport(int folderIndex, int reportIndex) => CQWAppManager.Instance().MoveSavedReport(folderIndex, reportIndex);
+        public bool DeleteReportFolder(int folderIndex) => CQWAppManager.Instance().DeleteReportFolder(folderIndex);
+        public void ShowReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) => CQWAppManager.Instance().ShowReportFromCenter(reportId, menuId, folderIndex, reportIndex, dateTypeJson);
+        public void ShowGraphFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) => CQWAppManager.Instance().ShowGraphFromCenter(reportId, menuId, folderIndex, reportIndex, dateTypeJson);
+        public void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) => CQWAppManager.Instance().CustomizeReportFromCenter(reportId, menuId, folderIndex, reportIndex, dateTypeJson);
+        public string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex) => CQWAppManager.Instance().GetReportCenterEntryData(reportId, menuId, folderIndex, reportIndex);
+        public void SaveReportCenterExpandedData(string expandedReportsJson) => CQWAppManager.Instance().SaveReportCenterExpandedData(expandedReportsJson);
         public bool GetTXFIsOnlinePaymentEnabledAccount() => CQWAppManager.Instance().GetTXFIsOnlinePaymentEnabledAccount();
         public void ResizeParentWindow(string title, int width, int height) => CQWAppManager.Instance().ResizeParentWindow(title, width, height);
         public void SetModalLoop(bool inModalLoop) => CQWAppManager.Instance().SetModalLoop(inModalLoop);

@@ -263,6 +263,15 @@ namespace QuickenInteropNS
         public bool NewReportFolder(int folderIndex, bool rename) { Record(nameof(NewReportFolder), folderIndex, rename); return default(bool); }
         public void UpdateColumnCustomizationsInReport(string reportJson) { Record(nameof(UpdateColumnCustomizationsInReport), reportJson); }
         public void ShowReportsInfoDialog() { Record(nameof(ShowReportsInfoDialog)); }
+        public bool DeleteSavedReport(int folderIndex, int reportIndex) { Record(nameof(DeleteSavedReport), folderIndex, reportIndex); return default(bool); }
+        public bool EditSavedReport(int folderIndex, int reportIndex) { Record(nameof(EditSavedReport), folderIndex, reportIndex); return default(bool); }
+        public bool MoveSavedReport(int folderIndex, int reportIndex) { Record(nameof(MoveSavedReport), folderIndex, reportIndex); return default(bool); }
+        public bool DeleteReportFolder(int folderIndex) { Record(nameof(DeleteReportFolder), folderIndex); return default(bool); }
+        public void ShowReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) { Record(nameof(ShowReportFromCenter), reportId, menuId, folderIndex, reportIndex, dateTypeJson); }
+        public void ShowGraphFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) { Record(nameof(ShowGraphFromCenter), reportId, menuId, folderIndex, reportIndex, dateTypeJson); }
+        public void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) { Record(nameof(CustomizeReportFromCenter), reportId, menuId, folderIndex, reportIndex, dateTypeJson); }
+        public string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex) { Record(nameof(GetReportCenterEntryData), reportId, menuId, folderIndex, reportIndex); return string.Empty; }
+        public void SaveReportCenterExpandedData(string expandedReportsJson) { Record(nameof(SaveReportCenterExpandedData), expandedReportsJson); }
         public bool GetTXFIsOnlinePaymentEnabledAccount() { return Query(nameof(GetTXFIsOnlinePaymentEnabledAccount)); }
         public void ResizeParentWindow(string title, int width, int height) { Record(nameof(ResizeParentWindow), title, width, height); }
         public int GetFlags(FlagId flag) { Record(nameof(GetFlags), flag); return default(int); }

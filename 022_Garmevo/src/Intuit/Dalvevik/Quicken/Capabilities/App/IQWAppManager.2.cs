@@ -710,6 +710,15 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		bool NewReportFolder(int folderIndex, bool rename);
 		void UpdateColumnCustomizationsInReport(string reportJson);
 		void ShowReportsInfoDialog();
+		bool DeleteSavedReport(int folderIndex, int reportIndex);
+		bool EditSavedReport(int folderIndex, int reportIndex);
+		bool MoveSavedReport(int folderIndex, int reportIndex);
+		bool DeleteReportFolder(int folderIndex);
+		void ShowReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson);
+		void ShowGraphFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson);
+		void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson);
+		string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex);
+		void SaveReportCenterExpandedData(string expandedReportsJson);
 		bool GetTXFIsOnlinePaymentEnabledAccount();
 
 		void ResizeParentWindow(string title, int width, int height);

@@ -264,5 +264,8 @@ namespace ObviLio.Helpers
         public void OpenMyAccountPage() => CQWAppManager.Instance().OpenMyAccountPage();
         public void OpenReleaseNotes() => CQWAppManager.Instance().OpenReleaseNotes();
         public void CloseWhatsNewWindow() => CQWAppManager.Instance().CloseWhatsNewWindow();
+
+        // E-mail templates (NotificationManager)
+        public bool ManageEmailTemplates(IntPtr window) => CQWAppManager.Instance().ManageEmailTemplates(window);
     }
 }

@@ -276,5 +276,8 @@ namespace QuickenInteropNS
         public void OpenMyAccountPage() { Record(nameof(OpenMyAccountPage)); }
         public void OpenReleaseNotes() { Record(nameof(OpenReleaseNotes)); }
         public void CloseWhatsNewWindow() { Record(nameof(CloseWhatsNewWindow)); }
+
+        // E-mail templates (NotificationManager)
+        public bool ManageEmailTemplates(IntPtr window) { Record(nameof(ManageEmailTemplates), window); return Query(nameof(ManageEmailTemplates)); }
     }
 }

@@ -19,5 +19,8 @@ namespace EvmeFen.Common.Utility
 
        public static readonly int IDH_FINANCES_TASK_DownloadedTransactionsPreferences = 44206;
 
+       // The real topic id is not in the repo; 0 stands in for it.
+       public static readonly int IDH_FILES_PRINTING_TASK_OnlineBackupRestoreFile = 0;
+
     }
 }

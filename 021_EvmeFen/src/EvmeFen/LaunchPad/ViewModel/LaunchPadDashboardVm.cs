@@ -356,7 +356,7 @@ namespace EvmeFen.LaunchPad.ViewModel
             m_QWBehaviorTracker.TrackFeatureEvent(trackString);
 
             LaunchPadSettings settingWindow = new LaunchPadSettings();
-            Features.Common.Utility.UtilityClass.ShowDialog(settingWindow);
+            EvmeFen.Common.Utility.UtilityClass.ShowDialog(settingWindow);
         }
 
         /// <summary>

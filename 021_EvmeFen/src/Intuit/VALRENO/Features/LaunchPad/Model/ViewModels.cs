@@ -68,6 +68,12 @@ namespace EvmeFen.LaunchPad.Model
 
         [JsonProperty("showAddAccountText")]
         public bool ShowAddAccountText { get; set; }
+
+        [JsonProperty("isLiveChatFeature")]
+        public bool IsLiveChatFeature { get; set; }
+
+        [JsonProperty("liveChatEnabled")]
+        public bool LiveChatEnabled { get; set; }
         
         [JsonIgnore]
         public SolidColorBrush TaskStatusBrush { get; set; }

@@ -14,6 +14,9 @@ namespace EvmeFen.TaxOptimizer.Models
 
         [JsonProperty(PropertyName = "household")]
         public HouseHoldData HouseHoldData { get; set; } = new HouseHoldData();
+
+        [JsonProperty(PropertyName = "userInput")]
+        public UserInputModel UserInputModel { get; set; } = new UserInputModel();
     }
 
     public class HouseHoldData

@@ -725,6 +725,9 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		void OpenMyAccountPage();
 		void OpenReleaseNotes();
 		void CloseWhatsNewWindow();
+
+		// E-mail templates (NotificationManager): opens the host's template manager; true when the templates changed.
+		bool ManageEmailTemplates(IntPtr window);
     }
 
     public static class QWAppManagerExtensions

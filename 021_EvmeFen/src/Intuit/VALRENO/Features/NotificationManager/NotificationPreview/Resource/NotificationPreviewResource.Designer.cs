@@ -65,5 +65,47 @@ namespace EvmeFen.NotificationManager.NotificationPreview.Resource {
                 return ResourceManager.GetString("Review_Label", resourceCulture);
             }
         }
+        
+        public static string EmailAddressVerified {
+            get {
+                return ResourceManager.GetString("EmailAddressVerified", resourceCulture);
+            }
+        }
+        
+        public static string EmailAddressUnverified {
+            get {
+                return ResourceManager.GetString("EmailAddressUnverified", resourceCulture);
+            }
+        }
+        
+        public static string EmailAddressPrimary {
+            get {
+                return ResourceManager.GetString("EmailAddressPrimary", resourceCulture);
+            }
+        }
+        
+        public static string EmailVerificationCustomMsg {
+            get {
+                return ResourceManager.GetString("EmailVerificationCustomMsg", resourceCulture);
+            }
+        }
+        
+        public static string EmailVerificationCustomMsg2 {
+            get {
+                return ResourceManager.GetString("EmailVerificationCustomMsg2", resourceCulture);
+            }
+        }
+        
+        public static string EmailUnverifiedSelectionMsg {
+            get {
+                return ResourceManager.GetString("EmailUnverifiedSelectionMsg", resourceCulture);
+            }
+        }
+        
+        public static string EmailUnverifiedSelectionMsg1 {
+            get {
+                return ResourceManager.GetString("EmailUnverifiedSelectionMsg1", resourceCulture);
+            }
+        }
     }
 }

@@ -32,7 +32,7 @@ namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
     /// Backs the preview dialog for one outgoing email. The static EmailRequest and StoredEmailInfo
     /// must both be set before construction, since the constructor reads them without null checks.
     /// </summary>
-    public class NotificationPreviewVM : NavigationVm
+    public partial class NotificationPreviewVM : NavigationVm
     {
         /// <summary>
         /// Static, so every preview window shares one request object. On send, the edited fields

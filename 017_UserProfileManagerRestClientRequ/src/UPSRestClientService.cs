@@ -102,6 +102,16 @@ namespace UserProfileManager.RestClient
             return Get<UserEmailInformation>("/emails");
         }
 
+        /// <summary>
+        /// Adds the address to the user's email addresses, as a secondary one.
+        /// </summary>
+        public bool AddSecondaryEmailId(string emailId)
+        {
+            var emailInformation = new EmailInformationRequest { Address = emailId };
+            string response;
+            return SendRequest("POST", "/emails", JsonConvert.SerializeObject(emailInformation), out response).eUPSResponse == UPSResponseCode.Success;
+        }
+
         public bool DeleteSecondaryEmailId(string emailId)
         {
             string response;

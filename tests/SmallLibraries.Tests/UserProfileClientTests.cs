@@ -49,6 +49,15 @@ namespace SmallLibraries.Tests
         }
 
         [Fact]
+        public void AddedEmailIdIsListedWithTheUsersEmailIds()
+        {
+            Assert.True(new UPSRestClientService().AddSecondaryEmailId("bob@example.com"));
+
+            UserEmailInformation emails = UPSRestClientService.Instance.GetAllEmailIdsOfUser();
+            Assert.Equal("bob@example.com", Assert.Single(emails.EmailList).Address);
+        }
+
+        [Fact]
         public void MissingProfileAndUnreachableServiceAreFailures()
         {
             UserProfileInformation read;

@@ -11,12 +11,14 @@ namespace SmallLibraries.Tests
     /// <summary>
     /// Stands in for the user profile service: listens on 127.0.0.1 only, keeps each JSON document
     /// PUT or POSTed under its path and answers GETs with it (404 when none), DELETE removes it.
+    /// Addresses POSTed to an e-mail collection (.../emails) are kept as its EmailList.
     /// Serves until disposed.
     /// </summary>
     internal sealed class UserProfileServiceStandIn : IDisposable
     {
         private readonly HttpListener listener = new HttpListener();
         private readonly Dictionary<string, string> documents = new Dictionary<string, string>();
+        private readonly Dictionary<string, List<string>> emailLists = new Dictionary<string, List<string>>();
         private readonly Thread serverThread;
 
         public UserProfileServiceStandIn()
@@ -67,6 +69,17 @@ namespace SmallLibraries.Tests
             {
                 switch (context.Request.HttpMethod)
                 {
+                    case "POST" when path.EndsWith("/emails"):
+                        // An address POSTed to the e-mail collection joins its list, which a GET answers.
+                        List<string> emails;
+                        if (!emailLists.TryGetValue(path, out emails))
+                        {
+                            emailLists[path] = emails = new List<string>();
+                        }
+                        emails.Add(body);
+                        documents[path] = "{\"EmailList\":[" + string.Join(",", emails) + "]}";
+                        answer = body;
+                        break;
                     case "PUT":
                     case "POST":
                         documents[path] = body;

@@ -10,4 +10,12 @@ namespace UserProfileManager.RestClient.RequestObjects
 
         public bool Verified { get; set; }
     }
+
+    /// <summary>
+    /// Sent when an email address is added to the user's profile.
+    /// </summary>
+    public class EmailInformationRequest
+    {
+        public string Address { get; set; }
+    }
 }

@@ -259,6 +259,7 @@ namespace ObviLio.Helpers
         public void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) => CQWAppManager.Instance().CustomizeReportFromCenter(reportId, menuId, folderIndex, reportIndex, dateTypeJson);
         public string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex) => CQWAppManager.Instance().GetReportCenterEntryData(reportId, menuId, folderIndex, reportIndex);
         public void SaveReportCenterExpandedData(string expandedReportsJson) => CQWAppManager.Instance().SaveReportCenterExpandedData(expandedReportsJson);
+        public void UpdateReportVisualSettings(int fontSizeGroup, int rowSpacing, bool alternateRowColor, bool collapseGraph, bool showPreferences, bool hideCents) => CQWAppManager.Instance().UpdateReportVisualSettings(fontSizeGroup, rowSpacing, alternateRowColor, collapseGraph, showPreferences, hideCents);
         public bool GetTXFIsOnlinePaymentEnabledAccount() => CQWAppManager.Instance().GetTXFIsOnlinePaymentEnabledAccount();
         public void ResizeParentWindow(string title, int width, int height) => CQWAppManager.Instance().ResizeParentWindow(title, width, height);
         public void SetModalLoop(bool inModalLoop) => CQWAppManager.Instance().SetModalLoop(inModalLoop);

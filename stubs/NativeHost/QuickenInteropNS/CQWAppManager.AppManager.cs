@@ -272,6 +272,7 @@ namespace QuickenInteropNS
         public void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson) { Record(nameof(CustomizeReportFromCenter), reportId, menuId, folderIndex, reportIndex, dateTypeJson); }
         public string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex) { Record(nameof(GetReportCenterEntryData), reportId, menuId, folderIndex, reportIndex); return string.Empty; }
         public void SaveReportCenterExpandedData(string expandedReportsJson) { Record(nameof(SaveReportCenterExpandedData), expandedReportsJson); }
+        public void UpdateReportVisualSettings(int fontSizeGroup, int rowSpacing, bool alternateRowColor, bool collapseGraph, bool showPreferences, bool hideCents) { Record(nameof(UpdateReportVisualSettings), fontSizeGroup, rowSpacing, alternateRowColor, collapseGraph, showPreferences, hideCents); }
         public bool GetTXFIsOnlinePaymentEnabledAccount() { return Query(nameof(GetTXFIsOnlinePaymentEnabledAccount)); }
         public void ResizeParentWindow(string title, int width, int height) { Record(nameof(ResizeParentWindow), title, width, height); }
         public int GetFlags(FlagId flag) { Record(nameof(GetFlags), flag); return default(int); }

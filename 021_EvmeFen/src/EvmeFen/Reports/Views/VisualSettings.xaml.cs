@@ -1,11 +1,10 @@
 using EvmeFen.Properties;
 using Garmevo.Capabilities;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
 using EvmeFen.Reports.DataLogic;
 using EvmeFen.Reports.Helpers;
 using EvmeFen.Reports.Models;
-using EvmeFen.Reports.MsgView;
 using EvmeFen.Reports.PreferenceMVVM.ViewModels;
-using EvmeFen.Reports.PreferenceMVVM.Views;
 using EvmeFen.Reports.ViewModels;
 using Garmevo.Interface;
 using Garmevo.Interface.App;

@@ -719,6 +719,7 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
 		void CustomizeReportFromCenter(int reportId, int menuId, int folderIndex, int reportIndex, string dateTypeJson);
 		string GetReportCenterEntryData(int reportId, int menuId, int folderIndex, int reportIndex);
 		void SaveReportCenterExpandedData(string expandedReportsJson);
+		void UpdateReportVisualSettings(int fontSizeGroup, int rowSpacing, bool alternateRowColor, bool collapseGraph, bool showPreferences, bool hideCents);
 		bool GetTXFIsOnlinePaymentEnabledAccount();
 
 		void ResizeParentWindow(string title, int width, int height);

@@ -19,6 +19,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
+using Tests.Shared;
 using Xunit;
 
 namespace EvmeFen.Accounts.Tests

@@ -20,6 +20,7 @@ using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Tests.Shared;
 using Xunit;
 
 namespace EvmeFen.Dialogs.Tests

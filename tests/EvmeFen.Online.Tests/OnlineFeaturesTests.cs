@@ -8,6 +8,7 @@ using System.Reflection;
 using CyroLix.Authentication;
 using EvmeFen.Tests;
 using EvmeFen.Zillow;
+using Tests.Shared;
 using Garmevo.Interface;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
@@ -109,10 +110,10 @@ namespace EvmeFen.Online.Tests
         [Fact]
         public void OneTimeCodeCountsAsSentOnlyWhenAcceptedAndAsVerifiedOnlyOnNoContent()
         {
-            using (var otpService = new UseCases.Tests.HttpStandIn())
+            using (var otpService = new HttpStandIn())
             {
                 var status = new Dictionary<string, int> { { "/oauth/send-code", 202 }, { "/oauth/verify-code", 204 } };
-                otpService.Answer = request => new UseCases.Tests.HttpStandIn.Reply { Status = status[request.PathAndQuery] };
+                otpService.Answer = request => new HttpStandIn.Reply { Status = status[request.PathAndQuery] };
                 SetFeature("ServiceBaseURL", otpService.BaseUrl);
                 object otp = Activator.CreateInstance(Features.GetType("EvmeFen.PasswordResetHandler.Helper.OTP.OTPRestClientService"), new object[] { false });
                 object send = Make("EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject.OTPRequest", "Channel", "SMS");
@@ -150,10 +151,10 @@ namespace EvmeFen.Online.Tests
         [Fact]
         public void EmailNotificationPostsTheMessageWithoutLocalFieldsAndCountsOnlyOk()
         {
-            using (var notifications = new UseCases.Tests.HttpStandIn())
+            using (var notifications = new HttpStandIn())
             {
                 int status = 200;
-                notifications.Answer = request => new UseCases.Tests.HttpStandIn.Reply { Status = status };
+                notifications.Answer = request => new HttpStandIn.Reply { Status = status };
                 SetFeature("ServiceBaseURL", notifications.BaseUrl);
                 object sender = Activator.CreateInstance(Features.GetType("EvmeFen.NotificationManager.RestClientService.NotificationRestClientService"), true);
                 object email = Make("EvmeFen.NotificationManager.RestClientService.RequestObjects.EmailRequest",

@@ -26,6 +26,7 @@ using Org.BouncyCastle.Crypto.Engines;
 using Org.BouncyCastle.Crypto.Generators;
 using Org.BouncyCastle.Security;
 using Org.BouncyCastle.X509;
+using Tests.Shared;
 using Xunit;
 
 namespace EvmeFen.Tests

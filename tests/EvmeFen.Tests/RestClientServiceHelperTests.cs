@@ -6,6 +6,7 @@ using EvmeFen.Common.RestClient;
 using Garmevo.Interface;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Tests.Shared;
 using Xunit;
 using WebHeaderCollection = System.Net.WebHeaderCollection;
 

@@ -1,10 +1,9 @@
 using System;
-using System.IO;
 using System.Net;
 using System.Text;
-using System.Threading.Tasks;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Tests.Shared;
 using Xunit;
 using QuickenIoC = Intuit.Dalvevik.Quicken.Interface.IoC;
 
@@ -22,37 +21,12 @@ namespace Framework.Tests
         /// <summary>
         /// A server on 127.0.0.1 that answers each request with its method and body.
         /// </summary>
-        private static HttpListener StartEchoServer(out string address)
+        private static HttpStandIn StartEchoServer(out string address)
         {
-            var random = new Random();
-            for (int attempt = 0; ; attempt++)
-            {
-                address = "http://127.0.0.1:" + random.Next(20000, 60000) + "/";
-                var listener = new HttpListener();
-                listener.Prefixes.Add(address);
-                try
-                {
-                    listener.Start();
-                }
-                catch (HttpListenerException) when (attempt < 10)
-                {
-                    continue;
-                }
-                Task.Run(() =>
-                {
-                    while (listener.IsListening)
-                    {
-                        HttpListenerContext context;
-                        try { context = listener.GetContext(); } catch { return; }
-                        string body = new StreamReader(context.Request.InputStream, Encoding.UTF8).ReadToEnd();
-                        byte[] reply = Encoding.UTF8.GetBytes(context.Request.HttpMethod + ":" + body);
-                        context.Response.StatusCode = context.Request.Url.AbsolutePath == "/missing" ? 404 : 200;
-                        context.Response.OutputStream.Write(reply, 0, reply.Length);
-                        context.Response.Close();
-                    }
-                });
-                return listener;
-            }
+            var server = new HttpStandIn();
+            server.Answer = request => HttpStandIn.Reply.Text(request.Path == "/missing" ? 404 : 200, request.Method + ":" + request.Text, null);
+            address = server.BaseUrl + "/";
+            return server;
         }
 
         private static Endpoint MakeEndpoint(string address, string method)
@@ -89,7 +63,7 @@ namespace Framework.Tests
             }
             finally
             {
-                server.Close();
+                server.Dispose();
                 QuickenIoC.UnRegister<IErrorReport>(IErrorReport_Field.name);
             }
         }

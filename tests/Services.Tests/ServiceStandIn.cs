@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
+using Tests.Shared;
 
 namespace Services.Tests
 {
@@ -17,8 +16,7 @@ namespace Services.Tests
     /// </summary>
     internal sealed class ServiceStandIn : IDisposable
     {
-        private readonly HttpListener listener = new HttpListener();
-        private readonly Thread serverThread;
+        private readonly HttpStandIn server = new HttpStandIn();
         private readonly Uri forwardTo;
         private readonly Dictionary<string, KeyValuePair<int, string>> answers = new Dictionary<string, KeyValuePair<int, string>>();
         private readonly Dictionary<string, List<string>> received = new Dictionary<string, List<string>>();
@@ -26,20 +24,11 @@ namespace Services.Tests
         public ServiceStandIn(Uri forwardTo)
         {
             this.forwardTo = forwardTo;
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            BaseUrl = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(BaseUrl + "/");
-            listener.Start();
             Reset();
-            serverThread = new Thread(Serve) { IsBackground = true };
-            serverThread.Start();
+            server.Answer = Handle;
         }
 
-        public string BaseUrl { get; private set; }
+        public string BaseUrl { get { return server.BaseUrl; } }
 
         /// <summary>Back to unpaid: no subscriptions, no alerts, no configuration; nothing received.</summary>
         public void Reset()
@@ -73,51 +62,17 @@ namespace Services.Tests
             }
         }
 
-        private void Serve()
+        private HttpStandIn.Reply Handle(HttpStandIn.Request request)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-
-                try
-                {
-                    Handle(context);
-                }
-                catch (Exception)
-                {
-                    context.Response.StatusCode = 500;
-                }
-                finally
-                {
-                    context.Response.Close();
-                }
-            }
-        }
-
-        private void Handle(HttpListenerContext context)
-        {
-            string path = context.Request.Url.AbsolutePath.TrimEnd('/');
-            string body;
-            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-            {
-                body = reader.ReadToEnd();
-            }
+            string path = request.Path.TrimEnd('/');
+            string body = request.Text;
 
             KeyValuePair<int, string> answer;
             lock (answers)
             {
                 if (!answers.TryGetValue(path, out answer))
                 {
-                    Forward(context, body);
-                    return;
+                    return Forward(request, body);
                 }
                 if (!received.ContainsKey(path))
                 {
@@ -125,21 +80,21 @@ namespace Services.Tests
                 }
                 received[path].Add(body);
             }
-            Write(context.Response, answer.Key, answer.Value, "application/json");
+            return HttpStandIn.Reply.Text(answer.Key, answer.Value);
         }
 
-        private void Forward(HttpListenerContext context, string body)
+        private HttpStandIn.Reply Forward(HttpStandIn.Request incoming, string body)
         {
-            var request = (HttpWebRequest)WebRequest.Create(new Uri(forwardTo, context.Request.Url.PathAndQuery.TrimStart('/')));
-            request.Method = context.Request.HttpMethod;
+            var request = (HttpWebRequest)WebRequest.Create(new Uri(forwardTo, incoming.PathAndQuery.TrimStart('/')));
+            request.Method = incoming.Method;
             request.AllowAutoRedirect = false;
-            if (context.Request.Headers["Authorization"] != null)
+            if (incoming.Headers["Authorization"] != null)
             {
-                request.Headers["Authorization"] = context.Request.Headers["Authorization"];
+                request.Headers["Authorization"] = incoming.Headers["Authorization"];
             }
             if (request.Method != "GET")
             {
-                request.ContentType = context.Request.ContentType;
+                request.ContentType = incoming.Headers["Content-Type"];
                 byte[] content = Encoding.UTF8.GetBytes(body);
                 using (Stream stream = request.GetRequestStream())
                 {
@@ -159,27 +114,13 @@ namespace Services.Tests
             using (response)
             using (var reader = new StreamReader(response.GetResponseStream()))
             {
-                Write(context.Response, (int)response.StatusCode, reader.ReadToEnd(), response.ContentType);
+                return HttpStandIn.Reply.Text((int)response.StatusCode, reader.ReadToEnd(), response.ContentType);
             }
-        }
-
-        private static void Write(HttpListenerResponse response, int status, string body, string contentType)
-        {
-            byte[] content = Encoding.UTF8.GetBytes(body ?? string.Empty);
-            response.StatusCode = status;
-            response.ContentType = contentType;
-            response.ContentLength64 = content.Length;
-            response.OutputStream.Write(content, 0, content.Length);
         }
 
         public void Dispose()
         {
-            if (listener.IsListening)
-            {
-                listener.Stop();
-            }
-            listener.Close();
-            serverThread.Join(5000);
+            server.Dispose();
         }
     }
 }

@@ -1,12 +1,8 @@
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Reflection;
-using System.Reflection.Emit;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.Threading;
 using FENVARIO.Authorization;
 using Garmevo.Interface.App;
@@ -20,6 +16,7 @@ using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
 using Stubs.AuthServer;
+using Tests.Shared;
 using Xunit;
 
 // The services keep process-wide state (IoC, endpoint singletons, the token store): one test at a time.
@@ -49,7 +46,7 @@ namespace Services.Tests
             {
                 if (authServer == null)
                 {
-                    AppDomain.CurrentDomain.AssemblyResolve += ResolveMessageBoxEnums;
+                    AppDomain.CurrentDomain.AssemblyResolve += MessageBoxEnums.Resolve;
                     authServer = new AuthServer();
                     authServer.RegisterClient("test-client", "test-secret");
                     authServer.Start();
@@ -86,8 +83,8 @@ namespace Services.Tests
             NativeHostState.Set("CAuthInterface.GetCountryName", "us");
 
             IoC.Register<IAuth>(AuthKey, new CAuthInterface());
-            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", HostProxy<IQWAppManager>.Create(new Dictionary<string, object> { { "CheckForCanMakeQCSCalls", true }, { "IsDataSetValid", true } }));
-            IoC.Register(typeof(IErrorReport).ToString(), HostProxy<IErrorReport>.Create(new Dictionary<string, object>()));
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => name == "CheckForCanMakeQCSCalls" || name == "IsDataSetValid" ? (object)true : null));
+            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
             IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new Garmevo.Interface.Net.WebResponse());
             AuthService = IoC.Register<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices", new AuthenticationServices());
             SignOutEverySlot();
@@ -138,24 +135,6 @@ namespace Services.Tests
             }
         }
 
-        /// <summary>
-        /// The app manager interface names two WPF enums in one signature (MSGMessageBoxEx), and
-        /// Mono has no WPF: so that the interface loads, those two enums are given from a small
-        /// assembly made here. No WPF code runs.
-        /// </summary>
-        private static Assembly ResolveMessageBoxEnums(object sender, ResolveEventArgs e)
-        {
-            if (!e.Name.StartsWith("PresentationFramework,", StringComparison.Ordinal))
-            {
-                return null;
-            }
-            AssemblyBuilder assembly = AppDomain.CurrentDomain.DefineDynamicAssembly(new AssemblyName("PresentationFramework") { Version = new Version(4, 0, 0, 0) }, AssemblyBuilderAccess.Run);
-            ModuleBuilder module = assembly.DefineDynamicModule("PresentationFramework");
-            module.DefineEnum("System.Windows.MessageBoxButton", TypeAttributes.Public, typeof(int)).CreateType();
-            module.DefineEnum("System.Windows.MessageBoxImage", TypeAttributes.Public, typeof(int)).CreateType();
-            return assembly;
-        }
-
         /// <summary>A token call answered 401 or higher pauses the client's token calls for minutes.</summary>
         private static void ClearRefreshPause()
         {
@@ -169,38 +148,6 @@ namespace Services.Tests
             ClearRefreshPause();
             NativeHostState.Reset();
             Thread.CurrentThread.CurrentCulture = culture;
-        }
-    }
-
-    /// <summary>
-    /// The host program's side of an interface the services call (the app manager, the error
-    /// report): named members answer the given value, every other call the type's default.
-    /// </summary>
-    internal sealed class HostProxy<T> : RealProxy
-    {
-        private readonly Dictionary<string, object> answers;
-
-        private HostProxy(Dictionary<string, object> answers) : base(typeof(T))
-        {
-            this.answers = answers;
-        }
-
-        public static T Create(Dictionary<string, object> answers)
-        {
-            return (T)new HostProxy<T>(answers).GetTransparentProxy();
-        }
-
-        public override IMessage Invoke(IMessage msg)
-        {
-            var call = (IMethodCallMessage)msg;
-            var method = (MethodInfo)call.MethodBase;
-            object answer;
-            if (!answers.TryGetValue(method.Name, out answer) && method.ReturnType.IsValueType && method.ReturnType != typeof(void))
-            {
-                answer = Activator.CreateInstance(method.ReturnType);
-            }
-            var args = (object[])call.Args.Clone();
-            return new ReturnMessage(answer, args, args.Length, call.LogicalCallContext, call);
         }
     }
 }

@@ -1,10 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
-using System.Text;
-using System.Threading;
+using Tests.Shared;
 
 namespace SmallLibraries.Tests
 {
@@ -16,58 +12,27 @@ namespace SmallLibraries.Tests
     /// </summary>
     internal sealed class UserProfileServiceStandIn : IDisposable
     {
-        private readonly HttpListener listener = new HttpListener();
+        private readonly HttpStandIn server = new HttpStandIn();
         private readonly Dictionary<string, string> documents = new Dictionary<string, string>();
         private readonly Dictionary<string, List<string>> emailLists = new Dictionary<string, List<string>>();
-        private readonly Thread serverThread;
 
         public UserProfileServiceStandIn()
         {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-
-            BaseUrl = "http://127.0.0.1:" + port;
-            listener.Prefixes.Add(BaseUrl + "/");
-            listener.Start();
-            serverThread = new Thread(Serve) { IsBackground = true };
-            serverThread.Start();
+            server.Answer = Answer;
         }
 
-        public string BaseUrl { get; private set; }
+        public string BaseUrl { get { return server.BaseUrl; } }
 
-        private void Serve()
+        private HttpStandIn.Reply Answer(HttpStandIn.Request request)
         {
-            while (listener.IsListening)
-            {
-                HttpListenerContext context;
-                try
-                {
-                    context = listener.GetContext();
-                }
-                catch (Exception)
-                {
-                    return;
-                }
-                Answer(context);
-            }
-        }
-
-        private void Answer(HttpListenerContext context)
-        {
-            string path = context.Request.Url.AbsolutePath;
-            string body;
-            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-            {
-                body = reader.ReadToEnd();
-            }
+            string path = request.Path;
+            string body = request.Text;
 
             string answer = null;
             int status = 200;
             lock (documents)
             {
-                switch (context.Request.HttpMethod)
+                switch (request.Method)
                 {
                     case "POST" when path.EndsWith("/emails"):
                         // An address POSTed to the e-mail collection joins its list, which a GET answers.
@@ -99,23 +64,12 @@ namespace SmallLibraries.Tests
                         break;
                 }
             }
-
-            context.Response.StatusCode = status;
-            byte[] content = Encoding.UTF8.GetBytes(answer ?? string.Empty);
-            context.Response.ContentType = "application/json";
-            context.Response.ContentLength64 = content.Length;
-            context.Response.OutputStream.Write(content, 0, content.Length);
-            context.Response.Close();
+            return HttpStandIn.Reply.Text(status, answer);
         }
 
         public void Dispose()
         {
-            if (listener.IsListening)
-            {
-                listener.Stop();
-            }
-            listener.Close();
-            serverThread.Join(5000);
+            server.Dispose();
         }
     }
 }

@@ -8,6 +8,7 @@ using InsideQuicken;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using NativeHost;
+using Tests.Shared;
 using Xunit;
 using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
 

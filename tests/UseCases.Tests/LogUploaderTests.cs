@@ -6,6 +6,7 @@ using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using EvmeFen.Feedback;
 using QInformationSender;
+using Tests.Shared;
 using Xunit;
 
 namespace UseCases.Tests

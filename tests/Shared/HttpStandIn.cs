@@ -3,14 +3,15 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 
-namespace UseCases.Tests
+namespace Tests.Shared
 {
     /// <summary>
-    /// Stands in for the servers the jobs call (file download, bill-pay service, log upload):
-    /// listens on 127.0.0.1 only, keeps every request it gets and answers each with what the
-    /// test's Answer gives (200 and no body unless the test says otherwise). Serves until disposed.
+    /// A local server the tests start in place of the servers the code calls: listens on a free
+    /// port of 127.0.0.1 only, keeps every request it gets and answers each with what Answer gives
+    /// (200 and no body unless the test says otherwise; 500 when Answer throws). Serves until disposed.
     /// </summary>
     internal sealed class HttpStandIn : IDisposable
     {
@@ -18,19 +19,32 @@ namespace UseCases.Tests
         {
             public string Method;
             public string PathAndQuery;
+            public string Path;
             public WebHeaderCollection Headers;
             public byte[] Body;
+
+            public string Text
+            {
+                get { return new StreamReader(new MemoryStream(Body), Encoding.UTF8).ReadToEnd(); }
+            }
         }
 
         internal sealed class Reply
         {
             public int Status = 200;
             public byte[] Body = new byte[0];
+            public string ContentType;
             public Dictionary<string, string> Headers = new Dictionary<string, string>();
+
+            public static Reply Text(int status, string body, string contentType = "application/json")
+            {
+                return new Reply { Status = status, Body = Encoding.UTF8.GetBytes(body ?? string.Empty), ContentType = contentType };
+            }
         }
 
         private readonly HttpListener listener = new HttpListener();
         private readonly List<Request> requests = new List<Request>();
+        private readonly Thread serverThread;
 
         public HttpStandIn()
         {
@@ -42,7 +56,8 @@ namespace UseCases.Tests
             BaseUrl = "http://127.0.0.1:" + port;
             listener.Prefixes.Add(BaseUrl + "/");
             listener.Start();
-            new Thread(Serve) { IsBackground = true }.Start();
+            serverThread = new Thread(Serve) { IsBackground = true };
+            serverThread.Start();
         }
 
         public string BaseUrl { get; private set; }
@@ -73,6 +88,7 @@ namespace UseCases.Tests
                 {
                     Method = context.Request.HttpMethod,
                     PathAndQuery = context.Request.Url.PathAndQuery,
+                    Path = context.Request.Url.AbsolutePath,
                     Headers = new WebHeaderCollection { context.Request.Headers },
                     Body = body.ToArray()
                 };
@@ -80,12 +96,25 @@ namespace UseCases.Tests
                 {
                     requests.Add(request);
                 }
-                Reply reply = Answer(request);
+                Reply reply;
+                try
+                {
+                    reply = Answer(request);
+                }
+                catch (Exception)
+                {
+                    reply = new Reply { Status = 500 };
+                }
                 context.Response.StatusCode = reply.Status;
+                if (reply.ContentType != null)
+                {
+                    context.Response.ContentType = reply.ContentType;
+                }
                 foreach (var header in reply.Headers)
                 {
                     context.Response.Headers[header.Key] = header.Value;
                 }
+                context.Response.ContentLength64 = reply.Body.Length;
                 context.Response.OutputStream.Write(reply.Body, 0, reply.Body.Length);
                 context.Response.Close();
             }
@@ -93,7 +122,12 @@ namespace UseCases.Tests
 
         public void Dispose()
         {
+            if (listener.IsListening)
+            {
+                listener.Stop();
+            }
             listener.Close();
+            serverThread.Join(5000);
         }
     }
 }

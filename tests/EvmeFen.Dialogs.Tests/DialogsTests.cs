@@ -8,6 +8,8 @@ using EvmeFen.CreditScore;
 using EvmeFen.Feedback;
 using EvmeFen.FeedbackMechanism.Helper;
 using EvmeFen.FeedbackMechanism.Model;
+using EvmeFen.Migration.Model;
+using EvmeFen.WhatsNewInQuicken;
 using EvmeFen.QuickenNps;
 using EvmeFen.QuickenNps.Model;
 using EvmeFen.SyncLogViewer.Model;
@@ -161,20 +163,35 @@ namespace EvmeFen.Dialogs.Tests
             Assert.Equal("PARTNER_AUTH", institution.Fdp.Channels.Single(c => c.ChannelType == "FDP_WSI_OAUTH").AuthType);
             Assert.Null(new InstitutionModel().GetInstitutionFromLogin(78));
         }
+
+        // The migration dialog offers the host's synced accounts and, last, "All Synced Accounts",
+        // which it selects by default; a host answer it cannot read leaves only that entry.
+        [Fact]
+        public void MigrationOffersTheHostsSyncedAccountsThenAllOfThem()
+        {
+            string accounts = "[{\"AccountName\":\"Checking\"},{\"AccountName\":\"Savings\"}]";
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
+                name == "GetAccountSyncInfo" ? accounts : null));
+
+            Assert.Equal(new[] { "Checking", "Savings", "All Synced Accounts" }, MigrationInfo.Instance.GetAccountSyncInfo());
+            accounts = "not json";
+            Assert.Equal(new[] { "All Synced Accounts" }, MigrationInfo.Instance.GetAccountSyncInfo());
+        }
     }
+
     /// <summary>
-    /// Feature feedback as the features call it: uses are recorded under CommonApplicationData
-    /// for the features that the local feedback.settings lists.
+    /// A feature folder under CommonApplicationData\Quicken\Inet\Common\LocalWeb for a test to
+    /// fill: the outermost folder of its path that is not there yet is what the test makes, and
+    /// it is removed afterwards.
     /// </summary>
-    [Collection("CommonAppData")]
-    public class FeatureFeedbackTests : IDisposable
+    public abstract class LocalWebFolder : IDisposable
     {
-        private static readonly string Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Quicken", "Inet", "Common", "LocalWeb", "FeatureFeedback");
+        protected readonly string Folder;
         private readonly string made;
 
-        public FeatureFeedbackTests()
+        protected LocalWebFolder(string feature)
         {
-            // The outermost folder of the path that is not there yet is what the test makes.
+            Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Quicken", "Inet", "Common", "LocalWeb", feature);
             for (var folder = new DirectoryInfo(Folder); !folder.Exists; folder = folder.Parent)
             {
                 made = folder.FullName;
@@ -183,10 +200,47 @@ namespace EvmeFen.Dialogs.Tests
 
         public void Dispose()
         {
-            if (made != null)
+            if (made != null && Directory.Exists(made))
             {
                 Directory.Delete(made, true);
             }
+        }
+    }
+
+    /// <summary>
+    /// What's New: the host is told to show the feature's own pages only when the offline pages
+    /// are in their folder under CommonApplicationData, and they are shown in name order.
+    /// </summary>
+    [Collection("CommonAppData")]
+    public class WhatsNewTests : LocalWebFolder
+    {
+        public WhatsNewTests() : base("WhatsNew")
+        {
+        }
+
+        [Fact]
+        public void WhatsNewShowsTheFolderPagesInNameOrderOnlyWhenThereAreAny()
+        {
+            Assert.False(UtilityWhatsNew.SwitchToFeatureWhatsNew());
+
+            Directory.CreateDirectory(Folder);
+            File.WriteAllText(Path.Combine(Folder, "B.png"), string.Empty);
+            File.WriteAllText(Path.Combine(Folder, "a.png"), string.Empty);
+
+            Assert.True(UtilityWhatsNew.SwitchToFeatureWhatsNew());
+            Assert.Equal(new[] { "a.png", "B.png" }, UtilityWhatsNew.PageLocations.Select(Path.GetFileName));
+        }
+    }
+
+    /// <summary>
+    /// Feature feedback as the features call it: uses are recorded under CommonApplicationData
+    /// for the features that the local feedback.settings lists.
+    /// </summary>
+    [Collection("CommonAppData")]
+    public class FeatureFeedbackTests : LocalWebFolder
+    {
+        public FeatureFeedbackTests() : base("FeatureFeedback")
+        {
         }
 
         [Fact]

@@ -185,5 +185,30 @@ namespace EvmeFen.Online.Tests
             service.Answer("/mc-rule-groups", null);
             Assert.Equal(string.Empty, EvmeFen.Mcp.McpHelper.GetRuleGroups());
         }
+
+        // The web links' bank sign-in opens the first redirect the partner-auth service gives for
+        // the partner (the endpoint setting formatted with its id); none on a failure.
+        [Fact]
+        public void PartnerSignInUrlIsTheFirstRedirectTheServiceGivesOrNone()
+        {
+            string ini = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini");
+            File.WriteAllLines(ini, new[] { "[GarmevoConfigURL]", "PartnerAuthUrl=" + service.BaseUrl + "/partner-auth/{0}/redirect-uris" });
+            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) =>
+                name == "IsSessionValid" ? true : name == "GetAuthHeaderToken" ? (object)new WebHeaderCollection { "Authorization: Bearer t" } : null));
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => null));
+            service.Answer("/partner-auth/P-9/redirect-uris", "{\"uris\":[\"https://bank.example/signin?p=9\",\"https://bank.example/other\"]}");
+            try
+            {
+                var bankLogin = EvmeFen.WebLinks.Helper.BankLoginHelper.Instance;
+
+                Assert.Equal("https://bank.example/signin?p=9", bankLogin.GetPartnerAuthRedirectURL("P-9"));
+                Assert.Equal(new[] { "GET /partner-auth/P-9/redirect-uris" }, service.Requests);
+                Assert.Equal(string.Empty, bankLogin.GetPartnerAuthRedirectURL("P-10"));
+            }
+            finally
+            {
+                File.Delete(ini);
+            }
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading;
 using FENVARIO.Authorization;
 using Stubs.AuthServer;
+using Tests.Shared;
 using Xunit;
 
 // The client keeps a process-wide pause after a failed token call; tests run one at a time.
@@ -14,7 +15,7 @@ namespace Authorization.Tests
 {
     /// <summary>
     /// One stand-in server and one token store (a fresh app token) per test; the store's slots
-    /// are emptied afterwards.
+    /// are emptied and the user store removed afterwards, with the client's trace log if the test made it.
     /// </summary>
     internal sealed class SignInFixture : IDisposable
     {
@@ -24,6 +25,8 @@ namespace Authorization.Tests
         public readonly AuthServer Server = new AuthServer();
         public readonly string AppToken = "test-" + Guid.NewGuid().ToString("N");
         private readonly CultureInfo mCulture = Thread.CurrentThread.CurrentCulture;
+        private readonly MadeFolder mLog = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
+        private readonly MadeFolder mStores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
 
         public SignInFixture()
         {
@@ -90,6 +93,9 @@ namespace Authorization.Tests
             {
                 NewClient(slot).DeleteAllData();
             }
+            UserStore.Remove(typeof(AuthorizationClient).Assembly);
+            mStores.Dispose();
+            mLog.Dispose();
             ClearRefreshPause();
             Thread.CurrentThread.CurrentCulture = mCulture;
         }

@@ -32,6 +32,7 @@ namespace EvmeFen.Dialogs.Tests
     public class DialogsTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
+        private readonly MadeFolder npsSettings = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Config");
 
         public DialogsTests()
         {
@@ -54,6 +55,7 @@ namespace EvmeFen.Dialogs.Tests
         public void Dispose()
         {
             service.Dispose();
+            npsSettings.Dispose();
         }
 
         // SyncLogParser.ParseLogFile shows a WPF message box on a parse failure, so under Mono only

@@ -41,6 +41,7 @@ namespace EvmeFen.Tests
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly CommonAppDataFiles files = new CommonAppDataFiles();
+        private readonly MadeFolder analyticsCache = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Data/UsageSummary/Tracking");
         private readonly List<string> sentToHost = new List<string>();
 
         public FeatureServicesTests()
@@ -66,6 +67,7 @@ namespace EvmeFen.Tests
         {
             service.Dispose();
             files.Dispose();
+            analyticsCache.Dispose();
         }
 
         [Fact]

@@ -29,7 +29,8 @@ namespace Services.Tests
     /// URL settings (GarmevoConfigURL.ini beside the tests, AuthSettings), the host's interfaces in
     /// IoC (the native host stand-in's IAuth; an app manager and error report that answer plainly),
     /// the web client and AuthenticationServices. The servers start once per run; each test starts
-    /// signed out, with the stand-ins answering unpaid.
+    /// signed out, with the stand-ins answering unpaid, and ends without the token store, trace log
+    /// and analytics cache it made.
     /// </summary>
     internal sealed class ServicesFixture : IDisposable
     {
@@ -39,6 +40,9 @@ namespace Services.Tests
         private static AuthServer authServer;
         private static ServiceStandIn services;
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
+        private readonly MadeFolder stores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
+        private readonly MadeFolder cache = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Data/UsageSummary/Tracking");
 
         public ServicesFixture()
         {
@@ -145,6 +149,10 @@ namespace Services.Tests
         public void Dispose()
         {
             SignOutEverySlot();
+            UserStore.Remove(typeof(AuthorizationClient).Assembly);
+            stores.Dispose();
+            log.Dispose();
+            cache.Dispose();
             ClearRefreshPause();
             NativeHostState.Reset();
             Thread.CurrentThread.CurrentCulture = culture;

@@ -34,6 +34,7 @@ namespace EvmeFen.Dialogs.Tests
     public class DialogsTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
+        private readonly MadeFolder npsSettings = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Config");
 
         public DialogsTests()
         {
@@ -56,6 +57,7 @@ namespace EvmeFen.Dialogs.Tests
         public void Dispose()
         {
             service.Dispose();
+            npsSettings.Dispose();
         }
 
         // SyncLogParser.ParseLogFile shows a WPF message box on a parse failure, so under Mono only

@@ -2,6 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using EvmeFen.MessageQueue;
+using Garmevo.Interface;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Tests.Shared;
 using Xunit;
 
 namespace Bridge.Tests
@@ -51,6 +54,21 @@ namespace Bridge.Tests
 
             Assert.True(handled);
             Assert.Equal(0x87, answer.ToInt32());
+        }
+
+        [Fact]
+        public void AllowSignInOnUserMismatch_WithoutTheUseCasesAssemblyLogsAWarningInsteadOfThrowing()
+        {
+            var logged = new List<string>();
+            IoC.Register("Quicken.Interface.ErrorReport.IErrorReport", Plain<IErrorReport>.Of((name, args) =>
+            {
+                logged.Add(name + ":" + string.Join(",", args));
+                return null;
+            }));
+
+            Module1.AllowSignInOnUserMismatch(true);
+
+            Assert.Contains(logged, entry => entry.StartsWith("LogData:Exception in QuickenManagedHandle::AllowSignInOnUserMismatchInSSU - ") && entry.EndsWith("," + logType.logWarning));
         }
     }
 }

@@ -43,6 +43,24 @@ namespace EvmeFen.Accounts.Tests
         }
 
         [Fact]
+        public void AddAllAndIgnoreAllSetEveryRowAndUntickingALinkFreesItsTarget()
+        {
+            object vm = DiscoveryVm("[" + Row(0, 1, 0, 55, 56) + "," + Row(1, 2, 55, 55, 56) + "]");
+            var rows = (List<AccountDiscoveryList>)vm.GetType().GetProperty("DiscoveredAccountList").GetValue(vm);
+            Action<string> run = name => ((dynamic)vm.GetType().GetProperty(name).GetValue(vm)).Execute(null);
+
+            run("AddAllCmd");
+            Assert.Equal(new[] { 0, 2 }, rows.Select(r => r.CurrentAddAcct.Value));
+
+            rows[1].IsAcctSelected = false;
+            Assert.Equal(0, rows[1].CurrentLinkedHacct);
+            Assert.Equal(new[] { 55, 56 }, rows[0].AccountAddAcctSelection[2].LinkToAccounts.Select(a => a.Handle));
+
+            run("IgnoreAllCmd");
+            Assert.Equal(new[] { 1, 1 }, rows.Select(r => r.CurrentAddAcct.Value));
+        }
+
+        [Fact]
         public void NoDiscoveredAccountsSendAnEmptyList()
         {
             object vm = DiscoveryVm(null);

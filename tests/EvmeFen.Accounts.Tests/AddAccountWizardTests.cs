@@ -2,6 +2,9 @@ using System.Linq;
 using EvmeFen.AddAccount;
 using EvmeFen.AddAccount.Models;
 using EvmeFen.AddAccount.Utility;
+using Garmevo.Interface;
+using Intuit.Dalvevik.Quicken.Interface.App;
+using Tests.Shared;
 using Xunit;
 
 namespace EvmeFen.Accounts.Tests
@@ -77,6 +80,19 @@ namespace EvmeFen.Accounts.Tests
             Assert.False(AddAccountHelper.IsIntuitConsentContinueClicked());
             Assert.Empty(AddAccountHelper.SearchResults);
             Assert.False(Utility.GetLastSearchResults());
+        }
+
+        [Fact]
+        public void TheWizardShowsTheTabsOfTheEdition()
+        {
+            string sku = "STARTER";
+            IoC.Register("Garmevo.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) => name == "GetSkuName" ? sku : null));
+
+            Assert.Equal(2, Utility.NumberOfAccounts());
+            sku = "hab";
+            Assert.Equal(4, Utility.NumberOfAccounts());
+            sku = "Deluxe";
+            Assert.Equal(3, Utility.NumberOfAccounts());
         }
     }
 }

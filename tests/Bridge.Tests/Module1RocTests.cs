@@ -1,15 +1,9 @@
 using System;
 using System.Linq;
 using System.Runtime.InteropServices;
-using CyroLix.Authentication;
 using EvmeFen.Common.RestClient;
 using EvmeFen.Tests;
-using Garmevo.Interface;
-using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Tests.Shared;
 using Xunit;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
 
 namespace Bridge.Tests
 {
@@ -23,22 +17,9 @@ namespace Bridge.Tests
 
         public Module1RocTests()
         {
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection();
-                }
-                return name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) => name == "IsSessionValid" ? (object)true : null));
-            object settings = typeof(RestClientServiceHelper).Assembly.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            Action<string, string> set = (name, value) => settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, value, new object[] { name });
-            set("ServiceBaseURL", service.BaseUrl);
-            set("ROCLastScrapeDateEndPoint", "/roc/scrape");
-            set("ROCCategoryFeedbackEndPoint", "/roc/feedback");
+            SignedInFeatureServices.PointAt(service,
+                "ROCLastScrapeDateEndPoint", "/roc/scrape",
+                "ROCCategoryFeedbackEndPoint", "/roc/feedback");
         }
 
         public void Dispose()

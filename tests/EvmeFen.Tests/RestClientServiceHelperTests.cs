@@ -1,14 +1,7 @@
 using System;
 using System.Linq;
-using System.Reflection;
-using CyroLix.Authentication;
 using EvmeFen.Common.RestClient;
-using Garmevo.Interface;
-using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Tests.Shared;
 using Xunit;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
 
 namespace EvmeFen.Tests
 {
@@ -22,33 +15,16 @@ namespace EvmeFen.Tests
 
         public RestClientServiceHelperTests()
         {
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection { { "Authorization", "Bearer t" } };
-                }
-                return name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) => name == "IsSessionValid" ? (object)true : null));
-            Set("ServiceBaseURL", service.BaseUrl);
-            Set("ROCLastScrapeDateEndPoint", "/roc/scrape");
-            Set("ROCBrowserEndPoint", "/roc/browser");
-            Set("ROCCategoryFeedbackEndPoint", "/roc/feedback");
-            Set("CompanionActivityEndPoint", "/companion/activity");
+            SignedInFeatureServices.PointAt(service,
+                "ROCLastScrapeDateEndPoint", "/roc/scrape",
+                "ROCBrowserEndPoint", "/roc/browser",
+                "ROCCategoryFeedbackEndPoint", "/roc/feedback",
+                "CompanionActivityEndPoint", "/companion/activity");
         }
 
         public void Dispose()
         {
             service.Dispose();
-        }
-
-        private static void Set(string name, string value)
-        {
-            object settings = typeof(RestClientServiceHelper).Assembly.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, value, new object[] { name });
         }
 
         [Fact]

@@ -32,6 +32,9 @@ namespace EvmeFen.MobileandAlerts
 
             // Creating an Account details list obj
             SyncAccountsInfo = new List<SyncAccountInfo>();
+
+            // The tour flag starts true, so the tour can show at most once per process.
+            MobileDashBoardDetails.DisplayMobileTour = true;
         }
         #endregion
 

@@ -10,6 +10,7 @@ using System.Windows.Interop;
 using System.Windows.Documents;
 using System.Net;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Authentication;
 using CyroLix.Authentication;
 using EvmeFen.QuickenNps.Model;
@@ -210,6 +211,9 @@ namespace ObviLio
             {
                 viewModel.ManagedHandle = handle;
             }
+
+            // Dialogs (ModalDialogHelper, Feedback) take the main window as their owner.
+            Intuit.Dalvevik.Quicken.Interface.IoC.GetApplicationMainWindow<IApplicationMainWindow>().MainWindow = handle;
         }
 
         /// <summary>

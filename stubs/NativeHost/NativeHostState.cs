@@ -1,6 +1,7 @@
 // Stands in for the native host program: the state its interop classes (CQWAppManager, QMenu,
 // CSyncInterface, CAuthInterface) would read from and write to the native side.
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.Linq;
 
 namespace NativeHost
@@ -9,13 +10,12 @@ namespace NativeHost
     /// One store for the whole process, as the native program is one: values are kept under
     /// "Class.Member" keys. A query that nothing has set answers its default (false, 0, empty),
     /// so no licence, subscription or sign-in check is answered as passed unless a caller's or a
-    /// test's own call set it. Every call the host is asked to carry out is kept in Calls.
+    /// test's own call set it. Every call the host is asked to carry out goes to the trace output.
     /// </summary>
     public static class NativeHostState
     {
         private static readonly object sync = new object();
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
-        private static readonly List<string> calls = new List<string>();
 
         public static void Set(string key, object value)
         {
@@ -35,36 +35,21 @@ namespace NativeHost
         }
 
         /// <summary>
-        /// Calls in the order they came, written as "Class.Member(arg, ...)".
+        /// Written as "Class.Member(arg, ...)".
         /// </summary>
-        public static IList<string> Calls
-        {
-            get
-            {
-                lock (sync)
-                {
-                    return calls.ToList();
-                }
-            }
-        }
-
         public static void Record(string call, params object[] args)
         {
-            lock (sync)
-            {
-                calls.Add(call + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")");
-            }
+            Trace.WriteLine(call + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")", "NativeHost");
         }
 
         /// <summary>
-        /// Forgets every value and call, as a fresh start of the host would.
+        /// Forgets every value, as a fresh start of the host would.
         /// </summary>
         public static void Reset()
         {
             lock (sync)
             {
                 values.Clear();
-                calls.Clear();
             }
         }
     }

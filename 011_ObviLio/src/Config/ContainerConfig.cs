@@ -52,6 +52,8 @@ namespace ObviLio.Config
 
 			IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", new QWAppManagerWrapper());
 			IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.IBehaviorTracker", new BehaviorTrackerWrapper());
+			// Dialogs take the main window as their owner; MainWindow sets its handle once it has one.
+			IoC.Register<IApplicationMainWindow>("IApplicationMainWindow", new ApplicationMainWindow());
 
 			// The key here is the interface type's full name, produced by ToString, rather than a
 			// literal string.

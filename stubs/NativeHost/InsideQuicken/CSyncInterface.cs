@@ -5,8 +5,9 @@ using NativeHost;
 namespace InsideQuicken
 {
     /// <summary>
-    /// One instance per process (Instance()). Requests are recorded in NativeHostState.Calls;
-    /// queries answer what was set under "CSyncInterface.Name", else false, 0 or empty. The
+    /// One instance per process (Instance()). Requests go to the trace output
+    /// (NativeHostState.Record); queries answer what was set under "CSyncInterface.Name", else
+    /// false, 0 or empty. The
     /// licence handed to SetInstallLicense is only recorded: no query here or elsewhere reads it
     /// as a subscription, and no sign-in or activation query passes unless a test sets it.
     /// </summary>

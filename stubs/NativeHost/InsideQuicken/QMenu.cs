@@ -16,13 +16,20 @@ namespace InsideQuicken
     public class QMenu : NativeHostObject, IMenu
     {
         /// <summary>
-        /// The host tells the shell that its menus changed; raised only through RaiseMenuChange.
+        /// The host tells the shell that its menus changed: once when it creates its frame, then
+        /// through RaiseMenuChange. The host has one menu, so the handlers of every instance hear it.
         /// </summary>
-        public event EventHandler MenuChange;
+        private static EventHandler menuChange;
+
+        public event EventHandler MenuChange
+        {
+            add { menuChange += value; }
+            remove { menuChange -= value; }
+        }
 
         public void RaiseMenuChange()
         {
-            MenuChange?.Invoke(this, EventArgs.Empty);
+            menuChange?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>

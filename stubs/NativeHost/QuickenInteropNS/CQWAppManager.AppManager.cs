@@ -1,12 +1,14 @@
 // Stands in for the native host program: the members of its application manager (CQWAppManager)
 // that 011's QWAppManagerWrapper forwards to (one per IQWAppManager member), and the frame the
-// host creates under the main window. Requests are recorded and answered with plain defaults
-// (false, 0, empty); a Get* value is what the matching Set* stored; nothing is unlocked, paid or
-// signed in unless a caller or a test sets it.
+// host creates under the main window, with its first menu. Requests are recorded and answered
+// with plain defaults (false, 0, empty); a Get* value is what the matching Set* stored; nothing is
+// unlocked, paid or signed in unless a caller or a test sets it.
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 using System.Windows;
+using System.Windows.Threading;
+using InsideQuicken;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Garmevo.Capabilities.App;
@@ -22,6 +24,8 @@ namespace QuickenInteropNS
         public IntPtr CreateQuickenFrame(IntPtr parent, string arguments, int startupType)
         {
             Record(nameof(CreateQuickenFrame), parent, arguments, startupType);
+            // Its first menu comes from its message loop, after the window's Loaded handlers.
+            Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, new Action(new QMenu().RaiseMenuChange));
             const int WS_CHILD = 0x40000000, WS_VISIBLE = 0x10000000, WS_CLIPCHILDREN = 0x02000000;
             try
             {

@@ -10,9 +10,10 @@ namespace QuickenInteropNS
 {
     /// <summary>
     /// One instance per process (Instance()). There is no native program behind it: a request to
-    /// act is recorded in NativeHostState.Calls and answered with a plain default (false, 0,
-    /// empty); what a caller sets is read back by the matching query. Events are raised only
-    /// through the Raise methods (or handleRegistrationIntro, which callers use for RegIntroEvent).
+    /// act goes to the trace output (NativeHostState.Record) and is answered with a plain default
+    /// (false, 0, empty); what a caller sets is read back by the matching query. Events are raised
+    /// only through the Raise methods (or handleRegistrationIntro, which callers use for
+    /// RegIntroEvent).
     /// </summary>
     public partial class CQWAppManager : NativeHostObject
     {
@@ -122,7 +123,7 @@ namespace QuickenInteropNS
         public void SetInDisasterRestore(bool inRestore) { Set(nameof(GetInDisasterRestore), inRestore); }
         public bool GetInDisasterRestore() { return Query(nameof(GetInDisasterRestore)); }
 
-        // The user's "skip" choices on the alerts window are kept and read back.
+        // The user's "skip" and mobile app update choices on the alerts window are kept and read back.
         public void SkipMobileSync() { Set(nameof(IsMobileSyncSkipped), true); }
         public void SkipAlerts() { Set(nameof(IsAlertsSkipped), true); }
         public void SkipDocMigration() { Set(nameof(IsDocMigrationSkipped), true); }
@@ -130,6 +131,7 @@ namespace QuickenInteropNS
         public void SkipIQC() { Set(nameof(IsIQCSkipped), true); }
         public void SkipLYTO() { Set(nameof(IsLYTOSkipped), true); }
         public void SkipXray() { Set(nameof(IsXraySkipped), true); }
+        public void UpdateMobileApp() { Set(nameof(IsMobileAppUpdated), true); }
 
         public bool IsMobileSyncSkipped() { return Query(nameof(IsMobileSyncSkipped)); }
         public bool IsAlertsSkipped() { return Query(nameof(IsAlertsSkipped)); }
@@ -225,7 +227,6 @@ namespace QuickenInteropNS
         public void RegisterIQC() { Record(nameof(RegisterIQC)); }
         public void RegisterXRay() { Record(nameof(RegisterXRay)); }
         public void ResetSSOItems() { Record(nameof(ResetSSOItems)); }
-        public void UpdateMobileApp() { Record(nameof(UpdateMobileApp)); }
         public void SetQuickenBillPay() { Record(nameof(SetQuickenBillPay)); }
         /// <summary>
         /// There is no native view history to move through here, so nothing moves: false.

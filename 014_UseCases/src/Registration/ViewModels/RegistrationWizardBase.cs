@@ -50,9 +50,14 @@ namespace UseCases.Registration.ViewModels
         public static System.IntPtr ManagedWindowHandle { get; set; }
 
         /// <summary>
-        /// Lets the shell turn its menu on or off while a wizard page asks for it.
+        /// Lets the shell turn its menu off while a page's modal sign-in blocks it, and on again after.
         /// </summary>
         public static event System.EventHandler<UseCases.Registration.Events.MenuEventArgs> EnableDisableMenuEvent;
+
+        protected void EnableDisableMenu(bool enableMenuItems)
+        {
+            EnableDisableMenuEvent?.Invoke(this, new UseCases.Registration.Events.MenuEventArgs(enableMenuItems));
+        }
         #endregion // Constructors
 
         #region Public Properties

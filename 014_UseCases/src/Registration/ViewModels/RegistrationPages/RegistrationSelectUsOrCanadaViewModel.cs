@@ -212,9 +212,11 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                     // The wizard is dimmed only while the modal sign-in is open and restored after
                     // ShowDialog returns, whatever the outcome.
                     appManager.DimWindow(false);
+                    EnableDisableMenu(false);
 
                     signInMain.ShowDialog();
 
+                    EnableDisableMenu(true);
                     appManager.DimWindow(true);
                 }
 

@@ -371,7 +371,9 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
                     signInCommonWindow.InitWebView();
                     var appmanager = IoC.Resolve<IQWAppManager>("Quicken.Interface.App.ICQWAppManager");
                     appmanager.DimWindow(false);
+                    EnableDisableMenu(false);
                     signInCommonWindow.ShowDialog();
+                    EnableDisableMenu(true);
                     appmanager.DimWindow(true);
                     // After a successful sign-in with a token, the disaster open result is
                     // returned directly and the fallback below is skipped. A cancelled or failed

@@ -3,8 +3,8 @@ using System.Runtime.InteropServices;
 
 /// <summary>
 /// The members of the bridge that the thunks in Module1.cs use but that carry no name of their own:
-/// the native buffer release, the native callbacks the host hands over, the delegates kept alive for
-/// the bonds host, and the family message window.
+/// the native buffer release, the native callbacks the host hands over, and the delegates kept alive
+/// for the bonds host.
 /// </summary>
 internal partial class Module1
 {
@@ -63,14 +63,5 @@ internal partial class Module1
         {
             call(browserId, nativeText);
         }
-    }
-
-    /// <summary>
-    /// The family message window (ShowFamilyMessageWindow) is a screen that is not in the
-    /// repository: no window is created and the host gets no handle back.
-    /// </summary>
-    internal static unsafe HWND__* go(HWND__* hwndParent, int actionID)
-    {
-        return null;
     }
 }

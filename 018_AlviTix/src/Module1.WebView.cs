@@ -8,7 +8,7 @@ using System.Windows.Interop;
 internal partial class Module1
 {
     // WS_CHILD | WS_VISIBLE | WS_CLIPSIBLINGS | WS_CLIPCHILDREN
-    private const int BrowserWindowStyle = 0x40000000 | 0x10000000 | 0x04000000 | 0x02000000;
+    private const int HostedWindowStyle = 0x40000000 | 0x10000000 | 0x04000000 | 0x02000000;
 
     /// <summary>
     /// Creates the browser panel for browserId as a child window of hwndParent, registers it in the
@@ -28,21 +28,11 @@ internal partial class Module1
         {
             return existing;
         }
-        HwndSourceParameters parameters = new HwndSourceParameters("WebView_" + browserId)
-        {
-            ParentWindow = new IntPtr((void*)hwndParent),
-            WindowStyle = BrowserWindowStyle,
-            PositionX = 0,
-            PositionY = 0,
-            Width = 100,
-            Height = 100
-        };
-        HwndSource source = new HwndSource(parameters);
         EvmeFen.WebViewBrowser.WebViewBrowser browser = new EvmeFen.WebViewBrowser.WebViewBrowser();
         Microsoft.Web.WebView2.Wpf.WebView2 webView = (Microsoft.Web.WebView2.Wpf.WebView2)browser.Content;
         webView.WebMessageReceived += new AlviTix.WV2MessageBridge(browserId).OnWebMessageReceived;
         webView.NavigationCompleted += new AlviTix.WV2NavigationBridge(browserId).OnNavigationCompleted;
-        source.RootVisual = browser;
+        HwndSource source = HostPanel(hwndParent, "WebView_" + browserId, browser);
         AlviTix.Globals.wv2HwndMap[browserId] = source;
         AlviTix.Globals.wv2PanelMap[browserId] = browser;
         return (HWND__*)source.Handle.ToPointer();

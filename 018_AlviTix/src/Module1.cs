@@ -71,7 +71,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsWpfTypeInitializationHealthy()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsWpfTypeInitializationHealthy();
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsWpfTypeInitializationHealthy();
     }
 
     internal static void RefreshMCPAppBannerMessage()
@@ -97,28 +97,28 @@ internal partial class Module1
 
     internal static void ResetBillPayVariables()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.ResetVariables();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.ResetVariables();
     }
 
     internal static void LaunchBillPayGetStartedPage()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchGetStartedPage();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchGetStartedPage();
     }
 
     internal static void LaunchNewBillPayIntroduction()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchIntroductionNewBillPayPage();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchIntroductionNewBillPayPage();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool LaunchNewRPSIntroduction()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchIntroductionNewRPSPage();
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchIntroductionNewRPSPage();
     }
 
     internal static void LaunchNewBillPaySlideShow()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchNewBillPaySlideShow();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchNewBillPaySlideShow();
     }
 
     internal static void LaunchCreditScoreInformationDialog()
@@ -139,32 +139,32 @@ internal partial class Module1
 
     internal static void LaunchBvaSetupFlow(int bid)
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchBVASetupFlow(bid);
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchBVASetupFlow(bid);
     }
 
     internal static void RefreshBillHistory()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.RefreshBillHistoryEvent();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.RefreshBillHistoryEvent();
     }
 
     internal static void LaunchAddBillerDialog(uint billerQid, int ActionType)
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchAddBillerDialog(billerQid, ActionType);
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchAddBillerDialog(billerQid, ActionType);
     }
 
     internal static void PrepareForUpdateBillers()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.PrepareForUpdateBillers();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.PrepareForUpdateBillers();
     }
 
     internal static AlviTix.eBillsUpdateStatus UpdateBillers()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.UpdateBillers();
+        return (AlviTix.eBillsUpdateStatus)Garmevo.BillPay.Helper.BillPayHelper.Instance.UpdateBillers();
     }
 
     internal static void RefreshBillDashboard()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.RefreshBillDashBoard();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.RefreshBillDashBoard();
     }
 
     internal static void SetBottomPanelBackgroundColor(uint colorCode)
@@ -289,7 +289,7 @@ internal partial class Module1
             statsText = (sbyte*)qknStats;
         }
 
-        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoStatsDialog(new string(statsText));
+        EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoStatsDialog(new string(statsText), new string(moreInfoText));
     }
 
     internal static void ShowResetCloudMessage()
@@ -402,7 +402,7 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsAuthSessionValid()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsAuthSessionValid();
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsAuthSessionValid();
     }
 
     internal static void ShowQuickenMobileTourWindow([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool IsAcctSynced)
@@ -452,11 +452,11 @@ internal partial class Module1
 
     /// <summary>
     /// userData is a plain null-terminated char pointer, not the wrapped string object. A null or
-    /// unterminated pointer reaches new string as it is.
+    /// unterminated pointer reaches new string as it is. The trailing false is always passed.
     /// </summary>
     internal static unsafe void ShowFeedbackDialog(sbyte* userData, int indexCategory)
     {
-        EvmeFen.Feedback.FeedbackHelper.ShowFeedbackDialog(indexCategory);
+        EvmeFen.Feedback.FeedbackHelper.ShowFeedbackDialog(new string(userData), indexCategory, false);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -471,7 +471,7 @@ internal partial class Module1
         // The native HWND is wrapped as an IntPtr so the managed helper can hold the main window
         // handle.
         nint mainWindow = new System.IntPtr((void*)appMainWindow);
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.SetApplicationInstance(mainWindow);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.SetApplicationInstance(mainWindow);
     }
 
     internal static void ShowMigrateToNewBillPayDialog()
@@ -508,12 +508,12 @@ internal partial class Module1
 
     internal static void RefreshBillDashboardUIElements()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.RefreshBillDashBoardUIElements();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.RefreshBillDashBoardUIElements();
     }
 
     internal static void RefreshBannerMessage(int bannerId)
     {
-        EvmeFen.ApplicaitonBanner.ApplicaitonBannerHelper.Instance.RefreshBannerMessage();
+        EvmeFen.ApplicaitonBanner.ApplicaitonBannerHelper.Instance.RefreshBannerMessage(bannerId);
     }
 
     internal static void GetClientConfig()
@@ -622,17 +622,17 @@ internal partial class Module1
 
     internal static void LaunchAddOnlineBillerDialog()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchAddOnlineBillerDialog();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchAddOnlineBillerDialog();
     }
 
     internal static void LaunchCopyBbpPayeeInfoDialog()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchCopyBBPPayeeInfoDialog();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchCopyBBPPayeeInfoDialog();
     }
 
     internal static void LaunchQbmReliablePaymentMessage()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchQBMReliablePaymentMsg();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchQBMReliablePaymentMsg();
     }
 
     internal static void StartOrAnotherNpsOperation([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool onClose)
@@ -650,12 +650,12 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool InitializeQuicken()
     {
-        return Quicken.Map.Helpers.SingleInstance.Instance.InitializeQuicken();
+        return Intuit.Dalvevik.Map.Helpers.SingleInstance.Instance.InitializeQuicken();
     }
 
     internal static void CleanupSingleInstance()
     {
-        Quicken.Map.Helpers.SingleInstance.Instance.Cleanup();
+        Intuit.Dalvevik.Map.Helpers.SingleInstance.Instance.Cleanup();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -679,19 +679,19 @@ internal partial class Module1
 
     internal static void UpdateReminderQid(uint existingQid, uint newQid, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool unlinkBiller)
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.UpdateReminderQID(existingQid, newQid, unlinkBiller);
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.UpdateReminderQID(existingQid, newQid, unlinkBiller);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool DeleteBillerPresentmentAccount(uint BillerQid)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.DeleteBillerPresentmentAccount(BillerQid);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.DeleteBillerPresentmentAccount(BillerQid);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool DeleteBillerPresentmentAccountByAccountId(ulong BillerAccuntId)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.DeleteBillerPresentmentAccountByAccountId(BillerAccuntId);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.DeleteBillerPresentmentAccountByAccountId(BillerAccuntId);
     }
 
     internal static void ShowLaunchPadSettings()
@@ -718,7 +718,7 @@ internal partial class Module1
 
     internal static void ReleaseOAuth()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.ReleaseOAuth();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.ReleaseOAuth();
     }
 
     internal static unsafe void ShowEasyConnectDialog([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bFromMenu, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bShowUpdated, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bSignInOnly, sbyte* sAvailabilityText)
@@ -745,18 +745,18 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool SetQuickPayTxtAlert([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool enable)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.SetQuickPayPaymentTxtAlert(enable);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.SetQuickPayPaymentTxtAlert(enable);
     }
 
     internal static void ShowFundingAccountPaymentLimitPopup()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.ShowFundingAcctPmtLimitPopup();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.ShowFundingAcctPmtLimitPopup();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsWebDirectActive()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsWebDirectActive;
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsWebDirectActive;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -767,7 +767,7 @@ internal partial class Module1
 
     internal static void RefreshAlertOnBillDashboard()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.RefreshAlertOnBillDashboard(Quicken.BillPay.ViewModel.RefreshAlert.SyncError);
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.RefreshAlertOnBillDashboard(Garmevo.BillPay.ViewModel.RefreshAlert.SyncError);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -814,40 +814,40 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsBillerLogoAvailable(uint ReminderQID)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsBillerLogoAvailable(ReminderQID);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsBillerLogoAvailable(ReminderQID);
     }
 
     internal static void LaunchRpplUpSellScreen(uint reminderQid)
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.LaunchRPPSUpSellScreen(reminderQid);
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.LaunchRPPSUpSellScreen(reminderQid);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsKycSuccess([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool forceCheck)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsKYCSuccess(forceCheck);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsKYCSuccess(forceCheck);
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool IsBvaBiller(uint reminderQid)
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.IsBVABiller(reminderQid);
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.IsBVABiller(reminderQid);
     }
 
     internal static void ShowNakedQuickPayeeIntro()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.ShowNakedQuickPayeeIntro();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.ShowNakedQuickPayeeIntro();
     }
 
     internal static void ShowCheckPayPayeeIntro()
     {
-        Quicken.BillPay.Helper.BillPayHelper.Instance.ShowCheckPayPayeeIntro();
+        Garmevo.BillPay.Helper.BillPayHelper.Instance.ShowCheckPayPayeeIntro();
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool ShowKycPendingDialogIfInPending()
     {
-        return Quicken.BillPay.Helper.BillPayHelper.Instance.ShowKYCPendingDialogIfStateInPending();
+        return Garmevo.BillPay.Helper.BillPayHelper.Instance.ShowKYCPendingDialogIfStateInPending();
     }
 
     internal static void ShowAttachmentViewerDialog(uint qidTransaction, ushort hAccount, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool bRefreshOnly)

@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using EvmeFen.Dashboard.Helper;
 using EvmeFen.MessageQueue;
-using Garmevo.Interface;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Tests.Shared;
 using Xunit;
 
 namespace Bridge.Tests
@@ -56,19 +54,25 @@ namespace Bridge.Tests
             Assert.Equal(0x87, answer.ToInt32());
         }
 
+        /// <summary>
+        /// The host's ReinitializeDashboard drops the tiles and tells the dashboard panel, which
+        /// listens to DashboardChanged: this handler stands in for the panel (CreateDashboardView's
+        /// WPF window), since WPF does not load under Mono.
+        /// </summary>
         [Fact]
-        public void AllowSignInOnUserMismatch_WithoutTheUseCasesAssemblyLogsAWarningInsteadOfThrowing()
+        public void ReinitializeDashboard_ClearsTheTilesThePanelShows()
         {
-            var logged = new List<string>();
-            IoC.Register("Quicken.Interface.ErrorReport.IErrorReport", Plain<IErrorReport>.Of((name, args) =>
-            {
-                logged.Add(name + ":" + string.Join(",", args));
-                return null;
-            }));
+            DashboardHelper dashboard = DashboardHelper.Instance;
+            dashboard.SetDashboardData("{\"dashboard\":{\"tileData\":[{\"qid\":2,\"type\":2,\"visibleState\":true}]}}");
+            Assert.Single(dashboard.Tiles);
+            var shown = new List<int>();
+            EventHandler panel = (sender, e) => shown.Add(dashboard.Tiles.Count);
+            dashboard.DashboardChanged += panel;
 
-            Module1.AllowSignInOnUserMismatch(true);
+            Module1.ReinitializeDashboard();
 
-            Assert.Contains(logged, entry => entry.StartsWith("LogData:Exception in QuickenManagedHandle::AllowSignInOnUserMismatchInSSU - ") && entry.EndsWith("," + logType.logWarning));
+            dashboard.DashboardChanged -= panel;
+            Assert.Equal(new[] { 0 }, shown);
         }
     }
 }

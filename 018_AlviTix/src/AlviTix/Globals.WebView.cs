@@ -4,7 +4,8 @@ using System.Windows.Interop;
 namespace AlviTix
 {
 	/// <summary>
-	/// The browser panels: the single panel the host drives without an id, and the two maps
+	/// The browser panels: the single panel the host drives without an id (created by
+	/// Module1.CreateWebViewBrowserView), and the two maps
 	/// Module1.EnsureWebViewMaps creates, keyed by the host's browser id (the hosting window and the
 	/// panel in it).
 	/// </summary>

@@ -4,7 +4,8 @@ using EvmeFen.AddAccount.Views;
 namespace DashboardHandler
 {
 	/// <summary>
-	/// Static holders shared process-wide; both stay null until assigned elsewhere.
+	/// The account discovery screen and the window hosting it, both null until the host creates them
+	/// with Module1.CreateAccountDiscoveryView.
 	/// </summary>
 	internal class AddAccountGlobals
 	{

@@ -17,7 +17,8 @@ namespace QuickenInteropNS
     {
         /// <summary>
         /// The host's frame window, created as a plain child of the main window (the native
-        /// program's frame is not here). The handle is zero where no window can be made.
+        /// program's frame is not here), with the bridge's panels in it. The handle is zero where
+        /// no window can be made.
         /// </summary>
         public IntPtr CreateQuickenFrame(IntPtr parent, string arguments, int startupType)
         {
@@ -25,8 +26,8 @@ namespace QuickenInteropNS
             const int WS_CHILD = 0x40000000, WS_VISIBLE = 0x10000000, WS_CLIPCHILDREN = 0x02000000;
             try
             {
-                return CreateWindowEx(0, "STATIC", string.Empty, WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN,
-                    0, 0, 0, 0, parent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
+                return CreateBridgePanels(CreateWindowEx(0, "STATIC", string.Empty, WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN,
+                    0, 0, 0, 0, parent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
             }
             catch (DllNotFoundException)
             {

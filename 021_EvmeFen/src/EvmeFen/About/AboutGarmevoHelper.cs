@@ -61,9 +61,9 @@ namespace EvmeFen.About
 
         /// <summary>
         /// An empty content string does not show stats. It offers a crash prompt, and on OK it
-        /// divides by zero, which throws DivideByZeroException.
+        /// divides by zero, which throws DivideByZeroException. moreInfo is shown below the stats.
         /// </summary>
-        public void ShowAboutGarmevoStatsDialog(string content)
+        public void ShowAboutGarmevoStatsDialog(string content, string moreInfo)
         {
             if (content == string.Empty)
             {
@@ -77,7 +77,7 @@ namespace EvmeFen.About
             }
             else
             {
-                Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoStats(content));
+                Common.Utility.UtilityClass.ShowDialog(new AboutGarmevoStats(content, moreInfo));
             }
         }
     }

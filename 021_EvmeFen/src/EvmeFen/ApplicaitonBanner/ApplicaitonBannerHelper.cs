@@ -24,9 +24,15 @@ namespace EvmeFen.ApplicaitonBanner
 
         public AppBannerViewModel ApplicationBannerViewModel { get; set; }
 
-        public void RefreshBannerMessage()
+        /// <summary>
+        /// Refreshes the banner the host names; another id than this banner's leaves it as it is.
+        /// </summary>
+        public void RefreshBannerMessage(int bannerID)
         {
-            ApplicationBannerViewModel.RefreshBannerMessage();
+            if (ApplicationBannerViewModel.BannerID == bannerID)
+            {
+                ApplicationBannerViewModel.RefreshBannerMessage();
+            }
         }
 
     }

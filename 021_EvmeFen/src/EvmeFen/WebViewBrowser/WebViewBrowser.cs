@@ -52,14 +52,18 @@ namespace EvmeFen.WebViewBrowser
             webView.GoForward();
         }
 
+        /// <summary>
+        /// Like moving back and forward, stopping and reloading do nothing until the browser core
+        /// is up (a page was set).
+        /// </summary>
         public void StopLoading()
         {
-            webView.Stop();
+            webView.CoreWebView2?.Stop();
         }
 
         public void WebViewBrowserReload()
         {
-            webView.Reload();
+            webView.CoreWebView2?.Reload();
         }
 
         /// <summary>

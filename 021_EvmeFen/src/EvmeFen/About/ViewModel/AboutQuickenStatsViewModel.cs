@@ -47,6 +47,7 @@ namespace EvmeFen.About.ViewModel
 
         [JsonProperty("TotalMemory")]
         public string TotalMemory { get; set; }
+        public string MoreInfo { get; set; }
     }
 
     public class AboutQuickenStatsViewModel
@@ -54,7 +55,7 @@ namespace EvmeFen.About.ViewModel
         private readonly Window parentWindow;
         private readonly QuickenStatsData qknStatsData;
 
-        public AboutQuickenStatsViewModel(string content, Window parentWindow)
+        public AboutQuickenStatsViewModel(string content, string moreInfo, Window parentWindow)
         {
             // Null or empty content makes DeserializeObject return null, and the qknStatsData
             // dereferences below then throw; malformed JSON throws from here.
@@ -86,6 +87,7 @@ namespace EvmeFen.About.ViewModel
             NoOfTransactions = qknStatsData.Transactions;
             AvailableMemory = qknStatsData.AvailableMemory;
             TotalMemory = qknStatsData.TotalMemory;
+            MoreInfo = moreInfo;
         }
 
         /// <summary>
@@ -121,6 +123,7 @@ namespace EvmeFen.About.ViewModel
         public string NoOfTransactions { get; set; }
         public string AvailableMemory { get; set; }
         public string TotalMemory { get; set; }
+        public string MoreInfo { get; set; }
 
         public DelegateCommand OkCommand { get; set; }
         public DelegateCommand CopyInfoCommand { get; set; }

@@ -4,14 +4,15 @@ using EvmeFen.About.ViewModel;
 namespace EvmeFen.About.Views
 {
     /// <summary>
-    /// The stats dialog opened by AboutGarmevoHelper.ShowAboutGarmevoStatsDialog with the host's stats JSON.
+    /// The stats dialog opened by AboutGarmevoHelper.ShowAboutGarmevoStatsDialog with the host's stats JSON
+    /// and its further text.
     /// </summary>
     public partial class AboutGarmevoStats : Window
     {
-        public AboutGarmevoStats(string content)
+        public AboutGarmevoStats(string content, string moreInfo)
         {
             InitializeComponent();
-            DataContext = new AboutQuickenStatsViewModel(content, this);
+            DataContext = new AboutQuickenStatsViewModel(content, moreInfo, this);
         }
     }
 }

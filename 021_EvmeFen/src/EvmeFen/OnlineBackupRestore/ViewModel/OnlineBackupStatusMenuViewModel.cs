@@ -475,7 +475,7 @@ namespace EvmeFen.OnlineBackupRestore.ViewModel
 
             OnlineBackupStatusMenuHelper.SendMixPanelEvent("onlinebackup:statusIcon:reportAnIssue", string.Empty);
             // Open the feedback dialog
-            FeedbackHelper.ShowFeedbackDialog(13);
+            FeedbackHelper.ShowFeedbackDialog("online_backup", 13, false);
         }
 
         /// <summary>

@@ -37,9 +37,10 @@ namespace EvmeFen.Feedback
 
         /// <summary>
         /// Screenshot is taken before the dialog opens so it shows the main window rather than the
-        /// feedback window.
+        /// feedback window. userData (what the opener hands in, e.g. "online_backup") goes with the
+        /// message sent.
         /// </summary>
-        public static void ShowFeedbackDialog(int indexCategory)
+        public static void ShowFeedbackDialog(string userData, int indexCategory, bool showBack)
         {
             IAuthenticationServices authentication = IoC.Resolve<IAuthenticationServices>(
               "Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
@@ -89,7 +90,7 @@ namespace EvmeFen.Feedback
             }
 
             appManager.DimWindow(false);
-            FeedbackWindow feedbackWindow = new FeedbackWindow(indexCategory);
+            FeedbackWindow feedbackWindow = new FeedbackWindow(userData, indexCategory, showBack);
             ModalDialogHelper.SetParent(feedbackWindow);
 
             feedbackWindow.ShowDialog();

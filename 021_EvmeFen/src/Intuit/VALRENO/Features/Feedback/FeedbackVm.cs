@@ -65,8 +65,10 @@ namespace EvmeFen.Feedback
         ///  Initializes a new instance of the <see cref="FeedbackVm"/> class. 
         ///  Used to handle the feedback creation and sending
         /// </summary>
-        public FeedbackVm(int indexCategory)
+        public FeedbackVm(string userData, int indexCategory, bool showBack)
         {
+            this.UserData = userData;
+            this.ShowBack = showBack;
             this.SanitizeDatafileSelected = false;
 
             this.applicationDataFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "\\Quicken\\Log\\Feedback\\";
@@ -262,6 +264,16 @@ namespace EvmeFen.Feedback
         public string UserSubjectText { get; set; }
 
         /// <summary>
+        /// Gets what the opener handed in (e.g. "online_backup"); it goes with the message sent.
+        /// </summary>
+        public string UserData { get; private set; }
+
+        /// <summary>
+        /// Gets a value indicating whether the opener asked for a way back to its own screen
+        /// </summary>
+        public bool ShowBack { get; private set; }
+
+        /// <summary>
         /// Gets or sets the User Name
         /// </summary>
         public string UserName { get; set; }
@@ -387,6 +399,10 @@ namespace EvmeFen.Feedback
             this.RequestData.Subject = this.UserSubjectText;
             this.RequestData.Category = this.SelectedCategory;
             this.RequestData.Message = this.UserFeedbackText;
+            if (!string.IsNullOrEmpty(this.UserData))
+            {
+                this.RequestData.Message += Environment.NewLine + this.UserData;
+            }
             this.RequestData.Os = "Windows " + Environment.OSVersion;
             this.RequestData.Country = MixpanelHelper.Instance.Country;
             this.RequestData.BuildNumber = MixpanelHelper.Instance.AppBuildNumber;

@@ -25,11 +25,11 @@ namespace EvmeFen.Feedback
         /// <summary>
         /// The wait cursor covers only building FeedbackVm and is cleared before the window shows.
         /// </summary>
-        public FeedbackWindow(int indexCategory)
+        public FeedbackWindow(string userData, int indexCategory, bool showBack)
         {
             InitializeComponent();
             Mouse.OverrideCursor = Cursors.Wait;
-            DataContext = new FeedbackVm(indexCategory);
+            DataContext = new FeedbackVm(userData, indexCategory, showBack);
             Mouse.OverrideCursor = null;
         }
         #endregion

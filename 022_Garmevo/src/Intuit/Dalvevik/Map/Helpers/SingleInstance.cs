@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.IO.Pipes;
 using System.Linq;
@@ -12,41 +13,61 @@ namespace Intuit.Dalvevik.Map.Helpers
     /// Keeps one running instance per user session and name. The first start owns a named mutex
     /// and listens on a named pipe; a later start finds the mutex taken, writes its command line
     /// to the pipe and stops. The running instance hands each received command line to the
-    /// application's SignalExternalCommandLineArgs on its UI thread.
+    /// application's SignalExternalCommandLineArgs on its UI thread. A process holds one instance:
+    /// the WPF shell's start (SingleInstance&lt;TApplication&gt;) and the native host's
+    /// (InitializeQuicken, through the bridge) share it.
     /// </summary>
-    public static class SingleInstance<TApplication>
-        where TApplication : Application, ISingleInstanceApp
+    public class SingleInstance
     {
         /// <summary>
         /// How long a later start waits for the running instance to accept its command line.
         /// </summary>
         private const int ConnectTimeoutMilliseconds = 5000;
 
-        private static Mutex singleInstanceMutex;
-        private static string pipeName;
-        private static Thread listenerThread;
-        private static volatile bool stopping;
+        private Mutex singleInstanceMutex;
+        private string pipeName;
+        private Thread listenerThread;
+        private volatile bool stopping;
+
+        public static SingleInstance Instance { get; } = new SingleInstance();
+
+        /// <summary>
+        /// The native host's check at its start, under the running program's name (its process
+        /// name; the shell's own start uses the same name): true for the first instance, and for a
+        /// process that already is it.
+        /// </summary>
+        public bool InitializeQuicken()
+        {
+            return InitializeAsFirstInstance(Process.GetCurrentProcess().ProcessName);
+        }
 
         /// <summary>
         /// True for the first start (which from now on receives later starts' command lines);
         /// false when another instance runs, after this start's command line has been handed to
         /// it.
         /// </summary>
-        public static bool InitializeAsFirstInstance(string uniqueName)
+        public bool InitializeAsFirstInstance(string uniqueName)
         {
+            if (singleInstanceMutex != null)
+            {
+                return true;
+            }
+
             string applicationIdentifier = uniqueName + Environment.UserName;
             pipeName = applicationIdentifier + ":SingleInstancePipe";
 
             bool firstInstance;
-            singleInstanceMutex = new Mutex(true, applicationIdentifier, out firstInstance);
+            Mutex mutex = new Mutex(true, applicationIdentifier, out firstInstance);
             if (firstInstance)
             {
+                singleInstanceMutex = mutex;
                 stopping = false;
                 listenerThread = new Thread(ListenForArguments) { IsBackground = true, Name = pipeName };
                 listenerThread.Start();
             }
             else
             {
+                mutex.Close();
                 // The first entry is the program's own path; the rest is what Main received.
                 SignalFirstInstance(Environment.GetCommandLineArgs().Skip(1).ToList());
             }
@@ -57,7 +78,7 @@ namespace Intuit.Dalvevik.Map.Helpers
         /// <summary>
         /// Stops listening and lets the next start become the first instance.
         /// </summary>
-        public static void Cleanup()
+        public void Cleanup()
         {
             stopping = true;
             if (listenerThread != null)
@@ -69,12 +90,13 @@ namespace Intuit.Dalvevik.Map.Helpers
 
             if (singleInstanceMutex != null)
             {
+                singleInstanceMutex.ReleaseMutex();
                 singleInstanceMutex.Close();
                 singleInstanceMutex = null;
             }
         }
 
-        private static void SignalFirstInstance(IList<string> args)
+        private void SignalFirstInstance(IList<string> args)
         {
             try
             {
@@ -99,7 +121,7 @@ namespace Intuit.Dalvevik.Map.Helpers
             }
         }
 
-        private static void ListenForArguments()
+        private void ListenForArguments()
         {
             while (!stopping)
             {
@@ -134,12 +156,30 @@ namespace Intuit.Dalvevik.Map.Helpers
 
             application.Dispatcher.BeginInvoke(new Action(() =>
             {
-                var singleInstanceApp = application as TApplication;
+                var singleInstanceApp = application as ISingleInstanceApp;
                 if (singleInstanceApp != null)
                 {
                     singleInstanceApp.SignalExternalCommandLineArgs(args);
                 }
             }));
+        }
+    }
+
+    /// <summary>
+    /// The shell's start: the process's single instance (SingleInstance.Instance), for an
+    /// application that takes later starts' command lines.
+    /// </summary>
+    public static class SingleInstance<TApplication>
+        where TApplication : Application, ISingleInstanceApp
+    {
+        public static bool InitializeAsFirstInstance(string uniqueName)
+        {
+            return SingleInstance.Instance.InitializeAsFirstInstance(uniqueName);
+        }
+
+        public static void Cleanup()
+        {
+            SingleInstance.Instance.Cleanup();
         }
     }
 }

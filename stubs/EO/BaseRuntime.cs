@@ -16,15 +16,10 @@ namespace EO.Base
     public delegate void ExceptionEventHandler(object sender, ExceptionEventArgs e);
 
     /// <summary>
-    /// Raises Exception when told of an error no page handled; there is no engine to raise it by itself.
+    /// Exception tells of an error no page handled; with no engine, nothing raises it.
     /// </summary>
     public static class Runtime
     {
         public static event ExceptionEventHandler Exception;
-
-        public static void RaiseException(System.Exception errorException)
-        {
-            Exception?.Invoke(null, new ExceptionEventArgs(errorException));
-        }
     }
 }

@@ -1,6 +1,5 @@
 // Stands in for the EO.WebBrowser library: the WPF element that shows a WebView.
 using System;
-using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using EO.WebBrowser;
@@ -25,20 +24,11 @@ namespace EO.Wpf
     /// <summary>
     /// A browser view: the address it is asked to load. With no engine, loading an address only
     /// asks BeforeNavigate and, unless cancelled, takes the address and reports LoadCompleted;
-    /// the scripts it is asked to run are kept in order.
+    /// the scripts it is asked to run have no page to run on.
     /// </summary>
     public class WebView : DependencyObject, IDisposable
     {
-        private readonly List<string> evaluatedScripts = new List<string>();
-
         public string Url { get; set; }
-
-        public bool IsDisposed { get; private set; }
-
-        public IList<string> EvaluatedScripts
-        {
-            get { return evaluatedScripts.AsReadOnly(); }
-        }
 
         public event CertificateErrorHandler CertificateError;
         public event LoadCompletedEventHandler LoadCompleted;
@@ -48,7 +38,6 @@ namespace EO.Wpf
 
         public object EvalScript(string script)
         {
-            evaluatedScripts.Add(script);
             return null;
         }
 
@@ -70,7 +59,6 @@ namespace EO.Wpf
 
         public void Dispose()
         {
-            IsDisposed = true;
             CertificateError = null;
             LoadCompleted = null;
             LoadFailed = null;

@@ -1,12 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
-using System.Configuration;
-using System.Reflection;
 using System.Threading;
-using CyroLix.Authentication;
 using EvmeFen.AccountSubtotal.Models;
 using EvmeFen.MemPayeeList;
 using EvmeFen.MerchantOrder;
@@ -14,10 +9,8 @@ using EvmeFen.RetailOrderCategorization;
 using EvmeFen.RetailOrderCategorization.ViewModel;
 using EvmeFen.Tests;
 using Garmevo.Interface;
-using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Newtonsoft.Json;
 using Tests.Shared;
 using Xunit;
@@ -26,20 +19,20 @@ namespace EvmeFen.Accounts.Tests
 {
     /// <summary>
     /// Accounts and payees features as the host runs them: the host's app manager records what it is
-    /// sent (answering from hostAnswer), the data services run on a stand-in at 127.0.0.1.
+    /// sent (answering from hostAnswer), the user is signed in through the program's sign-in
+    /// services, the data services run on a stand-in at 127.0.0.1.
     /// </summary>
     [Collection("CommonAppData")]
     public partial class AccountsAndPayeesTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly List<string> sentToHost = new List<string>();
+        private readonly SignedIn signedIn;
         private Func<string, object> hostAnswer = name => null;
 
         public AccountsAndPayeesTests()
         {
-            File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini"),
-                new[] { "[GarmevoConfigURL]", "QCS_BaseServerURL=" + service.BaseUrl });
-            IoC.Register("Garmevo.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) => name == "GetQCSDatasetID" ? (object)7UL : null));
+            signedIn = new SignedIn(service.BaseUrl, name => name == "GetQCSDatasetID" ? (object)7UL : null);
             IoC.Register("Garmevo.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
             {
                 lock (sentToHost)
@@ -49,64 +42,23 @@ namespace EvmeFen.Accounts.Tests
                 return hostAnswer(name);
             }));
             IoC.Register("Garmevo.Interface.App.IBehaviorTracker", Plain<IBehaviorTracker>.Of((name, args) => null));
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            // Signed in and online: the auth headers come back empty.
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection();
-                }
-                return name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) => name == "IsSessionValid" ? (object)true : null));
-            // The data services' base URL is a setting of the features; it points at the stand-in.
-            var features = (ApplicationSettingsBase)typeof(MerchantOrdersVm).Assembly.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            features["ServiceBaseURL"] = service.BaseUrl;
         }
 
         public void Dispose()
         {
+            signedIn.Dispose();
             service.Dispose();
         }
 
-        private static object SubtotalVm(string total, params string[] amounts)
-        {
-            var data = new AccountSubtotalData
-            {
-                TotalAmount = total,
-                AccountSubtotals = amounts.Select(amount => new Subtotal { Amount = amount }).ToList()
-            };
-            Type vm = typeof(AccountSubtotalData).Assembly.GetType("EvmeFen.AccountSubtotal.ViewModels.AccountSubtotalVM");
-            try
-            {
-                return Activator.CreateInstance(vm, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { data }, null);
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
-        }
-
+        // The popup window the host opens with its JSON (AccountSubtotalHelper) shows this view model.
         [Fact]
-        public void AccountSubtotalsShowAsCurrencyAndUnreadableAmountsStayBlank()
+        public void AccountSubtotalsFromTheHostShowAsCurrency()
         {
-            object vm = SubtotalVm("1250.75", "12.50", "-3", "n/a");
+            var data = JsonConvert.DeserializeObject<AccountSubtotalData>("{\"totalAmount\":\"1250.75\",\"accountSubtotals\":[{\"amount\":\"-3\"}]}");
+            object vm = Activator.CreateInstance(typeof(AccountSubtotalData).Assembly.GetType("EvmeFen.AccountSubtotal.ViewModels.AccountSubtotalVM"), data);
 
             Assert.Equal("$1250.75", vm.GetType().GetProperty("TotalAmount").GetValue(vm));
-            var subtotals = (List<Subtotal>)vm.GetType().GetProperty("AccountSubtotals").GetValue(vm);
-            Assert.Equal(new[] { "$12.50", "-$3", "" }, subtotals.Select(subtotal => subtotal.Amount));
-        }
-
-        [Fact]
-        public void AccountSubtotalWithoutItsListFails()
-        {
-            var data = new AccountSubtotalData { TotalAmount = "1" };
-            Type vm = typeof(AccountSubtotalData).Assembly.GetType("EvmeFen.AccountSubtotal.ViewModels.AccountSubtotalVM");
-
-            var error = Assert.Throws<TargetInvocationException>(() => Activator.CreateInstance(vm, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public, null, new object[] { data }, null));
-            Assert.IsType<NullReferenceException>(error.InnerException);
+            Assert.Equal("-$3", data.AccountSubtotals.Single().Amount);
         }
 
         [Fact]

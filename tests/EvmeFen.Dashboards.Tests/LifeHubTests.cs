@@ -2,9 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using System.Threading.Tasks;
 using EvmeFen.LifeHub.Models;
 using EvmeFen.LifeHub.Providers;
+using EvmeFen.Tests;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -42,12 +42,22 @@ namespace EvmeFen.Dashboards.Tests
             Assert.Equal("Ann Lee", new LifeHubItem(contact, null, null, null, null).Name);
         }
 
+        // The sidebar's folders, read as its provider reads them (the provider itself keeps WPF
+        // images, which do not load under Mono).
         [Fact]
-        public async Task ServerCallsFailWhileNoServiceAddressIsSet()
+        public void FoldersComeFromTheLifeHubService()
         {
-            var api = new LifeHubApiService();
-            await Assert.ThrowsAsync<InvalidOperationException>(() => api.GetFoldersAsync(CancellationToken.None));
-            await Assert.ThrowsAsync<InvalidOperationException>(() => LifeHubApiService.GetHouseholdsAsync(CancellationToken.None));
+            using (var service = new ServiceStandIn())
+            using (new SignedIn(service.BaseUrl))
+            {
+                SignedIn.SetFeature("LifeHubServiceURL", service.BaseUrl);
+                service.Answer("/tags", "{\"resources\":[{\"id\":\"f1\",\"name\":\"Taxes\",\"type\":\"FOLDER\"}]}");
+
+                QcsTagResource folder = new LifeHubApiService().GetFoldersAsync(CancellationToken.None).Result.Single();
+
+                Assert.Equal("Taxes", folder.Name);
+                Assert.Equal("GET /tags", service.Requests.Single());
+            }
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
-using CyroLix.Authentication;
 using EvmeFen.AddAccount.Models;
 using EvmeFen.CreditScore;
 using EvmeFen.Feedback;
@@ -16,12 +14,10 @@ using EvmeFen.SyncLogViewer.Model;
 using EvmeFen.SyncLogViewer.ViewModel;
 using EvmeFen.Tests;
 using Garmevo.Interface;
-using Garmevo.Interface.Net;
 using Newtonsoft.Json;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Tests.Shared;
 using Xunit;
 
@@ -29,56 +25,38 @@ namespace EvmeFen.Dialogs.Tests
 {
     /// <summary>
     /// The logic under the small dialogs, as the host runs it: the host's IAuth and error report in
-    /// IoC, the real web client, and the services on a stand-in at 127.0.0.1.
+    /// IoC, the real web client, the user signed in through the program's sign-in services, and the
+    /// services on a stand-in at 127.0.0.1.
     /// </summary>
     public class DialogsTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly MadeFolder npsSettings = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Config");
+        private readonly SignedIn signedIn;
 
         public DialogsTests()
         {
-            IoC.Register("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) =>
-                name == "GetUserID" ? "user-1" : name == "GetQCSDatasetID" ? (object)7UL : null));
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection();
-                }
-                return name == "GetIUSServerBaseURL" ? service.BaseUrl : name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("Intuit.Dalvevik.Services.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) =>
-                name == "IsSessionValid" ? (object)true : name == "GetAuthHeaderToken" ? new WebHeaderCollection { "Authorization: Bearer t" } : null));
+            signedIn = new SignedIn(service.BaseUrl, name => name == "GetUserID" ? "user-1" : name == "GetQCSDatasetID" ? (object)7UL : null);
         }
 
         public void Dispose()
         {
+            signedIn.Dispose();
             service.Dispose();
             npsSettings.Dispose();
         }
 
-        // SyncLogParser.ParseLogFile shows a WPF message box on a parse failure, so under Mono only
-        // the search over parsed entries runs; the parser itself is followed through the code.
+        // The viewer window hands its search to this view model (the parser, which shows a WPF
+        // message box on a failure, does not load under Mono; its entries are given here).
         [Fact]
-        public void SyncLogSearchFindsEntriesByCriteria()
+        public void SyncLogViewerKeepsTheEntriesOfTheSearchedUrl()
         {
-            var entry = new LogData { Url = "https://svc.example/v1/accounts", Method = "PUT/POST", Request = "{\"id\":1}", Response = "{\"errors\":[1]}" };
-            entry.CheckErrorStatus();
+            var viewer = new SyncLogParserViewModel(null);
+            viewer.SuperSetLogData.AddRange(new[] { new LogData { Url = "https://svc/a" }, new LogData { Url = "https://svc/b" } });
 
-            Assert.True(entry.Search(SearchCriteria.AllRows, "\"id\""));
-            Assert.True(entry.Search(SearchCriteria.Errors, string.Empty));
-            Assert.True(entry.Search(SearchCriteria.Url, "https://svc.example/v1/accounts"));
-            Assert.False(entry.Search(SearchCriteria.Url, "svc.example"));
-            Assert.False(entry.Search(SearchCriteria.None, "id"));
-        }
+            viewer.ApplyFilter(SearchCriteria.Url, "https://svc/b");
 
-        [Fact]
-        public void SyncLogSearchSkipsBlankFields()
-        {
-            Assert.False(new LogData { Response = "{}" }.Search(SearchCriteria.Request, "{"));
+            Assert.Equal("https://svc/b", viewer.LogData.Single().Url);
         }
 
         [Fact]
@@ -119,10 +97,6 @@ namespace EvmeFen.Dialogs.Tests
         [Fact]
         public void CreditScoreRegistrationPollsUntilTheServiceLeavesInProgress()
         {
-            // The feature settings are internal: their base URL is pointed at the stand-in by name.
-            var settings = (System.Configuration.SettingsBase)typeof(CreditScoreHelper).Assembly.GetType("EvmeFen.Properties.Features")
-                .GetProperty("Default").GetValue(null);
-            settings["ServiceBaseURL"] = service.BaseUrl;
             service.Answer("/creditscore/credit-profile-registrations/cpr-1/continue", "{\"status\":\"REGISTRATION_COMPLETED\"}");
 
             string response = CreditScoreHelper.Instance.RegistrationPollingStatus("cpr-1", "123-45-6789");
@@ -152,8 +126,6 @@ namespace EvmeFen.Dialogs.Tests
         [Fact]
         public void UpdateCredentialsFindsTheInstitutionOfTheLoginWithItsChannels()
         {
-            File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini"),
-                new[] { "[GarmevoConfigURL]", "QCS_BaseServerURL=" + service.BaseUrl });
             service.Answer("/institution-logins/77", "{\"id\":\"77\",\"institutionId\":\"5\"}");
             service.Answer("/institutions/5", "{\"id\":5,\"name\":\"Made Bank\",\"fdp\":{\"name\":\"Made Online\",\"ewcServices\":[\"BANKING\"]," +
                 "\"channels\":[{\"channelType\":\"FDP_WSI_OAUTH\",\"authType\":\"PARTNER_AUTH\"}],\"form\":{\"fields\":[{\"name\":\"user\"},{\"name\":\"pw\"}]}}}");

@@ -2,54 +2,39 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
 using System.Collections.Generic;
 using System.Reflection;
-using CyroLix.Authentication;
 using EvmeFen.Tests;
 using EvmeFen.Zillow;
 using Tests.Shared;
 using Garmevo.Interface;
-using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Xunit;
 
 namespace EvmeFen.Online.Tests
 {
     /// <summary>
-    /// The online features' service clients as the host runs them: the real web client, the sign-in
-    /// services answering "connected, session valid", and the feature services on a stand-in at
-    /// 127.0.0.1 (the Features settings' base URL and the sign-in base URL point at it).
+    /// The online features' service clients as the host runs them: the real web client, the user
+    /// signed in through the program's sign-in services, and the feature services on a stand-in at
+    /// 127.0.0.1 (the Features settings' base URL and the QCS base URL point at it).
     /// </summary>
     public class OnlineFeaturesTests : IDisposable
     {
         private static readonly Assembly Features = typeof(ZillowAddress).Assembly;
         private readonly ServiceStandIn service = new ServiceStandIn();
         private readonly string file = Path.GetTempFileName();
+        private readonly SignedIn signedIn;
 
         public OnlineFeaturesTests()
         {
+            signedIn = new SignedIn(service.BaseUrl, null, "PartnerAuthUrl=" + service.BaseUrl + "/partner-auth/{0}/redirect-uris");
             IoC.Register("Garmevo.Interface.App.IBehaviorTracker", Plain<IBehaviorTracker>.Of((name, args) => null));
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection { { "Authorization", "Bearer t" } };
-                }
-                return name == "GetIUSServerBaseURL" ? service.BaseUrl : name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) =>
-                name == "IsSessionValid" ? true : name == "GetAllHeaderTokens" ? (object)new[] { "Authorization: Bearer t" } : null));
-            object settings = Features.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, service.BaseUrl, new object[] { "ServiceBaseURL" });
         }
 
         public void Dispose()
         {
+            signedIn.Dispose();
             service.Dispose();
             File.Delete(file);
         }
@@ -67,12 +52,6 @@ namespace EvmeFen.Online.Tests
                 made.GetType().GetProperty((string)properties[i]).SetValue(made, properties[i + 1]);
             }
             return made;
-        }
-
-        private static void SetFeature(string name, string value)
-        {
-            object settings = Features.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, value, new object[] { name });
         }
 
         [Fact]
@@ -114,7 +93,7 @@ namespace EvmeFen.Online.Tests
             {
                 var status = new Dictionary<string, int> { { "/oauth/send-code", 202 }, { "/oauth/verify-code", 204 } };
                 otpService.Answer = request => new HttpStandIn.Reply { Status = status[request.PathAndQuery] };
-                SetFeature("ServiceBaseURL", otpService.BaseUrl);
+                SignedIn.SetFeature("ServiceBaseURL", otpService.BaseUrl);
                 object otp = Activator.CreateInstance(Features.GetType("EvmeFen.PasswordResetHandler.Helper.OTP.OTPRestClientService"), new object[] { false });
                 object send = Make("EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject.OTPRequest", "Channel", "SMS");
                 object verify = Make("EvmeFen.PasswordResetHandler.Helper.OTP.RequestObject.VerifyOTPRequest", "MfaCode", "482913");
@@ -155,7 +134,7 @@ namespace EvmeFen.Online.Tests
             {
                 int status = 200;
                 notifications.Answer = request => new HttpStandIn.Reply { Status = status };
-                SetFeature("ServiceBaseURL", notifications.BaseUrl);
+                SignedIn.SetFeature("ServiceBaseURL", notifications.BaseUrl);
                 object sender = Activator.CreateInstance(Features.GetType("EvmeFen.NotificationManager.RestClientService.NotificationRestClientService"), true);
                 object email = Make("EvmeFen.NotificationManager.RestClientService.RequestObjects.EmailRequest",
                     "ToEmail", "tenant@example.com", "Subject", "Rent receipt", "FilePathName", "/tmp/receipt.pdf", "DocumentType", "Invoice");
@@ -191,24 +170,12 @@ namespace EvmeFen.Online.Tests
         [Fact]
         public void PartnerSignInUrlIsTheFirstRedirectTheServiceGivesOrNone()
         {
-            string ini = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini");
-            File.WriteAllLines(ini, new[] { "[GarmevoConfigURL]", "PartnerAuthUrl=" + service.BaseUrl + "/partner-auth/{0}/redirect-uris" });
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) =>
-                name == "IsSessionValid" ? true : name == "GetAuthHeaderToken" ? (object)new WebHeaderCollection { "Authorization: Bearer t" } : null));
-            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => null));
             service.Answer("/partner-auth/P-9/redirect-uris", "{\"uris\":[\"https://bank.example/signin?p=9\",\"https://bank.example/other\"]}");
-            try
-            {
-                var bankLogin = EvmeFen.WebLinks.Helper.BankLoginHelper.Instance;
+            var bankLogin = EvmeFen.WebLinks.Helper.BankLoginHelper.Instance;
 
-                Assert.Equal("https://bank.example/signin?p=9", bankLogin.GetPartnerAuthRedirectURL("P-9"));
-                Assert.Equal(new[] { "GET /partner-auth/P-9/redirect-uris" }, service.Requests);
-                Assert.Equal(string.Empty, bankLogin.GetPartnerAuthRedirectURL("P-10"));
-            }
-            finally
-            {
-                File.Delete(ini);
-            }
+            Assert.Equal("https://bank.example/signin?p=9", bankLogin.GetPartnerAuthRedirectURL("P-9"));
+            Assert.Equal(new[] { "GET /partner-auth/P-9/redirect-uris" }, service.Requests);
+            Assert.Equal(string.Empty, bankLogin.GetPartnerAuthRedirectURL("P-10"));
         }
     }
 }

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
-using CyroLix.Authentication;
 using EvmeFen.ClientConfig;
 using EvmeFen.HotfixPatch;
 using EvmeFen.Kms;
@@ -13,10 +11,8 @@ using EvmeFen.OFXConverter;
 using EvmeFen.Tsm.Model;
 using EvmeFen.ValidationToolLogging;
 using Garmevo.Interface;
-using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Intuit.Dalvevik.Services.Mixpanel;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -33,8 +29,8 @@ namespace EvmeFen.Tests
 {
     /// <summary>
     /// The feature services as the host runs them: the host's IAuth, app manager, behavior tracker
-    /// and error report in IoC, the real web client, the sign-in services answering "no session",
-    /// and the data services on a stand-in at 127.0.0.1 (GarmevoConfigURL.ini beside the tests).
+    /// and error report in IoC, the real web client, the user signed in through the program's
+    /// sign-in services, and the data services on a stand-in at 127.0.0.1.
     /// </summary>
     [Collection("CommonAppData")]
     public class FeatureServicesTests : IDisposable
@@ -43,28 +39,23 @@ namespace EvmeFen.Tests
         private readonly CommonAppDataFiles files = new CommonAppDataFiles();
         private readonly MadeFolder analyticsCache = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Data/UsageSummary/Tracking");
         private readonly List<string> sentToHost = new List<string>();
+        private readonly SignedIn signedIn;
 
         public FeatureServicesTests()
         {
-            File.WriteAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GarmevoConfigURL.ini"),
-                new[] { "[GarmevoConfigURL]", "QCS_BaseServerURL=" + service.BaseUrl });
-            IoC.Register("Garmevo.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) =>
-                name == "GetUserID" ? "user-1" : name == "GetCloudUserId" ? 42UL : name == "GetQCSDatasetID" ? (object)7UL : null));
+            signedIn = new SignedIn(service.BaseUrl, name => name == "GetUserID" ? "user-1" : name == "GetCloudUserId" ? 42UL
+                : name == "GetQCSDatasetID" ? 7UL : name == "GetQWVersion" ? new[] { 27, 1, 50, 8 } : (object)null);
             IoC.Register("Garmevo.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
             {
                 sentToHost.Add(name + ":" + string.Join(",", args));
                 return null;
             }));
             IoC.Register("Garmevo.Interface.App.IBehaviorTracker", Plain<IBehaviorTracker>.Of((name, args) => null));
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-                name == "GetIUSServerBaseURL" ? service.BaseUrl : null));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) => null));
         }
 
         public void Dispose()
         {
+            signedIn.Dispose();
             service.Dispose();
             files.Dispose();
             analyticsCache.Dispose();
@@ -178,9 +169,6 @@ namespace EvmeFen.Tests
         [Fact]
         public void HotfixIsAllowedForTheReleaseThePatchConfigNames()
         {
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-                name == "GetIUSServerBaseURL" ? service.BaseUrl : name == "IsConnectedToInternet" ? (object)true : null));
-            IoC.Register("Garmevo.Interface.Auth.IAuth", Plain<IAuth>.Of((name, args) => name == "GetQWVersion" ? new[] { 27, 1, 50, 8 } : null));
             string patchConfig = "{\"hotfixPatchModel\":{\"releaseNumber\":[\"27.1.50\"],\"url\":\"http://127.0.0.1/hotfix.dll\"}}";
             service.Answer("/client-configurations?query=(clientType==WINDOWS)",
                 "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"PatchConfig\",\"propVal\":" + JsonConvert.ToString(patchConfig) + "}]}");

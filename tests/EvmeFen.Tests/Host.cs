@@ -1,14 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using CyroLix.Authentication;
-using EvmeFen.Common.RestClient;
-using Garmevo.Interface;
-using Garmevo.Interface.Net;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using Tests.Shared;
 using Xunit;
-using WebHeaderCollection = System.Net.WebHeaderCollection;
 
 // The features keep process-wide state (IoC, singletons, files under CommonApplicationData).
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -89,39 +83,6 @@ namespace EvmeFen.Tests
             {
                 File.Delete(path);
             }
-        }
-    }
-
-    /// <summary>
-    /// Signs the feature services in (connected, session valid, auth headers given) and points the
-    /// Features settings' base URL and the given end points at a stand-in.
-    /// </summary>
-    internal static class SignedInFeatureServices
-    {
-        public static void PointAt(ServiceStandIn service, params string[] endPointNamesAndPaths)
-        {
-            IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
-            IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new WebResponse());
-            IoC.Register("CyroLix.Authentication.IAuthenticationServices", Plain<IAuthenticationServices>.Of((name, args) =>
-            {
-                if (name == "RequestAuthHeadersManaged")
-                {
-                    args[0] = new WebHeaderCollection { { "Authorization", "Bearer t" } };
-                }
-                return name == "IsConnectedToInternet" ? (object)true : null;
-            }));
-            IoC.Register("CyroLix.Authentication.IOAuthServices", Plain<IOAuthServices>.Of((name, args) => name == "IsSessionValid" ? (object)true : null));
-            Set("ServiceBaseURL", service.BaseUrl);
-            for (int i = 0; i + 1 < endPointNamesAndPaths.Length; i += 2)
-            {
-                Set(endPointNamesAndPaths[i], endPointNamesAndPaths[i + 1]);
-            }
-        }
-
-        private static void Set(string name, string value)
-        {
-            object settings = typeof(RestClientServiceHelper).Assembly.GetType("EvmeFen.Properties.Features").GetProperty("Default").GetValue(null);
-            settings.GetType().GetProperty("Item", new[] { typeof(string) }).SetValue(settings, value, new object[] { name });
         }
     }
 }

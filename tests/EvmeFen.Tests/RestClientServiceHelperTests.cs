@@ -7,23 +7,25 @@ namespace EvmeFen.Tests
 {
     /// <summary>
     /// The host's retail order calls against the feature service on a stand-in at 127.0.0.1 (the
-    /// Features settings point at it), signed in and connected.
+    /// Features settings point at it), signed in through the program's own sign-in services.
     /// </summary>
     public class RestClientServiceHelperTests : IDisposable
     {
         private readonly ServiceStandIn service = new ServiceStandIn();
+        private readonly SignedIn signedIn;
 
         public RestClientServiceHelperTests()
         {
-            SignedInFeatureServices.PointAt(service,
-                "ROCLastScrapeDateEndPoint", "/roc/scrape",
-                "ROCBrowserEndPoint", "/roc/browser",
-                "ROCCategoryFeedbackEndPoint", "/roc/feedback",
-                "CompanionActivityEndPoint", "/companion/activity");
+            signedIn = new SignedIn(service.BaseUrl);
+            SignedIn.SetFeature("ROCLastScrapeDateEndPoint", "/roc/scrape");
+            SignedIn.SetFeature("ROCBrowserEndPoint", "/roc/browser");
+            SignedIn.SetFeature("ROCCategoryFeedbackEndPoint", "/roc/feedback");
+            SignedIn.SetFeature("CompanionActivityEndPoint", "/companion/activity");
         }
 
         public void Dispose()
         {
+            signedIn.Dispose();
             service.Dispose();
         }
 

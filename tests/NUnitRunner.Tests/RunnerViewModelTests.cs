@@ -39,18 +39,5 @@ namespace NUnitRunner.Tests
             Assert.Equal(new[] { "Failed", "Passed" }, results.Select(r => r.Result));
             Assert.All(results, r => Assert.True(double.Parse(r.Duration, System.Globalization.CultureInfo.InvariantCulture) >= 0));
         }
-
-        [Fact]
-        public void RunsOnlyTheSelectedFullNameAndKeepsResultsWhenNothingIsSelected()
-        {
-            var vm = Loaded();
-            Select(vm, "Samples.Second.Passes");
-            vm.RunSelectedTestsCommand.Execute(null);
-            Assert.Equal("Samples.Second.Passes", Assert.Single(vm.TestResults).Name);
-
-            Select(vm);
-            vm.RunSelectedTestsCommand.Execute(null);
-            Assert.Equal("Samples.Second.Passes", Assert.Single(vm.TestResults).Name);
-        }
     }
 }

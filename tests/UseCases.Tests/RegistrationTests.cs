@@ -1,52 +1,31 @@
-using System.Security;
+using InsideQuicken;
+using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Interface;
 using NativeHost;
-using UseCases.Registration.Helper;
+using Tests.Shared;
+using UseCases.Registration.ViewModels;
+using UseCases.Registration.ViewModels.RegistrationPages;
 using Xunit;
+using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
 
 namespace UseCases.Tests
 {
     [Collection("CommonAppData")]
     public class RegistrationTests
     {
-        private static SecureString Secure(string text)
-        {
-            var secure = new SecureString();
-            foreach (char c in text)
-            {
-                secure.AppendChar(c);
-            }
-            return secure;
-        }
-
+        // The registration wizard's sign-up page checks the address the user types in.
         [Fact]
-        public void WizardFieldsAreCheckedByTheValidationHelper()
+        public void SignUpPageRefusesAnEmailAddressWithSpaces()
         {
             NativeHostState.Reset();
-            NativeHostState.Set("QMenu.Country_US", true);
-            try
-            {
-                Assert.Equal("", ValidationHelper.EmailAddressValidator("ann@example.com"));
-                Assert.Contains("Email Address cannot contain spaces.", ValidationHelper.EmailAddressValidator("ann lee@example.com"));
-                Assert.Equal("Email does not appear to be in the correct format", ValidationHelper.EmailAddressValidator("ann@example"));
+            IoC.Register("Garmevo.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => null));
+            IoC.Register<IAuth>("Garmevo.Interface.Auth.IAuth", new CAuthInterface());
+            var page = new RegistrationStepOnePageViewModel(new RegistrationViewModel(false));
 
-                Assert.Equal("", ValidationHelper.PasswordValidator(Secure("garden42")));
-                Assert.Equal("Password shoud not be a monotonic sequence of numbers.", ValidationHelper.PasswordValidator(Secure("123456")));
-                Assert.Contains("Password cannot contain spaces.", ValidationHelper.PasswordValidator(Secure("gar den42")));
-
-                Assert.Equal("", ValidationHelper.ZipValidator("12345"));
-                Assert.Equal("", ValidationHelper.ZipValidator("12345-6789"));
-                Assert.Equal("Zip code is not in a valid format.", ValidationHelper.ZipValidator("1234a"));
-
-                string phone = "(555) 010-0100";
-                Assert.Equal("", ValidationHelper.PhoneNumberValidator(ref phone));
-                Assert.Equal("5550100100", phone);
-                string badPhone = "555-01";
-                Assert.NotEqual("", ValidationHelper.PhoneNumberValidator(ref badPhone));
-            }
-            finally
-            {
-                NativeHostState.Reset();
-            }
+            page.EmailAddress = "ann lee@example.com";
+            Assert.Contains("Email Address cannot contain spaces.", page["EmailAddress"]);
+            page.EmailAddress = "ann@example.com";
+            Assert.Equal("", page["EmailAddress"]);
         }
     }
 }

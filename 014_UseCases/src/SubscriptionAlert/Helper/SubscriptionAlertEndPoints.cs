@@ -1,6 +1,6 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Garmevo.Interface.GarmevoConfig;
+using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using System;
 

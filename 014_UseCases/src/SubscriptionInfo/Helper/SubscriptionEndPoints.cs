@@ -3,7 +3,8 @@ using System.Security.Cryptography;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Garmevo.Interface.GarmevoConfig;
+using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
+using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using UseCases.SubscriptionInfo.Resource;
 
 namespace UseCases.SubscriptionInfo.Helper

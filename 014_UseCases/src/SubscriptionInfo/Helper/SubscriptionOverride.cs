@@ -1,4 +1,4 @@
-using Garmevo.Interface.IniReader;
+using Intuit.Dalvevik.Quicken.Interface.IniReader;
 using System;
 using System.IO;
 using System.Reflection;

@@ -3,6 +3,7 @@ using System.Linq;
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
 using System.Net.NetworkInformation;
 
 namespace UseCases.SubscriptionInfo.RequestObjects

@@ -5,8 +5,7 @@ using System.Net;
 using Garmevo.Interface;
 using Garmevo.Interface.GarmevoConfig;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using CyroLix.Authentication;
 using CyroLix.SubscriptionAlert.Helper;
@@ -17,7 +16,6 @@ using System.Linq.Expressions;
 using System.Globalization;
 using Garmevo.Capabilities.Helper;
 using Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.App;
 using CyroLix.SubscriptionHealthCheck;
 using CyroLix.SubscriptionHealthCheck.ResponseObjects;
 

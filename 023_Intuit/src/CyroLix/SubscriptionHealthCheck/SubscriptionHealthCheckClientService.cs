@@ -3,16 +3,14 @@ using System.Linq;
 using System.Net;
 using CyroLix.Authentication;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.App;
 using CyroLix.SubscriptionInfo;
 using CyroLix.SubscriptionHealthCheck.Helper;
 using Newtonsoft.Json;
 using CyroLix.SubscriptionHealthCheck.ResponseObjects;
 using Garmevo.Interface;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface.Net;
 using Garmevo.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.App;
 
 
 

@@ -20,12 +20,6 @@ namespace EvmeFen.Reports.ViewModel
     /// </summary>
     public class ReportsAndGraphsCenterVm : ViewModelBase
     {
-        /// <summary>
-        /// The folder every saved report goes to unless the user made another; it can be neither
-        /// renamed nor deleted.
-        /// </summary>
-        public const string MySavedReportsFolderName = "My saved reports";
-
         private ReportFolder selectedMemorizedFolder;
         private int selectedMemorizedFolderIndex;
 
@@ -483,7 +477,7 @@ namespace EvmeFen.Reports.ViewModel
                     ReportFolderName = first.BucketName,
                     FolderID = first.BucketID,
                     GroupID = first.GroupID,
-                    NotMySavedReportFolder = first.BucketName != MySavedReportsFolderName,
+                    NotMySavedReportFolder = first.BucketName != ReportUtility.StringConstants.MySavedReports,
                     IsFolderShowInToolbar = first.FolderShowInToolbar,
                     IsFolderCheckboxEnabled = true,
                 };

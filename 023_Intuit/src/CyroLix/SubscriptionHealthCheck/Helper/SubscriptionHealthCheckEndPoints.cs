@@ -1,7 +1,6 @@
 using Garmevo.Interface;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.App;
-using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
+using Garmevo.Interface.ErrorReport;
 using Garmevo.Interface.GarmevoConfig;
 using CyroLix.Authentication;
 using System;

@@ -124,7 +124,7 @@ namespace Intuit.Dalvevik.Services.SubscriptionInfo
                     // requesting headers.
                     IAuthenticationServices iAuth = IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices");
                     iAuth.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthVersion2;
-                    Garmevo.Interface.App.RequestAuthHeadersEventArgs evt = new Garmevo.Interface.App.RequestAuthHeadersEventArgs();
+                    Intuit.Dalvevik.Quicken.Interface.App.RequestAuthHeadersEventArgs evt = new Intuit.Dalvevik.Quicken.Interface.App.RequestAuthHeadersEventArgs();
                     evt.ShowUIAlways = true;
                     iAuth.RequestAuthHeaders(evt);                
                 }

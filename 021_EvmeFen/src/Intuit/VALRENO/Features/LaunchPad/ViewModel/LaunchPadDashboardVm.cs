@@ -1,5 +1,4 @@
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.VALRENO.Features.LaunchPad.Model;
 using Newtonsoft.Json;

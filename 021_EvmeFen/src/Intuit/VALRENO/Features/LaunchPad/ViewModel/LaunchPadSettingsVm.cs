@@ -1,6 +1,5 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Garmevo.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.Commanding;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using System.Windows;

@@ -1,8 +1,8 @@
 using Intuit.Dalvevik.Quicken.Interface;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
-using Garmevo.Interface.IniReader;
-using Garmevo.Interface.GarmevoConfig;
+using Intuit.Dalvevik.Quicken.Interface.IniReader;
+using Intuit.Dalvevik.Quicken.Interface.QuickenConfig;
 using System;
 
 

@@ -16,6 +16,15 @@ namespace QWClientUploader
         private static readonly object pendingEventsLock = new object();
         private static readonly List<MixpanelData> pendingEvents = new List<MixpanelData>();
 
+        /// <summary>
+        /// Tracking starts with the first event: the data sent with every event (user, version,
+        /// screen, subscription) is read once, here, and the events cached before are sent.
+        /// </summary>
+        static BehaviorTracker()
+        {
+            MixpanelHelper.Instance.InitCommonData();
+        }
+
         public static void TrackBehavior(object sender, string eventData, enumEventGroup eventGroup, bool mandatory = false)
         {
             // The event keeps the time it happened at, not the time its batch is uploaded.

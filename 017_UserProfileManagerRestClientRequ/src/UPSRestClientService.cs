@@ -1,3 +1,6 @@
+using CyroLix.Authentication;
+using Garmevo.Interface;
+using Garmevo.Interface.GarmevoConfig;
 using Newtonsoft.Json;
 using System;
 using System.IO;
@@ -10,10 +13,13 @@ namespace UserProfileManager.RestClient
 {
     /// <summary>
     /// Client of the user profile service (UPS): reads and writes the signed-in user's profile,
-    /// email addresses and products as JSON, under UPSSettings' base URL and endpoint.
+    /// email addresses and products as JSON, under the QCS base URL's /userprofiles/me, with the
+    /// signed-in user's auth headers.
     /// </summary>
     public class UPSRestClientService
     {
+        private const string UserprofilesEndPoint = "/userprofiles/me";
+
         private static readonly UPSRestClientService instance = new UPSRestClientService();
 
         /// <summary>
@@ -161,16 +167,23 @@ namespace UserProfileManager.RestClient
         }
 
         /// <summary>
-        /// Sends one request to base URL + profile endpoint + path, with a JSON body when one is
-        /// given, and maps the HTTP status to a UPSResponseCode.
+        /// Sends one request to base URL + profile endpoint + path, with the auth headers when the
+        /// user is signed in and a JSON body when one is given, and maps the HTTP status to a
+        /// UPSResponseCode.
         /// </summary>
         private UPSResponse SendRequest(string method, string path, string body, out string response)
         {
             response = null;
             try
             {
-                string url = UPSSettings.Default.UPS_BaseServerURL.TrimEnd('/') + UPSSettings.Default.UserprofilesEndPoint + path;
+                string url = ConfigInfo.Instance.GetQCSBaseURL() + UserprofilesEndPoint + path;
                 var request = (HttpWebRequest)WebRequest.Create(url);
+                WebHeaderCollection authHeaders;
+                IoC.Resolve<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices").RequestAuthHeadersManaged(out authHeaders);
+                if (authHeaders != null)
+                {
+                    request.Headers.Add(authHeaders);
+                }
                 request.Method = method;
                 request.Accept = "application/json";
                 request.Timeout = 30000;
@@ -204,7 +217,7 @@ namespace UserProfileManager.RestClient
             }
             catch (Exception)
             {
-                // A missing or malformed base URL: no request could be made.
+                // A missing or malformed base URL, or no auth service: no request could be made.
             }
             return new UPSResponse { eUPSResponse = UPSResponseCode.NoResponse };
         }

@@ -707,14 +707,15 @@ namespace FENVARIO.Authorization
 
         /// <summary>
         /// WebClient does not expose the status of its last response, so the private field
-        /// m_WebResponse is read by reflection. When the field or the response is missing, the
-        /// result is OK, and the caller keeps the status it already has.
+        /// m_WebResponse (_webResponse under Mono) is read by reflection. When the field or the
+        /// response is missing, the result is OK, which callers treat as success.
         /// </summary>
         private static HttpStatusCode GetStatusCode(WebClient client) 
         {
             try
             {
-                System.Reflection.FieldInfo responseField = client.GetType().GetField("m_WebResponse", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
+                System.Reflection.FieldInfo responseField = client.GetType().GetField("m_WebResponse", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic)
+                    ?? client.GetType().GetField("_webResponse", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic);
 
                 if (responseField != null)
                 {
@@ -849,15 +850,12 @@ namespace FENVARIO.Authorization
                         try
                         {
                             // On any failure the finally replaces statusCode with the reflected
-                            // status when reflection finds a response, and keeps the status set
-                            // in the catch above (the server's, or 500 for a network failure)
-                            // when it finds none.
+                            // status. When reflection finds nothing, that is OK, which can
+                            // overwrite the 500 set above for a network failure.
                             if (!retVal)
                             {
                                 // for non-200 http status, pass back to caller so appropriate action can be taken
-                                HttpStatusCode responseStatusCode = GetStatusCode(webClient);
-                                if (responseStatusCode != HttpStatusCode.OK)
-                                    statusCode = responseStatusCode;
+                                statusCode = GetStatusCode(webClient);
                                 if( statusCode >= HttpStatusCode.InternalServerError )
                                 {
                                     responseData = null;

@@ -1,8 +1,10 @@
 // Stands in for the authorization server and the identity service that FENVARIO.Authorization
-// (020_FENVARIOAuthorization) signs in through: the sign-in web page, the token endpoint
-// (authorization code and refresh token grants), token revocation, and the user profile read with a
-// bearer token. It listens on 127.0.0.1 only, on a free port, until stopped. Codes and tokens are
-// made per request and every request is checked against what it issued; nothing is a fixed answer.
+// (020_FENVARIOAuthorization) and 023's AuthenticationServices sign in through: the sign-in web
+// page, the token endpoint (authorization code and refresh token grants), token revocation, and,
+// for a valid access token only, app tokens for another product or country, single sign-on
+// assertions and the user profile service (the signed-in user's profile and products). It listens
+// on 127.0.0.1 only, on a free port, until stopped. Codes and tokens are made per request and every
+// request is checked against what it issued; nothing is a fixed answer.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -22,12 +24,17 @@ namespace Stubs.AuthServer
         /// <summary>Path of the sign-in page, under BaseUrl.</summary>
         public const string SignInPath = "signin";
 
+        /// <summary>Path where an access token is traded for another product's or country's refresh token.</summary>
+        public const string AppTokenPath = "oauth2/v1/tokens/app";
+
         private readonly object mLock = new object();
         private readonly Dictionary<string, string> mClientSecrets = new Dictionary<string, string>();
         private readonly HashSet<string> mLockedUsers = new HashSet<string>();
         private readonly Dictionary<string, Grant> mCodes = new Dictionary<string, Grant>();
         private readonly Dictionary<string, Grant> mRefreshTokens = new Dictionary<string, Grant>();
         private readonly Dictionary<string, Grant> mAccessTokens = new Dictionary<string, Grant>();
+        private readonly Dictionary<string, JObject> mProfiles = new Dictionary<string, JObject>();
+        private readonly Dictionary<string, JArray> mProducts = new Dictionary<string, JArray>();
         private HttpListener mListener;
         private Thread mThread;
         private int mTokenRequestCount;
@@ -184,8 +191,12 @@ namespace Stubs.AuthServer
                 Token(request, response);
             else if (request.HttpMethod == "POST" && path == "oauth2/v1/tokens/revoke")
                 Revoke(request, response);
-            else if (request.HttpMethod == "GET" && path == "userprofiles/me")
-                UserProfile(request, response);
+            else if (request.HttpMethod == "POST" && path == AppTokenPath)
+                AppToken(request, response);
+            else if (request.HttpMethod == "GET" && path == "saml/assertion")
+                SsoAssertion(request, response);
+            else if (path == "userprofiles/me" || path == "userprofiles/me/products")
+                UserProfile(request, response, path);
             else
                 WriteError(response, 404, "invalid_request", "Unknown endpoint: " + request.HttpMethod + " /" + path);
         }
@@ -359,20 +370,122 @@ namespace Stubs.AuthServer
             response.StatusCode = 200;
         }
 
-        private void UserProfile(HttpListenerRequest request, HttpListenerResponse response)
+        /// <summary>
+        /// The grant of the bearer access token the request carries; null, with 401 invalid_token
+        /// answered, when it has none that is valid. Called under mLock.
+        /// </summary>
+        private Grant Bearer(HttpListenerRequest request, HttpListenerResponse response)
         {
             string authorization = request.Headers["Authorization"] ?? "";
             string token = authorization.StartsWith("Bearer ", StringComparison.OrdinalIgnoreCase) ? authorization.Substring(7).Trim() : null;
+            return ValidAccessToken(token, response);
+        }
+
+        private Grant ValidAccessToken(string token, HttpListenerResponse response)
+        {
+            Grant grant;
+            if (token == null || !mAccessTokens.TryGetValue(token, out grant) || grant.Revoked || grant.ExpiresUtc < DateTime.UtcNow)
+            {
+                response.AddHeader("WWW-Authenticate", "Bearer error=\"invalid_token\", error_description=\"The access token is invalid, expired or revoked.\"");
+                WriteError(response, 401, "invalid_token", "The access token is invalid, expired or revoked.");
+                return null;
+            }
+            return grant;
+        }
+
+        /// <summary>
+        /// Trades a valid access token ("token") for a new refresh token of the same user and client,
+        /// for the platform or country its one attribute names ("refreshToken": {"attribute": [...]});
+        /// the refresh token grant then accepts it.
+        /// </summary>
+        private void AppToken(HttpListenerRequest request, HttpListenerResponse response)
+        {
+            JObject body = JObject.Parse(ReadBody(request));
+            JToken attribute = body.SelectToken("refreshToken.attribute[0]");
             lock (mLock)
             {
-                Grant grant;
-                if (token == null || !mAccessTokens.TryGetValue(token, out grant) || grant.Revoked || grant.ExpiresUtc < DateTime.UtcNow)
+                Grant grant = ValidAccessToken((string)body["token"], response);
+                if (grant == null)
+                    return;
+                if (attribute == null || String.IsNullOrEmpty((string)attribute["name"]) || String.IsNullOrEmpty((string)attribute["value"]))
                 {
-                    response.AddHeader("WWW-Authenticate", "Bearer error=\"invalid_token\", error_description=\"The access token is invalid, expired or revoked.\"");
-                    WriteError(response, 401, "invalid_token", "The access token is invalid, expired or revoked.");
+                    WriteError(response, 400, "invalid_request", "One attribute naming the platform or country is required.");
                     return;
                 }
-                WriteJson(response, 200, new JObject { { "userId", UserId(grant.Username) }, { "username", grant.Username } });
+                string refreshToken = NewToken();
+                mRefreshTokens[refreshToken] = new Grant(grant.ClientId, grant.Username, DateTime.UtcNow + RefreshTokenLifetime);
+                WriteJson(response, 200, new JObject { { "refresh_token", refreshToken } });
+            }
+        }
+
+        /// <summary>
+        /// A single sign-on assertion for the service provider sp-id, for the bearer's user: the
+        /// assertion (access_token), the provider's sign-on address carrying it (token_type) and
+        /// the linked user id (expires_in), under the names the client reads.
+        /// </summary>
+        private void SsoAssertion(HttpListenerRequest request, HttpListenerResponse response)
+        {
+            string providerId = ParseForm(request.Url.Query)["sp-id"];
+            lock (mLock)
+            {
+                Grant grant = Bearer(request, response);
+                if (grant == null)
+                    return;
+                if (String.IsNullOrEmpty(providerId))
+                {
+                    WriteError(response, 400, "invalid_request", "sp-id is required.");
+                    return;
+                }
+                string assertion = NewToken();
+                WriteJson(response, 200, new JObject
+                {
+                    { "access_token", assertion },
+                    { "token_type", new Uri(BaseUrl, "sso/" + Uri.EscapeDataString(providerId) + "?assertion=" + assertion).AbsoluteUri },
+                    { "expires_in", UserId(grant.Username) }
+                });
+            }
+        }
+
+        /// <summary>
+        /// The bearer's profile (GET: what was PUT, with the user's id and name; PUT: replaces it)
+        /// and products (GET: the list; POST: registers this install's product, active).
+        /// </summary>
+        private void UserProfile(HttpListenerRequest request, HttpListenerResponse response, string path)
+        {
+            string body = ReadBody(request);
+            lock (mLock)
+            {
+                Grant grant = Bearer(request, response);
+                if (grant == null)
+                    return;
+                JObject profile;
+                JArray products;
+                if (!mProfiles.TryGetValue(grant.Username, out profile))
+                    mProfiles[grant.Username] = profile = new JObject();
+                if (!mProducts.TryGetValue(grant.Username, out products))
+                    mProducts[grant.Username] = products = new JArray();
+
+                if (path == "userprofiles/me" && request.HttpMethod == "GET")
+                {
+                    var answer = (JObject)profile.DeepClone();
+                    answer["userId"] = UserId(grant.Username);
+                    answer["username"] = grant.Username;
+                    WriteJson(response, 200, answer);
+                }
+                else if (path == "userprofiles/me" && request.HttpMethod == "PUT")
+                {
+                    mProfiles[grant.Username] = JObject.Parse(body);
+                    response.StatusCode = 204;
+                }
+                else if (request.HttpMethod == "GET")
+                    WriteJson(response, 200, new JObject { { "ProductList", products.DeepClone() } });
+                else if (request.HttpMethod == "POST")
+                {
+                    products.Add(new JObject { { "ID", NewToken() }, { "Active", true } });
+                    response.StatusCode = 201;
+                }
+                else
+                    WriteError(response, 405, "invalid_request", "Unsupported method: " + request.HttpMethod);
             }
         }
 

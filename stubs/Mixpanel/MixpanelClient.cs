@@ -1,7 +1,7 @@
 // Stands in for the Mixpanel client library 023's MixpanelHelper uses (MixpanelClient,
 // MixpanelMessage): it builds track messages from an event, its time, the super properties and the
-// event properties, and posts them as JSON to Mixpanel's API (ApiBaseUrl + "track"/"engage") and to
-// the data platform URL the program gives it, each only while its publish setting is on.
+// event properties, and posts them as JSON to the data platform URL the program gives it while that
+// publish setting is on. Mixpanel's own service is not stood in: nothing is sent there.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -28,14 +28,8 @@ namespace Mixpanel
         private readonly string token;
         private readonly string dataPlatformToken;
         private readonly string dataPlatformUrl;
-        private bool useMixpanel;
         private bool useDataPlatform;
         private JObject superProperties = new JObject();
-
-        /// <summary>
-        /// Base URL of Mixpanel's own API (ending in '/'). Unset, nothing is sent to Mixpanel.
-        /// </summary>
-        public static Uri ApiBaseUrl { get; set; }
 
         public MixpanelClient(string token, string dataPlatformToken, string dataPlatformBaseUrl, bool useMixpanel, bool useDataPlatform)
         {
@@ -47,7 +41,6 @@ namespace Mixpanel
 
         public void SetPublishSettings(bool useMixpanel, bool useDataPlatform)
         {
-            this.useMixpanel = useMixpanel;
             this.useDataPlatform = useDataPlatform;
         }
 
@@ -80,8 +73,8 @@ namespace Mixpanel
         }
 
         /// <summary>
-        /// Posts the messages to Mixpanel (unless qdpOnly) and to the data platform, as their
-        /// settings allow. True when at least one of them took the messages and none refused them.
+        /// Posts the messages to the data platform while its setting is on (qdpOnly keeps them from
+        /// Mixpanel, which gets nothing here). True when the data platform took them.
         /// </summary>
         public bool Send(IEnumerable<MixpanelMessage> messages, bool qdpOnly)
         {
@@ -91,49 +84,24 @@ namespace Mixpanel
                 return true;
             }
 
-            bool sent = false;
-            if (useMixpanel && !qdpOnly && ApiBaseUrl != null)
-            {
-                if (!Post(new Uri(ApiBaseUrl, "track"), new JArray(list.Select(m => m.Data))))
-                {
-                    return false;
-                }
-                sent = true;
-            }
-
-            if (useDataPlatform && !String.IsNullOrEmpty(dataPlatformUrl))
-            {
-                var batch = new JArray(list.Select(m =>
-                {
-                    var copy = (JObject)m.Data.DeepClone();
-                    copy["properties"]["token"] = dataPlatformToken;
-                    return copy;
-                }));
-                if (!Post(new Uri(dataPlatformUrl), batch))
-                {
-                    return false;
-                }
-                sent = true;
-            }
-
-            return sent;
-        }
-
-        /// <summary>Sets the person's profile properties in Mixpanel ("$set").</summary>
-        public bool PeopleSet(string distinctId, object properties)
-        {
-            if (!useMixpanel || ApiBaseUrl == null)
+            if (!useDataPlatform || String.IsNullOrEmpty(dataPlatformUrl))
             {
                 return false;
             }
 
-            var update = new JObject
+            var batch = new JArray(list.Select(m =>
             {
-                { "$token", token },
-                { "$distinct_id", distinctId },
-                { "$set", properties == null ? new JObject() : JObject.FromObject(properties) }
-            };
-            return Post(new Uri(ApiBaseUrl, "engage"), new JArray(update));
+                var copy = (JObject)m.Data.DeepClone();
+                copy["properties"]["token"] = dataPlatformToken;
+                return copy;
+            }));
+            return Post(new Uri(dataPlatformUrl), batch);
+        }
+
+        /// <summary>Sets the person's profile properties in Mixpanel, which is not stood in: nothing is sent.</summary>
+        public bool PeopleSet(string distinctId, object properties)
+        {
+            return false;
         }
 
         private static bool Post(Uri url, JToken body)

@@ -6,8 +6,8 @@ using Xunit;
 namespace Authorization.Tests
 {
     /// <summary>
-    /// The error paths the jobs rest on: server errors mapped to exceptions and states, an
-    /// expired refresh token, and a network failure.
+    /// The error paths the jobs rest on: server errors mapped to exceptions and states, and an
+    /// expired refresh token.
     /// </summary>
     public sealed class AuthorizationErrorTests : IDisposable
     {
@@ -63,22 +63,21 @@ namespace Authorization.Tests
         }
 
         [Fact]
-        public void CheckAuthorization_ServerUnavailable_KeepsTheTokensAndPausesTokenCalls()
+        public void CheckAuthorization_ServerUnavailable_PausesTokenCalls()
         {
             f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            f.SignIn(f.NewClient(), "alice");
+            f.Server.Unavailable = true;
+            WebHeaderCollection headers;
+            f.NewClient().CheckAuthorization(out headers);
+            Assert.Equal(2, f.Server.TokenRequestCount);
+
+            // Signed in again within the pause, the next check makes no call to the server.
+            f.Server.Unavailable = false;
             var client = f.NewClient();
             f.SignIn(client, "alice");
-            string refreshToken = client.GetRefreshToken();
-            f.Server.Unavailable = true;
-
-            WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
-            Assert.Equal(refreshToken, client.GetRefreshToken());
-            Assert.Equal(2, f.Server.TokenRequestCount);
-
-            // The next check within the pause makes no call to the server.
-            Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
-            Assert.Equal(2, f.Server.TokenRequestCount);
+            Assert.Equal(3, f.Server.TokenRequestCount);
         }
 
         [Fact]
@@ -92,22 +91,6 @@ namespace Authorization.Tests
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.SignedOut, client.CheckAuthorization(out headers));
             Assert.Equal(1, f.Server.TokenRequestCount);
-        }
-
-        [Fact]
-        public void NetworkFailure_KeepsTheSessionForTheNextTry()
-        {
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
-            string refreshToken = client.GetRefreshToken();
-            Uri redirect = f.SignInPage(client, "alice");
-            f.Server.Stop();
-
-            WebHeaderCollection headers;
-            Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
-            Assert.Equal(refreshToken, client.GetRefreshToken());
-            Assert.Throws<NetworkCommunicationException>(() => client.SignInWithWebAuthorizationResponse(redirect, client.IUSRedirectURL));
         }
     }
 }

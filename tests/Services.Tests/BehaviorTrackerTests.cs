@@ -1,9 +1,9 @@
 using System;
-using System.Collections.Generic;
-using System.Reflection;
+using System.Diagnostics;
+using System.Net;
 using EvmeFen.ClientConfig;
 using Garmevo.Interface.App;
-using Intuit.Dalvevik.Services.Mixpanel;
+using NativeHost;
 using Newtonsoft.Json.Linq;
 using QWClientUploader;
 using Xunit;
@@ -25,29 +25,29 @@ namespace Services.Tests
             f.Services.Answer("/client-configurations", 200,
                 "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"usagedata.data_platform.enabled\",\"propVal\":\"true\"}]}");
             ClientConfigHelper.Instance.GetClientConfig("WINDOWS", false, true);
+            NativeHostState.Set("CAuthInterface.GetUserID", "qcs-1");
 
-            // What InitCommonData sets at start-up for a signed-in user (it can't run here: Mono
-            // has no screen without a display, and it asks an outside host for the region).
-            MixpanelHelper helper = MixpanelHelper.Instance;
-            FieldInfo superProperties = typeof(MixpanelHelper).GetField("superProperties", BindingFlags.NonPublic | BindingFlags.Instance);
-            helper.QcsId = "qcs-1";
-            superProperties.SetValue(helper, new Dictionary<string, string> { { "distinct_id", "qcs-1" } });
+            // The start of tracking measures the screen (under Mono that takes an X display) and
+            // asks a host on the internet for the region (a proxy on 127.0.0.1 refuses that here).
+            var screen = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardOutput = true });
+            Environment.SetEnvironmentVariable("DISPLAY", ":" + screen.StandardOutput.ReadLine());
+            IWebProxy proxy = WebRequest.DefaultWebProxy;
+            WebRequest.DefaultWebProxy = new WebProxy(f.Services.BaseUrl, true);
             try
             {
                 BehaviorTracker.TrackBehavior(this, "Report Opened;report:Spending", enumEventGroup.Features);
-                Assert.Empty(f.Services.Received("/dataplatform"));
-
-                BehaviorTracker.UploadEvents();
-                JObject sent = (JObject)JArray.Parse(f.Services.Received("/dataplatform")[0])[0];
-                Assert.Equal("Report Opened", (string)sent["event"]);
-                Assert.Equal("Spending", (string)sent["properties"]["report"]);
-                Assert.Equal("qcs-1", (string)sent["properties"]["distinct_id"]);
             }
             finally
             {
-                helper.QcsId = null;
-                superProperties.SetValue(helper, new Dictionary<string, string>());
+                WebRequest.DefaultWebProxy = proxy;
             }
+            Assert.Empty(f.Services.Received("/dataplatform"));
+
+            BehaviorTracker.UploadEvents();
+            JObject sent = (JObject)JArray.Parse(f.Services.Received("/dataplatform")[0])[0];
+            Assert.Equal("Report Opened", (string)sent["event"]);
+            Assert.Equal("Spending", (string)sent["properties"]["report"]);
+            Assert.Equal("qcs-1", (string)sent["properties"]["distinct_id"]);
         }
     }
 }

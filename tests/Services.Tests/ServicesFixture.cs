@@ -79,6 +79,7 @@ namespace Services.Tests
             AuthSettings.Default["AppToken_US"] = "services-tests";
             AuthSettings.Default["IUS_GarmevoOfferingID_US"] = "test-offering";
             AuthSettings.Default["InternetCheckHost"] = "localhost";
+            AuthSettings.Default["IUS_AppTokenURL"] = "/" + AuthServer.AppTokenPath;
             services.Reset();
             ClearRefreshPause();
             NativeHostState.Reset();
@@ -87,7 +88,7 @@ namespace Services.Tests
             NativeHostState.Set("CAuthInterface.GetCountryName", "us");
 
             IoC.Register<IAuth>(AuthKey, new CAuthInterface());
-            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => name == "CheckForCanMakeQCSCalls" || name == "IsDataSetValid" ? (object)true : null));
+            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) => name == "CheckForCanMakeQCSCalls" || name == "IsDataSetValid" ? (object)true : name == "GetSubscriptionInfo" ? new SubscriptionInfoArgs() : null));
             IoC.Register(typeof(IErrorReport).ToString(), Plain<IErrorReport>.Of((name, args) => null));
             IoC.Register<IWebResponse>(typeof(IWebResponse).ToString(), new Garmevo.Interface.Net.WebResponse());
             AuthService = IoC.Register<IAuthenticationServices>("Intuit.Dalvevik.Services.Authentication.IAuthenticationServices", new AuthenticationServices());

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using CyroLix.SubscriptionInfo;
 using Intuit.Dalvevik.Services.Authentication;
 using Intuit.Dalvevik.Services.CurrentSubscription;
 using Intuit.Dalvevik.Services.SubscriptionAlert;
@@ -76,19 +77,16 @@ namespace Services.Tests
             Assert.Equal("", SubscriptionAlertClientService.GetAlertMessage());
         }
 
-        // The shell's RFM download builds the client with (false): no auth header request, so no sign-in UI.
+        // A receipt the pinned root did not sign (here: the entitlement JSON itself) grants nothing.
         [Fact]
-        public void Alert_TheFlaggedClientAsksForNoSignIn_TheDefaultOneDoes()
+        public void EntitlementReceipt_NotSignedByTheRoot_GivesNoEntitlement()
         {
-            NativeHostState.Set("CAuthInterface.IsUserSignedup", false);
-            int signInAsked = 0;
-            f.AuthService.GetAuthStateDone += (sender, e) => signInAsked++;
-
-            new SubscriptionAlertClientService(false);
-            Assert.Equal(0, signInAsked);
-
-            new SubscriptionAlertClientService();
-            Assert.Equal(1, signInAsked);
+            f.Services.Answer("/entitlements/receipt", 200, "{\"entitlements\":[{\"id\":\"US_GARMEVO_PREMIER\",\"active\":true}]}");
+            var service = new SubscriptionClientService();
+            int error;
+            Assert.True(service.ExportProductInformationSubscrRequest(out error));
+            Assert.Single(f.Services.Received("/entitlements/receipt"));
+            Assert.False(service.IsEntitlementPresent);
         }
     }
 }

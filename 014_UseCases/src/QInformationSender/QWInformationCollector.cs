@@ -3,8 +3,10 @@ using System.IO;
 using System.IO.Compression;
 using System.Net;
 using System.Text;
+using CyroLix.Authentication.Resources.Strings;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 
 namespace QInformationSender
@@ -105,13 +107,15 @@ namespace QInformationSender
         }
 
         /// <summary>
-        /// Packs every log that exists into one zip and uploads it to the log upload address with
-        /// IncidentID. True only when the server accepted the package; false as well when no upload
-        /// address or incident ID is set.
+        /// Packs every log that exists into one zip and uploads it to the log upload address (the
+        /// log upload tool's INI key) with IncidentID. True only when the server accepted the
+        /// package; false as well when no upload address or incident ID is set.
         /// </summary>
         public bool ZipAndSend()
         {
-            string uploadUrl = AgentUploadSettings.Default.UploadURL;
+            string uploadUrl = IoC.Resolve<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth").GetINIValue(AuthenticationResources.INI_File_BullseyeURL,
+                                                    AuthenticationResources.INI_SectionLogUploadTool,
+                                                    AuthenticationResources.INI_KeyMintLogUploadAPIStagingURL);
             if (string.IsNullOrEmpty(uploadUrl) || string.IsNullOrEmpty(IncidentID))
             {
                 return false;

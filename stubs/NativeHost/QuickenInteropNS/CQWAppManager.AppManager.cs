@@ -133,7 +133,7 @@ namespace QuickenInteropNS
         public void SetFeaturesFunctionality(String strMenuName, bool bGlobalSearch) { Record(nameof(SetFeaturesFunctionality), strMenuName, bGlobalSearch); }
         public void ShowSubscrExpiredMessage() { Record(nameof(ShowSubscrExpiredMessage)); }
         public void OpenHelp(int helpId) { Record(nameof(OpenHelp), helpId); }
-        public SubscriptionInfoArgs GetSubscriptionInfo() { Record(nameof(GetSubscriptionInfo)); return default(SubscriptionInfoArgs); }
+        public SubscriptionInfoArgs GetSubscriptionInfo() { Record(nameof(GetSubscriptionInfo)); return new SubscriptionInfoArgs(); }
         public void CollectLogs() { Record(nameof(CollectLogs)); }
         public void SanitizeDatafile() { Record(nameof(SanitizeDatafile)); }
         public void PopupNewExpenseTransaction(IntPtr handle, DateTime selectedDate) { Record(nameof(PopupNewExpenseTransaction), handle, selectedDate); }

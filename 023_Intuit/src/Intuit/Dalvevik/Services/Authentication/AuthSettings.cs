@@ -59,6 +59,16 @@ namespace Intuit.Dalvevik.Services.Authentication
 
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("")]
+        public string IUS_AppTokenURL
+        {
+            get
+            {
+                return ((string)(this["IUS_AppTokenURL"]));
+            }
+        }
+
+        [global::System.Configuration.ApplicationScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("")]
         public string IUS_AttributesAPI
         {
             get

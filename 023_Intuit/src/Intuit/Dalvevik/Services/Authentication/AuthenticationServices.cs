@@ -1729,28 +1729,109 @@ namespace Intuit.Dalvevik.Services.Authentication
             IoC.Resolve<IOAuthServices>(OAuthServiceKey).setRefreshToken(refreshToken);
         }
 
-        // Nothing in the project tells which service call gives these tokens and URLs, so they are
-        // not made up here: a caller gets NotSupportedException.
+        /// <summary>
+        /// A refresh token for the country's environment (US, else Canada) the program switches to,
+        /// or empty when the call fails.
+        /// </summary>
         public string GetCountrySpecificTempToken(bool isCountryUS)
         {
-            throw new NotSupportedException("GetCountrySpecificTempToken: the service call is not known.");
+            return GetTokenForAttribute("country", isCountryUS ? "US" : "CA");
         }
 
+        /// <summary>
+        /// The companion apps are product platforms under the same numbers.
+        /// </summary>
         public string GetCompanionAppToken(MobilePlatform mobilePlatform)
         {
-            throw new NotSupportedException("GetCompanionAppToken: the service call is not known.");
+            return GetProductAppToken((ProductPlatform)mobilePlatform);
         }
 
+        /// <summary>
+        /// A refresh token for the product platform, or empty when the call fails.
+        /// </summary>
         public string GetProductAppToken(ProductPlatform productPlatform)
         {
-            throw new NotSupportedException("GetProductAppToken: the service call is not known.");
+            return GetTokenForAttribute("platform", productPlatform.ToString());
         }
 
+        /// <summary>
+        /// Trades the current access token for a refresh token named by one attribute (platform or
+        /// country), posted to IUS_AppTokenURL under the IUS server.
+        /// </summary>
+        private string GetTokenForAttribute(string name, string value)
+        {
+            try
+            {
+                WebHeaderCollection authheadersCollection;
+                RequestAuthHeadersManaged(out authheadersCollection);
+                if (authheadersCollection == null || string.IsNullOrEmpty(authheadersCollection["Authorization"]))
+                {
+                    return string.Empty;
+                }
+
+                var requestParam = new RequestParam
+                {
+                    token = authheadersCollection["Authorization"].Replace("Bearer", "").Trim(),
+                    refreshToken = new Attributes { Attribute = new List<NameValuePair> { new NameValuePair { Name = name, Value = value } } }
+                };
+
+                Endpoint webEndpoint = new Endpoint()
+                {
+                    Address = GetIUSServerBaseURL() + (string)AuthSettings.Default["IUS_AppTokenURL"],
+                    BasicHttpBinding = new BasicHttpBindingType
+                    {
+                        Method = "POST",
+                        Timeout = 30000,
+                        Headers = new BasicHttpBindingTypeHeaders()
+                        {
+                            ContentType = "application/json",
+                            Accept = "*/*"
+                        }
+                    }
+                };
+
+                IWebResponse webResponse = IoC.Resolve<IWebResponse>(typeof(IWebResponse).ToString());
+                var result = webResponse.GetPostResponse(webEndpoint, requestParam.Serialize(), System.Text.Encoding.UTF8, false);
+                if (result.StatusCode == (WebExceptionStatus)HttpStatusCode.OK)
+                {
+                    return (string)JObject.Parse(result.Response)["refresh_token"] ?? string.Empty;
+                }
+            }
+            catch (Exception ex)
+            {
+                ConnLogAdd("Exception while fetching the " + name + " token: " + ex.Message, 1);
+            }
+
+            return string.Empty;
+        }
+
+        /// <summary>
+        /// The Tax Optimizer's sign-on URL, through the SSO provider the INI names; empty on failure.
+        /// </summary>
         public string SingleSignOnForTaxOptimizer()
         {
-            throw new NotSupportedException("SingleSignOnForTaxOptimizer: the service call is not known.");
+            ConnLogAdd("Entering SingleSignOnForTaxOptimizer", 1);
+            var iniFile = Garmevo.Interface.IoC.Resolve<IAuth>(AuthKey);
+            string providerId = iniFile.GetINIValue(AuthenticationResources.INI_File_BullseyeURL,
+                                                    AuthenticationResources.INI_SectionSSO,
+                                                    AuthenticationResources.INI_SSOProviderId);
+            var result = string.IsNullOrWhiteSpace(providerId) ? string.Empty : PerformSso(providerId);
+            try
+            {
+                if (!string.IsNullOrWhiteSpace(result))
+                {
+                    return JsonConvert.DeserializeObject<SSOResponse>(result).Url ?? string.Empty;
+                }
+            }
+            catch (JsonException)
+            {
+                ConnLogAdd("SingleSignOnForTaxOptimizer: the reply is not an SSO response", 1);
+            }
+            return string.Empty;
         }
 
+        // Nothing in the project tells which service call gives these URLs, so they are not made
+        // up here: a caller gets NotSupportedException. Nothing calls them.
         public string GetCommunitySsoUrl(out HttpStatusCode statusCode)
         {
             throw new NotSupportedException("GetCommunitySsoUrl: the service call is not known.");

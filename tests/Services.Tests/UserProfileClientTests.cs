@@ -1,0 +1,32 @@
+using System;
+using UserProfileManager.RestClient;
+using UserProfileManager.RestClient.RequestObjects;
+using Xunit;
+
+namespace Services.Tests
+{
+    public sealed class UserProfileClientTests : IDisposable
+    {
+        private readonly ServicesFixture f = new ServicesFixture();
+
+        public void Dispose()
+        {
+            f.Dispose();
+        }
+
+        [Fact]
+        public void Profile_IsRefusedWithoutASignIn_AndWrittenAndReadBackWithOne()
+        {
+            var profile = new UserProfileInformation { FirstName = "Ann", PhoneInfo = new PhoneInformation { Number = "5550100" } };
+            Assert.Equal(UPSResponseCode.UnAuthourized, new UPSRestClientService().UpdateUserProfileInformationRequest(profile).eUPSResponse);
+
+            f.SignIn();
+            Assert.Equal(UPSResponseCode.Success, new UPSRestClientService().UpdateUserProfileInformationRequest(profile).eUPSResponse);
+            UserProfileInformation read;
+            Assert.True(UPSRestClientService.Instance.GetUserProfileInformationRequest(out read));
+            Assert.Equal(ServicesFixture.User, read.Username);
+            Assert.Equal("Ann", read.FirstName);
+            Assert.Equal("5550100", read.PhoneInfo.Number);
+        }
+    }
+}

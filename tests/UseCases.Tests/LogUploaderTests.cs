@@ -2,9 +2,12 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
+using InsideQuicken;
 using Intuit.Dalvevik.Quicken.Interface;
+using Intuit.Dalvevik.Quicken.Interface.App;
 using Intuit.Dalvevik.Quicken.Interface.ErrorReport;
 using EvmeFen.Feedback;
+using NativeHost;
 using QInformationSender;
 using Tests.Shared;
 using Xunit;
@@ -24,11 +27,13 @@ namespace UseCases.Tests
         public LogUploaderTests()
         {
             IoC.Register<IErrorReport>(typeof(IErrorReport).ToString(), new ErrorLog());
+            IoC.Register<IAuth>("Intuit.Dalvevik.Quicken.Interface.Auth.IAuth", new CAuthInterface());
         }
 
         public void Dispose()
         {
             server.Dispose();
+            NativeHostState.Reset();
             if (Directory.Exists(errorFolder))
             {
                 Directory.Delete(errorFolder, true);
@@ -78,15 +83,8 @@ namespace UseCases.Tests
             Assert.False(collector.ZipAndSend());
             Assert.Empty(server.Requests);
 
-            AgentUploadSettings.Default["UploadURL"] = server.BaseUrl + "/logs";
-            try
-            {
-                Assert.True(collector.ZipAndSend());
-            }
-            finally
-            {
-                AgentUploadSettings.Default["UploadURL"] = "";
-            }
+            NativeHostState.Set("CAuthInterface.GetINIValue.bullseyeURL.LogUploadTool.LogUploadAPIStagingURL", server.BaseUrl + "/logs");
+            Assert.True(collector.ZipAndSend());
 
             HttpStandIn.Request sent = server.Requests.Single();
             Assert.Equal("/logs?incidentId=123456-654321", sent.PathAndQuery);

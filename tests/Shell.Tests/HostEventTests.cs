@@ -3,6 +3,9 @@ using QuickenInteropNS;
 using UseCases.Registration.Helper;
 using Xunit;
 
+// Mono 6.8 can crash when two test threads load the shell's assemblies at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Shell.Tests
 {
     /// <summary>

@@ -53,6 +53,11 @@ namespace EvmeFen.RetailOrderCategorization.Views
             LearnMoreRun.FontSize = sizeToApply;
         }
 
+        private void OnLearnMore(object sender, RoutedEventArgs e)
+        {
+            RetailOrderCategorizationHelper.Instance.OpenUrlInPreferredBrowser(RetailOrderCategorizationHelper.LearnMoreUrl);
+        }
+
         private void OnCloseBanner(object sender, RoutedEventArgs e)
         {
             // A null result is tolerated: closing then does nothing instead of throwing.

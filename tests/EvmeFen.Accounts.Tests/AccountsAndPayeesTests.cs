@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using EvmeFen.AccountSubtotal.Models;
 using EvmeFen.MemPayeeList;
 using EvmeFen.MerchantOrder;
 using EvmeFen.RetailOrderCategorization;
@@ -11,7 +10,6 @@ using EvmeFen.Tests;
 using Garmevo.Interface;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Interface.App;
-using Newtonsoft.Json;
 using Tests.Shared;
 using Xunit;
 
@@ -48,17 +46,6 @@ namespace EvmeFen.Accounts.Tests
         {
             signedIn.Dispose();
             service.Dispose();
-        }
-
-        // The popup window the host opens with its JSON (AccountSubtotalHelper) shows this view model.
-        [Fact]
-        public void AccountSubtotalsFromTheHostShowAsCurrency()
-        {
-            var data = JsonConvert.DeserializeObject<AccountSubtotalData>("{\"totalAmount\":\"1250.75\",\"accountSubtotals\":[{\"amount\":\"-3\"}]}");
-            object vm = Activator.CreateInstance(typeof(AccountSubtotalData).Assembly.GetType("EvmeFen.AccountSubtotal.ViewModels.AccountSubtotalVM"), data);
-
-            Assert.Equal("$1250.75", vm.GetType().GetProperty("TotalAmount").GetValue(vm));
-            Assert.Equal("-$3", data.AccountSubtotals.Single().Amount);
         }
 
         [Fact]

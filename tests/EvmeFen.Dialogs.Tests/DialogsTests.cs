@@ -106,8 +106,7 @@ namespace EvmeFen.Dialogs.Tests
         }
 
         // The rename dialog's Save follows this validator (its view model holds the WPF window, so it
-        // does not load under Mono). Its messages come from an empty .resx here, so only the names
-        // it accepts are followed (a refused name gives a null message).
+        // does not load under Mono).
         [Fact]
         public void DatasetRenameAcceptsANameNoOtherLiveDatasetHolds()
         {

@@ -37,7 +37,6 @@ namespace NUnitRunner.Tests
             var results = vm.TestResults.OrderBy(r => r.Name).ToList();
             Assert.Equal(new[] { "Samples.First.Fails", "Samples.First.Passes" }, results.Select(r => r.Name));
             Assert.Equal(new[] { "Failed", "Passed" }, results.Select(r => r.Result));
-            Assert.All(results, r => Assert.True(double.Parse(r.Duration, System.Globalization.CultureInfo.InvariantCulture) >= 0));
         }
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using Intuit.Dalvevik.Services.Authentication;
 using UserProfileManager.RestClient;
 using UserProfileManager.RestClient.RequestObjects;
 using Xunit;
@@ -18,6 +19,8 @@ namespace Services.Tests
         public void Profile_IsRefusedWithoutASignIn_AndWrittenAndReadBackWithOne()
         {
             var profile = new UserProfileInformation { FirstName = "Ann", PhoneInfo = new PhoneInformation { Number = "5550100" } };
+            // The shell sets the OAuth version (registering the OAuth service) before it asks for headers.
+            f.AuthService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
             Assert.Equal(UPSResponseCode.UnAuthourized, new UPSRestClientService().UpdateUserProfileInformationRequest(profile).eUPSResponse);
 
             f.SignIn();

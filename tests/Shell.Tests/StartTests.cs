@@ -1,6 +1,9 @@
 using ObviLio.Helpers;
 using Xunit;
 
+// Mono 6.8 can crash when two test threads load the shell's assemblies at once.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Shell.Tests
 {
     public class StartTests

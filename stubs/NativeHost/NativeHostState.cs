@@ -10,12 +10,14 @@ namespace NativeHost
     /// One store for the whole process, as the native program is one: values are kept under
     /// "Class.Member" keys. A query that nothing has set answers its default (false, 0, empty),
     /// so no licence, subscription or sign-in check is answered as passed unless a caller's or a
-    /// test's own call set it. Every call the host is asked to carry out goes to the trace output.
+    /// test's own call set it. Every call the host is asked to carry out goes to the trace output
+    /// and to the host's log (Log).
     /// </summary>
     public static class NativeHostState
     {
         private static readonly object sync = new object();
         private static readonly Dictionary<string, object> values = new Dictionary<string, object>();
+        private static readonly List<string> log = new List<string>();
 
         public static void Set(string key, object value)
         {
@@ -39,7 +41,23 @@ namespace NativeHost
         /// </summary>
         public static void Record(string call, params object[] args)
         {
-            Trace.WriteLine(call + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")", "NativeHost");
+            string line = call + "(" + string.Join(", ", args.Select(a => a == null ? "null" : a.ToString())) + ")";
+            lock (sync)
+            {
+                log.Add(line);
+            }
+            Trace.WriteLine(line, "NativeHost");
+        }
+
+        /// <summary>
+        /// The calls recorded so far, oldest first.
+        /// </summary>
+        public static string[] Log()
+        {
+            lock (sync)
+            {
+                return log.ToArray();
+            }
         }
 
         /// <summary>
@@ -50,6 +68,7 @@ namespace NativeHost
             lock (sync)
             {
                 values.Clear();
+                log.Clear();
             }
         }
     }

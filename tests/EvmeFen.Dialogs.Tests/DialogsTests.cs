@@ -18,6 +18,7 @@ using Newtonsoft.Json;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
 using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface.App;
+using QuickenInteropNS;
 using Tests.Shared;
 using Xunit;
 
@@ -80,6 +81,27 @@ namespace EvmeFen.Dialogs.Tests
 
             Assert.False(sent);
             Assert.Equal(string.Empty, response);
+        }
+
+        // FeedbackHelper.ShowFeedbackDialog and FeedbackVm name WPF types, so Mono can't compile
+        // them: their steps around the host's logs run here as written there. The helper has the
+        // host collect its logs, the dialog lists the folder's files as FeedbackLogs, and the helper
+        // removes the folder once the dialog returns.
+        [Fact]
+        public void FeedbackListsTheLogTheHostCollectedThenRemovesTheFolder()
+        {
+            using (new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Log/Feedback"))
+            {
+                IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
+                    name == "CollectLogs" ? typeof(CQWAppManager).GetMethod(name).Invoke(CQWAppManager.Instance(), args) : null));
+
+                IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").CollectLogs();
+                var sFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Quicken\Log\Feedback";
+                var logs = new DirectoryInfo(sFolderPath + "\\").GetFiles().Where(f => f.Name != "ScreenShot.jpeg").Select(f => new FeedbackLogs(f)).ToList();
+                Directory.Delete(sFolderPath, true);
+
+                Assert.Equal("conn.log", logs.Single().LogFileName);
+            }
         }
 
         [Fact]

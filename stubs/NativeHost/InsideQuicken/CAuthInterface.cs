@@ -1,7 +1,9 @@
 // Stands in for the native host program: its sign-in, password vault, registration and
 // subscription interface (CAuthInterface), registered by 011's ContainerConfig as IAuth.
 using System;
+using System.IO;
 using Garmevo.Interface.App;
+using Garmevo.Interface.IniReader;
 using NativeHost;
 using IAuth = Intuit.Dalvevik.Quicken.Interface.App.IAuth;
 
@@ -10,9 +12,10 @@ namespace InsideQuicken
     /// <summary>
     /// Every instance reads the one host state (NativeHostState, keys "CAuthInterface.Name"). What
     /// a caller sets (user id, registration id, user name, signed-up and registered flags, INI
-    /// values) is read back; every other query answers false, 0 or empty. No vault opens, no
-    /// password or product key is handed out, and the subscription state is "none" (not in
-    /// subscription mode, no expiry date), unless a test sets it.
+    /// values) is read back; an INI value nothing set is read from its file; every other query
+    /// answers false, 0 or empty. No vault opens, no password or product key is handed out, and
+    /// the subscription state is "none" (not in subscription mode, no expiry date), unless a test
+    /// sets it.
     /// </summary>
     public class CAuthInterface : NativeHostObject, IAuth
     {
@@ -40,17 +43,26 @@ namespace InsideQuicken
             Set(nameof(GetValueInQuickenINI) + "." + section + "." + key, value);
         }
 
+        /// <summary>
+        /// The value set here, else the one in the host's Quicken.ini
+        /// (%ProgramData%\Quicken\Config\Quicken.ini), else empty.
+        /// </summary>
         public string GetValueInQuickenINI(string section, string key)
         {
-            return Text(nameof(GetValueInQuickenINI) + "." + section + "." + key);
+            return Value<string>(nameof(GetValueInQuickenINI) + "." + section + "." + key)
+                ?? new IniParser(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Quicken", "Config", "Quicken.ini")).Read(key, section);
         }
 
         /// <summary>
-        /// The value set under "CAuthInterface.GetINIValue.&lt;file&gt;.&lt;section&gt;.&lt;key&gt;", else empty.
+        /// The value set under "CAuthInterface.GetINIValue.&lt;file&gt;.&lt;section&gt;.&lt;key&gt;", else the
+        /// one in that INI file: a full path as given, a name ("bullseyeURL", "BullseyeSettings.ini")
+        /// beside the program, ".ini" added where it has none; else empty.
         /// </summary>
         public string GetINIValue(string FileName, string Section, string Key)
         {
-            return Text(nameof(GetINIValue) + "." + FileName + "." + Section + "." + Key);
+            string file = Path.IsPathRooted(FileName) ? FileName
+                : Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.HasExtension(FileName) ? FileName : FileName + ".ini");
+            return Value<string>(nameof(GetINIValue) + "." + FileName + "." + Section + "." + Key) ?? new IniParser(file).Read(Key, Section);
         }
 
         public bool IsRegVideoEnabled_INI(string FileName, string Section, string Key)

@@ -5,10 +5,12 @@
 // unlocked, paid or signed in unless a caller or a test sets it.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
 using InsideQuicken;
+using NativeHost;
 using Intuit.Dalvevik.Quicken.Interface.App;
 using Garmevo.Interface.App;
 using Garmevo.Capabilities.App;
@@ -19,8 +21,8 @@ namespace QuickenInteropNS
     {
         /// <summary>
         /// The host's frame window, created as a plain child of the main window (the native
-        /// program's frame is not here), with the bridge's panels in it. The handle is zero where
-        /// no window can be made.
+        /// program's frame is not here), with the bridge's panels in it (none in the starts that
+        /// keep the main window hidden). The handle is zero where no window can be made.
         /// </summary>
         public IntPtr CreateQuickenFrame(IntPtr parent, string arguments, int startupType)
         {
@@ -31,7 +33,7 @@ namespace QuickenInteropNS
             try
             {
                 return CreateBridgePanels(CreateWindowEx(0, "STATIC", string.Empty, WS_CHILD | WS_VISIBLE | WS_CLIPCHILDREN,
-                    0, 0, 0, 0, parent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero));
+                    0, 0, 0, 0, parent, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero), arguments);
             }
             catch (DllNotFoundException)
             {
@@ -139,7 +141,18 @@ namespace QuickenInteropNS
         public void ShowSubscrExpiredMessage() { Record(nameof(ShowSubscrExpiredMessage)); }
         public void OpenHelp(int helpId) { Record(nameof(OpenHelp), helpId); }
         public SubscriptionInfoArgs GetSubscriptionInfo() { Record(nameof(GetSubscriptionInfo)); return new SubscriptionInfoArgs(); }
-        public void CollectLogs() { Record(nameof(CollectLogs)); }
+        /// <summary>
+        /// Puts the host's log (the calls it recorded, as conn.log) in %AppData%\Quicken\Log\Feedback,
+        /// where the Feedback dialog and the log uploader take the collected logs from.
+        /// </summary>
+        public void CollectLogs()
+        {
+            Record(nameof(CollectLogs));
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Quicken", "Log", "Feedback");
+            Directory.CreateDirectory(folder);
+            File.WriteAllLines(Path.Combine(folder, "conn.log"), NativeHostState.Log());
+        }
+
         public void SanitizeDatafile() { Record(nameof(SanitizeDatafile)); }
         public void PopupNewExpenseTransaction(IntPtr handle, DateTime selectedDate) { Record(nameof(PopupNewExpenseTransaction), handle, selectedDate); }
         public void PopupNewIncomeTransaction(IntPtr handle, DateTime selectedDate) { Record(nameof(PopupNewIncomeTransaction), handle, selectedDate); }

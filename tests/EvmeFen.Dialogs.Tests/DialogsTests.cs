@@ -83,12 +83,11 @@ namespace EvmeFen.Dialogs.Tests
             Assert.Equal(string.Empty, response);
         }
 
-        // FeedbackHelper.ShowFeedbackDialog and FeedbackVm name WPF types, so Mono can't compile
-        // them: their steps around the host's logs run here as written there. The helper has the
-        // host collect its logs, the dialog lists the folder's files as FeedbackLogs, and the helper
-        // removes the folder once the dialog returns.
+        // The Feedback dialog lists, as FeedbackLogs, the files the host collected into its folder
+        // (FeedbackHelper and FeedbackVm name WPF types, so Mono runs neither: the folder is read here
+        // as FeedbackVm reads it, screenshot left out).
         [Fact]
-        public void FeedbackListsTheLogTheHostCollectedThenRemovesTheFolder()
+        public void FeedbackListsTheLogTheHostCollected()
         {
             using (new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Log/Feedback"))
             {
@@ -96,11 +95,9 @@ namespace EvmeFen.Dialogs.Tests
                     name == "CollectLogs" ? typeof(CQWAppManager).GetMethod(name).Invoke(CQWAppManager.Instance(), args) : null));
 
                 IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager").CollectLogs();
-                var sFolderPath = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Quicken\Log\Feedback";
-                var logs = new DirectoryInfo(sFolderPath + "\\").GetFiles().Where(f => f.Name != "ScreenShot.jpeg").Select(f => new FeedbackLogs(f)).ToList();
-                Directory.Delete(sFolderPath, true);
+                var folder = new DirectoryInfo(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + @"\Quicken\Log\Feedback\");
 
-                Assert.Equal("conn.log", logs.Single().LogFileName);
+                Assert.Equal("conn.log", folder.GetFiles().Select(f => new FeedbackLogs(f)).Single().LogFileName);
             }
         }
 

@@ -45,7 +45,8 @@ namespace QuickenInteropNS
             {
                 Marshal.FreeHGlobal(accountData);
             }
-            Action place = () => PlaceDashboard(bridge, frame);
+            MethodInfo updatePosition = bridge.GetMethod("UpdateDashboardWindowPosition", BindingFlags.Static | BindingFlags.NonPublic);
+            Action place = () => PlaceDashboard(updatePosition, frame);
             homePageLayouts = new[] { new HomePageLayout(frame, place), new HomePageLayout(GetAncestor(frame, GA_ROOT), place) };
             place();
             return frame;
@@ -70,12 +71,11 @@ namespace QuickenInteropNS
         /// The home dashboard goes over the frame, in screen coordinates, through the bridge's
         /// UpdateDashboardWindowPosition.
         /// </summary>
-        private static void PlaceDashboard(Type bridge, IntPtr frame)
+        private static void PlaceDashboard(MethodInfo updatePosition, IntPtr frame)
         {
             tagRECT area;
             GetWindowRect(frame, out area);
-            bridge.GetMethod("UpdateDashboardWindowPosition", BindingFlags.Static | BindingFlags.NonPublic)
-                .Invoke(null, new object[] { area.left, area.top, area.right - area.left, area.bottom - area.top });
+            updatePosition.Invoke(null, new object[] { area.left, area.top, area.right - area.left, area.bottom - area.top });
         }
 
         /// <summary>

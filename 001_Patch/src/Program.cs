@@ -72,6 +72,8 @@ namespace Patch
 
         public bool IsQuicken2018(string strInstalled)
         {
+            if (!File.Exists(strInstalled + "qw.exe"))
+                return false;
             FileVersionInfo exe_patch = FileVersionInfo.GetVersionInfo(strInstalled + "qw.exe");
 
             if (exe_patch.FileMajorPart > 26)

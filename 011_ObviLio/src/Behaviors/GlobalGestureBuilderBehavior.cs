@@ -128,13 +128,18 @@ namespace ObviLio.Behaviors
             {
                 foreach (var oldItem in e.OldItems)
                 {
-                    // A new binding is built here, and the Contains check compares objects, so it
-                    // never finds the instance that was added earlier; old bindings stay in the
-                    // collection.
-                    InputBinding binding = this.GetInputBindingFromVm(oldItem);
-                    if (this.InputBindingElement.InputBindings.Contains(binding))
+                    // A new binding is built here and matched against the existing bindings by
+                    // key, modifiers and command, so the instance added earlier is removed.
+                    var binding = (KeyBinding)this.GetInputBindingFromVm(oldItem);
+                    foreach (InputBinding existing in this.InputBindingElement.InputBindings)
                     {
-                        this.InputBindingElement.InputBindings.Remove(binding);
+                        var keyBinding = existing as KeyBinding;
+                        if (keyBinding != null && keyBinding.Key == binding.Key
+                            && keyBinding.Modifiers == binding.Modifiers && keyBinding.Command == binding.Command)
+                        {
+                            this.InputBindingElement.InputBindings.Remove(existing);
+                            break;
+                        }
                     }
                 }
             }

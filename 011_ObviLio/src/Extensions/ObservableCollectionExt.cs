@@ -84,9 +84,9 @@ namespace ObviLio.Extensions
             _suppressNotification = false;
             try
             {
-                // The event carries the reversed list and no index, so listeners see the items in
-                // opposite order to the collection.
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, itemList.ToList()));
+                // The event carries the items in collection order together with their starting
+                // index.
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, Enumerable.Reverse(itemList).ToList(), index));
             }
             catch (NotSupportedException)
             {

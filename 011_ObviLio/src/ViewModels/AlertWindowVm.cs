@@ -666,6 +666,10 @@ namespace ObviLio.ViewModels
             // running total of 'pending items' is correct.
             MigrateToNewBillPayActivated = CQWAppManager.Instance().IsMigrateToNewBillPayActivated();
             RaisePropertyChanged(() => MigrateToNewBillPayActivated);            
+            PendingUpdatesCount = GetPendingUpdatesCount().ToString();
+            ShowSingular = GetPendingUpdatesCount() == 1;
+
+            MainViewModel.UpdateBellCounter();
         }
 
         private void OnSkipCreditScoreCommand()

@@ -908,7 +908,7 @@ namespace ObviLio.ViewModels
 
             // The native host learns the dialog's handle before it shows, and the handle is
             // cleared after it closes. The dim and the undim wrap ShowDialog in the same way.
-            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(signInWindow).Handle);
+            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(signInWindow).EnsureHandle());
 
             CQWAppManager.Instance().DimWindow(ManagedHandle, false);
 
@@ -1252,8 +1252,9 @@ namespace ObviLio.ViewModels
 
             SymbolLookup window = new SymbolLookup(symbolRequestArgs.SecurityName) { Owner = Application.Current.MainWindow };
 
-            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(window).Handle);
+            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(window).EnsureHandle());
             window.ShowDialog();
+            CQWAppManager.Instance().SetManagedChildWindow(IntPtr.Zero);
             CQWAppManager.Instance().SetModalLoop(false);
 
             symbolRequestArgs.Result = window.GetUserSelection();
@@ -1319,8 +1320,9 @@ namespace ObviLio.ViewModels
 
             SymbolLookup window = new SymbolLookup(symbolSelectionArgs.SecurityName, true) { Owner = Application.Current.MainWindow };
 
-            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(window).Handle);
+            CQWAppManager.Instance().SetManagedChildWindow(new WindowInteropHelper(window).EnsureHandle());
             window.ShowDialog();
+            CQWAppManager.Instance().SetManagedChildWindow(IntPtr.Zero);
 
             CQWAppManager.Instance().SetModalLoop(false);
 

@@ -12,7 +12,12 @@ namespace QuickenCleanup
             
             // Exepath holds the full executable path. Only its folder is kept, because the help
             // packages sit in its AnswerWorks subfolder.
-            string exePath = Path.GetDirectoryName(IniParser.ReadString("Quicken", "Exepath", quickenString));
+            string exeFile = IniParser.ReadString("Quicken", "Exepath", quickenString);
+            if (string.IsNullOrEmpty(exeFile))
+                return;
+            string exePath = Path.GetDirectoryName(exeFile);
+            if (string.IsNullOrEmpty(exePath))
+                return;
             // Any failure, such as a missing folder, skips the remaining steps without a message.
             try
             {

@@ -48,18 +48,8 @@ namespace UseCases.AutoPatchFileDownloader
             {
                 string eTagHeader = response.Headers[HttpResponseHeader.ETag];
                 string ifModifiedSinceheader = response.Headers[HttpResponseHeader.LastModified];
-                if (!string.IsNullOrEmpty(eTagHeader) && !string.IsNullOrEmpty(ifModifiedSinceheader))
-                {
-                    // Creating the file first truncates any old settings before the parser writes
-                    // the FIDIR section.
-                    using (var file = File.Create(writeFilePath)) { };
-                    var parser = new IniParser(writeFilePath);
-                    parser.Write("eTag", eTagHeader, "FIDIR");
-                    parser.Write("ifModifiedSince", ifModifiedSinceheader, "FIDIR");
-                }
-                // OpenWrite does not truncate, so a download shorter than an existing file leaves
-                // old bytes after its end.
-                using (Stream file = File.OpenWrite(eventArgs.FileStorePath))
+                // Create truncates any existing file, so no old bytes remain after the download.
+                using (Stream file = File.Create(eventArgs.FileStorePath))
                 using (Stream str = response.GetResponseStream())
                 {
                     str.CopyTo(file);
@@ -93,6 +83,15 @@ namespace UseCases.AutoPatchFileDownloader
                     // unzipFolder returns only the folder name, not the full path; it stays empty
                     // when the zip file is absent.
                     unzipFolder = unzipFolderName;
+                }
+                if (!string.IsNullOrEmpty(eTagHeader) && !string.IsNullOrEmpty(ifModifiedSinceheader))
+                {
+                    // Creating the file first truncates any old settings before the parser writes
+                    // the FIDIR section.
+                    using (var file = File.Create(writeFilePath)) { };
+                    var parser = new IniParser(writeFilePath);
+                    parser.Write("eTag", eTagHeader, "FIDIR");
+                    parser.Write("ifModifiedSince", ifModifiedSinceheader, "FIDIR");
                 }
                 ret = true;
             }

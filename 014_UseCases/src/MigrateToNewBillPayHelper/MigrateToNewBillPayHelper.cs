@@ -45,7 +45,7 @@ namespace UseCases.MigrateToNewBillPayHelper
 
             // The native handle is registered before the modal loop starts and cleared afterwards,
             // so the app manager only tracks this window while it is shown.
-            qwAppManagerInstance.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPay).Handle);
+            qwAppManagerInstance.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPay).EnsureHandle());
             qwAppManagerInstance.DimWindow(false);
             // ShowDialog blocks until the window closes; the dim and handle calls after it run
             // only once the dialog has gone.

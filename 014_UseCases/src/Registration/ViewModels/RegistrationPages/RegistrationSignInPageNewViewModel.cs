@@ -723,7 +723,13 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             this.UnsubscribeEvents();
 
             // if it contains success but doesn't contain success?code= keep waiting until response is received
-            do { } while (!URL.Contains("success?code="));
+            if (!URL.Contains("success?code="))
+            {
+                WebBrowserUtility.QBrowserConnectionFailed += WebBrowserUtility_QBrowserConnectionFailed;
+                WebBrowserUtility.QBrowserFrameLoading += WebBrowserUtility_QBrowserFrameLoading;
+                WebBrowserUtility.QBeforeRequestLoad += WebBrowserUtility_QBeforeRequestLoad;
+                return;
+            }
 
             CQWAppManager.Instance().SetIAMUserMigrated(true);
   
@@ -812,7 +818,13 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             this.UnsubscribeEvents();
 
             // if it contains success but doesn't contain success?code= keep waiting until response is received
-            do { } while (!webView.Source.AbsoluteUri.Contains("success?code=")); 
+            if (!webView.Source.AbsoluteUri.Contains("success?code="))
+            {
+                WebBrowserUtility.QBrowserConnectionFailed += WebBrowserUtility_QBrowserConnectionFailed;
+                WebBrowserUtility.QBrowserFrameLoading += WebBrowserUtility_QBrowserFrameLoading;
+                WebBrowserUtility.QBeforeRequestLoad += WebBrowserUtility_QBeforeRequestLoad;
+                return;
+            }
             
           
             CQWAppManager.Instance().SetIAMUserMigrated(true);
@@ -838,9 +850,22 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             // if URL contains a code, parse it and call to complete sign in
             Uri URI = new Uri(webView.Source.AbsoluteUri);
             IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").OAuthVersion = AuthenticationServices.OAuthAPIVersion.V2020;
-            // Unlike QBeforeRequestLoad, this path does not check the response code. The user
-            // details are read and the worker is released whatever the response.
+            // As in QBeforeRequestLoad, on UNAUTHORIZED the browser is shown again and the sign-in
+            // page reloads with the session-mismatch flag.
             var signInResponse =  IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").SignInWithWebAuthorizationResponse(URI);
+            if (signInResponse.ResponseCodeEnum.Equals(SignUpReturnCode.UNAUTHORIZED))
+            {
+                ConnLogAdd("In RegistrationSignInPageNewViewModel->WebBrowserUtility_QBrowserFrameLoading UNAUTHORIZED", 1); //COM_CSYNC_LOG
+                HideBrowser = false;
+                ShowWaitingMessage = false;
+                ConnectionError = false;
+                WebBrowserUtility.QBrowserFrameLoading -= WebBrowserUtility_QBrowserFrameLoading;
+                WebBrowserUtility.QBrowserFrameLoading += WebBrowserUtility_QBrowserFrameLoading;
+                WebBrowserUtility.QBeforeRequestLoad -= WebBrowserUtility_QBeforeRequestLoad;
+                WebBrowserUtility.QBeforeRequestLoad += WebBrowserUtility_QBeforeRequestLoad;
+                NavigateToSignInPage(true);
+                return;
+            }
 
             IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices").GetQCSUserDetails(out _loggedInUserInfo.email, out _loggedInUserInfo.phoneNumber);
 

@@ -279,6 +279,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
         private void OnSignupAttemptComplete(object  sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
         {
             ViewModelMain.IsBusy = false;
+            if (runWorkerCompletedEventArgs.Error != null)
+                ViewModelMain.SignUpFailed = true;
             if (ViewModelMain.SignUpFailed)
             {
                     // The failure path clears the entered sign-up data before showing the failed

@@ -500,16 +500,16 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 		}
 
 		/// <summary>
-		/// This runs after the worker finishes, and it chooses the next page only from the flags on
-		/// the main view model. Any exception from DoRegistrationWork, carried in the event args,
-		/// is not examined here.
+		/// This runs after the worker finishes, and it chooses the next page from the flags on the
+		/// main view model. Any exception from DoRegistrationWork, carried in the event args,
+		/// leads to the failed page.
 		/// </summary>
 		private void OnRegistrationComplete(object sender, RunWorkerCompletedEventArgs runWorkerCompletedEventArgs)
 		{
 			RegistrationWizardBase oNextVM = null;
 			// A sign-up failure and a failed UPS call both lead to the same failed page. Busy is
 			// cleared before navigating in every branch.
-			if (ViewModelMain.SignUpFailed)
+			if (ViewModelMain.SignUpFailed || runWorkerCompletedEventArgs.Error != null)
 			{
 				ViewModelMain.IsBusy = false;
 				oNextVM = new RegistrationSignInFailedPageViewModel(ViewModelMain);

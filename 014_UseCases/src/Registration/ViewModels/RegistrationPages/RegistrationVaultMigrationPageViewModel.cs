@@ -359,7 +359,7 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             // Initialize commands
             VerifyPasswordCommand = new DelegateCommand(OnVerifyPasswordCommandExecuted);
             // The vault open runs on a background thread, and the result is handled on completion.
-            // RunWorkerAsync throws if a verification is already running.
+            // A verify while one is already running is ignored.
             VerifyPasswordWorker.DoWork += OnVerifyPassword;
             VerifyPasswordWorker.RunWorkerCompleted += OnVerifyPasswordSucceed;
             NavigateForwardCommand = new DelegateCommand(OnNavigateForwardExecuted,
@@ -371,6 +371,8 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
         private void OnVerifyPasswordCommandExecuted()
         {
+            if (VerifyPasswordWorker.IsBusy)
+                return;
             VerifyPasswordWorker.RunWorkerAsync();
         }
 

@@ -1046,9 +1046,13 @@ namespace UseCases.Registration.ViewModels
             {
                 // With isRegistrationInfo false, the stored profile is fetched fresh, and only the
                 // zip code from regData is applied, and only when the profile already has an
-                // address. _profileInformation is dereferenced right after the read, so a failed
-                // read that leaves it null would throw.
-                upsService.GetUserProfileInformationRequest(out _profileInformation);
+                // address. A failed read, or one that leaves _profileInformation null, sends no
+                // update and returns false.
+                if (!upsService.GetUserProfileInformationRequest(out _profileInformation) || _profileInformation == null)
+                {
+                    ConnLogAdd("In RegistrationViewModel->UpdateUserInfo user profile read failed", 1);
+                    return false;
+                }
 
                 if (_profileInformation.AddressInfo != null && !string.IsNullOrEmpty(regData.Zip))
                 {
@@ -1147,8 +1151,8 @@ namespace UseCases.Registration.ViewModels
                 }
             }
 
-            // Failures are not reported through the return value, which is always true. Callers
-            // must check UPSCallFailed and UPSErrorMessage instead.
+            // Update failures are not reported through the return value, which is true once the
+            // update is sent. Callers must check UPSCallFailed and UPSErrorMessage instead.
             var responseitem = upsService.UpdateUserProfileInformationRequest(_profileInformation);
             this.CheckUPSResponse(responseitem);
 

@@ -261,10 +261,9 @@ namespace UseCases.SignIn.SingInCommon
 			if (string.IsNullOrWhiteSpace(authorizationCode))
 				return;
 
+			bool closeWindow = true;
 			try
 			{
-				// Set before the exchange, so it stays true even if the exchange throws.
-				IsSignInSuccess = true;
 				Uri uriResult = new Uri(strURL);
 				
 				var authentication = IoC.Resolve<IAuthenticationServices>("CyroLix.Authentication.IAuthenticationServices");
@@ -275,6 +274,7 @@ namespace UseCases.SignIn.SingInCommon
 					GetSignInPageURL(true);
 					Uri uri = new Uri(WebAddress);
 					Navigate(uri.AbsoluteUri);
+					closeWindow = false;
 				}
 				else
 				{
@@ -289,12 +289,18 @@ namespace UseCases.SignIn.SingInCommon
 						if (authentryentEx != null)
 							authentryentEx.SetAuthUserNameAndSignedUpState(strAuthEmailId, true);
 					}
+					IsSignInSuccess = true;
 				}
+			}
+			catch (Exception ex)
+			{
+				IoC.Resolve<IErrorReport>("Quicken.Interface.ErrorReport.IErrorReport").LogData("SignInCommonWindow.WebView_NavigationStarting : " + ex.Message);
 			}
 			finally
 			{
-				// Runs whenever a code was found, whatever the exchange returned or threw.
-				this.Close();
+				// Runs whenever a code was found, unless a new sign-in navigation was started.
+				if (closeWindow)
+					this.Close();
 			}
 		}
 

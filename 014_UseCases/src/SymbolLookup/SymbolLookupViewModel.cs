@@ -1007,6 +1007,7 @@ namespace UseCases.SymbolLookup
 		private async Task FireSimpleQuery()
 		{
 			bool isError = false;
+			int generation = ++this.queryGeneration;
 
 			if (String.IsNullOrEmpty(this.userQueryString))
 				isError = true;
@@ -1046,6 +1047,8 @@ namespace UseCases.SymbolLookup
 								}
 								string endPointEncoded = c + HttpUtility.UrlEncode(d);
 								var response = await Task.Run(() => { return new RestClientServiceHandler().MakeHttpsRequest(endPointEncoded); });
+								if (generation != this.queryGeneration)
+									return;
 
 								string resp = response.Response;
 								if ((int)response.StatusCode == (int)HttpStatusCode.OK &&
@@ -1136,13 +1139,15 @@ namespace UseCases.SymbolLookup
 
 				await Task.Yield();
 
-				// The query text goes into the inputs JSON as it is, without escaping; a quote in
-				// the query changes that JSON.
-				WebRequest request = WebRequest.Create(new UriBuilder(SimpleQueryUrl) { Query = string.Format("inputs={{\"q\":\"{0}\"}}", UserQueryString) }.Uri);
+				// The query text is escaped as a JSON string, and the inputs JSON is then escaped
+				// for the URL.
+				WebRequest request = WebRequest.Create(new UriBuilder(SimpleQueryUrl) { Query = "inputs=" + Uri.EscapeDataString(string.Format("{{\"q\":{0}}}", JsonConvert.ToString(UserQueryString))) }.Uri);
 
 				System.Net.WebResponse webResponse = await request.GetResponseAsync();
 				using (HttpWebResponse response = webResponse as HttpWebResponse)
 				{
+					if (generation != this.queryGeneration)
+						return;
 					QueryResults.Clear();
 					if (response == null || response.StatusCode != HttpStatusCode.OK)
 					{
@@ -1178,6 +1183,8 @@ namespace UseCases.SymbolLookup
 							json = on.Remove(on.Length - 1);
 						}
 					}
+					if (generation != this.queryGeneration)
+						return;
 
 					var jsonData = JsonConvert.DeserializeObject<MarkitRootObject>(json);
 
@@ -1203,6 +1210,12 @@ namespace UseCases.SymbolLookup
 			}
 			catch
 			{
+				QueryResults.Clear();
+				ResultErrorMessage = InternetConnectionErrorText;
+				ShowSimpleResults = false;
+				ShowAdvancedResults = false;
+				ShowNoResultsMessage = true;
+				CanShowManualLookupLinkInErrorText = false;
 			}
 			finally
 			{
@@ -1217,6 +1230,7 @@ namespace UseCases.SymbolLookup
 		/// </summary>
 		private async Task FireAdvancedQuery()
 		{
+			int generation = ++this.queryGeneration;
 			if (String.IsNullOrEmpty(this.userQueryString))
 			{
 				this.QueryResults.Clear();
@@ -1293,6 +1307,8 @@ namespace UseCases.SymbolLookup
 								string endPointEncoded = c + HttpUtility.UrlEncode(d);
 
 								var response = await Task.Run(() => { return new RestClientServiceHandler().MakeHttpsRequest(endPointEncoded); });
+								if (generation != this.queryGeneration)
+									return;
 
 								string resp = response.Response;
 								if ((int)response.StatusCode == (int)HttpStatusCode.OK &&
@@ -1405,7 +1421,7 @@ namespace UseCases.SymbolLookup
 					}
 
 					UriBuilder builder = new UriBuilder(AdvancedQueryUrl);
-					builder.Query = string.Format("inputs={{\"searchStr\":\"{0}\",\"issueType\":\"{1}\",\"numRows\":\"10\"}}", UserQueryString, queryType);
+					builder.Query = "inputs=" + Uri.EscapeDataString(string.Format("{{\"searchStr\":{0},\"issueType\":\"{1}\",\"numRows\":\"10\"}}", JsonConvert.ToString(UserQueryString), queryType));
 					WebRequest request = WebRequest.Create(builder.Uri);
 
 					await Task.Yield();
@@ -1413,6 +1429,8 @@ namespace UseCases.SymbolLookup
 					System.Net.WebResponse webResponse = await request.GetResponseAsync();
 					using (HttpWebResponse response = webResponse as HttpWebResponse)
 					{
+						if (generation != this.queryGeneration)
+							return;
 
 						if (response == null || response.StatusCode != HttpStatusCode.OK)
 						{
@@ -1427,6 +1445,8 @@ namespace UseCases.SymbolLookup
 
 						StreamReader reader = new StreamReader(response.GetResponseStream());
 						string dataString = await reader.ReadToEndAsync();
+						if (generation != this.queryGeneration)
+							return;
 						CompleteRootObject myDeserializedObjList = JsonConvert.DeserializeObject<CompleteRootObject>(dataString);
 
 						StockTabHeaderName = $"Stocks ({myDeserializedObjList.issueCount.EQ})";
@@ -1622,6 +1642,8 @@ namespace UseCases.SymbolLookup
 		private string userSelection;
 
 		private bool useAdvancedQuery;
+
+		private int queryGeneration;
 
 		private string resultErrorMessage;
 	}

@@ -50,8 +50,9 @@ namespace WhatsNewUpdate
                 }
             }
 
-            // Need to delete the source directory when done
-            Directory.Delete(sourcePath, true);
+            // Need to delete the source directory when done, unless it still holds subfolders that were not copied
+            if (recursive || dirs.Length == 0)
+                Directory.Delete(sourcePath, true);
         }
     }
 }

@@ -89,6 +89,7 @@ namespace msclr.interop
 			if (disposing)
 			{
 				Module1.ReleaseBuffer(_ptr);
+				_ptr = null;
 			}
 			else
 			{
@@ -137,6 +138,7 @@ namespace msclr.interop
 				if (_ip != IntPtr.Zero)
 				{
 					Marshal.FreeHGlobal(_ip);
+					_ip = IntPtr.Zero;
 				}
 			}
 			else

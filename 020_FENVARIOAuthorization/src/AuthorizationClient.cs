@@ -125,8 +125,8 @@ namespace FENVARIO.Authorization
         /// <returns>the current authorization state of this AuthorizationClient</returns>
         public AuthorizationState CheckAuthorization(out WebHeaderCollection authorizationHeaders)
         {
-            // Never throws. Any exception, including the busy-state InvalidOperationException from
-            // a refresh, deletes all stored data and reports SignedOut.
+            // Never throws. The busy-state InvalidOperationException from a refresh leaves the
+            // stored data alone; any other exception deletes all stored data and reports SignedOut.
             try
             {
                 CustomTraceSource.Instance.Method(MethodBase.GetCurrentMethod());
@@ -181,6 +181,12 @@ namespace FENVARIO.Authorization
 
                     return state;
                 }
+            }
+            catch (InvalidOperationException)
+            {
+                // another operation is in progress, keep the stored tokens
+                authorizationHeaders = null;
+                return AuthorizationState.RefreshAccessTokenRequired;
             }
             catch (Exception)
             {
@@ -850,12 +856,15 @@ namespace FENVARIO.Authorization
                         try
                         {
                             // On any failure the finally replaces statusCode with the reflected
-                            // status. When reflection finds nothing, that is OK, which can
-                            // overwrite the 500 set above for a network failure.
+                            // status, unless reflection finds nothing and reports OK.
                             if (!retVal)
                             {
                                 // for non-200 http status, pass back to caller so appropriate action can be taken
-                                statusCode = GetStatusCode(webClient);
+                                HttpStatusCode reflectedStatus = GetStatusCode(webClient);
+                                if (reflectedStatus != HttpStatusCode.OK)
+                                {
+                                    statusCode = reflectedStatus;
+                                }
                                 if( statusCode >= HttpStatusCode.InternalServerError )
                                 {
                                     responseData = null;

@@ -42,10 +42,10 @@ namespace FENVARIO.Authorization
         /// <returns>Generated guid value</returns>
         public string GetGuid()
         {
-            // The first call makes and stores a guid and returns it Base64-encoded. Later calls
-            // return the stored plain guid text, not its encoding.
+            // The first call makes and stores a guid. Every call returns the stored guid
+            // Base64-encoded.
             if (guidSessionState != string.Empty)
-                return guidSessionState;
+                return Convert.ToBase64String(Encoding.UTF8.GetBytes(guidSessionState));
             else
                 return GetGuidSignInParam();
         }

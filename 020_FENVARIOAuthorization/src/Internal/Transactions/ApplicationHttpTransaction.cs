@@ -40,7 +40,7 @@ namespace FENVARIO.Authorization.Internal.Transactions
                 // Only the first challenge is examined; a non-Bearer scheme is reported as a plain
                 // authorization failure.
                 if (!(wwwAuthenticateHeaderData.Challenges[0] is BearerChallenge))
-                    throw new AuthorizationException(webException.Message, webException);
+                    throw new AuthorizationException(webException != null ? webException.Message : "Unsupported authentication challenge (HTTP " + httpStatusCode + ").", webException);
 
                 var bearerChallenge = (BearerChallenge)wwwAuthenticateHeaderData.Challenges[0];
                 var error = AuthorizationServerErrorParser.Parse(bearerChallenge.Error);
@@ -83,7 +83,7 @@ namespace FENVARIO.Authorization.Internal.Transactions
             catch (Exception ex)
             {
                 CustomTraceSource.Instance.Error(ex);
-                throw new AuthorizationException(webException.Message, webException);
+                throw new AuthorizationException(webException != null ? webException.Message : ex.Message, webException ?? ex);
             }
         }
 

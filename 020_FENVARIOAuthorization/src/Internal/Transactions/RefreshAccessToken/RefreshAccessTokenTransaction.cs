@@ -30,7 +30,7 @@ namespace FENVARIO.Authorization.Internal.Transactions.RefreshAccessToken
 
             if (!SecureData.GetTokenForDifferentPlatform)
             {
-                var content = "client_id=" + SecureData.ClientId + "&client_secret=" + SecureData.ClientSecret + "&grant_type=refresh_token&refresh_token=" + SecureData.RefreshToken + "&redirect_uri=" + redirectUrl.AbsoluteUri;
+                var content = "client_id=" + WebUtility.UrlEncode(SecureData.ClientId) + "&client_secret=" + WebUtility.UrlEncode(SecureData.ClientSecret) + "&grant_type=refresh_token&refresh_token=" + WebUtility.UrlEncode(SecureData.RefreshToken) + "&redirect_uri=" + WebUtility.UrlEncode(redirectUrl.AbsoluteUri);
                 return Encoding.UTF8.GetBytes(content);
             }
             else

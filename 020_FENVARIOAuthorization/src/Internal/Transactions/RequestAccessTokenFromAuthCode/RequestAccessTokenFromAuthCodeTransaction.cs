@@ -30,10 +30,10 @@ namespace FENVARIO.Authorization.Internal.Transactions.RequestAccessTokenFromAut
 
             verb = "POST";
 
-            // The code, client values and redirect URL are appended without URL encoding.
+            // The code, client values and redirect URL are URL encoded as form values.
             StringBuilder content = new StringBuilder();
-            content.Append("code=").Append(AuthorizationCode)
-            .Append("&client_id=").Append(SecureData.ClientId).Append("&redirect_uri=").Append(redirectUrl).Append("&client_secret=").Append(SecureData.ClientSecret).Append("&grant_type=authorization_code");
+            content.Append("code=").Append(Uri.EscapeDataString(AuthorizationCode ?? string.Empty))
+            .Append("&client_id=").Append(Uri.EscapeDataString(SecureData.ClientId ?? string.Empty)).Append("&redirect_uri=").Append(Uri.EscapeDataString(redirectUrl?.ToString() ?? string.Empty)).Append("&client_secret=").Append(Uri.EscapeDataString(SecureData.ClientSecret ?? string.Empty)).Append("&grant_type=authorization_code");
             return Encoding.UTF8.GetBytes(content.ToString());
         }
 

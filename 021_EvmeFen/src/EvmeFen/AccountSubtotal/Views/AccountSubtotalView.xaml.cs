@@ -12,6 +12,8 @@ namespace EvmeFen.AccountSubtotal.Views
     {
         private bool acctBarOnRight { get; set; }
 
+        private double? originLeft;
+
         public AccountSubtotalView(AccountSubtotalData acctSubtotalData)
         {
             InitializeComponent();
@@ -25,15 +27,17 @@ namespace EvmeFen.AccountSubtotal.Views
 
             var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
             var workingArea = screen.WorkingArea;
+            var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+            var workingBottom = fromDevice.Transform(new Point(0, workingArea.Bottom)).Y;
 
             // When the popup runs past the bottom of the work area it is moved up, and the arrows
             // are pushed down by the same amount so they still point at the original spot. E.g.
             // Top 900, height 200, bottom 1040: yOffset 60, Top becomes 840.
-            if (Top + ActualHeight > workingArea.Bottom)
+            if (Top + ActualHeight > workingBottom)
             {
-                var yOffset = Top - (workingArea.Bottom - this.ActualHeight);
+                var yOffset = Top - (workingBottom - this.ActualHeight);
                 var translation = new TranslateTransform(0, yOffset);
-                Top = workingArea.Bottom - this.ActualHeight;
+                Top = workingBottom - this.ActualHeight;
                 this.leftArrow.RenderTransform = translation;
                 this.leftArrowBorder.RenderTransform = translation;
                 this.rightArrow.RenderTransform = translation;
@@ -43,7 +47,11 @@ namespace EvmeFen.AccountSubtotal.Views
             // its right-hand arrow lands on the original X.
             if (acctBarOnRight)
             {
-                Left -= this.ActualWidth - 10;
+                if (originLeft == null)
+                {
+                    originLeft = Left;
+                }
+                Left = originLeft.Value - (this.ActualWidth - 10);
             }
         }
     }

@@ -143,9 +143,9 @@ namespace EvmeFen.AccountsList.ViewModel
                     foreach (var acct in accountObj.Accounts)
                     {
                         acct.CenterIndex = centerDatum.CenterIndex;
-                        // The saved Expanded value is the inverse of the center's Expanded flag,
-                        // not the section's.
-                        acct.Expanded = !centerDatum.Expanded;
+                        // The saved Expanded value is the center's Expanded flag, not the
+                        // section's.
+                        acct.Expanded = centerDatum.Expanded;
                         accountsData.Add(acct);
                     }
                 }

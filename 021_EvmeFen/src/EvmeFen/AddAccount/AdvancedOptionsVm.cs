@@ -191,7 +191,7 @@ namespace EvmeFen.AddAccount
             {
                 // Outside the starter edition and outside an existing loan flow, institutions that
                 // qualify are sent to the loan account dialog instead of being added.
-                if (!Utility.Utility.IsStarter() && !isLoanFlow && garmevoAppManager.IsNewLoanAccountScreentoShow(selectedInstitution.Ofx.Bid))
+                if (!Utility.Utility.IsStarter() && !isLoanFlow && garmevoAppManager.IsNewLoanAccountScreentoShow(selectedInstitution.Ofx?.Bid ?? 0))
                 {
                     AddAccountHelper.SessionInfo.IsNewLoanAccountView = true;
                     AddAccountHelper.Instance.LoanAccountDialog();
@@ -201,7 +201,7 @@ namespace EvmeFen.AddAccount
                 //Do direct connect flow
                 if (garmevoAppManager != null)
                 {
-                    garmevoAppManager.AddFI(selectedInstitution.Ofx.Bid, selectedInstitution.CpInstitutionId, selectedInstitution.Id, Aggregator.Express, false, selectedInstitution.Name, false, false, isInvestingInstitution, false, isLoanFlow, false, false);
+                    garmevoAppManager.AddFI(selectedInstitution.Ofx?.Bid ?? 0, selectedInstitution.CpInstitutionId, selectedInstitution.Id, Aggregator.Express, false, selectedInstitution.Name, false, false, isInvestingInstitution, false, isLoanFlow, false, false);
                 }
             }
             else if (selectedMethod == ConnectionMethod.GarmevoConnect)
@@ -218,7 +218,7 @@ namespace EvmeFen.AddAccount
                 }
                 else if (garmevoAppManager != null)
                 {
-                    garmevoAppManager.AddFI(selectedInstitution.Ofx.Bid, selectedInstitution.CpInstitutionId, selectedInstitution.Id, Aggregator.Express, false, selectedInstitution.Name, false, false, isInvestingInstitution, false, isLoanFlow, false, false);
+                    garmevoAppManager.AddFI(selectedInstitution.Ofx?.Bid ?? 0, selectedInstitution.CpInstitutionId, selectedInstitution.Id, Aggregator.Express, false, selectedInstitution.Name, false, false, isInvestingInstitution, false, isLoanFlow, false, false);
                 }
             }
         }

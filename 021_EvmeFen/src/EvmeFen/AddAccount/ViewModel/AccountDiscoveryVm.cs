@@ -365,9 +365,9 @@ namespace EvmeFen.AddAccount.ViewModel
                 // Update the AccountLinkToSelectionOptions with the selected option (this is a separate element and is not taken care of by the json serialization) which is required 
                 // later to assign other properties based on the selected index.
                 updatedList[i].CurrentAddAcct = this.DiscoveredAccountList[i].CurrentAddAcct;
-                // This throws if a source row has a null CurrentAddAcct, which happens when that
-                // row had no options.
-                if (this.DiscoveredAccountList[i].CurrentAddAcct.Value == 2)
+                // A source row with a null CurrentAddAcct, which happens when that row had no
+                // options, is skipped here.
+                if (this.DiscoveredAccountList[i].CurrentAddAcct != null && this.DiscoveredAccountList[i].CurrentAddAcct.Value == 2)
                 {
                     updatedList[i].CurrentAddAcct.SelectedLinkToAccount = this.DiscoveredAccountList[i].CurrentAddAcct.SelectedLinkToAccount;
                 }

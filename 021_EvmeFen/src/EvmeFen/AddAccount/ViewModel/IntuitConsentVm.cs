@@ -110,9 +110,8 @@ namespace EvmeFen.AddAccount.ViewModel
             if(selectedInstitution != null)
             {
                 string eventLabel = "intuitconsent;action:back;bid:";
-                // Ofx is dereferenced without a check here, although OnContinueCommand checks Ofx
-                // for null further down.
-                eventLabel += selectedInstitution.Ofx.Bid;
+                // Ofx may be null here, as OnContinueCommand also allows for further down.
+                eventLabel += selectedInstitution.Ofx?.Bid;
                 eventLabel += ";finame:" + selectedInstitution.Name;
 
                 Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");
@@ -134,7 +133,7 @@ namespace EvmeFen.AddAccount.ViewModel
             if (selectedInstitution != null)
             {
                 string eventLabel = "intuitconsent;action:continue;bid:";
-                eventLabel += selectedInstitution.Ofx.Bid;
+                eventLabel += selectedInstitution.Ofx?.Bid;
                 eventLabel += ";finame:" + selectedInstitution.Name;
 
                 Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker behavior = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker");

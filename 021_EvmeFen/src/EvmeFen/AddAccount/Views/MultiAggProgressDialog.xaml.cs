@@ -386,11 +386,13 @@ namespace EvmeFen.AddAccount.Views
                     IErrorReport pollLogger = IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport");
                     pollLogger.LogData("MultiAgg Poll [" + selectedInstitution.Name + "]: HTTP " + result.HttpStatusCode + " - " + result.Response, logType.SYSTEMLOG);
 
-                    responseJson = result.Response;
+                    // Only a 2xx body is read as a poll result; anything else waits for the next tick.
+                    int pollStatusCode = (int)result.HttpStatusCode;
+                    responseJson = (pollStatusCode >= 200 && pollStatusCode < 300) ? result.Response : null;
                 }
 
-                // A blank response or a response still marked processing does nothing here. The
-                // next tick tries again until the timeout.
+                // A blank or non-2xx response, or a response still marked processing, does nothing
+                // here. The next tick tries again until the timeout.
                 if (!string.IsNullOrWhiteSpace(responseJson))
                 {
                     var poll = JsonConvert.DeserializeObject<AggregationPollResponse>(responseJson);

@@ -137,6 +137,8 @@ namespace EvmeFen.BusinessTour.ViewModel
                 RaisePropertyChanged(() => progressImage_2);
                 RaisePropertyChanged(() => progressImage_3);
                 RaisePropertyChanged(() => progressImage_4);
+                RaisePropertyChanged(() => TourBottonText1);
+                RaisePropertyChanged(() => TourBottonText2);
             }
         }
         #endregion
@@ -164,6 +166,8 @@ namespace EvmeFen.BusinessTour.ViewModel
                 RaisePropertyChanged(() => progressImage_2);
                 RaisePropertyChanged(() => progressImage_3);
                 RaisePropertyChanged(() => progressImage_4);
+                RaisePropertyChanged(() => TourBottonText1);
+                RaisePropertyChanged(() => TourBottonText2);
             }
         }
 

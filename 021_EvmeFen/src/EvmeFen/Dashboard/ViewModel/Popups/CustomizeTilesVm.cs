@@ -390,7 +390,7 @@ namespace EvmeFen.Dashboard.ViewModel.Popups
                }
                else
                {
-                  if (data.TileOrder > t.TileOrder)
+                  if (t.TileOrder > data.TileOrder)
                      t.TileOrder--;
                   tilesDataList.Add(new TileDataPersistence(t));
                }

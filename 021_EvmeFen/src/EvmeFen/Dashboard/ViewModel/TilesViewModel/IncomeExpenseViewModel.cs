@@ -208,31 +208,33 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             myDate = new DateTime(myDate.Year, myDate.Month, DateTime.DaysInMonth(myDate.Year, myDate.Month));
             var currentMonth = myDate.ToString("yyyy-MM-dd");
 
-            // The loop runs over the longer series so that dates present on only one side are
-            // still included. A date that appears only in the shorter series is dropped.
-            foreach (NetworthDataPoint dataPoint in data.Assets.Count >= data.Liabilities.Count ? data.Assets : data.Liabilities)
+            // The loop runs over the dates of both series, in date order, so that dates present
+            // on only one side are still included.
+            foreach (string date in data.Assets.Cast<NetworthDataPoint>().Select(p => p.Date)
+                .Union(data.Liabilities.Cast<NetworthDataPoint>().Select(p => p.Date))
+                .OrderBy(d => d, StringComparer.Ordinal))
             {
                 double asset = 0;
                 double liability = 0;
 
-                if (data.Assets.Contains(dataPoint.Date))
+                if (data.Assets.Contains(date))
                 {
-                    asset = data.Assets[dataPoint.Date].Amount;
+                    asset = data.Assets[date].Amount;
                 }
-                if (data.Liabilities.Contains(dataPoint.Date))
+                if (data.Liabilities.Contains(date))
                 {
-                    liability = data.Liabilities[dataPoint.Date].Amount;
+                    liability = data.Liabilities[date].Amount;
                 }
 
                 // Points after the current month are left out of both the chart and the totals.
-                if (string.Compare(dataPoint.Date, currentMonth, StringComparison.Ordinal) <= 0)
+                if (string.Compare(date, currentMonth, StringComparison.Ordinal) <= 0)
                 {
                     TotalAsset += asset;
                     TotalLiability += liability;
                     var networthDataPoint = new NetworthDataPoint
                     {
                         Qid = tileData.Qid,
-                        Date = dataPoint.Date,
+                        Date = date,
                         Asset = asset,
                         Liability = liability
                     };

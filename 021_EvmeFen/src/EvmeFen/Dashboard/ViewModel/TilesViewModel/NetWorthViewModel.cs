@@ -199,7 +199,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             myDate = new DateTime(myDate.Year, myDate.Month, DateTime.DaysInMonth(myDate.Year, myDate.Month));
             var currentMonth = myDate.ToString("yyyy-MM-dd");
             // These are running balances. They are seeded from points before StartDate and then
-            // accumulated across the range.
+            // carried across the range.
             double liability = 0, asset = 0;
 
             foreach (var item in dataPoints)   // pre-load balance before chart start date. If not present, set to 0
@@ -237,14 +237,14 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             {
                 if (actualData.Assets.Contains(item.Date))
                 {
-                    // Amounts in the range are added to the seed, so each point shows the balance
+                    // Amounts in the range replace the carried balance, so each point shows the balance
                     // up to that date.
-                    asset += actualData.Assets[item.Date].Amount;
+                    asset = actualData.Assets[item.Date].Amount;
                 }
 
                 if (actualData.Liabilities.Contains(item.Date))
                 {
-                    liability += actualData.Liabilities[item.Date].Amount;
+                    liability = actualData.Liabilities[item.Date].Amount;
                 }
 
                 var networthDataPoint = new NetworthDataPoint

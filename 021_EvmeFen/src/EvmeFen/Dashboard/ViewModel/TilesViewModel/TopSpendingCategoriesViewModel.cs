@@ -139,9 +139,10 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
                 }
                 else
                 {
-                    // Any other slice passes the clicked value straight through as the category
-                    // argument.
-                    appManager.StartCategorizingTxns(value, (int)tileData.TileFilter, true);
+                    // Any other slice is matched by name to its item, whose category id is passed
+                    // on as the category argument.
+                    var category = SpendingItems?.FirstOrDefault(x => x.CategoryName == value);
+                    appManager.StartCategorizingTxns(category?.CategoryQid.ToString(), (int)tileData.TileFilter, true);
                 }
 
                 DashboardHelper.Tracker.TrackFeatureEvent("dashboard:topSpendingPieChartClick");

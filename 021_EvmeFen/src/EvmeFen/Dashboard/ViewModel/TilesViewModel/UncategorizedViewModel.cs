@@ -54,9 +54,9 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
         private void OnActionButtonClick()
         {
             IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            // Always passes the SelectAccount filter with this card's Qid, whatever account filter
-            // the card has, along with category "0" and filter value 5.
-            appManager.StartCategorizingTxns(0.ToString(), 5, false, false, (int)DashboardHelper.AccTypeFilterEnum.SelectAccount, (ushort)tileData.Qid);
+            // Passes this card's account filter with this card's Qid, along with category "0"
+            // and filter value 5.
+            appManager.StartCategorizingTxns(0.ToString(), 5, false, false, TileAccountFilterType, (ushort)tileData.Qid);
 
             DashboardHelper.Tracker.TrackFeatureEvent("dashboard:uncategorizedCategorizeAll");
         }

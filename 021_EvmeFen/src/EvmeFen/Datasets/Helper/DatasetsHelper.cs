@@ -47,7 +47,7 @@ namespace EvmeFen.Datasets.Helper
         private static bool? ShowDialog(Window windowToShow)
         {
             var qwApp = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
             qwApp.DimWindow(false);
 
             ModalDialogHelper.SetParent(windowToShow, true);

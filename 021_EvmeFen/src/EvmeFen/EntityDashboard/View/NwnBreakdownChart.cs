@@ -228,10 +228,10 @@ namespace EvmeFen.EntityDashboard.View
                         var entrySeries = changeSeries[bar.SeriesIndex];
                         double total = 0;
                         // Uses nominal deltas when present, falling back to the displayed ones.
-                        // Unlike the drawn total, this sums every year, not just the visible
-                        // window.
+                        // Like the drawn total, this sums only the visible window.
                         foreach (var kv in entrySeries.YearDeltaNominal ?? entrySeries.YearDeltaDollars)
-                            total += kv.Value;
+                            if (kv.Key >= _htViewAgeMin + ViewModel.YearOfBirth && kv.Key <= _htViewAgeMax + ViewModel.YearOfBirth)
+                                total += kv.Value;
                         ShowTip(string.Format("{0}: {1} total", entrySeries.Name, FormatChangeDollars(total)));
                         return;
                     }

@@ -334,6 +334,7 @@ namespace EvmeFen.EntityDashboard.View
             dc.DrawRectangle(bgBrush, null, new Rect(ox, oy, chartW, chartH));
 
             // Community shading — bottommost z-order
+            _iconHitList.Clear();
             if (vm != null && vm.ShowGarmevoNeighbors)
             {
                 EnsureCommunityData(vm);

@@ -613,6 +613,8 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
                 RaisePropertyChanged("AdjustForInflation");
                 RaisePropertyChanged("IsAdjustForInflationEnabled");
                 RaisePropertyChanged("PlottablePoints");
+                _bdChangeDirty = true;
+                RaisePropertyChanged("BreakdownChangeData");
                 RaisePropertyChanged("ViewAgeMin");
                 RaisePropertyChanged("ViewAgeMax");
                 SaveSettingsCallback?.Invoke();
@@ -1307,7 +1309,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
         {
             // A no-op unless inflation adjustment is on. A year with no positive CPI is returned
             // unchanged.
-            if (!_adjustForInflation) return nominal;
+            if (!AdjustForInflation) return nominal;
             double cpiYear    = GetCpi(year);
             double cpiToday   = GetCpi(System.DateTime.Today.Year);
             if (cpiYear <= 0) return nominal;
@@ -1358,12 +1360,12 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
             }
             // Preserve the nominal (pre-inflation) values.
             foreach (var s in result)
-                s.YearDeltaNominal = _adjustForInflation
+                s.YearDeltaNominal = AdjustForInflation
                     ? new Dictionary<int, double>(s.YearDeltaDollars)
                     : s.YearDeltaDollars;
             // Apply inflation adjustment: each year's value is expressed in today's purchasing power.
             // Multiply by (CPI_today / CPI_year) so year-over-year comparisons use a constant unit of money.
-            if (_adjustForInflation)
+            if (AdjustForInflation)
             {
                 double cpiToday = GetCpi(System.DateTime.Today.Year);
                 foreach (var s in result)
@@ -1778,7 +1780,7 @@ namespace EvmeFen.EntityDashboard.ViewModel.Cards
                     // data year and the birth year.
                     if (age < 0 || age > 100) continue;
                     double nw = p.NetWorth;
-                    if (_adjustForInflation)
+                    if (AdjustForInflation)
                     {
                         double cpiPoint = GetCpi(p.Year);
                         // A year with no positive CPI keeps its nominal value.

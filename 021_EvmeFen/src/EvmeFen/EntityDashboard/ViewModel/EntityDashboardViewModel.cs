@@ -162,7 +162,7 @@ namespace EvmeFen.EntityDashboard.ViewModel
 					hasSelectedFilter = true;
 					int.TryParse(parts[1], out selectedFilter);
 				}
-				else if (parts[0] == "ROW" && parts.Length >= 16)
+				else if (parts[0] == "ROW" && parts.Length >= 12)
 				{
 					var isGroup = parts[1] == "GROUP";
 					if (isGroup)
@@ -275,7 +275,7 @@ namespace EvmeFen.EntityDashboard.ViewModel
 					hasSelectedFilter = true;
 					int.TryParse(parts[1], out selectedFilter);
 				}
-				else if (parts[0] == "INV_ROW" && parts.Length >= 16)
+				else if (parts[0] == "INV_ROW" && parts.Length >= 14)
 				{
 					var isGroup = parts[1] == "GROUP";
 					if (isGroup)

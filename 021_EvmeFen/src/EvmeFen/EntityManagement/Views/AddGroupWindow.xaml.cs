@@ -39,6 +39,11 @@ namespace EvmeFen.EntityManagement.Views
         {
             string name = GroupNameTextBox.Text.Trim();
 
+            if (string.IsNullOrEmpty(name))
+            {
+                return;
+            }
+
             // The group being renamed is left out so saving it under its own name is not refused.
             // Deleted groups are ignored, so their names can be reused. The comparison is
             // case-sensitive.

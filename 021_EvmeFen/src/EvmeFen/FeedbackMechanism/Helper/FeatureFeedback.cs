@@ -154,18 +154,25 @@ namespace EvmeFen.FeedbackMechanism.Helper
         /// <param name="featureId">string featureId</param>
         public void ShowFeatureFeedback(string featureId)
         {
+            this.ReadConfig();
+
             // no feature in usage model
-            if (this.featureFeedbackModel.Features == null)
+            if (this.featureFeedbackModel.Features == null || !this.featureFeedbackModel.Features.Contains(featureId))
             {
                 return;
             }
 
-            // This relies on ReadConfig having already run through TrackFeatureUsage; the indexer
-            // throws for an id that is not in the config.
+            // The config is loaded by ReadConfig above; only ids listed in the config reach the
+            // indexer.
             var currentFeature = this.featureFeedbackModel.Features[featureId];
 
             var usagePath = GetFolderPath(SpecialFolder.CommonApplicationData)
                             + @"\Quicken\Inet\Common\LocalWeb\FeatureFeedback\local.settings";
+
+            if (!File.Exists(usagePath))
+            {
+                return;
+            }
 
             var localSettingsFile = File.ReadAllText(usagePath);
             FeatureFeedbackLocalModel featureFeedbackLocalModel = JsonConvert.DeserializeObject<FeatureFeedbackLocalModel>(localSettingsFile);

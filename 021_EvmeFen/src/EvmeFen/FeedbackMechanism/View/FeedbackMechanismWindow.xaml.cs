@@ -26,6 +26,16 @@ namespace EvmeFen.FeedbackMechanism.View
         private Storyboard storyBoard;
 
         /// <summary>
+        /// Set once the closing animation has started
+        /// </summary>
+        private bool closeAnimationStarted;
+
+        /// <summary>
+        /// Set once the closing animation has completed, so the next close goes through
+        /// </summary>
+        private bool closeAnimationDone;
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="FeedbackMechanismWindow" /> class.
         /// </summary>
         /// <param name="featureData"></param>
@@ -106,9 +116,20 @@ namespace EvmeFen.FeedbackMechanism.View
         /// <param name="e">event e</param>
         private void FeedbackMechanismWindow_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            // Every close request is cancelled here, so Close() never actually closes the window;
-            // it only plays the slide-out and fade-out animation.
+            // A close request is cancelled until the slide-out and fade-out animation has played;
+            // the window is then closed when that animation completes.
+            if (this.closeAnimationDone)
+            {
+                return;
+            }
+
             e.Cancel = true;
+            if (this.closeAnimationStarted)
+            {
+                return;
+            }
+
+            this.closeAnimationStarted = true;
            DoubleAnimation animation = new DoubleAnimation
             {
                 From = this.right - this.ActualWidth,
@@ -118,9 +139,9 @@ namespace EvmeFen.FeedbackMechanism.View
 
             Storyboard.SetTarget(animation, this);
             Storyboard.SetTargetProperty(animation, new PropertyPath(Window.LeftProperty));
-            // The animations are added to the storyboard created in Loaded, so this relies on
-            // Loaded having run first; the slide-in animations stay in the same storyboard next to
-            // the new ones.
+            // The closing animations get a storyboard of their own, so they do not rely on Loaded
+            // having run first.
+            this.storyBoard = new Storyboard();
             this.storyBoard.Children.Add(animation);
 
             DoubleAnimation opacityAnimation = new DoubleAnimation
@@ -134,6 +155,11 @@ namespace EvmeFen.FeedbackMechanism.View
             Storyboard.SetTargetProperty(opacityAnimation, new PropertyPath(Window.OpacityProperty));
             this.storyBoard.Children.Add(opacityAnimation);
 
+            this.storyBoard.Completed += (s, args) =>
+            {
+                this.closeAnimationDone = true;
+                this.Close();
+            };
             this.storyBoard.Begin(this);
         }
         /// <summary>

@@ -314,8 +314,8 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
             // TrackFeatureUsage.
             var localSettingsFile = File.ReadAllText(filePath);
             FeatureFeedbackLocalModel featureFeedbackLocalModel = JsonConvert.DeserializeObject<FeatureFeedbackLocalModel>(localSettingsFile);
-            // DontAsk is also set when the close glyph switches to the Close/Cancel row, but that
-            // row is hidden again once a rating is picked. Either way, a true value turns off the
+            // DontAsk is also set when the close glyph switches to the Close/Cancel row, and is
+            // reset when a rating hides that row again. A true value turns off the
             // local setting and clears the app flag.
             if (this.DontAsk == true)
             {
@@ -410,11 +410,13 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
 
             this.selected = this.rating;
             this.SetSelect(this.selected);
-            // Choosing a rating hides the Close/Cancel row but does not reset DontAsk.
+            // Choosing a rating hides the Close/Cancel row and resets DontAsk.
             if (this.ShowClose)
             {
                 this.ShowClose = false;
+                this.DontAsk = false;
                 this.RaisePropertyChanged(() => this.ShowClose);
+                this.RaisePropertyChanged(() => this.DontAsk);
             }
 
             this.RaisePropertyChanged(() => this.ShowUserFeedback);
@@ -440,7 +442,9 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
             if (this.ShowClose)
             {
                 this.ShowClose = false;
+                this.DontAsk = false;
                 this.RaisePropertyChanged(() => this.ShowClose);
+                this.RaisePropertyChanged(() => this.DontAsk);
             }
 
             this.RaisePropertyChanged(() => this.ShowUserFeedback);
@@ -466,7 +470,9 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
             if (this.ShowClose)
             {
                 this.ShowClose = false;
+                this.DontAsk = false;
                 this.RaisePropertyChanged(() => this.ShowClose);
+                this.RaisePropertyChanged(() => this.DontAsk);
             }
 
             this.RaisePropertyChanged(() => this.ShowUserFeedback);
@@ -492,7 +498,9 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
             if (this.ShowClose)
             {
                 this.ShowClose = false;
+                this.DontAsk = false;
                 this.RaisePropertyChanged(() => this.ShowClose);
+                this.RaisePropertyChanged(() => this.DontAsk);
             }
 
             this.RaisePropertyChanged(() => this.ShowUserFeedback);
@@ -518,7 +526,9 @@ namespace EvmeFen.FeedbackMechanism.ViewModel
             if (this.ShowClose)
             {
                 this.ShowClose = false;
+                this.DontAsk = false;
                 this.RaisePropertyChanged(() => this.ShowClose);
+                this.RaisePropertyChanged(() => this.DontAsk);
             }
 
             this.RaisePropertyChanged(() => this.ShowUserFeedback);

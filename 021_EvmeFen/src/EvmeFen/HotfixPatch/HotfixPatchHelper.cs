@@ -36,9 +36,9 @@ public class HotfixPatchHelper
         string appBuildNumber = string.Join(".", version);
         if (hotfix.ReleaseNumber != null && hotfix.ReleaseNumber.Count > 0)
         {
-          // This is a substring match, so "1.2" also matches "11.2.3", and any empty release entry
-          // matches every build.
-          isAllow = hotfix.ReleaseNumber.Any(buildNumber => appBuildNumber.Contains(buildNumber));
+          // A release entry matches the build's leading whole components, so "1.2" matches "1.2.3"
+          // but not "11.2.3", and an empty entry matches nothing.
+          isAllow = hotfix.ReleaseNumber.Any(buildNumber => (appBuildNumber + ".").StartsWith(buildNumber + ".", StringComparison.Ordinal));
           if (isAllow)
           {
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackFeatureEvent("hotfixPatchMatch;matchKey:releaseNumber");

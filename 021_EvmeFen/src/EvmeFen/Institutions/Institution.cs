@@ -485,8 +485,8 @@ namespace EvmeFen.Institutions {
                 if (Fds != null) {
                     isInvestment = IsConnectionAvailable(Fds.EwcServices);
                 }
-                // This result overwrites the Fds result, so when both exist only Fdp decides.
-                if (Fdp != null) {
+                // Fdp is consulted only when Fds shows no investment connection.
+                if (!isInvestment && Fdp != null) {
                     isInvestment = IsConnectionAvailable(Fdp.EwcServices);
                 }
             }

@@ -83,7 +83,7 @@ namespace EvmeFen.Kms
                     }
                 }
             }
-            catch(CryptographicException exception)
+            catch(Exception exception)
             {
                 encryptedData = inputData;
                 isEncryptionDone = false;

@@ -162,7 +162,7 @@ namespace EvmeFen.LaunchPad.ViewModel
         {
             // The incoming list is deserialized before the bound collection is cleared, so a parse
             // failure leaves the displayed items unchanged.
-            ObservableCollection<LaunchPadData> launchPadCollection = JsonConvert.DeserializeObject<ObservableCollection<LaunchPadData>>(launchPadDataJson);
+            ObservableCollection<LaunchPadData> launchPadCollection = JsonConvert.DeserializeObject<ObservableCollection<LaunchPadData>>(launchPadDataJson ?? string.Empty) ?? new ObservableCollection<LaunchPadData>();
 
             int completedTask = 0;
             LaunchPadCollection.Clear();

@@ -236,7 +236,11 @@ namespace EvmeFen.LifeHub.Providers
                             }
                         }
 
-                        remindersByLinkedItem.TryGetValue(itemResource.Id, out var itemReminders);
+                        List<QLHReminder> itemReminders = null;
+                        if (itemResource.Id != null)
+                        {
+                            remindersByLinkedItem.TryGetValue(itemResource.Id, out itemReminders);
+                        }
 
                         var taggedItem = new LifeHubItem(itemResource, itemTagIds, folderModels, itemReminders, itemsById);
                         groupItems.Add(taggedItem);

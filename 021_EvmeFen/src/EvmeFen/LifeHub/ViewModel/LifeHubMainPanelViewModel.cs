@@ -587,6 +587,7 @@ namespace EvmeFen.LifeHub.ViewModel
         this.RaiseGroupItemSelectionChanged();
         // Cancelling the previous token stops a slower, older preview from overwriting the one for
         // the newly selected item; the same token is shared with the avatar check below.
+        this.selectedDocumentIndex = 0;
         this.previewCts?.Cancel();
         this.previewCts = new CancellationTokenSource();
         this.LoadPreviewAsync(value, this.previewCts.Token);

@@ -131,6 +131,7 @@ namespace EvmeFen.MCPBanner.ViewModel
                 // sends the message default.
                 McpHelper.TrackRemindMeLaterAsync(CurrentMcpMessage.Id, CurrentMcpMessage.RuleContext, false, CurrentMcpMessage.ReDisplayCount, CurrentMcpMessage.RuleId, CurrentMcpMessage.RuleGroup.Name);
                 //remove current message from Messages collection if AppWide is selected
+                CurrentMessageIndex = Math.Max(0, Math.Min(CurrentMessageIndex, BannerMessages.MessagesCollection.Count() - 1));
                 BannerMessages.MessagesCollection.RemoveAt(CurrentMessageIndex);
                 // When the last entry was removed the index moves back onto the new last one;
                 // after removing the only message it becomes -1.

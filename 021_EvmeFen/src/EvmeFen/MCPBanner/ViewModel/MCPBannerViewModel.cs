@@ -191,11 +191,12 @@ namespace EvmeFen.MCPBanner.ViewModel
                 int startIndex = text.IndexOf("<a");
                 int endIndex = text.LastIndexOf("</a>");
 
-                if (startIndex >= 0)
+                if (startIndex >= 0 && endIndex > startIndex)
                 {
                     // For example, 'Pay now <a href="u">here</a>' gives "Pay now " here, "here" as
                     // the link text and "u" as the URL.
                     DisplayMessagePartOne = text.Substring(0, startIndex);
+                    DisplayMessagePartTwo = text.Substring(endIndex + "</a>".Length);
                     if (!String.IsNullOrWhiteSpace(DisplayMessagePartOne))
                     {
                         DisplayMessagePartOne += " ";
@@ -205,8 +206,8 @@ namespace EvmeFen.MCPBanner.ViewModel
                         text.Replace("</a>", "");
                     }
 
-                    // If "<a" is present, "</a>" must also appear after it. Otherwise the length
-                    // is negative and Substring throws.
+                    // This branch runs only when "</a>" appears after "<a", so the length is not
+                    // negative.
                     string textToRemove = text.Substring(startIndex, endIndex - startIndex);
 
                     if (!String.IsNullOrWhiteSpace(textToRemove))

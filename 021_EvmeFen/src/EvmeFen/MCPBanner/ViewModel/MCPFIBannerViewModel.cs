@@ -81,6 +81,10 @@ namespace EvmeFen.MCPBanner.ViewModel
 
         private void OnPrev()
         {
+            if (CurrentMessageIndex <= 0)
+            {
+                return;
+            }
             CurrentMessageIndex -= 1;
             if (CurrentMessageIndex >= 0)
             {
@@ -97,6 +101,10 @@ namespace EvmeFen.MCPBanner.ViewModel
 
         private void OnNext()
         {
+            if ((BannerMessages == null) || (CurrentMessageIndex + 1 >= BannerMessages.MessagesCollection.Count()))
+            {
+                return;
+            }
             CurrentMessageIndex += 1;
             if ((BannerMessages != null) && (CurrentMessageIndex < BannerMessages.MessagesCollection.Count()))
             {

@@ -62,16 +62,19 @@ namespace EvmeFen.MarketValueAccrualInfo.Views
             System.Drawing.Rectangle workingArea = System.Windows.Forms.Screen
                 .FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle)
                 .WorkingArea;
+            System.Windows.Media.Matrix fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
+            Rect area = new Rect(fromDevice.Transform(new Point(workingArea.Left, workingArea.Top)),
+                fromDevice.Transform(new Point(workingArea.Right, workingArea.Bottom)));
 
-            if (Left + ActualWidth > workingArea.Right)
-                Left = workingArea.Right - ActualWidth;
-            if (Left < workingArea.Left)
-                Left = workingArea.Left;
+            if (Left + ActualWidth > area.Right)
+                Left = area.Right - ActualWidth;
+            if (Left < area.Left)
+                Left = area.Left;
 
-            if (Top + ActualHeight > workingArea.Bottom)
-                Top = workingArea.Bottom - ActualHeight;
-            if (Top < workingArea.Top)
-                Top = workingArea.Top;
+            if (Top + ActualHeight > area.Bottom)
+                Top = area.Bottom - ActualHeight;
+            if (Top < area.Top)
+                Top = area.Top;
         }
 
         private void OnClose(object sender, RoutedEventArgs e)

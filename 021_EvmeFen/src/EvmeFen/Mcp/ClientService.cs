@@ -449,6 +449,13 @@ namespace EvmeFen.Mcp
         /// </summary>
         private void RestApiBackGroundWorkerCompleted(object sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                IErrorReport logger = IoC.Resolve<IErrorReport>(typeof(IErrorReport).ToString());
+                logger.LogData("McpClientService::RestApiBackGroundWorkerCompleted - Exception message" + e.Error.Message, logType.Informational);
+                return;
+            }
+
             McpCallsResponse mcpResponse = (McpCallsResponse)e.Result;
             if (mcpResponse != null)
             {

@@ -307,9 +307,9 @@ namespace EvmeFen.MemPayeeList.Data
         {
             if (Unused)
             {
-                // The lock check repeats the one done by the caller, so with Locked off only
-                // unlocked payees pass here.
-                if (Locked == originalMemPayee.Locked && originalMemPayee.LastUsedDate < lastUsedCutOff)
+                // The lock check repeats the one done by the caller, so with Locked off both
+                // locked and unlocked payees pass here.
+                if ((!Locked || Locked == originalMemPayee.Locked) && originalMemPayee.LastUsedDate < lastUsedCutOff)
                 {
                     MemorizedPayees.Add(originalMemPayee);
                 }

@@ -383,7 +383,7 @@ namespace EvmeFen.MemPayeeList.ViewModel
             IsCurrentSortPayee = true;
             InitializeCommands();
         }
-        public MemorizedPayeeListVm(string memPayeeListData)
+        public MemorizedPayeeListVm(string memPayeeListData) : this()
         {
             PopulateModelData(memPayeeListData);
         }

@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Linq.Expressions;
 using System.Net;
 using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 
 using Garmevo.Capabilities.App;
@@ -79,7 +80,7 @@ namespace EvmeFen.Migration.ViewModel
             return true;
         }
 
-        private void OnViewButtonCommand()
+        private async void OnViewButtonCommand()
         {
             try
             {
@@ -89,8 +90,13 @@ namespace EvmeFen.Migration.ViewModel
                 // then ensures currentSpeed is written before it is read below.
                 Thread thread = new Thread(CalculateDownloadSpeed);
                 thread.Start();               
-                NoOfDocToUpload = MigrationInfo.Instance.GetNoOfDocuments(SelectedAccIndex, SelectedPeriodIndex, ref lTotalSize);
-                thread.Join();
+                uint noOfDocs = 0;
+                await Task.Run(() =>
+                {
+                    noOfDocs = MigrationInfo.Instance.GetNoOfDocuments(SelectedAccIndex, SelectedPeriodIndex, ref lTotalSize);
+                    thread.Join();
+                });
+                NoOfDocToUpload = noOfDocs;
                 if (NoOfDocToUpload > 0)
                 {
                     // Convert.ToUInt64 rounds the bytes-per-second value, so a speed under 0.5
@@ -126,6 +132,7 @@ namespace EvmeFen.Migration.ViewModel
             }
             catch (Exception ex)
             {
+                IsBusy = false;
             }
         }
 
@@ -316,7 +323,7 @@ namespace EvmeFen.Migration.ViewModel
                 // Convert.ToUInt32 throws on negative input or on values above uint.MaxValue.
                 uint time = Convert.ToUInt32(Math.Round(estimateTimeToUpload, 2));
                 // Under 60 seconds the result is "<TimeEstimate> N Seconds"; from 60 upward the
-                // value is split into the units named "Hour" and "Minute", e.g. 125 gives "2 Hours
+                // value is split into the units named "Hour" and "Minute", e.g. 3900 gives "1 Hour
                 // 5 Minutes".
                 if (time / 60 == 0)
                 {
@@ -325,8 +332,8 @@ namespace EvmeFen.Migration.ViewModel
                 }
                 // Placeholder {0} receives hours and {1} minutes; when minutes are 0 only one
                 // argument is passed, and the format then holds only {0}.
-                uint hours = (uint)time / 60;
-                uint minutes = time % 60;
+                uint hours = (uint)time / 3600;
+                uint minutes = (time % 3600) / 60;
                 if (hours > 0)
                 {
                     string hourString =" {0} ";

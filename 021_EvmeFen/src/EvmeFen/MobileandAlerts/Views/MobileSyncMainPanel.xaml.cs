@@ -116,9 +116,7 @@ namespace EvmeFen.MobileandAlerts.Views
                         containers.Add(parent.ItemContainerGenerator.ContainerFromItem(item) as RadTileViewItem);
                     }
 
-                    IEnumerable<RadTileViewItem> result = containers.Select(i =>
-                                                                                  parent.ItemContainerGenerator
-                                                                                      .ContainerFromItem(i) as RadTileViewItem)
+                    IEnumerable<RadTileViewItem> result = containers
                                                                 .Where(c => c != null && c.Position > draggedElementInitialPosition && !(c.Position > this.endPosition))
                                                                 .OrderBy(c => c.Position);
 

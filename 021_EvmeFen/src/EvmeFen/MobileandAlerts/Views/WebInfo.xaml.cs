@@ -20,7 +20,7 @@ namespace EvmeFen.MobileandAlerts.Views
         private void OnLaunchGarmevoWeb(object sender, System.Windows.RoutedEventArgs e)
         {
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackUserEvent("mwDashboard:launchGarmevoWeb");
-            Process.Start("https:\\app.finance-web.example");
+            Process.Start("https://app.finance-web.example");
         }
 
         private void OnWebCommunityHome(object sender, System.Windows.RoutedEventArgs e)

@@ -207,7 +207,7 @@ namespace EvmeFen.NormalizeBalance.ViewModel
                     "Cancel") == 
                 YesNo.Yes)
             {
-                IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").TurnOnNormalizeOnlineBalance(AccountInfo.AccountHandle, true);
+                IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager").TurnOnNormalizeOnlineBalance(AccountInfo.AccountHandle, ExcludePending);
             }
 
             // The event name depends only on the stored setting, so it is logged whether or not

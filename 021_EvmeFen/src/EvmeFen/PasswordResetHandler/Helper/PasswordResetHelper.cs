@@ -294,6 +294,10 @@ namespace EvmeFen.PasswordResetHandler.Helper
             // Starts at FAILED, so closing the dialog without completing the OTP counts as a
             // failure.
             Instance.PasswordResetResult = eDataFilePassword.FAILED;
+            if (qdfData == null)
+            {
+                qdfData = new PasswordResetData();
+            }
             if (qdfData.QdfDataCollection == null)
             {
                 qdfData.QdfDataCollection = new QdfData();

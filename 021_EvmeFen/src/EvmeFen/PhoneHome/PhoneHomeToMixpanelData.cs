@@ -159,9 +159,9 @@ namespace EvmeFen.PhoneHome
                         DateTime startTime, endTime;
                         if (DateTime.TryParse(totTimeSplitResults[0].Trim(), out startTime) && DateTime.TryParse(totTimeSplitResults[1].Trim(), out endTime))
                         {
-                            // This is start minus end, so the number of seconds is negative when
-                            // the end comes after the start.
-                            TimeSpan timeDiff = startTime - endTime;
+                            // This is end minus start, so the number of seconds is the elapsed
+                            // time when the end comes after the start.
+                            TimeSpan timeDiff = endTime - startTime;
                             phoneHomeToMixpanelData.TotOsuTime = timeDiff.TotalSeconds.ToString();
                         }
                         phoneHomeToMixpanelData.Bid = phoneHomeData.FiDataArray[iFiLoopCnt].Bid;

@@ -20,8 +20,8 @@ namespace EvmeFen.QuickFill.Helpers
             if (savePayeeToQFPopup != null) { return; }
 
             savePayeeToQFPopup = new SavePayeeToQuickFill(saveThisPayee, invert, isLargeFont, isOnlineAcct);
-            savePayeeToQFPopup.Top = X;
-            savePayeeToQFPopup.Left = Y;
+            savePayeeToQFPopup.Top = Y;
+            savePayeeToQFPopup.Left = X;
             Common.Utility.UtilityClass.Show(savePayeeToQFPopup, false);
         }
 

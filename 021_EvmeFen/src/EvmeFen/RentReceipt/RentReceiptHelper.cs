@@ -84,9 +84,10 @@ namespace EvmeFen.RentReceipt
 
         public string ShowRentReceipt(string tenantJson)
         {
-            // TenantList is replaced wholesale. DeletedItemList is never cleared here, so ids left
-            // over from earlier calls are returned again.
+            // TenantList is replaced wholesale. DeletedItemList is cleared here, so only ids deleted
+            // during this call are returned.
             this.TenantList = JsonConvert.DeserializeObject<ObservableCollection<TenantInfo>>(tenantJson);
+            this.DeletedItemList.Clear();
 
             Window windowToShow = new RentReceiptBaseWindow(WindowType.VIEW_RECEIPT);
 
@@ -145,9 +146,9 @@ namespace EvmeFen.RentReceipt
             try
             {
                 IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-                // The handle is read before ShowDialog, while the window has no source yet, so
-                // IntPtr.Zero may be what gets registered.
-                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+                // The handle is created before ShowDialog, so the real window handle is registered
+                // even though the window has not been shown yet.
+                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
                 // The DimWindow(false) and DimWindow(true) calls bracket the modal dialog. An
                 // exception skips the restore calls and is only logged, and the method returns
                 // false.

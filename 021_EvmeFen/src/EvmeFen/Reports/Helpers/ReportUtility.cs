@@ -549,7 +549,7 @@ namespace EvmeFen.Reports.Helpers
                     // text is parsed back in GetFromAndToString.
                     for (int counter = 0; counter <= ReportUtility.StringConstants.NumberOfMonthValue; counter++)
                     {
-                        dateListValues.Add(sourceDate.ToString("MMM-yy"));
+                        dateListValues.Add(sourceDate.ToString("MMM-yy", new CultureInfo("en-US")));
                         sourceDate = sourceDate.AddMonths(-1);
                     }
                 }

@@ -86,8 +86,12 @@ namespace EvmeFen.Reports.ViewModel
                 ColumnDetail.Clear();
             }
 
-            // Assumes DisplayColumnStrings is non-null here, while Initialize checks it; the list
-            // is emptied even when no defaults exist, which leaves zero columns.
+            // A missing DisplayColumnStrings list is created here; the list is emptied even when
+            // no defaults exist, which leaves zero columns.
+            if (reportModel.ReportData.MiscellaneousData.DisplayColumnStrings == null)
+            {
+                reportModel.ReportData.MiscellaneousData.DisplayColumnStrings = new List<DisplayColumnString>();
+            }
             reportModel.ReportData.MiscellaneousData.DisplayColumnStrings.Clear();
 
             if (reportModel.ReportData.MiscellaneousData.DisplayDefaultColumnStrings != null)
@@ -248,11 +252,15 @@ namespace EvmeFen.Reports.ViewModel
 
         /// <summary>
         /// Compares position by position, so a move is detected through a changed Index at that
-        /// slot; a reset that yields more columns than the backup would index past the backup's
-        /// end.
+        /// slot; a differing column count counts as a change.
         /// </summary>
         public bool IsModified()
         {
+            if (ColumnDetail.Count != ColumnDetailBackup.Count)
+            {
+                return true;
+            }
+
             for (int i = 0; i < ColumnDetail.Count; i++)
             {
                 if ((ColumnDetail[i].Index != ColumnDetailBackup[i].Index) ||

@@ -1109,7 +1109,8 @@ namespace EvmeFen.Reports.ViewModels
                 if (secondaryDateList != null)
                 {
                     int secondaryDateIndex = ReportModel.ReportData.DateTypeData.SelectedSecondaryIndex;
-                    if (secondaryDateIndex >= 0 && secondaryDateIndex < secondaryDateList.Count)
+                    if (secondaryDateIndex >= 0 && secondaryDateIndex < secondaryDateList.Count
+                        && (SecondaryDateDetails == null || secondaryDateIndex < SecondaryDateDetails.Count))
                     {
                         SecondaryDateSelectedIndex = secondaryDateIndex;
                     }
@@ -1120,9 +1121,10 @@ namespace EvmeFen.Reports.ViewModels
         #endregion SetDateRangeIndex
 
         /// <summary>
-        /// Depth-first search of the tree for a node with the same CategoryName whose full path
-        /// contains the parent's full path. Returns the first match, or null when either argument
-        /// is null or nothing matches.
+        /// Depth-first search of the tree for a node with the same CategoryName, where the searched
+        /// item's full path contains the full path of the visited node's parent, so only a node on
+        /// the searched item's own branch matches. Returns the first match, or null when either
+        /// argument is null or nothing matches.
         /// </summary>
         private CategoryItem SearchSubCategory(List<CategoryItem> catList, CategoryItem catItem, CategoryItem parentCategory)
         {

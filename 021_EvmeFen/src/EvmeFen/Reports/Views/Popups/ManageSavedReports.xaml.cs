@@ -223,7 +223,7 @@ namespace EvmeFen.Reports.Views.Popups {
                     }
                     // Clears the selection in every other folder, so only one report is selected
                     // across all folders.
-                    ReportsAndGraphsVM.MemorizedReports.Where(x => x.FolderID != folder.FolderID).ToList().ForEach(s => s.SelectedMemorizedReportIndex = -1);
+                    ReportsAndGraphsVM.MemorizedReports.Where(x => folder == null || x.FolderID != folder.FolderID).ToList().ForEach(s => s.SelectedMemorizedReportIndex = -1);
                 }
             } else {
                 // Select the first folder with no report

@@ -1102,6 +1102,11 @@ namespace EvmeFen.Reports.Views
         {
             // The banner is anchored to the top edge of the Return to Classic View link, centred
             // horizontally on it, and kept topmost.
+            if (PresentationSource.FromVisual(SwitchBackLink) == null)
+            {
+                return;
+            }
+
             Point pt = SwitchBackLink.PointToScreen(new Point(0d, 0d));
             double top = pt.Y;
             double left = pt.X + (SwitchBackLink.ActualWidth / 2);

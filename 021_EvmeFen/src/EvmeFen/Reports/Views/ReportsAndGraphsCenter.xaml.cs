@@ -203,6 +203,8 @@ namespace EvmeFen.Reports.Views
         {
             // Screen coordinates of the switch-back link's top-left corner anchor the banner; with
             // the link at (800, 10) and 120 wide, the banner sits at Top 30, Left 780.
+            if (PresentationSource.FromVisual(SwitchBackLink) == null)
+                return;
             Point location = SwitchBackLink.PointToScreen(new Point(0, 0));
 
             var infoWindow = new EarlyAccessBannerWindow(location.X, location.Y, false)

@@ -84,8 +84,13 @@ namespace EvmeFen.Reports.Views
                 if (e1 != null)
                 {
                     var mousePoint = new Point(System.Windows.Forms.Control.MousePosition.X, System.Windows.Forms.Control.MousePosition.Y);
-                    // Uses WPF Left, Top, Width and Height against Forms screen pixels, so the
-                    // bounds check assumes they share the same units.
+                    var source = PresentationSource.FromVisual(this);
+                    if (source != null && source.CompositionTarget != null)
+                    {
+                        mousePoint = source.CompositionTarget.TransformFromDevice.Transform(mousePoint);
+                    }
+                    // Forms screen pixels are converted to device-independent units so they match
+                    // WPF Left, Top, Width and Height in the bounds check.
                     var visualSettingsRect = new Rect(this.Left, this.Top, this.Width, this.Height);
                     if (!visualSettingsRect.Contains(mousePoint))
                     {

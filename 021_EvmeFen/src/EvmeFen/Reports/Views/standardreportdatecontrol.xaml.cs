@@ -97,11 +97,14 @@ namespace EvmeFen.Reports.Views
                         report.ShowCustomDatePanel = Visibility.Collapsed;
                     }
 
-                    // Assumes PrimaryDateSelectedIndex is a valid index; unlike the compare
-                    // handler there is no check for -1.
-                    string dateValue = (string)report.PrimaryDateDetailsNames[report.PrimaryDateSelectedIndex];
-                    if (dateValue != null)
-                        report.EnablePrimaryToDate = dateValue != "Custom to date";
+                    // As in the compare handler, the primary combo can have no selection (-1),
+                    // which would make the indexer throw.
+                    if (report.PrimaryDateSelectedIndex >= 0)
+                    {
+                        string dateValue = (string)report.PrimaryDateDetailsNames[report.PrimaryDateSelectedIndex];
+                        if (dateValue != null)
+                            report.EnablePrimaryToDate = dateValue != "Custom to date";
+                    }
 
                     this.reportAndGraphVm.UpdateFromAndToText(report, "");
 

@@ -114,7 +114,7 @@ namespace EvmeFen.RestHelper
         {
             // A null result (the worker failed or returned nothing) leaves both boxes as cleared
             // at start, but the cursor is still reset below.
-            if (e.Result != null)
+            if (e.Error == null && e.Result != null)
             {
                 if (e.Result is WebResult result)
                 {
@@ -136,16 +136,23 @@ namespace EvmeFen.RestHelper
                         this.ResponseHeader = string.Join("\n", responseHeaderKeyValuePair);
                     }
                     //refomat response
-                    using (StringReader reader = new StringReader(result.Response))
+                    try
                     {
-                        using (StringWriter writer = new StringWriter())
+                        using (StringReader reader = new StringReader(result.Response))
                         {
-                            JsonTextReader jsonReader = new JsonTextReader(reader);
-                            JsonTextWriter jsonWriter = new JsonTextWriter(writer);
-                            jsonWriter.Formatting = Formatting.Indented;
-                            jsonWriter.WriteToken(jsonReader);
-                            this.ResponseBody = writer.ToString();
+                            using (StringWriter writer = new StringWriter())
+                            {
+                                JsonTextReader jsonReader = new JsonTextReader(reader);
+                                JsonTextWriter jsonWriter = new JsonTextWriter(writer);
+                                jsonWriter.Formatting = Formatting.Indented;
+                                jsonWriter.WriteToken(jsonReader);
+                                this.ResponseBody = writer.ToString();
+                            }
                         }
+                    }
+                    catch (System.Exception)
+                    {
+                        this.ResponseBody = result.Response ?? string.Empty;
                     }
                 }
                 this.RaisePropertyChanged(() => this.ResponseBody);

@@ -271,6 +271,7 @@ namespace EvmeFen.RetailOrderCategorization
                 int offset = 0;
                 const int pageLimit = 200;
                 bool anySuccess = false;
+                bool pageFailed = false;
                 // This flag is passed by ref so the 401 refresh-and-retry happens at most once for
                 // the whole download, not once for each page.
                 bool datasetRefreshed = false;  // retry flag — refresh the dataset id once on 401
@@ -286,6 +287,7 @@ namespace EvmeFen.RetailOrderCategorization
                     JObject responseObj = FetchOrdersPage(restClient, endPoint, ref datasetRefreshed);
                     if (responseObj == null)
                     {
+                        pageFailed = true;
                         break;
                     }
 
@@ -325,7 +327,10 @@ namespace EvmeFen.RetailOrderCategorization
 
                 // Record the sync time locally
                 IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-                appManager.UpdateROCLastSyncTime();
+                if (!pageFailed)
+                {
+                    appManager.UpdateROCLastSyncTime();
+                }
 
                 // Read back the updated settings and export the last download date
                 string settingsJson = appManager.GetMerchantSettings();

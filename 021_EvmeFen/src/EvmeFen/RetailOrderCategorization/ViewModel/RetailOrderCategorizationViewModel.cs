@@ -401,9 +401,16 @@ namespace EvmeFen.RetailOrderCategorization.ViewModel
                 }).ContinueWith(delegate (Task<int> t)
                 {
                     // Runs on a thread-pool thread, so all dialog and property work is marshalled
-                    // back through the progress dialog's dispatcher. Reading t.Result rethrows any
-                    // exception from the background work here, on the UI thread, where the outer
-                    // catch does not reach.
+                    // back through the progress dialog's dispatcher. A failed or cancelled
+                    // background task is logged here and handled as code 0, since the outer
+                    // catch does not reach this code.
+                    if (t.IsFaulted || t.IsCanceled)
+                    {
+                        IErrorReport taskErrorReport = IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport");
+                        taskErrorReport?.LogData($"Exception in RetailOrderCategorizationViewModel::ExecuteCheckOrdersCommand - {t.Exception?.GetBaseException().Message}", logType.LTFile);
+                        t = Task.FromResult(0);
+                    }
+
                     progressDialog.Dispatcher.Invoke(delegate ()
                     {
                         // The feature is invoked for both success outcomes (orders found or none),

@@ -36,6 +36,7 @@ namespace EvmeFen.SyncLogViewer.Model
                         // BuildLogData advances i past the lines it consumed, so the loop resumes
                         // after that entry.
                         logDataList.Add(BuildLogData(ref i));
+                        i--;
                     }
                     catch (System.Exception ex)
                     {
@@ -49,7 +50,8 @@ namespace EvmeFen.SyncLogViewer.Model
         }
 
         /// <summary>
-        /// On return lineNumber points past the last line read; any failure inside yields an empty
+        /// On return lineNumber points past the last line read, or at a following SEND line it
+        /// reached; any failure inside yields an empty
         /// LogData rather than an exception.
         /// </summary>
         private LogData BuildLogData(ref int lineNumber)
@@ -138,8 +140,8 @@ namespace EvmeFen.SyncLogViewer.Model
                 else
                 {
                     logData.Method = "PUT/POST";
-                    // Skips the line after the body before searching for RECV.
-                    lineNumber++;
+                    // Reads the line after the body, so a RECV line right after it is found.
+                    line = LogFileContents[lineNumber++];
                 }
 
                 while (!line.Contains("RECV"))
@@ -196,6 +198,10 @@ namespace EvmeFen.SyncLogViewer.Model
                 if (line.Contains("{"))
                 {
                     logData.Response = line;
+                }
+                else if (line.Contains("SEND"))
+                {
+                    lineNumber--;
                 }
 
                 return logData;

@@ -106,10 +106,12 @@ namespace EvmeFen.Tsm.Model
         {
             get
             {
-                // The default of 500 does not survive a failed parse: TryParse sets width to 0
-                // when ContentWidth is missing or not a number.
+                // The default of 500 is kept when ContentWidth is missing or not a number.
                 int width = 500;
-                int.TryParse(ContentWidth, out width);
+                if (!int.TryParse(ContentWidth, out width))
+                {
+                    width = 500;
+                }
                 return width;
             }
         }
@@ -119,9 +121,12 @@ namespace EvmeFen.Tsm.Model
         {
             get
             {
-                // As with width, a missing or non-numeric ContentHeight yields 0, not 400.
+                // As with width, a missing or non-numeric ContentHeight keeps the default of 400.
                 int height = 400;
-                int.TryParse(ContentHeight, out height);
+                if (!int.TryParse(ContentHeight, out height))
+                {
+                    height = 400;
+                }
                 return height;
             }
         }
@@ -187,10 +192,14 @@ namespace EvmeFen.Tsm.Model
                 {
                     return false;
                 }
-                // Version throws on text such as "1..2" or a single number with no dot, even
-                // though the regex accepts it.
+                // Text the regex accepts but Version cannot parse, such as "1..2" or a single
+                // number with no dot, fails the filter.
                 Version currentProd = new Version(MixpanelHelper.Instance.AppBuildNumber);
-                Version tsmProd = new Version(strVersion);
+                System.Version tsmProd;
+                if (!System.Version.TryParse(strVersion, out tsmProd))
+                {
+                    return false;
+                }
 
                 // Version compares component by component: 27.0.5 against 27.0.10 gives a negative
                 // result, unlike a string comparison.
@@ -306,7 +315,11 @@ namespace EvmeFen.Tsm.Model
                     // A bare version such as "27.0.5" shows the message for builds up to and
                     // including that version.
                     Version currentProd = new Version(MixpanelHelper.Instance.AppBuildNumber);
-                    Version tsmProd = new Version(strVersionTemp);
+                    System.Version tsmProd;
+                    if (!System.Version.TryParse(strVersionTemp, out tsmProd))
+                    {
+                        return false;
+                    }
 
                     if (currentProd.CompareTo(tsmProd) > 0)
                     {
@@ -515,8 +528,8 @@ namespace EvmeFen.Tsm.Model
             if (!String.IsNullOrWhiteSpace(Release))
             {
                 // Some simple code to allow our SKUs to work with single or double digit Release info.
-                double builtWith = Convert.ToDouble(MixpanelHelper.Instance.ReleaseKeyTSM);
-                double server = Convert.ToDouble(Release);
+                double builtWith = Convert.ToDouble(MixpanelHelper.Instance.ReleaseKeyTSM, CultureInfo.InvariantCulture);
+                double server = Convert.ToDouble(Release, CultureInfo.InvariantCulture);
 
                 int intBuiltWith = Convert.ToInt32(builtWith);
                 int intServer = Convert.ToInt32(server);

@@ -62,7 +62,7 @@ namespace EvmeFen.WebLinks.Model
                 // Every read recomputes IsSetupCompleted, so bindings see it follow the label even
                 // after a JSON load that skipped this setter.
                 this.IsSetupCompleted = false;
-                if (_displayText != StringConstants.Setup)
+                if (!string.IsNullOrEmpty(_displayText) && _displayText != StringConstants.Setup)
                     this.IsSetupCompleted = true;
 
                 return string.IsNullOrEmpty(_displayText) ? StringConstants.Setup : _displayText;

@@ -286,7 +286,7 @@ namespace EvmeFen.WebViewBrowser
             if (Uri.TryCreate(e.Uri, UriKind.Absolute, out Uri? target) &&
                 (target.Scheme == Uri.UriSchemeHttp || target.Scheme == Uri.UriSchemeHttps))
             {
-                System.Diagnostics.Process.Start(target.AbsoluteUri);
+                System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(target.AbsoluteUri) { UseShellExecute = true });
             }
             // Always marked handled, so WebView2 never opens a popup window, even for links it
             // declined to launch.
@@ -312,7 +312,7 @@ namespace EvmeFen.WebViewBrowser
         {
             // Creates the control if none exists, so this can return the URL of a fresh, empty
             // control.
-            return GetWebView().Source.ToString();
+            return GetWebView().Source?.ToString() ?? string.Empty;
         }
 
         public void NavigateBack()

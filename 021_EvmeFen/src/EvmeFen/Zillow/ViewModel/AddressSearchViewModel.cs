@@ -27,7 +27,7 @@ namespace EvmeFen.Zillow.ViewModel
             IsBusy = false;
             // Any address left in the shared slot is reused, so a search started over keeps its
             // earlier input.
-            ZillowAddress = ZillowHelper.Instance.ChoosenZillowAddress;
+            ZillowAddress = ZillowHelper.Instance.ChoosenZillowAddress ?? new ZillowAddress();
             States = new List<string> {"AL","AK", "AS", "AZ", "AR", "CA", "CO", "DC", "CT", "DE", "FM", "FL", "GA", 
                             "GU", "HI", "ID", "IL","IN", "IA", "KS", "KY", "LA" , "ME" , "MH" , "MD" , "MA" , "MI",
                             "MN" , "UM" , "MS" , "MO" , "MT", "NE" , "NV" , "NH" , "NJ" , "NM" , "NY" , "NC" , "ND" ,

@@ -168,6 +168,16 @@ namespace EvmeFen.Zillow.ViewModel
         private void RunZestimateCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             IsBusy = false;
+            if (e.Error != null)
+            {
+                AdjustmentText = string.Empty;
+                UseZestimate = false;
+                UseZestimateEnabled = false;
+                RaisePropertyChanged(() => IsBusy);
+                RaisePropertyChanged(() => AdjustmentText);
+                RaisePropertyChanged(() => UseZestimateEnabled);
+                return;
+            }
             var adjustmentFormat = (System.Globalization.NumberFormatInfo)CultureInfo.CreateSpecificCulture("en-US").NumberFormat.Clone();
             adjustmentFormat.CurrencyNegativePattern = 2;
             AdjustmentText = string.Format(adjustmentFormat, "{0:C2}", ZillowAddress.Zestimate - ZillowHelper.Instance.CurrentPrice);

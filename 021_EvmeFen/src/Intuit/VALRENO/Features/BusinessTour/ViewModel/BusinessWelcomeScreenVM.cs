@@ -114,12 +114,13 @@ namespace Intuit.VALRENO.Features.BusinessTour.ViewModel
                 {
                     this.ShowRightDirection = false;
                 }
-                // TourBottonText1 and TourBottonText2 are not raised here, so bindings to them
-                // keep showing their first value.
+                // Every step-dependent property is raised here, so bindings show the current step.
                 RaisePropertyChanged(() => this.ShowRightDirection);
                 RaisePropertyChanged(() => this.ShowLeftDirection);
                 RaisePropertyChanged(() => this.TourHeadText_1);
                 RaisePropertyChanged(() => this.TourHeadText_2);
+                RaisePropertyChanged(() => this.TourBottonText1);
+                RaisePropertyChanged(() => this.TourBottonText2);
                 RaisePropertyChanged(() => this.DescriptionImage);
                 RaisePropertyChanged(() => this.progressImage_1);
                 RaisePropertyChanged(() => this.progressImage_2);
@@ -147,6 +148,8 @@ namespace Intuit.VALRENO.Features.BusinessTour.ViewModel
                 RaisePropertyChanged(() => this.ShowLeftDirection);
                 RaisePropertyChanged(() => this.TourHeadText_1);
                 RaisePropertyChanged(() => this.TourHeadText_2);
+                RaisePropertyChanged(() => this.TourBottonText1);
+                RaisePropertyChanged(() => this.TourBottonText2);
                 RaisePropertyChanged(() => this.DescriptionImage);
                 RaisePropertyChanged(() => this.progressImage_1);
                 RaisePropertyChanged(() => this.progressImage_2);

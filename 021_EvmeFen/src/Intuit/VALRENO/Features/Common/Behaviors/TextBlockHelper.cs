@@ -44,9 +44,8 @@ namespace EvmeFen.Common.Behaviors
         private static void FormattedTextChanged(DependencyObject sender,
             DependencyPropertyChangedEventArgs e)
         {
-            // Setting the property to null on a TextBlock throws at the Split call, because
-            // formattedText is dereferenced without a check.
-            string formattedText = e.NewValue as string;
+            // Setting the property to null on a TextBlock is treated as empty text.
+            string formattedText = e.NewValue as string ?? string.Empty;
             var tb = sender as TextBlock;
 
             // On anything other than a TextBlock, the value is stored but nothing is rendered.

@@ -34,7 +34,7 @@ namespace EvmeFen.CreditScore
             var creditInformationDialog = new CreditScoreReportInformation();
             ModalDialogHelper.SetParent(creditInformationDialog);
             IQWAppManager agent = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-            agent.SetManagedChildWindow(new WindowInteropHelper(creditInformationDialog).Handle);
+            agent.SetManagedChildWindow(new WindowInteropHelper(creditInformationDialog).EnsureHandle());
             agent.DimWindow(false);
             var result = creditInformationDialog.ShowDialog();
             agent.DimWindow(true);

@@ -44,8 +44,8 @@ namespace EvmeFen.Datasets.Helper
         private static bool? ShowDialog(Window windowToShow)
         {
             IQWAppManager agent = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-            // The handle is read before ShowDialog, when the window has not yet been shown.
-            agent.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+            // The handle is created before ShowDialog, so it is valid although the window has not yet been shown.
+            agent.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
             agent.DimWindow(false);
 
             ModalDialogHelper.SetParent(windowToShow);

@@ -99,10 +99,9 @@ namespace EvmeFen.Feedback
                         // node becomes the per-account status code.
                         if (isAgentLogFile)
                         {
-                            // The +1 and the tag length together skip one character past the tag
-                            // start, so six characters are dropped; with LastIndexOf returning -1
-                            // the start becomes 0 and the guard below does not catch it.
-                            startCCerrorindex = logRefreshStatusCode.FirstNode.ToString().LastIndexOf("<code>") + 1;
+                            // The tag length is added to the tag start to reach the code text; a
+                            // missing tag leaves -1 and the guard below skips it.
+                            startCCerrorindex = logRefreshStatusCode.FirstNode.ToString().LastIndexOf("<code>");
                             endCCerrorindex = logRefreshStatusCode.FirstNode.ToString().LastIndexOf("</code>");
 
                             if (startCCerrorindex != -1 && endCCerrorindex != -1)

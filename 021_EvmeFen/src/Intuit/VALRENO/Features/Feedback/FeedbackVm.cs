@@ -176,10 +176,10 @@ namespace EvmeFen.Feedback
             // indexer throws. Index 0 is the "Select a category" placeholder, which keeps sending
             // disabled.
             this.SelectedCategoryIndex = indexCategory;
-            // The field is written directly, bypassing the setter, so the initial value is the
-            // display text and not the mapped server key. For example, index 1 gives "Bank
-            // download/ Transactions Errors" rather than "BankDownloadTransactionsErrors".
-            this.selectedCategory = this.CategoryEntries[this.SelectedCategoryIndex];
+            // The value goes through the setter, so the initial value is the mapped server key
+            // and not the display text. For example, index 1 gives
+            // "BankDownloadTransactionsErrors" rather than "Bank download/ Transactions Errors".
+            this.SelectedCategory = this.CategoryEntries[this.SelectedCategoryIndex];
 
         }
 

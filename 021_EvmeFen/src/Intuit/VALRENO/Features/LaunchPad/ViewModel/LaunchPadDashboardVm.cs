@@ -87,7 +87,7 @@ namespace Intuit.VALRENO.Features.LaunchPad.ViewModel
         /// </summary>
         public void UpdateLaunchPadData(string launchPadDataJson, bool isLaunchPadOnLeft)
         {
-            ObservableCollection<LaunchPadData> requiredLaunchPadData = JsonConvert.DeserializeObject<ObservableCollection<LaunchPadData>>(launchPadDataJson);
+            ObservableCollection<LaunchPadData> requiredLaunchPadData = String.IsNullOrWhiteSpace(launchPadDataJson) ? new ObservableCollection<LaunchPadData>() : JsonConvert.DeserializeObject<ObservableCollection<LaunchPadData>>(launchPadDataJson);
             var completedTask = 0;
             // The existing collection is cleared and refilled in place, so bindings to the same
             // instance keep working.

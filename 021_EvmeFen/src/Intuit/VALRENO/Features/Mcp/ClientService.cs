@@ -333,7 +333,11 @@ namespace Intuit.VALRENO.Features.Mcp
             // app manager with the FILE_OPEN hook.
             System.Windows.Threading.Dispatcher.CurrentDispatcher.Invoke(() =>
             {
-                // An exception in the worker leaves Result unset and throws here.
+                // An exception in the worker leaves Result unset, so nothing is handed on.
+                if (e.Error != null)
+                {
+                    return;
+                }
                 string messages = e.Result.ToString();
                 if (!string.IsNullOrEmpty(messages))
                 {

@@ -375,6 +375,7 @@ namespace EvmeFen.Migration.ViewModel
             }
             catch (Exception)
             {
+                IsBusy = false;
                 
             }
         }

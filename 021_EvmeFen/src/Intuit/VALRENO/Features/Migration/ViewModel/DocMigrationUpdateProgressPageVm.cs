@@ -234,6 +234,8 @@ namespace EvmeFen.Migration.ViewModel
         {
             int i = 0;
             NoOfDocumentsUploaded = 0;
+            try
+            {
             // The counter is passed to ReportProgress, so UploadProgress is the number of
             // documents attempted, not a percentage.
             while (i++ < iNoOfDocToUpload)
@@ -250,7 +252,9 @@ namespace EvmeFen.Migration.ViewModel
                 this.RaisePropertyChanged(() => DocUploadingStatus);
                 ((BackgroundWorker)sender).ReportProgress(i);
             }
-
+            }
+            finally
+            {
             // Fields are set directly and notified explicitly because this runs off the UI thread.
             isDocumnetsUploaded = true;
             this.RaisePropertyChanged(() => IsDocumnetsUploaded);
@@ -260,6 +264,7 @@ namespace EvmeFen.Migration.ViewModel
             ParentWindowInstance.NoOfDocToUpload = NoOfDocumentsUploaded;
             // Releases a stop handler waiting in OnStopUploadButtonClick.
             _resetEvent.Set();
+            }
         }
 
 

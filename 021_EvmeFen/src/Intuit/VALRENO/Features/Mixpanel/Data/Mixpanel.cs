@@ -42,12 +42,14 @@ namespace Intuit.VALRENO.Features.Mixpanel.Data
         }
 
         /// <summary>
-        /// Expects IsEligibleForSurvey to have passed; Surveys[0] and its first collection are read
-        /// without checks and throw on an empty list.
+        /// Expects IsEligibleForSurvey to have passed; the first Windows-targeted survey and its
+        /// Windows collection are used, falling back to the first ones, and an empty list throws.
         /// </summary>
         public Object GetFeedbackData(int npsRating, String feedback, bool sendContactInfo, SignUpRequest userDetails)
         {
             List<MixpanelFeedbackData> data = new List<MixpanelFeedbackData>();
+            Survey survey = Surveys.FirstOrDefault(s => s.IsEligibleForSurvey()) ?? Surveys[0];
+            Collection collection = survey.Collections.FirstOrDefault(c => c.IsObviLiosSurvey()) ?? survey.Collections[0];
             // Time is sent as seconds since the Unix epoch, fractional part kept; e.g. 90 seconds
             // after midnight UTC on 1970-01-01 gives 90.0.
             DateTime unixEpoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
@@ -64,11 +66,11 @@ namespace Intuit.VALRENO.Features.Mixpanel.Data
             // multiple-choice question.
             feedbackData.Append.Answers = new Answers()
             {
-                SurveyId = Surveys[0].Id,
-                CollectionId = Surveys[0].Collections[0].Id,
+                SurveyId = survey.Id,
+                CollectionId = collection.Id,
                 Value = npsRating.ToString(),
                 QuestionType = "multiple_choice",
-                QuestionId = Surveys[0].GetMultipleChoiceQuestionId()
+                QuestionId = survey.GetMultipleChoiceQuestionId()
             };
             data.Add(feedbackData);
 
@@ -85,11 +87,11 @@ namespace Intuit.VALRENO.Features.Mixpanel.Data
                     {
                         Answers = new Answers()
                         {
-                            SurveyId = Surveys[0].Id,
-                            CollectionId = Surveys[0].Collections[0].Id,
+                            SurveyId = survey.Id,
+                            CollectionId = collection.Id,
                             Value = feedback,
                             QuestionType = "text",
-                            QuestionId = Surveys[0].GetTextQuestionId()
+                            QuestionId = survey.GetTextQuestionId()
                         }
                     }
                 };

@@ -85,6 +85,8 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
         /// </summary>
         public void RefreshData()
         {
+            RaisePropertyChanged(() => IsAccountSynced);
+            RaisePropertyChanged(() => SyncAccountsNames);
             RaisePropertyChanged(() => VisibilityRatio);
             RaisePropertyChanged(() => DisplayZeroDataState);
             // All count strings are raised together because each one reads the same static

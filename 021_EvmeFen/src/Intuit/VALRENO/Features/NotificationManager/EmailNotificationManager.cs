@@ -130,10 +130,10 @@ namespace EvmeFen.NotificationManager
         {
             try
             {
-                // The handle is taken before ShowDialog, so it belongs to a window that has not
-                // been shown yet.
+                // The handle is created before ShowDialog, so the host gets the real window
+                // handle even though the window has not been shown yet.
                 IQWAppManager qwAppManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-                qwAppManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+                qwAppManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
                 ////To fix TD 6279438 - Does not open new window, have to first dim and then model the dialog. After the dialog is closed UNdim the window
                 qwAppManager.DimWindow(false);
                 ModalDialogHelper.SetParent(windowToShow);

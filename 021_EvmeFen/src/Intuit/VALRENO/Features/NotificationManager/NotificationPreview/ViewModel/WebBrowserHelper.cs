@@ -2,6 +2,7 @@ namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
 {
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Navigation;
     using mshtml;
 
     /// <summary>
@@ -43,9 +44,21 @@ namespace EvmeFen.NotificationManager.NotificationPreview.ViewModel
         private static void OnBodyChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
             var webBrowser = (WebBrowser)d;
-            // NavigateToString loads asynchronously, so Document may still be null or hold the old
-            // page here; both null checks are needed.
+            // NavigateToString loads asynchronously, so the document is made editable once loading completes.
+            webBrowser.LoadCompleted -= OnLoadCompleted;
+            webBrowser.LoadCompleted += OnLoadCompleted;
             webBrowser.NavigateToString((string)e.NewValue);
+        }
+
+        /// <summary>
+        /// Called when the browser has finished loading the body.
+        /// </summary>
+        /// <param name="sender">The web browser.</param>
+        /// <param name="e">The <see cref="NavigationEventArgs"/> instance containing the event data.</param>
+        private static void OnLoadCompleted(object sender, NavigationEventArgs e)
+        {
+            var webBrowser = (WebBrowser)sender;
+            // Document or its body may still be null; both null checks are needed.
             IHTMLDocument2 doc = webBrowser.Document as IHTMLDocument2;
             if (doc != null)
             {

@@ -47,8 +47,8 @@ namespace EvmeFen.NotificationManager.NotificationPreview.Views
                 // The body is written to a temp file and navigated to, rather than passed as a
                 // string, so later updates can rewrite the same file and refresh.
                 WriteToReminderHTML(emailText);
+                this.RentReminderMailContent.LoadCompleted += (s, args) => (this.RentReminderMailContent.Document as IHTMLDocument2).designMode = "On";
                 this.RentReminderMailContent.Navigate(Path.GetTempPath() + StringConstants.Reminder_html_file);
-                (this.RentReminderMailContent.Document as IHTMLDocument2).designMode = "On";
             }
             catch (Exception e)
             {

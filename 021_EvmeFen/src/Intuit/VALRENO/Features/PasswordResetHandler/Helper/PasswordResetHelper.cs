@@ -124,16 +124,21 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler.Helper
                 if (strEmailAddress.Length > 5)
                 {
                     int iIndexOfStr = strEmailAddress.IndexOf('@');
-                    for (int i = 0; i < (strEmailAddress.Length - 5); i++)
+                    int iPrefixLen = Math.Min(2, strEmailAddress.Length - 5);
+                    for (int i = iPrefixLen; i < (strEmailAddress.Length - 5); i++)
                     {
                         if (iIndexOfStr != i)
                         {
                             strMaskedStr = strMaskedStr + "*";
-                        }                        
+                        }
+                        else
+                        {
+                            strMaskedStr = strMaskedStr + "@";
+                        }
                     }
-                    // The first two characters go in front of the stars, so the total length is
-                    // two more than the number of stars.
-                    strMaskedStr = strEmailAddress.Substring(0, 2) + strMaskedStr;
+                    // The first characters go in front of the masked part, so the output has the
+                    // same length as the input.
+                    strMaskedStr = strEmailAddress.Substring(0, iPrefixLen) + strMaskedStr;
                     strMaskedStr = strMaskedStr + strEmailAddress.Substring(strEmailAddress.Length - 5, 5);
                 }
                 else

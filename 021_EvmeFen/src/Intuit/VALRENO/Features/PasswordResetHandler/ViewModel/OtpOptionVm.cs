@@ -81,8 +81,10 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler.ViewModel
             {
                 var strOtpOptionText = string.Empty;
 
-                // Names the channel that is not selected. When no phone exists, this reads the
-                // missing phone number.
+                // Names the channel that is not selected. When no phone exists, there is no other
+                // channel and the text stays empty.
+                if (!CanSMSBeSentToPhone)
+                    return strOtpOptionText;
                 if (!IsSMSChannelSelected)
                     strOtpOptionText = "Select a security code to be sent to your phone : " + PasswordResetHelper.Instance.MaskPhoneNumber(UserprofileInfo.PhoneInfo.Number);
                 else

@@ -892,9 +892,9 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
 
                 if (PasswordResetHelper.Instance.QDFData != null)
                 {
-                    var userAccountsFromQDF = PasswordResetHelper.Instance.QDFData.QdfDataCollection.AccountsData;
-                    // True only when the number of selected entries equals the number of QDF
-                    // accounts and every QDF account name is selected, so picking a decoy in place
+                    var userAccountsFromQDF = PasswordResetHelper.Instance.QDFData.QdfDataCollection.AccountsData.Take(5).ToArray();
+                    // True only when the number of selected entries equals the number of listed QDF
+                    // accounts and every listed QDF account name is selected, so picking a decoy in place
                     // of a real account gives false. With no QDF accounts the loop never runs and
                     // the result stays false.
                     if (userAccountsFromQDF.Length == selectedAccounts.Count)

@@ -114,6 +114,15 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler.ViewModel
             
             IsBusy = false;
 
+            if (e.Error != null)
+            {
+                var errorPage = new TxnErrorPage(MainModalWindow);
+                MainModalWindow.Content = errorPage;
+                MainModalWindow.Width = 710;
+                MainModalWindow.Height = 540;
+                return;
+            }
+
             // Passes true for email when SMS was not selected, which is what the verify page's
             // flag expects.
             var page = new TxnVerifyOTPPage(MainModalWindow, UserprofileInfo, IsSMSChannelSelected == true ? false : true);

@@ -102,6 +102,13 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler.ViewModel
             IsBusy = false;
             MainModalWindow.IsEnabled = true;
 
+            if (e.Error != null)
+            {
+                ShowError = true;
+                this.RaisePropertyChanged(() => ShowError);
+                return;
+            }
+
             // The worker stores the bool returned by VerifyOTP, so this cast matches what
             // OnValidateOTPRequest put in e.Result.
             bool response = (bool)e.Result;

@@ -20,7 +20,7 @@ namespace EvmeFen.ProductVideo.Views
         private string connectionErrorMessage;
         /// <summary>
         /// Static, so the last loaded control is shared by every instance of this page;
-        /// LoadCompleted runs scripts against it rather than the sender.
+        /// LoadCompleted runs scripts against this page's own control instead.
         /// </summary>
         private static WebControl mWebBrowser;
         public event PropertyChangedEventHandler PropertyChanged;
@@ -254,7 +254,7 @@ namespace EvmeFen.ProductVideo.Views
         private void webBrowser_LoadCompleted(object sender, EO.WebBrowser.LoadCompletedEventArgs e)
         {
             //Disable Context Menu on page
-            mWebBrowser.WebView.EvalScript("document.addEventListener(\"contextmenu\", function(e){e.preventDefault();}, false);");
+            this.webBrowser.WebView.EvalScript("document.addEventListener(\"contextmenu\", function(e){e.preventDefault();}, false);");
             IsBusy = false;
         }
 

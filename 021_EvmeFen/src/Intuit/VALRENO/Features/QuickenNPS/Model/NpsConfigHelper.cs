@@ -182,6 +182,8 @@ namespace EvmeFen.QuickenNps.Model
         private static NpsConfig DeserializeConfig()
         {
             NpsConfig returnConfig;
+            if (!File.Exists(jsonFilePath))
+                return new NpsConfig();
             if (!DeserializeConfigInternal(out returnConfig))
             {
                 DownloadConfig();

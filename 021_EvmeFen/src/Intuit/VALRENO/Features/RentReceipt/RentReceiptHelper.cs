@@ -170,8 +170,8 @@ namespace EvmeFen.RentReceipt
             try
             {
                 IQWAppManager qwAppManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Garmevo.Interface.App.ICQWAppManager");
-                // The handle is taken before ShowDialog, when the window has not yet been shown.
-                qwAppManager.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).Handle);
+                // The handle is created and taken before ShowDialog, when the window has not yet been shown.
+                qwAppManager.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).EnsureHandle());
                 // DimWindow(false) while the dialog is open, true afterwards, with the child
                 // handle cleared, in that order.
                 qwAppManager.DimWindow(false);

@@ -221,7 +221,7 @@ namespace EvmeFen.RentReceipt.ViewModel
 
                 // The image branch relies only on CloudLocation. A signature that was saved
                 // offline has no image in the email.
-                if (SelectedTenant.Signature != null)
+                if (SelectedTenant.UseSignature && SelectedTenant.Signature != null)
                 {
                     if (SelectedTenant.Signature.UseImage)
                     {

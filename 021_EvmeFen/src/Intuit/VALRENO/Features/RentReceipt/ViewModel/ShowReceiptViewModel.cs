@@ -70,9 +70,7 @@ namespace EvmeFen.RentReceipt.ViewModel
         {
             if (e.Key == Key.Escape)
             {
-                // Escape empties the list before Close, so OnWindowClose publishes an empty
-                // deleted list.
-                _deletedItemsList.Clear();
+                // Escape closes the window, so OnWindowClose publishes the deleted list.
                 _parentWindow.Close();
             }
         }
@@ -158,8 +156,7 @@ namespace EvmeFen.RentReceipt.ViewModel
         }
 
         /// <summary>
-        /// Hands the IDs of deleted receipts to the helper. The list is empty if the window was
-        /// closed with Escape.
+        /// Hands the IDs of deleted receipts to the helper.
         /// </summary>
         void OnWindowClose(object sender, EventArgs e)
         {
@@ -174,9 +171,10 @@ namespace EvmeFen.RentReceipt.ViewModel
         /// </summary>
         private void OnViewItem()
         {
+            if (_SeletedItem == null)
+                return;
             if (RentReceiptHelper.Instance.SignatureData != null)
             {
-                // _SeletedItem is used here without a null check.
                 _SeletedItem.Signature = RentReceiptHelper.Instance.SignatureData;               
             }
             if (!string.IsNullOrEmpty(OwnerEmail))
@@ -191,7 +189,7 @@ namespace EvmeFen.RentReceipt.ViewModel
         }
         private void OnSendEmail()
         {
-            if (RentReceiptHelper.Instance.SignatureData != null)
+            if (_SeletedItem != null && RentReceiptHelper.Instance.SignatureData != null)
             {
                 _SeletedItem.Signature = RentReceiptHelper.Instance.SignatureData;                
             }
@@ -201,7 +199,7 @@ namespace EvmeFen.RentReceipt.ViewModel
                 RentReceiptHelper.Instance.OwnerEmailAdress = OwnerEmail;
             }
 
-            // The signature assignment above runs before this null check.
+            // The signature assignment above is guarded by the same null check.
             if (_SeletedItem != null)
             {
                 string fromEmail = string.Empty;

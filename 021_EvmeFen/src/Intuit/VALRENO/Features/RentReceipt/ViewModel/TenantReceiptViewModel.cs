@@ -1219,6 +1219,11 @@ namespace EvmeFen.RentReceipt.ViewModel
             // PrintMode switches the view to its print layout, and the payment and date fields are
             // copied into print-only properties first. PrintMode goes back to false however the
             // dialog ends.
+            if (_selectedTenant == null)
+            {
+                UtilityClass.ShowErrorMessage(RentReceiptResource.SelectTanant, MessageBoxButton.OK, MessageBoxImage.Asterisk);
+                return;
+            }
             this.PrintMode = true;
             this.ModeOfPayementText = _selectedTenant.ModeOfPayementText;
             this.ModeOfPayment = _selectedTenant.ModeOfPayment;

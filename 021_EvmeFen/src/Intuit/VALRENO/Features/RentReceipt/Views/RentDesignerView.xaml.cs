@@ -70,6 +70,9 @@ namespace EvmeFen.RentReceipt.Views
             // Moves are listened for on the canvas, not on the element, so the drag keeps going
             // when the cursor runs ahead of the element it is dragging.
             DesigningCanvas.PreviewMouseMove += new MouseEventHandler(OnMouseMove);
+            // A press anywhere on the canvas tunnels here before reaching a child, so any earlier
+            // drag is ended before a new one may start.
+            DesigningCanvas.PreviewMouseLeftButtonDown += new MouseButtonEventHandler(OnPreviewMouseLeftButtonUp);
             SetLayoutControls();
         }
 

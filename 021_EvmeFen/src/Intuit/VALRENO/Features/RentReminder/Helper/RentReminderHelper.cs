@@ -50,7 +50,15 @@ namespace Intuit.VALRENO.Features.RentReminder.Helper
             notificationResponse = string.Empty;
             var response = notificationManager.SendNotification(JsonConvert.SerializeObject(emailNotificationReq), true, out notificationResponse);
 
-            var emailResponse = JsonConvert.DeserializeObject<NotificationManager.EmailRequestResponse>(notificationResponse);
+            NotificationManager.EmailRequestResponse emailResponse = null;
+            try
+            {
+                emailResponse = JsonConvert.DeserializeObject<NotificationManager.EmailRequestResponse>(notificationResponse);
+            }
+            catch (JsonException)
+            {
+                emailResponse = null;
+            }
             // Tracked when the send fails and the reply gives no cancel reason, including when the
             // reply is not JSON that maps to a response object.
             string cancelReason = "Failed";

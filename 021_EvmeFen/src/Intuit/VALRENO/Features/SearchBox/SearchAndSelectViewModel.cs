@@ -41,7 +41,10 @@ namespace EvmeFen.SearchBox
                    filter = value;
                    // Cleared before Refresh so only matches from this pass can show the list.
                    bListViewShow = false;
-                   this.Products.Refresh();
+                   if (this.Products != null)
+                   {
+                       this.Products.Refresh();
+                   }
                    if (bListViewShow)
                    {
                        ListboxVisibility = true;

@@ -36,7 +36,7 @@ namespace EvmeFen.SearchBox
             IQWAppManager manager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
             // The host is told about the child window and dimmed while it is open; both are
             // reversed after ShowDialog returns.
-            manager.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(searchBox).Handle);
+            manager.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(searchBox).EnsureHandle());
             manager.DimWindow(false);
             searchBox.ShowDialog();
             manager.DimWindow(true);

@@ -6,12 +6,12 @@ namespace EvmeFen.SyncLogViewer.Model
     public static class StringHelper
     {
         /// <summary>
-        /// Matches the key only as a whole whitespace-delimited token. The key is inserted into the
-        /// pattern unescaped, so regex characters in it act as pattern syntax.
+        /// Matches the key only as a whole whitespace-delimited token. The key is escaped before it
+        /// is inserted into the pattern, so regex characters in it match literally.
         /// </summary>
         public static bool CheckExactMatch(this string stringValue, string stringToMatch) =>
             !string.IsNullOrWhiteSpace(stringValue) &&
-            System.Text.RegularExpressions.Regex.IsMatch(stringValue, string.Format(@"(^|\s){0}(\s|$)", stringToMatch));
+            System.Text.RegularExpressions.Regex.IsMatch(stringValue, string.Format(@"(^|\s){0}(\s|$)", System.Text.RegularExpressions.Regex.Escape(stringToMatch)));
 
         /// <summary>
         /// Case-sensitive substring test; a null or blank field never matches.

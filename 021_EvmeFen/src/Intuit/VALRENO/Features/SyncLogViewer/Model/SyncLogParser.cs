@@ -41,9 +41,10 @@ namespace EvmeFen.SyncLogViewer.Model
                 {
                     try
                     {
-                        // BuildLogData advances lineNumber past the consumed exchange, and the
-                        // loop's increment then skips one more line.
+                        // BuildLogData advances lineNumber past the consumed exchange; step back
+                        // one so the loop's increment lands on the next unread line.
                         logData.Add(BuildLogData(ref lineNumber));
+                        lineNumber--;
                     }
                     catch (Exception ex)
                     {
@@ -141,7 +142,7 @@ namespace EvmeFen.SyncLogViewer.Model
                 else
                 {
                     data.Method = "PUT/POST";
-                    lineNumber++;
+                    currentLine = LogFileContents[lineNumber++];
                     while (!currentLine.Contains("RECV"))
                     {
                         currentLine = LogFileContents[lineNumber++];
@@ -197,6 +198,10 @@ namespace EvmeFen.SyncLogViewer.Model
                 if (currentLine.Contains("{"))
                 {
                     data.Response = currentLine;
+                }
+                else if (currentLine.Contains("SEND"))
+                {
+                    lineNumber--;
                 }
 
                 return data;

@@ -89,8 +89,8 @@ namespace EvmeFen.SyncLogViewer.View
             if (fileDialog.ShowDialog(this).Value)
             {
                 SelectedFileName.Text = fileDialog.FileName;
-                // Passing false keeps the current criteria selection and does not clear first, but
-                // the parsed file still becomes the whole superset.
+                // Passing false keeps the current criteria selection and does not clear first, so
+                // the parsed file's entries are added to the loaded ones.
                 SyncLogParserViewModel.ParseLogFile(fileDialog.FileName, false);
             }
         }

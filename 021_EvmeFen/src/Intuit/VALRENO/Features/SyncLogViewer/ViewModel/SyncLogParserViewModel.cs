@@ -87,8 +87,8 @@ namespace EvmeFen.SyncLogViewer.ViewModel
         }
 
         /// <summary>
-        /// With removeOldLogs false the old entries are not merged: the newly parsed file replaces
-        /// SuperSetLogData and then fills the grid.
+        /// With removeOldLogs false the newly parsed entries are appended to SuperSetLogData,
+        /// which then fills the grid.
         /// </summary>
         public void ParseLogFile(string logFileName, bool removeOldLogs = true)
         {
@@ -98,12 +98,16 @@ namespace EvmeFen.SyncLogViewer.ViewModel
                 LogData.Clear();
                 SuperSetLogData.Clear();
             }
-            // The parser returns null after a parse error, so the ForEach below would then throw.
-            SuperSetLogData = SyncLogParser.ParseLogFile(logFileName);
-            SuperSetLogData.ForEach(superSetLog =>
+            // The parser returns null after a parse error, in which case nothing is added.
+            var parsedLogData = SyncLogParser.ParseLogFile(logFileName);
+            if (parsedLogData != null)
             {
-                superSetLog.CheckErrorStatus();
-            });
+                parsedLogData.ForEach(superSetLog =>
+                {
+                    superSetLog.CheckErrorStatus();
+                });
+                SuperSetLogData.AddRange(parsedLogData);
+            }
             ApplyFilter();
         }
 

@@ -396,8 +396,8 @@ namespace Intuit.VALRENO.Features.Tsm.Model
             if (!string.IsNullOrWhiteSpace(Release))
             {
                 //From the PE it always comes as double . 
-                double left = Convert.ToDouble(MixpanelHelper.Instance.ReleaseKeyTSM);
-                double right = Convert.ToDouble(Release);
+                double left = Convert.ToDouble(MixpanelHelper.Instance.ReleaseKeyTSM, CultureInfo.InvariantCulture);
+                double right = Convert.ToDouble(Release, CultureInfo.InvariantCulture);
                 int iLeft = Convert.ToInt32(left);
                 int iRight = Convert.ToInt32(right);
                 if ((iLeft == iRight) && (MixpanelHelper.Instance.ReleaseKeyTSM.Length != Release.Length) )

@@ -178,6 +178,7 @@ namespace EvmeFen.WebLinks.ViewModel
             _payPalLinkData.DisplayText = string.Empty;
             _payPalLinkData.IsSelected = false;
 
+            _payPalSetupURL = string.Empty;
             _paypalSetupCompleted = false;
             RaisePropertyChanged(() => this.PaypalSetupCompleted);
             RaisePropertyChanged(() => this.PaymentHeader);

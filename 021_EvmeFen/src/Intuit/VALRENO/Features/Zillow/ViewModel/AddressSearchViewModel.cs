@@ -27,7 +27,7 @@ namespace EvmeFen.Zillow.ViewModel
             IsBusy = false;
             // Reuses the shared address, so coming back from the results page shows what was
             // entered.
-            ZillowAddress = ZillowHelper.Instance.ChoosenZillowAddress;
+            ZillowAddress = ZillowHelper.Instance.ChoosenZillowAddress ?? new ZillowAddress();
 
             States = new List<string>
                 {

@@ -166,7 +166,7 @@ namespace EvmeFen.Zillow
             // in its constructor.
             IQWAppManager qwApp = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
-            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
 
             qwApp.DimWindow(false);
 

@@ -26,52 +26,59 @@ namespace Garmevo.Capabilities.Helper
 
         private static Entry current;
         private static readonly List<Entry> queue = new List<Entry>();
+        private static readonly object sync = new object();
 
         /// <summary>Ask to show an overlay at the given priority; show/pause run on the overlay's own thread.</summary>
         public static void Request(object token, IntroPriority priority, Action show, Action pause)
         {
-            // With nothing showing, the request is shown right away without being queued.
-            if (current == null)
+            lock (sync)
             {
-                current = new Entry { Token = token, Priority = priority, Show = show, Pause = pause };
-                show();
-                return;
-            }
+                // With nothing showing, the request is shown right away without being queued.
+                if (current == null)
+                {
+                    current = new Entry { Token = token, Priority = priority, Show = show, Pause = pause };
+                    show();
+                    return;
+                }
 
-            // A lower enum value means higher priority; equal priority queues behind the current
-            // overlay instead of preempting it.
-            if (priority < current.Priority)
-            {
-                // Preempt: pause the visible lower-priority overlay, queue it at its rank, show this one now.
-                var preempted = current;
-                // current is replaced before Pause runs, so a request made from inside Pause sees
-                // the new overlay.
-                current = new Entry { Token = token, Priority = priority, Show = show, Pause = pause };
-                preempted.Pause?.Invoke();
-                Enqueue(preempted);
-                show();
-            }
-            else
-            {
-                Enqueue(new Entry { Token = token, Priority = priority, Show = show, Pause = pause });
+                // A lower enum value means higher priority; equal priority queues behind the current
+                // overlay instead of preempting it.
+                if (priority < current.Priority)
+                {
+                    // Preempt: pause the visible lower-priority overlay, queue it at its rank, show this one now.
+                    var preempted = current;
+                    // current is replaced before Pause runs, so a request made from inside Pause sees
+                    // the new overlay.
+                    current = new Entry { Token = token, Priority = priority, Show = show, Pause = pause };
+                    preempted.Pause?.Invoke();
+                    Enqueue(preempted);
+                    show();
+                }
+                else
+                {
+                    Enqueue(new Entry { Token = token, Priority = priority, Show = show, Pause = pause });
+                }
             }
         }
 
         /// <summary>The current overlay closed; bring up the next queued one, in priority order.</summary>
         public static void NotifyClosed()
         {
-            // Only the current overlay's close should call this; an extra call would show the next
-            // queued overlay too early.
-            current = null;
-            if (queue.Count == 0)
+            lock (sync)
             {
-                return;
+                // Only the current overlay's close should call this; an extra call would show the next
+                // queued overlay too early.
+                current = null;
+                if (queue.Count == 0)
+                {
+                    return;
+                }
+                var next = queue[0];
+                queue.RemoveAt(0);
+                current = next;
+                // A preempted overlay is resumed by calling its Show delegate again.
+                next.Show();
             }
-            var next = queue[0];
-            queue.RemoveAt(0);
-            current = next;
-            // A preempted overlay is resumed by calling its Show delegate again.
-            next.Show();
         }
 
         /// <summary>Withdraw a queued (not yet shown) overlay.</summary>
@@ -79,7 +86,10 @@ namespace Garmevo.Capabilities.Helper
         {
             // Only queued entries are removed; a withdrawn token that is currently showing stays
             // until NotifyClosed.
-            queue.RemoveAll(e => e.Token == token);
+            lock (sync)
+            {
+                queue.RemoveAll(e => e.Token == token);
+            }
         }
 
         private static void Enqueue(Entry entry)

@@ -135,6 +135,7 @@ namespace Garmevo.Interface.Net
                 if(isBinary)
                 {
                     result.ByteResponse = ReadToEnd(s);
+                    s.Close();
                 }
                 else
                 {
@@ -294,6 +295,7 @@ namespace Garmevo.Interface.Net
                     // Response null on success.
                     result.streamResponse = ms.ToArray();
                 }
+                stream.Close();
                 result.HasAuthError = false;
                 result.StatusCode = (WebExceptionStatus)httpWebResponse.StatusCode;
                 result.Headers = new WebHeaderCollection { httpWebResponse.Headers };
@@ -358,7 +360,9 @@ namespace Garmevo.Interface.Net
 
                 if(isBinary)
                 {
-                    result.ByteResponse = ReadToEnd(httpWebResponse.GetResponseStream());
+                    Stream responseStream = httpWebResponse.GetResponseStream();
+                    result.ByteResponse = ReadToEnd(responseStream);
+                    responseStream.Close();
                 }
                 else
                 {
@@ -428,7 +432,7 @@ namespace Garmevo.Interface.Net
                 // in an int.
                 int fileSize = (int)fileReference.Length;
 
-                using (FileStream fs = new FileStream(fileName, FileMode.Open))
+                using (FileStream fs = new FileStream(fileName, FileMode.Open, FileAccess.Read))
                 {
 					httpWebRequest = (HttpWebRequest)WebRequest.Create(endpoint.Address);
 					if (!InitializeWebRequest(httpWebRequest, endpoint))
@@ -455,7 +459,9 @@ namespace Garmevo.Interface.Net
 
                 if (isBinary)
                 {
-                    result.ByteResponse = ReadToEnd(httpWebResponse.GetResponseStream());
+                    Stream responseStream = httpWebResponse.GetResponseStream();
+                    result.ByteResponse = ReadToEnd(responseStream);
+                    responseStream.Close();
                 }
                 else
                 {
@@ -480,6 +486,7 @@ namespace Garmevo.Interface.Net
                 {
                     var httpResponse = wex.Response as HttpWebResponse;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {
@@ -561,6 +568,7 @@ namespace Garmevo.Interface.Net
                 {
                     var httpResponse = wex.Response as HttpWebResponse;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else {
                     result.StatusCode = wex.Status;
@@ -671,11 +679,13 @@ namespace Garmevo.Interface.Net
                 {
                     var httpResponse = wex.Response as HttpWebResponse;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {
                     result.StatusCode = wex.Status;
                 }
+                GetErrorReport.LogData("WebResponse.UploadLargeFileResult", logType.Error);
             }
             catch (Exception e)
             {
@@ -729,6 +739,7 @@ namespace Garmevo.Interface.Net
                 {
                     var httpResponse = wex.Response as HttpWebResponse;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {

@@ -503,6 +503,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)exception.Response;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {
@@ -663,6 +664,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)exception.Response;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {

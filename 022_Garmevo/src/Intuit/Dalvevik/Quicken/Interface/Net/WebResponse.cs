@@ -62,6 +62,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 if (isBinary)
                 {
                     result.ByteResponse = ReadToEnd(responseStream);
+                    responseStream.Close();
                 }
                 else
                 {
@@ -223,6 +224,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 {
                     responseStream.CopyTo(ms);
                     result.streamResponse = ms.ToArray();
+                    responseStream.Close();
                 }                
                 result.HasAuthError = false;               
                 result.StatusCode = (WebExceptionStatus)((HttpWebResponse)response).StatusCode;
@@ -280,7 +282,10 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 if (isBinary)
                 {
                     response = (HttpWebResponse)request.GetResponse();
-                    result.ByteResponse = ReadToEnd(response.GetResponseStream());
+                    using (Stream binaryStream = response.GetResponseStream())
+                    {
+                        result.ByteResponse = ReadToEnd(binaryStream);
+                    }
                 }
                 else
                 {
@@ -353,7 +358,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 // The whole file is read into one buffer of its full length; the cast to int means
                 // files of 2 GB or more do not fit.
                 int size = (int)file.Length;
-                using (FileStream uploadFile = new FileStream(fileName, FileMode.Open))
+                using (FileStream uploadFile = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                 {
                     var request = System.Net.WebRequest.Create(endpoint.Address);
                     httpRequest = request as HttpWebRequest;
@@ -383,7 +388,10 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 if (isBinary)
                 {
                     response = (HttpWebResponse)httpRequest.GetResponse();
-                    result.ByteResponse = ReadToEnd(response.GetResponseStream());
+                    using (Stream binaryStream = response.GetResponseStream())
+                    {
+                        result.ByteResponse = ReadToEnd(binaryStream);
+                    }
                 }
                 else
                 {
@@ -411,6 +419,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)exception.Response;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {
@@ -612,11 +621,13 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 {
                     HttpWebResponse httpResponse = (HttpWebResponse)exception.Response;
                     result.StatusCode = (WebExceptionStatus)httpResponse.StatusCode;
+                    httpResponse.Close();
                 }
                 else
                 {
                     result.StatusCode = exception.Status;
                 }
+                IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport").LogData("WebResponse.UploadLargeFileResult", logType.Error);
             }
             catch (Exception)
             {

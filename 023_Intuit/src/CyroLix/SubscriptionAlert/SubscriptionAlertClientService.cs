@@ -375,9 +375,9 @@ namespace CyroLix.SubscriptionAlert
                         // The cache is cleared only after a successful GET, so a failed call keeps
                         // the earlier alerts.
                         alertsData.Clear();
-                        // If the response has no "resources" key, Alerts is null and this line
-                        // throws into the catch below.
-                        if (alertData.Alerts.Length != 0)
+                        // If the response has no "resources" key, Alerts is null and no alerts
+                        // are added.
+                        if (alertData != null && alertData.Alerts != null && alertData.Alerts.Length != 0)
                         {
                             foreach (Alert item in alertData.Alerts)
                             {

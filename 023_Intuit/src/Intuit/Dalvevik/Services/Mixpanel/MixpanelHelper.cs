@@ -577,9 +577,10 @@ namespace Intuit.Dalvevik.Services.Mixpanel
         private void StartSendingCachedData()
         {
             var cachedDataList = new List<MixpanelData>();
+            var cacheRead = false;
 
-            // The finally block also runs on the early return, so the cache file is deleted on
-            // every path out of this block.
+            // The cache file is deleted on every path out of this block except the early return,
+            // which keeps the cached events for a later attempt.
             lock (mixpanelDataDump)
             {
                 try
@@ -589,6 +590,7 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                         //Able to connect to the internet, but no response came: Either the QCS is down or the network is very unstable
                         return;
                     }
+                    cacheRead = true;
                     if (File.Exists(mixpanelDataDump))
                     {
                         using (var dataDumpFile = File.Open(mixpanelDataDump, FileMode.Open))
@@ -613,7 +615,10 @@ namespace Intuit.Dalvevik.Services.Mixpanel
                 }
                 finally
                 {
-                    File.Delete(mixpanelDataDump);
+                    if (cacheRead)
+                    {
+                        File.Delete(mixpanelDataDump);
+                    }
                 }
             }
 

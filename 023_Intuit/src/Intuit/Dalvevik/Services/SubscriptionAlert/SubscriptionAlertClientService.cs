@@ -71,10 +71,10 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert
         /// </returns>
         public static string displayMessageAutoRenewOn()
         {
-            // The returned message comes from the first alert in list order that passes the
-            // filters below, not from the earliest entry in prioritySequence; the caller's
-            // priority loop does not change that.
+            // The returned message comes from the alert that passes the filters below and has
+            // the earliest entry in prioritySequence, whatever its position in the list.
             string displayMessage = string.Empty;
+            int bestPriority = prioritySequence.Length;
             foreach (Alert alert in alertsData)
             {
                 // The expiry state is resolved once per alert. Only the
@@ -91,8 +91,12 @@ namespace Intuit.Dalvevik.Services.SubscriptionAlert
                     // healthy. The other two qualifying types are never suppressed here.
                     if (!(alert.Type == prioritySequence[(int)AlertsType.UpdatePaymentMissingOrInvalid] && SubscriptionHealthDataPayment.PaymentMethodHealthy))
                     {
-                        displayMessage = alert.Message;
-                        return displayMessage;
+                        int priority = Array.IndexOf(prioritySequence, alert.Type);
+                        if (priority < bestPriority)
+                        {
+                            bestPriority = priority;
+                            displayMessage = alert.Message;
+                        }
                     }
                 }
             }

@@ -470,9 +470,7 @@ namespace ObviLio.ViewModels
             // ShowDialog returns.
             var srv = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Garmevo.Interface.App.ICQWAppManager");
 
-            // The handle comes from WindowInteropHelper before the dialog is shown, so it can be
-            // IntPtr.Zero at this point.
-            srv.SetManagedChildWindow(new WindowInteropHelper(dialog).Handle);
+            srv.SetManagedChildWindow(new WindowInteropHelper(dialog).EnsureHandle());
             srv.DimWindow(false);
             var dialogResult = dialog.ShowDialog();
             srv.DimWindow(true);

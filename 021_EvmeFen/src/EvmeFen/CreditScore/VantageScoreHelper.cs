@@ -59,7 +59,7 @@ namespace EvmeFen.CreditScore
             Window dlg = new Views.CreditScoreReportInformation();
             ModalDialogHelper.SetParent(dlg, true);
             var wnd = Garmevo.Interface.IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            wnd.SetManagedChildWindow(new WindowInteropHelper(dlg).Handle);
+            wnd.SetManagedChildWindow(new WindowInteropHelper(dlg).EnsureHandle());
             wnd.DimWindow(false);
             var result = dlg.ShowDialog();
             wnd.DimWindow(true);

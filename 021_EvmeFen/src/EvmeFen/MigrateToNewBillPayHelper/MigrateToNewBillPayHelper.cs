@@ -44,7 +44,7 @@ namespace EvmeFen.MigrateToNewBillPayHelper
             // The app manager is told about the child window and the main window is dimmed only
             // for as long as the dialog is open.
             IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            appManager.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPayWindow).Handle);
+            appManager.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPayWindow).EnsureHandle());
             appManager.DimWindow(false);
 
             // ShowDialog blocks until the user closes the window, so the restore steps below run

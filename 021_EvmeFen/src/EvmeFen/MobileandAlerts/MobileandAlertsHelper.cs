@@ -57,7 +57,7 @@ namespace EvmeFen.MobileandAlerts
                 {
                     // The main window is told about the child window before it is dimmed, and the
                     // order is reversed when the tour ends.
-                    qwAppmanager.SetManagedChildWindow(new WindowInteropHelper(tourWindow).Handle);
+                    qwAppmanager.SetManagedChildWindow(new WindowInteropHelper(tourWindow).EnsureHandle());
                     qwAppmanager.DimWindow(false);
                 }
                 // ShowDialog blocks, so the flag is cleared and the dimming undone only after the

@@ -133,9 +133,7 @@ namespace EvmeFen.PasswordResetHandler
             {
                 Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager appMgr = IoC.Resolve<Intuit.Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 
-                // The handle is read before the window has been shown. The app manager receives
-                // whatever handle exists at that point.
-                appMgr.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).Handle);
+                appMgr.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).EnsureHandle());
                 appMgr.DimWindow(false);
 
                 Garmevo.Capabilities.Helper.ModalDialogHelper.SetParent(windowToShow, true);

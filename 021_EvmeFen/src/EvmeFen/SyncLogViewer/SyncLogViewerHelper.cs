@@ -46,7 +46,7 @@ namespace EvmeFen.SyncLogViewer
             ModalDialogHelper.SetParent(syncLogView, true);
 
             IQWAppManager qwAppManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(syncLogView).Handle);
+            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(syncLogView).EnsureHandle());
             qwAppManager.DimWindow(false);
 
             syncLogView.ShowDialog();

@@ -56,7 +56,7 @@ namespace EvmeFen.Common.Utility
             IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
             if (appManager != null)
             {
-                appManager.SetManagedChildWindow(new WindowInteropHelper(window).Handle);
+                appManager.SetManagedChildWindow(new WindowInteropHelper(window).EnsureHandle());
                 appManager.DimWindow(false);
             }
             try

@@ -36,7 +36,7 @@ namespace EvmeFen.Migration.Helpers
             DocMigrationDialog docMigrationDialog = new DocMigrationDialog();
             ModalDialogHelper.SetParent(docMigrationDialog, true);
             IQWAppManager qwAppManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(docMigrationDialog).Handle);
+            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(docMigrationDialog).EnsureHandle());
             qwAppManager.DimWindow(false);
             docMigrationDialog.ShowDialog();      
             qwAppManager.DimWindow(true);
@@ -54,7 +54,7 @@ namespace EvmeFen.Migration.Helpers
             UploadProgressWindow = new DocMigrationProgressDialog(parent, iNoOfDocToUpload, selectedAccIndex, selectedPeriodIndex);
             ModalDialogHelper.SetParent(UploadProgressWindow, true);
             IQWAppManager qwAppManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
-            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(UploadProgressWindow).Handle);
+            qwAppManager.SetManagedChildWindow(new WindowInteropHelper(UploadProgressWindow).EnsureHandle());
             qwAppManager.DimWindow(false);
             UploadProgressWindow.ShowDialog();
             qwAppManager.DimWindow(true);

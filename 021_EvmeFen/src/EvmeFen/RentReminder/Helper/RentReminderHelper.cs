@@ -235,7 +235,7 @@ namespace EvmeFen.RentReminder.Helper
             {
                 IQWAppManager appMgr = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
 
-                appMgr.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+                appMgr.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
                 // The owner window stays dimmed while the modal dialog is open. Passing false and
                 // then true follows this interface's meaning for these calls.
                 appMgr.DimWindow(false);

@@ -121,7 +121,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
                     // The dialog's handle is registered with the manager and the main window
                     // dimmed while it is modal; the two steps after ShowDialog undo this in
                     // reverse order.
-                    manager.SetManagedChildWindow(new WindowInteropHelper(addAccountDialog).Handle);
+                    manager.SetManagedChildWindow(new WindowInteropHelper(addAccountDialog).EnsureHandle());
                     manager.DimWindow(false);
                 }
                 addAccountDialog.ShowDialog();

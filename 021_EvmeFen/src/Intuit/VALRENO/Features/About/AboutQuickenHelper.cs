@@ -77,9 +77,7 @@ namespace Intuit.VALRENO.Features.About
 
             ModalDialogHelper.SetParent(dialog);
             IQWAppManager mgr = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-            // The handle is taken before ShowDialog, so WindowInteropHelper returns zero here
-            // unless the window already has one.
-            mgr.SetManagedChildWindow(new WindowInteropHelper(dialog).Handle);
+            mgr.SetManagedChildWindow(new WindowInteropHelper(dialog).EnsureHandle());
 
             // The dim calls pass false while the dialog is open and true after it closes; this
             // order must be kept around ShowDialog. The child window is then cleared.
@@ -100,7 +98,7 @@ namespace Intuit.VALRENO.Features.About
             // still shows the dialog.
             if (mgr != null)
             {
-                mgr.SetManagedChildWindow(new WindowInteropHelper(dialog).Handle);
+                mgr.SetManagedChildWindow(new WindowInteropHelper(dialog).EnsureHandle());
                 mgr.DimWindow(false);
             }
             dialog.ShowDialog();

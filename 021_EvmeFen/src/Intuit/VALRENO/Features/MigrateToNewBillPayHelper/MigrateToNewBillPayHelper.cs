@@ -39,7 +39,7 @@ namespace Intuit.VALRENO.Features.MigrateToNewBillPayHelper
             // modal.
             IQWAppManager qwAppManagerInstance = Dalvevik.Quicken.Interface.IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
             //Make the window modal
-            qwAppManagerInstance.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPayWindow).Handle);
+            qwAppManagerInstance.SetManagedChildWindow(new WindowInteropHelper(migrateToNewBillPayWindow).EnsureHandle());
             // DimWindow(false) before showing and DimWindow(true) after closing are paired;
             // changing one without the other leaves the main window in the wrong state.
             qwAppManagerInstance.DimWindow(false);

@@ -96,7 +96,7 @@ namespace EvmeFen.MobileandAlerts
                 // child window.
                 if (appManager != null)
                 {
-                    appManager.SetManagedChildWindow(new WindowInteropHelper(objTourWindow).Handle);
+                    appManager.SetManagedChildWindow(new WindowInteropHelper(objTourWindow).EnsureHandle());
                     appManager.DimWindow(false);
                 }
 

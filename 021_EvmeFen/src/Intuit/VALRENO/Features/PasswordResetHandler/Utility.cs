@@ -109,7 +109,7 @@ namespace Intuit.VALRENO.Features.PasswordResetHandler
             try
             {
                 var iAppMgr = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-                iAppMgr.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).Handle);
+                iAppMgr.SetManagedChildWindow(new System.Windows.Interop.WindowInteropHelper(windowToShow).EnsureHandle());
                 iAppMgr.DimWindow(false);
                 ModalDialogHelper.SetParent(windowToShow);
                 windowToShow.ShowDialog();

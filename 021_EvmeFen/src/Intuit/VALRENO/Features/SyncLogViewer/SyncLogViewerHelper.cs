@@ -45,7 +45,7 @@ namespace EvmeFen.SyncLogViewer
             // after the dialog closes, so the host stops tracking a window that is gone.
             ModalDialogHelper.SetParent(syncLogViewerWindow);
             IQWAppManager qwAppManagerCap = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
-            qwAppManagerCap.SetManagedChildWindow(new WindowInteropHelper(syncLogViewerWindow).Handle);
+            qwAppManagerCap.SetManagedChildWindow(new WindowInteropHelper(syncLogViewerWindow).EnsureHandle());
             qwAppManagerCap.DimWindow(false);
             syncLogViewerWindow.ShowDialog();
             qwAppManagerCap.DimWindow(true);

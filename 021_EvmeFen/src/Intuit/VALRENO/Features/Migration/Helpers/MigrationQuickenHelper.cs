@@ -58,7 +58,7 @@ namespace EvmeFen.Migration.Helpers
             IQWAppManager qwApplicationManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
             // The host is told about the child window so it can route messages to it while the
             // modal dialog runs.
-            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(objdocMigrationDialog).Handle);
+            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(objdocMigrationDialog).EnsureHandle());
             qwApplicationManager.DimWindow(false);
             // Blocks until the dialog closes; the host window is dimmed around the call and the
             // child handle is cleared afterwards.
@@ -81,7 +81,7 @@ namespace EvmeFen.Migration.Helpers
 
             IQWAppManager qwApplicationManager = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
-            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(UploadProgressWindow).Handle);
+            qwApplicationManager.SetManagedChildWindow(new WindowInteropHelper(UploadProgressWindow).EnsureHandle());
             qwApplicationManager.DimWindow(false);
             // Blocks the caller until the window closes; the managed child handle is not cleared
             // here.

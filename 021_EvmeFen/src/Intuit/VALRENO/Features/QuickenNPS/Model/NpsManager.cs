@@ -292,7 +292,7 @@ namespace EvmeFen.QuickenNps.Model
             // modal loop returns.
             IQWAppManager qwApp = IoC.Resolve<IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
-            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+            qwApp.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
 
             qwApp.DimWindow(false);
 

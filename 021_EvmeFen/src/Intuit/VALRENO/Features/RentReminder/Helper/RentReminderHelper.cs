@@ -250,9 +250,7 @@ namespace Intuit.VALRENO.Features.RentReminder.Helper
             {
                 var appManager = IoC.Resolve<Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
-                // The handle is read before ShowDialog, so the window has no native handle yet
-                // unless it already has one.
-                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
                 appManager.DimWindow(false);
                 windowToShow.ShowDialog();
                 // Undoes the dimming and clears the managed child once the dialog closes. These

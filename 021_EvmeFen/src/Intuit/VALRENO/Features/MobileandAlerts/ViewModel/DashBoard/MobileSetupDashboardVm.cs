@@ -154,7 +154,7 @@ namespace EvmeFen.MobileandAlerts.ViewModel.DashBoard
                     // The handle is registered as the managed child window while the dialog is up
                     // and the main window is dimmed; both steps are reversed after ShowDialog
                     // returns.
-                    qwManager.SetManagedChildWindow(new WindowInteropHelper(newWindow).Handle);
+                    qwManager.SetManagedChildWindow(new WindowInteropHelper(newWindow).EnsureHandle());
                     qwManager.DimWindow(false);
                 }
                 newWindow.ShowDialog();

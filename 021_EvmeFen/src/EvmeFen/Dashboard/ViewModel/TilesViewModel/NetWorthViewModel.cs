@@ -192,9 +192,9 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             NetworthData actualData = DashboardHelper.Instance.DashboardData.Collection.Networth[tileData.Qid];
             NetworthData networthData = new NetworthData();
 
-            // Ties pick Liabilities here, while the income and expense card picks Assets on ties.
-            // Dates found only in the shorter series are not walked.
-            NetworthDataPointCollection dataPoints = actualData.Assets.Count > actualData.Liabilities.Count ? actualData.Assets : actualData.Liabilities;
+            // The dates of both series are walked, in date order, so that dates present on only
+            // one side are still included.
+            IEnumerable<NetworthDataPoint> dataPoints = actualData.Assets.Concat(actualData.Liabilities.Where(p => !actualData.Assets.Contains(p.Date))).OrderBy(p => p.Date, StringComparer.Ordinal);
             var myDate = DateTime.Today;
             myDate = new DateTime(myDate.Year, myDate.Month, DateTime.DaysInMonth(myDate.Year, myDate.Month));
             var currentMonth = myDate.ToString("yyyy-MM-dd");

@@ -106,21 +106,25 @@ namespace EvmeFen.PasswordResetHandler.Helper
                 // Addresses of five characters or fewer are returned unmasked.
                 if (strEmailAddress.Length > 5) //Only masking if the lenght > 5.. else no need to mask :)
                 {
-                    // The '@' position is skipped while stars are counted, so the masked prefix is
-                    // one star shorter when '@' falls in that range.
+                    // The '@' is kept in place, so the output has the same length as the input.
                     int whichAtIndex = strEmailAddress.IndexOf('@');
                     //The first and second letter  should appear as is.... all characters between the second character and 
                     //the last 5 characters should be replaced with *
-                    for (int index = 0; index < strEmailAddress.Length - 5; index++)
+                    int prefixLength = Math.Min(2, strEmailAddress.Length - 5);
+                    for (int index = prefixLength; index < strEmailAddress.Length - 5; index++)
                     {
                         if (whichAtIndex != index)
                         {
                             maskedEmailAddress = maskedEmailAddress + "*";
                         }
+                        else
+                        {
+                            maskedEmailAddress = maskedEmailAddress + "@";
+                        }
                     }
 
                     //Send the last 5 characters as is.
-                    maskedEmailAddress = strEmailAddress.Substring(0, 2) + maskedEmailAddress;
+                    maskedEmailAddress = strEmailAddress.Substring(0, prefixLength) + maskedEmailAddress;
                     maskedEmailAddress += strEmailAddress.Substring(strEmailAddress.Length - 5, 5);
                 }
                 else

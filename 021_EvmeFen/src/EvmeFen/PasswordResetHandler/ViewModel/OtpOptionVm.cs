@@ -54,8 +54,8 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
         }
 
         /// <summary>
-        /// Always names the channel that is not selected, as the opposite of
-        /// SecurityCodeToBeSentOnChannelText.
+        /// Names the channel that is not selected, as the opposite of
+        /// SecurityCodeToBeSentOnChannelText; empty when no phone can receive a text.
         /// </summary>
         public string SentOTPOnAnotherChannelText
         {
@@ -63,6 +63,11 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
             get
             {
                 string DisplayText = string.Empty;
+                // With no phone there is no other channel, so the text stays empty.
+                if (!CanSMSBeSentToPhone)
+                {
+                    return DisplayText;
+                }
                 if (!IsSMSChannelSelected)
                 {
                     DisplayText = "Select a security code to be sent to your phone : " + PasswordResetHelper.Instance.MaskPhoneNumber(UserprofileInfo.PhoneInfo.Number);
@@ -92,10 +97,8 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
 
             SentOTPOnAnotherChannelTextCommand = new DelegateCommand(OnSentOTPOnAnotherChannelTextCommand);
 
-            // SMS is turned off only when a phone record exists with a blank number. A null
-            // profile or a null PhoneInfo falls through to the else branch and leaves SMS
-            // selected.
-            if (UserprofileInfo != null && UserprofileInfo.PhoneInfo != null && string.IsNullOrWhiteSpace(UserprofileInfo.PhoneInfo.Number))
+            // SMS is turned off when there is no profile, no phone record or a blank number.
+            if (UserprofileInfo == null || UserprofileInfo.PhoneInfo == null || string.IsNullOrWhiteSpace(UserprofileInfo.PhoneInfo.Number))
             {
                 IsSMSChannelSelected = false;
                 CanSMSBeSentToPhone = false;

@@ -94,6 +94,8 @@ namespace EvmeFen.RentReceipt
         public string ShowRentReceipt(string tenantJson)
         {
             TenantList = JsonConvert.DeserializeObject<ObservableCollection<TenantInfo>>(tenantJson);
+            // Only ids deleted during this call are returned.
+            DeletedItemList.Clear();
             Window windowToShow = new RentReceiptBaseWindow(WindowType.VIEW_RECEIPT);
             if (windowToShow != null)
             {

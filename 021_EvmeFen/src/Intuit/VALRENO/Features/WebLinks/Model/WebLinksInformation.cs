@@ -90,7 +90,7 @@ namespace EvmeFen.WebLinks.Model
                 // change event on every read. Completion means any text other than the
                 // placeholder.
                 IsSetupCompleted = false;
-                if (_displayText != Helper.StringConstants.Setup)
+                if (!String.IsNullOrEmpty(_displayText) && _displayText != Helper.StringConstants.Setup)
                 {
                     IsSetupCompleted = true;
                 }

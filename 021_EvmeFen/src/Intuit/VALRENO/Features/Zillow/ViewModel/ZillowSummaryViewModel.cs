@@ -161,6 +161,16 @@ namespace EvmeFen.Zillow.ViewModel
         private void RunZestimateCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             IsBusy = false;
+            if (e.Error != null)
+            {
+                AdjustmentText = string.Empty;
+                UseZestimate = false;
+                UseZestimateEnabled = false;
+                RaisePropertyChanged(() => IsBusy);
+                RaisePropertyChanged(() => AdjustmentText);
+                RaisePropertyChanged(() => UseZestimateEnabled);
+                return;
+            }
             var provider = (NumberFormatInfo)CultureInfo.CreateSpecificCulture("en-US").NumberFormat.Clone();
             provider.CurrencyNegativePattern = 2;
             AdjustmentText = string.Format(provider, "{0:C2}", ZillowAddress.Zestimate - ZillowHelper.Instance.CurrentPrice);

@@ -326,7 +326,7 @@ namespace EvmeFen.Migration.ViewModel
             return true;
         }
 
-        private void OnViewButtonCommand()
+        private async void OnViewButtonCommand()
         {
             try
             {
@@ -338,9 +338,13 @@ namespace EvmeFen.Migration.ViewModel
                 calculateDownload.Start();
                 // lTotalSize is filled by the host with the total size of the matching documents,
                 // in the same unit used for the speed.
-                NoOfDocToUpload = MigrationInfo.Instance.GetNoOfDocuments(SelectedAccIndex, SelectedPeriodIndex, ref lTotalSize);
-                
-                calculateDownload.Join();
+                uint noOfDocs = 0;
+                await System.Threading.Tasks.Task.Run(() =>
+                {
+                    noOfDocs = MigrationInfo.Instance.GetNoOfDocuments(SelectedAccIndex, SelectedPeriodIndex, ref lTotalSize);
+                    calculateDownload.Join();
+                });
+                NoOfDocToUpload = noOfDocs;
                 if (NoOfDocToUpload > 0)
                 {
                     // Speed is truncated to whole bytes per second; a speed below 1 becomes 0 and

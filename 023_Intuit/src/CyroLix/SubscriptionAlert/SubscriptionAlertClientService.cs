@@ -65,13 +65,14 @@ namespace CyroLix.SubscriptionAlert
         }
 
         /// <summary>
-        /// With auto-renew on, returns the first alert in server order that is after-expiry (only
-        /// while the subscription is expired), missing-or-invalid payment (only while payment is
-        /// unhealthy), or the 30-day notice.
+        /// With auto-renew on, returns the alert earliest in prioritySequence that is after-expiry
+        /// (only while the subscription is expired), missing-or-invalid payment (only while payment
+        /// is unhealthy), or the 30-day notice.
         /// </summary>
         public static String displayMessageAutoRenewOn()
         {
             String returnValue = string.Empty;
+            int bestPriority = prioritySequence.Length;
             foreach (var item in alertsData)
             {
                 bool state = IoC.Resolve<IAuth>("Garmevo.Interface.Auth.IAuth").IsSubscrStateExpired();
@@ -84,8 +85,12 @@ namespace CyroLix.SubscriptionAlert
                         if (SubscriptionHealthDataPayment.PaymentMethodHealthy)
                             continue;
                     }
-                    returnValue = item.Message;
-                    break;
+                    int priority = Array.IndexOf(prioritySequence, item.Type);
+                    if (priority < bestPriority)
+                    {
+                        bestPriority = priority;
+                        returnValue = item.Message;
+                    }
                 }
             }
             return returnValue;

@@ -93,7 +93,7 @@ namespace Intuit.VALRENO.Features.Kms
                     }
                 }
             }
-            catch (CryptographicException ex)
+            catch (Exception ex)
             {
                 IoC.Resolve<IErrorReport>("Intuit.Dalvevik.Quicken.Interface.ErrorReport.IErrorReport").LogData("Error in Encryption: " + ex, logType.Error);
             }

@@ -135,8 +135,7 @@ namespace Intuit.VALRENO.Features.Tsm.Model
         }
 
         /// <summary>
-        /// TryParse writes 0 when it fails, so the 500 default is overwritten. An empty or
-        /// non-numeric contentWidth gives 0, not 500.
+        /// An empty or non-numeric contentWidth keeps the 500 default.
         /// </summary>
         [JsonProperty("browserWidth")]
         public int BrowserWidth
@@ -144,13 +143,16 @@ namespace Intuit.VALRENO.Features.Tsm.Model
             get
             {
                 int iWidth = 500;
-                int.TryParse(ContentWidth, out iWidth);
+                if (!int.TryParse(ContentWidth, out iWidth))
+                {
+                    iWidth = 500;
+                }
                 return iWidth;
             }
         }
 
         /// <summary>
-        /// The same applies here: a bad contentHeight gives 0, not 400.
+        /// The same applies here: a bad contentHeight keeps the 400 default.
         /// </summary>
         [JsonProperty("browserHeight")]
         public int BrowserHeight
@@ -158,7 +160,10 @@ namespace Intuit.VALRENO.Features.Tsm.Model
             get
             {
                 int iHeight = 400;
-                int.TryParse(ContentHeight, out iHeight);
+                if (!int.TryParse(ContentHeight, out iHeight))
+                {
+                    iHeight = 400;
+                }
                 return iHeight;
             }
         }
@@ -571,9 +576,13 @@ namespace Intuit.VALRENO.Features.Tsm.Model
                     return false;
                 }
 
-                // Version parsing throws on an empty or malformed string, for example "1..2".
+                // An empty or malformed string, for example "1..2", fails the filter.
                 var version1 = new Version(MixpanelHelper.Instance.AppBuildNumber);
-                var version2 = new Version(strVersion);
+                System.Version version2;
+                if (!System.Version.TryParse(strVersion, out version2))
+                {
+                    return false;
+                }
                 var result = version1.CompareTo(version2);
                 if (strOperator == "<=")
                 {
@@ -681,7 +690,11 @@ namespace Intuit.VALRENO.Features.Tsm.Model
                 {
                     //default behavior should be <=
                     var version1 = new Version(MixpanelHelper.Instance.AppBuildNumber);
-                    var version2 = new Version(strVersion);
+                    System.Version version2;
+                    if (!System.Version.TryParse(strVersion, out version2))
+                    {
+                        return false;
+                    }
                     var result = version1.CompareTo(version2);
 
                     if (result > 0)

@@ -81,6 +81,21 @@ namespace Authorization.Tests
         }
 
         [Fact]
+        public void CheckAuthorization_ConnectionRefused_KeepsTheRefreshToken()
+        {
+            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            var client = f.NewClient();
+            f.SignIn(client, "alice");
+            string refreshToken = client.GetRefreshToken();
+            f.Server.Stop();
+
+            WebHeaderCollection headers;
+            Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
+            Assert.Null(headers);
+            Assert.Equal(refreshToken, client.GetRefreshToken());
+        }
+
+        [Fact]
         public void ExpiredRefreshToken_SignsOutWithoutCallingTheServer()
         {
             f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);

@@ -86,5 +86,15 @@ namespace ConsolePrograms.Tests
 
             Assert.Equal(window == null, SmartPatchRan);
         }
+
+        [Fact]
+        public void NormalPatch_WithNoInstalledQuicken_ReportsMissingFiles()
+        {
+            ProgramFile.Write(Path.Combine(program.Dir, "qw.exe"), "27.1.0.0");
+
+            Assert.Equal("Error", program.RunUntilWindow());
+
+            Assert.False(SmartPatchRan);
+        }
     }
 }

@@ -20,5 +20,19 @@ namespace ConsolePrograms.Tests
                 foreach (string package in packages) Assert.Equal(0, new FileInfo(Path.Combine(answerWorks, package)).Length);
             }
         }
+
+        [Fact]
+        public void QuickenSectionWithoutExePath_ExitsAndTouchesNothing()
+        {
+            using (var program = new Installed("QuickenCleanup.exe"))
+            using (var data = new AppDataScope("Quicken"))
+            {
+                string package = Path.Combine(Directory.CreateDirectory(Path.Combine(program.Dir, "AnswerWorks")).FullName, "aw5enrun.msi");
+                File.WriteAllText(package, "package");
+                data.Write("Config/Quicken.ini", "[Quicken]\r\nAUTOBACKUP=5\r\n");
+                Assert.Equal(0, program.Run());
+                Assert.Equal("package", File.ReadAllText(package));
+            }
+        }
     }
 }

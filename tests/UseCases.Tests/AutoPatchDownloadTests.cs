@@ -104,6 +104,40 @@ namespace UseCases.Tests
         }
 
         [Fact]
+        public void ShorterDownloadOverALongerOldFileIsUnpacked()
+        {
+            // An older, longer download is still at the path.
+            File.WriteAllBytes(download, Zip("banks.txt", string.Join("\r\n", Enumerable.Range(1000, 200).Select(n => n + "|Bank " + n))));
+            server.Answer = request => new HttpStandIn.Reply { Body = Zip("fidir.txt", "1001|First Bank") };
+            var args = new AutoPatchFileDownloaderArgs { FileURL = server.BaseUrl + "/fidir/fidir.zip", FileStorePath = download };
+
+            AutoPatchFileDownloader.AutoPatchFileDownloader.DownloadFile(args);
+
+            Assert.True(args.Result);
+            Assert.Equal("1001|First Bank", File.ReadAllText(Path.Combine(Banklist, args.UnZipFolder, "fidir.txt")));
+        }
+
+        [Fact]
+        public void BodyThatIsNoZipSavesNoETag()
+        {
+            server.Answer = request =>
+            {
+                var reply = HttpStandIn.Reply.Text(200, "not a zip", "text/plain");
+                reply.Headers["ETag"] = "\"v1\"";
+                reply.Headers["Last-Modified"] = "Tue, 01 Dec 2026 10:00:00 GMT";
+                return reply;
+            };
+            var args = new AutoPatchFileDownloaderArgs { FileURL = server.BaseUrl + "/fidir/fidir.zip", FileStorePath = download };
+
+            AutoPatchFileDownloader.AutoPatchFileDownloader.DownloadFile(args);
+            AutoPatchFileDownloader.AutoPatchFileDownloader.DownloadFile(args);
+
+            Assert.False(args.Result);
+            Assert.False(File.Exists(Path.Combine(Banklist, "fidirsettings.ini")));
+            Assert.Null(server.Requests.Last().Headers["If-None-Match"]);
+        }
+
+        [Fact]
         public void ServerErrorSavesNothing()
         {
             server.Answer = request => new HttpStandIn.Reply { Status = 500, Body = Encoding.UTF8.GetBytes("down") };

@@ -248,6 +248,12 @@ namespace EvmeFen.Dialogs.Tests
             var usage = JsonConvert.DeserializeObject<FeatureFeedbackLocalModel>(File.ReadAllText(Path.Combine(Folder, "local.settings")));
             Assert.Equal(new[] { "Bills" }, usage.Features.Select(feature => feature.FeatureId));
             Assert.Equal(1, usage.Features["Bills"].AttemptsCount);
+
+            // showing feedback for an unlisted feature, or with no usage file, does nothing
+            FeatureFeedback.Instance.ShowFeatureFeedback("Reports");
+            File.Delete(Path.Combine(Folder, "local.settings"));
+            FeatureFeedback.Instance.ShowFeatureFeedback("Bills");
+            Assert.False(File.Exists(Path.Combine(Folder, "local.settings")));
         }
     }
 }

@@ -107,6 +107,12 @@ namespace EvmeFen.Tests
 
             Assert.False(info.IsEncrypted);
             Assert.Equal("jane", info.UserId);
+
+            // a key text that decodes but holds no key leaves them plain too
+            service.Answer("/key-management/get-kms-public-key/ofxsecureplus", "{\"publicKey\":\"AAAA\"}");
+            info = KmsHelper.GetEncryptedCredentials("jane", "s3cret");
+            Assert.False(info.IsEncrypted);
+            Assert.Equal("s3cret", info.UserPassword);
         }
 
         [Fact]
@@ -164,19 +170,39 @@ namespace EvmeFen.Tests
 
             files.Write(@"Config\Garmevo.ini", "[TSM]", "TestMode=0");
             Assert.True(tsm("Active", "3").ShouldShowTsm(4));
+
+            // a version the filter cannot read hides the message
+            MixpanelHelper.Instance.AppBuildNumber = "27.1.50.8";
+            foreach (string version in new[] { "27", "<=1..2" })
+            {
+                TsmData unreadable = tsm("Active", "3");
+                unreadable.Version = version;
+                Assert.False(unreadable.ShouldShowTsm(4));
+            }
         }
 
         [Fact]
-        public void HotfixIsAllowedForTheReleaseThePatchConfigNames()
+        public void TsmBrowserKeepsItsDefaultSizeWhenTheMessageGivesNoNumbers()
         {
-            string patchConfig = "{\"hotfixPatchModel\":{\"releaseNumber\":[\"27.1.50\"],\"url\":\"http://127.0.0.1/hotfix.dll\"}}";
+            var tsm = new TsmData { ContentHeight = "tall" };
+
+            Assert.Equal(500, tsm.BrowserWidth);
+            Assert.Equal(400, tsm.BrowserHeight);
+        }
+
+        [Theory]
+        [InlineData("27.1.50", "http://127.0.0.1/hotfix.dll")]
+        [InlineData("7.1.50", "")]
+        public void HotfixIsAllowedForTheReleaseThePatchConfigNames(string release, string expectedUrl)
+        {
+            string patchConfig = "{\"hotfixPatchModel\":{\"releaseNumber\":[\"" + release + "\"],\"url\":\"http://127.0.0.1/hotfix.dll\"}}";
             service.Answer("/client-configurations?query=(clientType==WINDOWS)",
                 "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"PatchConfig\",\"propVal\":" + JsonConvert.ToString(patchConfig) + "}]}");
             ClientConfigHelper.Instance.ReloadClientConfigData();
 
             string url;
-            Assert.True(HotfixPatchHelper.IsHotfixPatchAllow(out url));
-            Assert.Equal("http://127.0.0.1/hotfix.dll", url);
+            Assert.Equal(expectedUrl != "", HotfixPatchHelper.IsHotfixPatchAllow(out url));
+            Assert.Equal(expectedUrl, url);
         }
 
         [Fact]

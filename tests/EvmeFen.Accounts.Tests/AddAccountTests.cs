@@ -43,6 +43,15 @@ namespace EvmeFen.Accounts.Tests
         }
 
         [Fact]
+        public void ADiscoveredRowWithNoActionsGoesBackWithTheOthers()
+        {
+            object vm = DiscoveryVm("[" + Row(0, 0, 0) + ",{\"accountIndex\":1,\"accountName\":\"Acct 1\",\"accountSelected\":true,\"accountAddAcctSelection\":[]}]");
+
+            var sent = JsonConvert.DeserializeObject<List<AccountDiscoveryList>>((string)vm.GetType().GetMethod("RetrieveAccountListData").Invoke(vm, null));
+            Assert.Equal(new[] { 0, 1 }, sent.Select(r => r.AccountIndex));
+        }
+
+        [Fact]
         public void AddAllAndIgnoreAllSetEveryRowAndUntickingALinkFreesItsTarget()
         {
             object vm = DiscoveryVm("[" + Row(0, 1, 0, 55, 56) + "," + Row(1, 2, 55, 55, 56) + "]");

@@ -106,6 +106,16 @@ namespace EvmeFen.Accounts.Tests
         }
 
         [Fact]
+        public void UnusedFilterWithLockedOffShowsLockedPayeesToo()
+        {
+            string old = ",\"lastUsed\":\"" + DateTime.Today.AddYears(-2).ToString("yyyy-MM-dd") + "\"";
+            var vm = PayeeList(Payee(3, "Pay", ",\"locked\":true" + old), Payee(4, "Old", old));
+
+            vm.Unused = true;
+            Assert.Equal(new uint[] { 3, 4 }, vm.MemorizedPayeeList.MemorizedPayees.Select(payee => payee.Qid));
+        }
+
+        [Fact]
         public void RowsOfOnePayeeShowTheNameOnceAndShareTheirBand()
         {
             var vm = PayeeList(Payee(1, "A"), Payee(2, "A"), Payee(3, "B"), Payee(4, "C"));

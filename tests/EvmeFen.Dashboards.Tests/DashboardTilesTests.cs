@@ -25,7 +25,7 @@ namespace EvmeFen.Dashboards.Tests
 
         /// <summary>
         /// Host JSON: recent transactions, top payees and reminders tiles shown in their order, net
-        /// worth hidden, top movers not applicable (no investing account).
+        /// worth hidden (with its data), top movers not applicable (no investing account).
         /// </summary>
         private static string HostJson()
         {
@@ -40,6 +40,9 @@ namespace EvmeFen.Dashboards.Tests
     { ""qid"": 20, ""name"": ""Rent"", ""dueDate"": """ + DateTime.Today.AddDays(3).ToString("yyyy-MM-dd") + @""", ""amount"": -900 },
     { ""qid"": 21, ""name"": ""Pay"", ""income"": true, ""dueDate"": """ + DateTime.Today.AddDays(2).ToString("yyyy-MM-dd") + @""", ""amount"": 500 },
     { ""qid"": 22, ""name"": ""Later"", ""dueDate"": """ + DateTime.Today.AddDays(40).ToString("yyyy-MM-dd") + @""", ""amount"": -5 } ],
+  ""networth"": [ { ""qid"": 3, ""startDate"": """ + Day(100) + @""",
+    ""assets"": [ { ""date"": """ + Day(200) + @""", ""amount"": 80 }, { ""date"": """ + Day(90) + @""", ""amount"": 100 }, { ""date"": """ + Day(30) + @""", ""amount"": 150 } ],
+    ""liabilities"": [ { ""date"": """ + Day(90) + @""", ""amount"": -50 }, { ""date"": """ + Day(60) + @""", ""amount"": -60 } ] } ],
   ""tileData"": [
     { ""qid"": 1, ""type"": 1, ""filter"": 3, ""order"": 1, ""visibleState"": true, ""tileName"": ""Top Payees"" },
     { ""qid"": 2, ""type"": 2, ""order"": 0, ""visibleState"": true, ""tileName"": ""Recent"" },
@@ -70,6 +73,23 @@ namespace EvmeFen.Dashboards.Tests
             // The Bills view: due within the next 7 days, income left out.
             var bills = (RemindersViewModel)helper.Tiles[2];
             Assert.Equal(new[] { "Rent" }, bills.Reminders.Select(r => r.Name).ToArray());
+        }
+
+        [Fact]
+        public void NetWorthTileShowsEachDatesBalancesAndTheLastOnesAsTotals()
+        {
+            DashboardHelper helper = DashboardHelper.Instance;
+            helper.SetDashboardData(HostJson());
+            var netWorth = new NetWorthViewModel(helper.DashboardData.Collection.TilesData.Single(t => t.Qid == 3));
+            netWorth.BuildDataSource();
+
+            // Dates of both series from the start date on; balances are carried, not added up.
+            Assert.Equal(new[] { Day(90), Day(60), Day(30) }, netWorth.NetworthData.Select(p => p.Date).ToArray());
+            Assert.Equal(new double[] { 100, 100, 150 }, netWorth.NetworthData.Select(p => p.Asset).ToArray());
+            Assert.Equal(new double[] { -50, -60, -60 }, netWorth.NetworthData.Select(p => p.Liability).ToArray());
+            Assert.Equal(150, netWorth.TotalAsset);
+            Assert.Equal(60, netWorth.TotalLiability);
+            Assert.Equal(90, netWorth.TotalNetworth);
         }
 
         [Fact]

@@ -111,6 +111,12 @@ namespace EvmeFen.Online.Tests
         }
 
         [Fact]
+        public void PasswordResetMasksTheEmailKeepingItsLengthAndItsAt()
+        {
+            Assert.Equal("jo******@***l.com", EvmeFen.PasswordResetHandler.Helper.PasswordResetHelper.Instance.MaskEmailAddress("john.doe@mail.com"));
+        }
+
+        [Fact]
         public void MobileSummaryShowsTheHostsSyncCountsAndAsksTheHostForAlertSettings()
         {
             var hostCalls = new List<string>();

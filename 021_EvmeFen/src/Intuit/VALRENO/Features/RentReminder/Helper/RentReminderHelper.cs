@@ -50,7 +50,15 @@ namespace Intuit.VALRENO.Features.RentReminder.Helper
             notificationResponse = string.Empty;
             var response = notificationManager.SendNotification(JsonConvert.SerializeObject(emailNotificationReq), true, out notificationResponse);
 
-            var emailResponse = JsonConvert.DeserializeObject<NotificationManager.EmailRequestResponse>(notificationResponse);
+            NotificationManager.EmailRequestResponse emailResponse = null;
+            try
+            {
+                emailResponse = JsonConvert.DeserializeObject<NotificationManager.EmailRequestResponse>(notificationResponse);
+            }
+            catch (JsonException)
+            {
+                emailResponse = null;
+            }
             // Tracked when the send fails and the reply gives no cancel reason, including when the
             // reply is not JSON that maps to a response object.
             string cancelReason = "Failed";
@@ -242,9 +250,7 @@ namespace Intuit.VALRENO.Features.RentReminder.Helper
             {
                 var appManager = IoC.Resolve<Dalvevik.Quicken.Capabilities.App.IQWAppManager>("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager");
 
-                // The handle is read before ShowDialog, so the window has no native handle yet
-                // unless it already has one.
-                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).Handle);
+                appManager.SetManagedChildWindow(new WindowInteropHelper(windowToShow).EnsureHandle());
                 appManager.DimWindow(false);
                 windowToShow.ShowDialog();
                 // Undoes the dimming and clears the managed child once the dialog closes. These

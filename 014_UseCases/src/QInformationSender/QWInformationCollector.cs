@@ -40,7 +40,7 @@ namespace QInformationSender
         public string OldOfxLog { get { return contents[4]; } }
         public string CloudSyncLog { get { return contents[5]; } }
         public string OldCloudSyncLog { get { return contents[6]; } }
-        public string DotNetLoger { get { return contents[7]; } }
+        public string DotNetLoger { get { return contents[DotNetLogIndex]; } }
 
         /// <summary>
         /// Where the host puts the logs it collects.

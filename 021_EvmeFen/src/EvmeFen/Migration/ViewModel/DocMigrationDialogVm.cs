@@ -332,7 +332,7 @@ namespace EvmeFen.Migration.ViewModel
                 }
                 // Placeholder {0} receives hours and {1} minutes; when minutes are 0 only one
                 // argument is passed, and the format then holds only {0}.
-                uint hours = (uint)time / 3600;
+                uint hours = time / 3600;
                 uint minutes = (time % 3600) / 60;
                 if (hours > 0)
                 {

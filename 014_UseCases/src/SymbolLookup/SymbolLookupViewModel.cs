@@ -958,36 +958,36 @@ namespace UseCases.SymbolLookup
 		/// </summary>
 		private bool CanExecuteNextCommand(object parameter)
 		{
-			bool flag = false;
+			bool hasSelection = false;
 			if (this.useAdvancedQuery)
 			{
 				switch (AdvancedTabSelectionIndex)
 				{
 					case 0:
-						flag = (-1 != this.StockResultsSelectionIndex);
+						hasSelection = (-1 != this.StockResultsSelectionIndex);
 						break;
 					case 1:
-						flag = (-1 != this.MfResultsSelectionIndex);
+						hasSelection = (-1 != this.MfResultsSelectionIndex);
 						break;
 					case 2:
-						flag = (-1 != this.EtfResultsSelectionIndex);
+						hasSelection = (-1 != this.EtfResultsSelectionIndex);
 						break;
 					case 3:
-						flag = (-1 != this.IndexResultsSelectionIndex);
+						hasSelection = (-1 != this.IndexResultsSelectionIndex);
 						break;
 					case 4:
-						flag = (-1 != this.CryptoResultsSelectionIndex);
+						hasSelection = (-1 != this.CryptoResultsSelectionIndex);
 						break;
 					case 5:
-						flag = (-1 != this.MetalResultsSelectionIndex);
+						hasSelection = (-1 != this.MetalResultsSelectionIndex);
 						break;
 				}
 			}
 			else
 			{
-				flag = (-1 != this.SimpleQuerySelectionIndex);
+				hasSelection = (-1 != this.SimpleQuerySelectionIndex);
 			}
-			return flag;
+			return hasSelection;
 		}
 
 		private bool CanExecuteCancelCommand(object parameter)

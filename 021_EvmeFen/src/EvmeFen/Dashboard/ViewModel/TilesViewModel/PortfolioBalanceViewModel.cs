@@ -223,25 +223,25 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 
         public override void OnFilterChange()
         {
-            string text = TileFilterHeader;
+            string filterLabel = TileFilterHeader;
             if (TileFilterHeader == Utility.YearToDate)
             {
-                text = GetFilterAliasName(Utility.YearToDate);
+                filterLabel = GetFilterAliasName(Utility.YearToDate);
             }
 
             // The enum value is taken from the label's position in DefaultFilterDataSource, so
             // that list has to follow TileFilterEnum order; a missing label gives -1.
-            int num = DefaultFilterDataSource.IndexOf(text);
-            tileData.TileFilter = (TileFilterEnum)num;
+            int filterIndex = DefaultFilterDataSource.IndexOf(filterLabel);
+            tileData.TileFilter = (TileFilterEnum)filterIndex;
             // Every persisted tile with the same Qid gets the new filter, so the shared collection
             // matches what UpdateDB saves.
-            List<TileDataPersistence> list = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(DashboardHelper.Instance.DashboardData.Collection.TilesData, (TileDataPersistence x) => x.Qid == base.Qid));
-            list.ForEach(delegate (TileDataPersistence s)
+            List<TileDataPersistence> sameQidTiles = System.Linq.Enumerable.ToList(System.Linq.Enumerable.Where(DashboardHelper.Instance.DashboardData.Collection.TilesData, (TileDataPersistence x) => x.Qid == base.Qid));
+            sameQidTiles.ForEach(delegate (TileDataPersistence s)
             {
                 s.TileFilter = tileData.TileFilter;
             });
             DashboardHelper.Instance.UpdateDB(tileData);
-            DashboardHelper.Tracker.TrackFeatureEvent("dashboard:dateRangeFilter;cardTitle:PortfolioBalance;filter:" + text);
+            DashboardHelper.Tracker.TrackFeatureEvent("dashboard:dateRangeFilter;cardTitle:PortfolioBalance;filter:" + filterLabel);
             // Pan and zoom are reset so the new range opens unzoomed, and setting Zoom to 1x1 also
             // restores the range-based date labels.
             ResetPanAndZoomState();
@@ -264,11 +264,11 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 
         public override void OnTileAccountFilterCommand(object sender)
         {
-            string text = sender as string;
-            base.TileAccountFilterType = GetAccountFilter(text);
+            string accountFilterName = sender as string;
+            base.TileAccountFilterType = GetAccountFilter(accountFilterName);
             DoPerformAccountFilter(base.TileAccountFilterType, tileData);
             DashboardHelper.Instance.RefreshCustomAccountFilterData(tileData);
-            string eventProperty = "dashboard:accountsFilter;cardTitle:PortfolioValue;accountFilter" + text;
+            string eventProperty = "dashboard:accountsFilter;cardTitle:PortfolioValue;accountFilter" + accountFilterName;
             DashboardHelper.Tracker.TrackFeatureEvent(eventProperty);
         }
 
@@ -282,18 +282,18 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             {
                 // Needs at least one point; UpdateGraph only calls this after it has checked that
                 // the count is above zero.
-                double num = base.PortfolioValue[0].Value;
+                double lowest = base.PortfolioValue[0].Value;
                 foreach (PortfolioBalanceValues item in base.PortfolioValue)
                 {
-                    if (num > item.Value)
+                    if (lowest > item.Value)
                     {
-                        num = item.Value;
+                        lowest = item.Value;
                     }
                 }
 
                 // Rounds the lowest value down to a whole thousand so the area keeps some
                 // headroom, e.g. 12,345.6 gives 12,000 and -250 gives -1,000.
-                StartOfYAxis = Math.Floor(num / 1000.0) * 1000.0;
+                StartOfYAxis = Math.Floor(lowest / 1000.0) * 1000.0;
             }
 
             this.RaisePropertyChanged((System.Linq.Expressions.Expression<Func<double>>)(() => StartOfYAxis));
@@ -304,13 +304,13 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
         {
             // Same year-to-date translation as OnFilterChange; any index that matches no case
             // leaves the previous formats in place.
-            string text = TileFilterHeader;
+            string filterLabel = TileFilterHeader;
             if (TileFilterHeader == Utility.YearToDate)
             {
-                text = Utility.ThisYear;
+                filterLabel = Utility.ThisYear;
             }
 
-            switch ((TileFilterEnum)DefaultFilterDataSource.IndexOf(text))
+            switch ((TileFilterEnum)DefaultFilterDataSource.IndexOf(filterLabel))
             {
                 case TileFilterEnum.Last7Days:
                     DateLabelFormat = "dd MMM";
@@ -347,19 +347,19 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             // The baseline is the first non-zero value, so leading zero points (no holdings yet)
             // do not turn the whole range into a 100% gain. If every point is zero the baseline
             // stays 0.
-            double num = 0.0;
-            bool flag = false;
+            double baseline = 0.0;
+            bool baselineFound = false;
             foreach (PortfolioBalanceValues item in base.PortfolioValue)
             {
-                if (!(item.Value == 0.0) && !flag)
+                if (!(item.Value == 0.0) && !baselineFound)
                 {
-                    flag = true;
-                    num = item.Value;
+                    baselineFound = true;
+                    baseline = item.Value;
                 }
             }
 
             CalculateStartFromZero();
-            PortfolioBalanceValues portfolioBalanceValues = base.PortfolioValue[count - 1];
+            PortfolioBalanceValues latest = base.PortfolioValue[count - 1];
             // This sets the culture for the whole UI thread, not only this tile: US currency, and
             // CurrencyNegativePattern 1 shows negatives as "-$n".
             System.Globalization.CultureInfo cultureInfo = new System.Globalization.CultureInfo("en-US")
@@ -372,19 +372,19 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             System.Threading.Thread.CurrentThread.CurrentCulture = cultureInfo;
             // The sign is carried by the colour, so the amount is shown unsigned. For example,
             // from 10,000 to 9,500 this shows $500 and 5.0% in red.
-            double num2 = portfolioBalanceValues.Value - num;
-            PortfolioValueChange = Math.Abs(num2).ToString("C0");
+            double change = latest.Value - baseline;
+            PortfolioValueChange = Math.Abs(change).ToString("C0");
             // The percent compares absolute values, and a zero baseline gives 0 rather than
             // dividing by zero.
-            double num3 = ((num != 0.0) ? (Math.Abs(Math.Abs(portfolioBalanceValues.Value) - Math.Abs(num)) * 100.0 / Math.Abs(num)) : 0.0);
-            PortfolioValuePercent = num3.ToString("N1") + "%";
+            double percent = ((baseline != 0.0) ? (Math.Abs(Math.Abs(latest.Value) - Math.Abs(baseline)) * 100.0 / Math.Abs(baseline)) : 0.0);
+            PortfolioValuePercent = percent.ToString("N1") + "%";
             if (DashboardHelper.Instance.DashboardData.Collection.PortfolioBalance.Contains(tileData.Qid))
             {
                 base.TileSubHeader = DashboardHelper.Instance.DashboardData.Collection.PortfolioBalance[tileData.Qid].ValueAsOfToday.ToString("C0");
             }
 
             // Being flat counts as a gain, so it is shown in the positive colours.
-            SetColorStyle(portfolioBalanceValues.Value >= num);
+            SetColorStyle(latest.Value >= baseline);
             RaisePropertyChanged("PortfolioValueChange");
             RaisePropertyChanged("PortfolioValueColor");
             RaisePropertyChanged("PortfolioValuePercent");

@@ -58,10 +58,10 @@ public partial class CapitalCallsCard : UserControl
 			{
 				return result;
 			}
-			T? val = FindVisualChild<T>(child);
-			if (val != null)
+			T? found = FindVisualChild<T>(child);
+			if (found != null)
 			{
-				return val;
+				return found;
 			}
 		}
 		return null;
@@ -77,19 +77,19 @@ public partial class CapitalCallsCard : UserControl
 		{
 			return;
 		}
-		List<CapitalCallSeries> list = new List<CapitalCallSeries>(series.Count);
+		List<CapitalCallSeries> capitalCallSeries = new List<CapitalCallSeries>(series.Count);
 		for (int i = 0; i < series.Count; i++)
 		{
-			list.Add(new CapitalCallSeries
+			capitalCallSeries.Add(new CapitalCallSeries
 			{
 				Name = series[i].Name,
 				SeriesIdx = series[i].SeriesIdx
 			});
 		}
-		AssignBrushes((IList<CapitalCallSeries>)list);
+		AssignBrushes(capitalCallSeries);
 		for (int j = 0; j < series.Count; j++)
 		{
-			series[j].Brush = list[j].Brush;
+			series[j].Brush = capitalCallSeries[j].Brush;
 		}
 	}
 
@@ -99,114 +99,114 @@ public partial class CapitalCallsCard : UserControl
 		{
 			return;
 		}
-		List<Tuple<string, int, int>> list = new List<Tuple<string, int, int>>(series.Count);
+		List<Tuple<string, int, int>> parsed = new List<Tuple<string, int, int>>(series.Count);
 		for (int i = 0; i < series.Count; i++)
 		{
 			// Splits names like "Fund III" or "Fund 2" into family "Fund" and number 3 or 2;
 			// families compare case-insensitively.
-			ParseFamilyAndNumber(series[i].Name, out var family, out var num);
-			list.Add(Tuple.Create(family, num, i));
+			ParseFamilyAndNumber(series[i].Name, out var family, out var number);
+			parsed.Add(Tuple.Create(family, number, i));
 		}
-		Dictionary<string, List<Tuple<string, int, int>>> dictionary = new Dictionary<string, List<Tuple<string, int, int>>>(StringComparer.OrdinalIgnoreCase);
-		List<string> list2 = new List<string>();
-		foreach (Tuple<string, int, int> item in list)
+		Dictionary<string, List<Tuple<string, int, int>>> families = new Dictionary<string, List<Tuple<string, int, int>>>(StringComparer.OrdinalIgnoreCase);
+		List<string> familyOrder = new List<string>();
+		foreach (Tuple<string, int, int> item in parsed)
 		{
-			if (!dictionary.TryGetValue(item.Item1, out var value))
+			if (!families.TryGetValue(item.Item1, out var members))
 			{
-				value = (dictionary[item.Item1] = new List<Tuple<string, int, int>>());
+				members = (families[item.Item1] = new List<Tuple<string, int, int>>());
 				// Records families in first-seen order, so hue assignment follows input order.
-				list2.Add(item.Item1);
+				familyOrder.Add(item.Item1);
 			}
-			value.Add(item);
+			members.Add(item);
 		}
 		// Hue in degrees per family, cycling after ten families.
-		double[] array = new double[10] { 210.0, 140.0, 30.0, 270.0, 0.0, 180.0, 50.0, 310.0, 20.0, 230.0 };
-		for (int j = 0; j < list2.Count; j++)
+		double[] familyHues = new double[10] { 210.0, 140.0, 30.0, 270.0, 0.0, 180.0, 50.0, 310.0, 20.0, 230.0 };
+		for (int j = 0; j < familyOrder.Count; j++)
 		{
-			List<Tuple<string, int, int>> list3 = dictionary[list2[j]];
+			List<Tuple<string, int, int>> members = families[familyOrder[j]];
 			// Within a family, members go from lightest to darkest by parsed number; unnumbered
 			// members (0) come first.
-			list3.Sort((Tuple<string, int, int> a, Tuple<string, int, int> b) => a.Item2.CompareTo(b.Item2));
-			int count = list3.Count;
-			double num2;
-			double num3;
+			members.Sort((Tuple<string, int, int> a, Tuple<string, int, int> b) => a.Item2.CompareTo(b.Item2));
+			int count = members.Count;
+			double lightest;
+			double darkest;
 			// Lightness runs from the first value to the second; larger families get a wider
 			// range. Example: three members use 0.70, 0.54, 0.38.
 			if (count == 1)
 			{
-				num2 = (num3 = 0.55);
+				lightest = (darkest = 0.55);
 			}
 			else if (count == 2)
 			{
-				num2 = 0.65;
-				num3 = 0.42;
+				lightest = 0.65;
+				darkest = 0.42;
 			}
 			else if (count <= 4)
 			{
-				num2 = 0.7;
-				num3 = 0.38;
+				lightest = 0.7;
+				darkest = 0.38;
 			}
 			else if (count <= 7)
 			{
-				num2 = 0.75;
-				num3 = 0.34;
+				lightest = 0.75;
+				darkest = 0.34;
 			}
 			else
 			{
-				num2 = 0.78;
-				num3 = 0.3;
+				lightest = 0.78;
+				darkest = 0.3;
 			}
-			double num4 = array[j % array.Length] / 360.0;
+			double hue = familyHues[j % familyHues.Length] / 360.0;
 			for (int k = 0; k < count; k++)
 			{
-				double num5 = ((count <= 1) ? 0.0 : ((double)k / (double)(count - 1)));
-				double l = num2 - num5 * (num2 - num3);
-				Color color = HslToRgb(num4, 0.6, l);
-				int item2 = list3[k].Item3;
+				double position = ((count <= 1) ? 0.0 : ((double)k / (count - 1)));
+				double l = lightest - position * (lightest - darkest);
+				Color color = HslToRgb(hue, 0.6, l);
+				int seriesIndex = members[k].Item3;
 				SolidColorBrush solidColorBrush = new SolidColorBrush(color);
 				solidColorBrush.Freeze();
-				series[item2].Brush = solidColorBrush;
+				series[seriesIndex].Brush = solidColorBrush;
 			}
 		}
 	}
 
-	private static void ParseFamilyAndNumber(string? name, out string family, out int num)
+	private static void ParseFamilyAndNumber(string? name, out string family, out int number)
 	{
 		family = name ?? string.Empty;
-		num = 0;
+		number = 0;
 		if (string.IsNullOrEmpty(name))
 		{
 			return;
 		}
-		string text = name.TrimEnd(Array.Empty<char>());
-		if (text.Length == 0)
+		string trimmed = name.TrimEnd();
+		if (trimmed.Length == 0)
 		{
 			family = string.Empty;
 			return;
 		}
-		int num2 = text.Length;
+		int suffixStart = trimmed.Length;
 		// The suffix is the trailing run of letters or digits after the last space or symbol.
-		while (num2 > 0 && char.IsLetterOrDigit(text[num2 - 1]))
+		while (suffixStart > 0 && char.IsLetterOrDigit(trimmed[suffixStart - 1]))
 		{
-			num2--;
+			suffixStart--;
 		}
-		int num3 = ParseSuffixNumber(text.Substring(num2));
-		if (num3 > 0)
+		int suffixNumber = ParseSuffixNumber(trimmed.Substring(suffixStart));
+		if (suffixNumber > 0)
 		{
-			family = text.Substring(0, num2).TrimEnd(Array.Empty<char>());
-			num = num3;
+			family = trimmed.Substring(0, suffixStart).TrimEnd();
+			number = suffixNumber;
 			if (family.Length == 0)
 			{
 				// A name that is only a number or numeral keeps the whole name as its family with
 				// number 0.
-				family = text;
-				num = 0;
+				family = trimmed;
+				number = 0;
 			}
 		}
 		else
 		{
-			family = text;
-			num = 0;
+			family = trimmed;
+			number = 0;
 		}
 	}
 
@@ -231,37 +231,37 @@ public partial class CapitalCallsCard : UserControl
 		{
 			return 0;
 		}
-		string text = s.ToUpperInvariant();
-		for (int i = 0; i < text.Length; i++)
+		string upper = s.ToUpperInvariant();
+		for (int i = 0; i < upper.Length; i++)
 		{
 			// Any non-numeral letter, e.g. a word like "Fund", rejects the suffix as a number.
-			if ("IVXLCDM".IndexOf(text[i]) < 0)
+			if ("IVXLCDM".IndexOf(upper[i]) < 0)
 			{
 				return 0;
 			}
 		}
-		int num = 0;
-		int num2 = 0;
-		for (int num3 = text.Length - 1; num3 >= 0; num3--)
+		int total = 0;
+		int previous = 0;
+		for (int i = upper.Length - 1; i >= 0; i--)
 		{
-			int num4 = RomanCharValue(text[num3]);
+			int value = RomanCharValue(upper[i]);
 			// Reading right to left, a smaller value before a larger one is subtracted, so "IV" is
 			// 4; malformed forms like "IIII" still sum without validation.
-			if (num4 < num2)
+			if (value < previous)
 			{
-				num -= num4;
+				total -= value;
 			}
 			else
 			{
-				num += num4;
+				total += value;
 			}
-			num2 = num4;
+			previous = value;
 		}
-		if (num <= 0 || num >= 1000)
+		if (total <= 0 || total >= 1000)
 		{
 			return 0;
 		}
-		return num;
+		return total;
 	}
 
 	private static int RomanCharValue(char c)
@@ -289,25 +289,24 @@ public partial class CapitalCallsCard : UserControl
 
 	private static Color HslToRgb(double h, double s, double l)
 	{
-		double num;
-		double num2;
-		double num3;
+		double r;
+		double g;
+		double b;
 		if (s == 0.0)
 		{
-			double num4 = l;
-			num3 = (num2 = (num = num4));
+			b = (g = (r = l));
 		}
 		else
 		{
 			// Standard HSL conversion; h is a 0–1 fraction and red and blue are sampled a third of
 			// a turn either side.
-			double num5 = ((l < 0.5) ? (l * (1.0 + s)) : (l + s - l * s));
-			double num6 = 2.0 * l - num5;
-			num = HueToRgb(num6, num5, h + 0.3333333333333333);
-			num2 = HueToRgb(num6, num5, h);
-			num3 = HueToRgb(num6, num5, h - 0.3333333333333333);
+			double q = ((l < 0.5) ? (l * (1.0 + s)) : (l + s - l * s));
+			double p = 2.0 * l - q;
+			r = HueToRgb(p, q, h + 0.3333333333333333);
+			g = HueToRgb(p, q, h);
+			b = HueToRgb(p, q, h - 0.3333333333333333);
 		}
-		return Color.FromRgb((byte)Math.Round(num * 255.0), (byte)Math.Round(num2 * 255.0), (byte)Math.Round(num3 * 255.0));
+		return Color.FromRgb((byte)Math.Round(r * 255.0), (byte)Math.Round(g * 255.0), (byte)Math.Round(b * 255.0));
 	}
 
 	private static double HueToRgb(double p, double q, double t)

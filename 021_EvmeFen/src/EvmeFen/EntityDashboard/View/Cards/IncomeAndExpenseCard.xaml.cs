@@ -131,7 +131,7 @@ public partial class IncomeAndExpenseCard : UserControl
 		// the minimum size.
 		if (!(actualWidth < 20.0))
 		{
-			double num = 1.0;
+			double widestRatio = 1.0;
 			foreach (EvmeFen.EntityDashboard.Models.EntityRow row in _vm.Rows)
 			{
 				if (string.IsNullOrEmpty(row.Name))
@@ -140,32 +140,32 @@ public partial class IncomeAndExpenseCard : UserControl
 				}
 				// Reserves 16 units of padding, or 36 for indented rows, so indented names shrink
 				// sooner.
-				double num2 = 6.0 + (row.IsIndented ? 30 : 10);
-				double num3 = actualWidth - num2;
-				if (num3 <= 0.0)
+				double padding = 6.0 + (row.IsIndented ? 30 : 10);
+				double availableWidth = actualWidth - padding;
+				if (availableWidth <= 0.0)
 				{
 					continue;
 				}
 				Typeface typeface = new Typeface(TheDataGrid.FontFamily, FontStyles.Normal, row.RowFontWeight, FontStretches.Normal);
 				FormattedText formattedText = new FormattedText(row.Name, System.Globalization.CultureInfo.CurrentCulture, FlowDirection.LeftToRight, typeface, 14.0, Brushes.Black);
-				double num4 = formattedText.Width / num3;
-				if (num4 > num)
+				double ratio = formattedText.Width / availableWidth;
+				if (ratio > widestRatio)
 				{
-					num = num4;
+					widestRatio = ratio;
 				}
 			}
-			double num5 = 14.0;
-			if (num > 1.0)
+			double fontSize = 14.0;
+			if (widestRatio > 1.0)
 			{
-				num5 = 14.0 / num;
-				num5 = Math.Floor(num5 * 10.0) / 10.0;
+				fontSize = 14.0 / widestRatio;
+				fontSize = Math.Floor(fontSize * 10.0) / 10.0;
 				// Font size never drops below 9, so very long names may still be clipped.
-				if (num5 < 9.0)
+				if (fontSize < 9.0)
 				{
-					num5 = 9.0;
+					fontSize = 9.0;
 				}
 			}
-			_vm.IncExpFontSize = num5;
+			_vm.IncExpFontSize = fontSize;
 		}
 	}
 
@@ -210,21 +210,21 @@ public partial class IncomeAndExpenseCard : UserControl
 		ListSortDirection listSortDirection = ((sortMemberPath == _sortProp && _sortDir == ListSortDirection.Ascending) ? ListSortDirection.Descending : ListSortDirection.Ascending);
 		_sortProp = sortMemberPath;
 		_sortDir = listSortDirection;
-		foreach (DataGridColumn column2 in TheDataGrid.Columns)
+		foreach (DataGridColumn column in TheDataGrid.Columns)
 		{
-			column2.SortDirection = null;
-			if (_baseHeaders.TryGetValue(column2, out var value2))
+			column.SortDirection = null;
+			if (_baseHeaders.TryGetValue(column, out var baseHeader))
 			{
-				column2.Header = value2;
+				column.Header = baseHeader;
 			}
 		}
 		ExpenseColumn.ClearValue(DataGridColumn.HeaderStyleProperty);
 		// No arrow is shown for the default DisplayOrder ascending order.
 		if (sortMemberPath != "DisplayOrder" || listSortDirection != ListSortDirection.Ascending)
 		{
-			string text = ((listSortDirection == ListSortDirection.Ascending) ? " ▲" : " ▼");
-			string value3 = (_baseHeaders.TryGetValue(e.Column, out var value) ? value : string.Empty);
-			e.Column.Header = value3 + text;
+			string arrow = ((listSortDirection == ListSortDirection.Ascending) ? " ▲" : " ▼");
+			string baseHeader = (_baseHeaders.TryGetValue(e.Column, out var value) ? value : string.Empty);
+			e.Column.Header = baseHeader + arrow;
 			if (sortMemberPath == "ExpensesDbl")
 			{
 				// The expense header gets the smaller font while sorted by expenses, presumably to

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 /// <summary>
-/// The members of the bridge that the thunks in Module1.cs use but that carry no name of their own:
+/// The members of the bridge that the thunks in Module1.cs use but that it does not declare itself:
 /// the native buffer release, the native callbacks the host hands over, and the delegates kept alive
 /// for the bonds host.
 /// </summary>
@@ -12,16 +12,16 @@ internal partial class Module1
     /// The host's WebView2 message callback (set by SetBlCallback): called with the browser id and
     /// the page's message as a null-terminated ANSI string, valid only during the call.
     /// </summary>
-    internal static unsafe void* bl;
+    internal static unsafe void* browserMessageCallback;
 
     /// <summary>
     /// The host's WebView2 navigation callback (set by SetBmCallback): called with the browser id and
-    /// the address navigated to, as for bl.
+    /// the address navigated to, as for browserMessageCallback.
     /// </summary>
-    internal static unsafe void* bm;
+    internal static unsafe void* browserNavigationCallback;
 
     /// <summary>
-    /// The native callback signature of bl and bm.
+    /// The native callback signature of browserMessageCallback and browserNavigationCallback.
     /// </summary>
     [UnmanagedFunctionPointer(CallingConvention.StdCall)]
     internal unsafe delegate void BrowserTextCallback(int browserId, sbyte* text);
@@ -30,11 +30,11 @@ internal partial class Module1
     /// Delegates handed to the bonds host, held here so they stay alive while it may call them;
     /// ResetBondsState clears them before the host is destroyed.
     /// </summary>
-    internal static Delegate eu;
-    internal static Delegate ev;
-    internal static Delegate er;
-    internal static Delegate et;
-    internal static Delegate es;
+    internal static Delegate editBondCallback;
+    internal static Delegate editBondTransactionCallback;
+    internal static Delegate saveBondDisplayModesCallback;
+    internal static Delegate saveBondIncomeSettingsCallback;
+    internal static Delegate saveBondMaturitySettingsCallback;
 
     /// <summary>
     /// Frees a buffer a msclr.interop.NativeBuffer allocated; a null pointer is left alone.

@@ -178,32 +178,32 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetEditBondCallback(void* callback)
     {
-        eu = HostAction(typeof(Action<int>), callback);
-        EvmeFen.Bonds.BondsHost.OnEditBond = (Action<int>)eu;
+        editBondCallback = HostAction(typeof(Action<int>), callback);
+        EvmeFen.Bonds.BondsHost.OnEditBond = (Action<int>)editBondCallback;
     }
 
     internal static unsafe void SetEditBondTransactionCallback(void* callback)
     {
-        ev = HostAction(typeof(Action<int, int>), callback);
-        EvmeFen.Bonds.BondsHost.OnEditBondTransaction = (Action<int, int>)ev;
+        editBondTransactionCallback = HostAction(typeof(Action<int, int>), callback);
+        EvmeFen.Bonds.BondsHost.OnEditBondTransaction = (Action<int, int>)editBondTransactionCallback;
     }
 
     internal static unsafe void SetSaveBondDisplayModesCallback(void* callback)
     {
-        er = HostAction(typeof(Action<int, int, int, int, int, int, int>), callback);
-        EvmeFen.Bonds.BondsHost.OnSaveBondDisplayModes = (Action<int, int, int, int, int, int, int>)er;
+        saveBondDisplayModesCallback = HostAction(typeof(Action<int, int, int, int, int, int, int>), callback);
+        EvmeFen.Bonds.BondsHost.OnSaveBondDisplayModes = (Action<int, int, int, int, int, int, int>)saveBondDisplayModesCallback;
     }
 
     internal static unsafe void SetSaveBondIncomeSettingsCallback(void* callback)
     {
-        et = HostAction(typeof(Action<int, int, int>), callback);
-        EvmeFen.Bonds.BondsHost.OnSaveBondIncomeSettings = (Action<int, int, int>)et;
+        saveBondIncomeSettingsCallback = HostAction(typeof(Action<int, int, int>), callback);
+        EvmeFen.Bonds.BondsHost.OnSaveBondIncomeSettings = (Action<int, int, int>)saveBondIncomeSettingsCallback;
     }
 
     internal static unsafe void SetSaveBondMaturitySettingsCallback(void* callback)
     {
-        es = HostAction(typeof(Action<int, int>), callback);
-        EvmeFen.Bonds.BondsHost.OnSaveBondMaturitySettings = (Action<int, int>)es;
+        saveBondMaturitySettingsCallback = HostAction(typeof(Action<int, int>), callback);
+        EvmeFen.Bonds.BondsHost.OnSaveBondMaturitySettings = (Action<int, int>)saveBondMaturitySettingsCallback;
     }
 
     /// <summary>

@@ -23,7 +23,7 @@ internal partial class Module1
         {
             return null;
         }
-        HWND__* existing = qx(browserId);
+        HWND__* existing = FindBrowserWindow(browserId);
         if (existing != null)
         {
             return existing;
@@ -42,7 +42,7 @@ internal partial class Module1
     /// The browser panel registered under the id, or null when the maps are not made yet or the id
     /// is unknown.
     /// </summary>
-    internal static EvmeFen.WebViewBrowser.WebViewBrowser qv(int browserId)
+    internal static EvmeFen.WebViewBrowser.WebViewBrowser FindBrowser(int browserId)
     {
         EvmeFen.WebViewBrowser.WebViewBrowser browser = null;
         if (AlviTix.Globals.wv2PanelMap != null)
@@ -53,9 +53,9 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The window handle of the browser registered under the id, or null as for qv.
+    /// The window handle of the browser registered under the id, or null as for FindBrowser.
     /// </summary>
-    internal static unsafe HWND__* qx(int browserId)
+    internal static unsafe HWND__* FindBrowserWindow(int browserId)
     {
         HwndSource source = null;
         if (AlviTix.Globals.wv2HwndMap != null && AlviTix.Globals.wv2HwndMap.TryGetValue(browserId, out source) && source != null)

@@ -246,7 +246,7 @@ internal partial class Module1
     /// the bytes sit inline, starting at the object's own address. Either way the text must be
     /// null-terminated for new string(sbyte*) to find its end.
     /// </summary>
-    internal static unsafe void ShowAboutQuickenDialog(std.o* skuFullName)
+    internal static unsafe void ShowAboutQuickenDialog(std.basic_string* skuFullName)
     {
         sbyte* skuText;
         // Offset 20 and the threshold of 16 must match the native object's layout exactly. Any
@@ -267,7 +267,7 @@ internal partial class Module1
     /// Both arguments are decoded with the same inline-or-pointer rule, one after the other, before
     /// either string is built.
     /// </summary>
-    internal static unsafe void ShowAboutQuickenStatsDialog(std.o* qknStats, std.o* moreInfo)
+    internal static unsafe void ShowAboutQuickenStatsDialog(std.basic_string* qknStats, std.basic_string* moreInfo)
     {
         sbyte* statsText;
         sbyte* moreInfoText;
@@ -311,7 +311,7 @@ internal partial class Module1
     /// The two string arguments are decoded with the offset-20 rule. The remaining flags and ids
     /// are passed through unchanged, in the same order.
     /// </summary>
-    internal static unsafe void ShowMultiAggUserInfoDialog(int aggregatorType, ulong institutionId, std.o* institutionName, std.o* cpInstitutionId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInReauthorizeFlow, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInBidMigrationFlow, ulong institutionLoginId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInActivationFlow)
+    internal static unsafe void ShowMultiAggUserInfoDialog(int aggregatorType, ulong institutionId, std.basic_string* institutionName, std.basic_string* cpInstitutionId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInReauthorizeFlow, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInBidMigrationFlow, ulong institutionLoginId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool isInActivationFlow)
     {
         sbyte* nameText, cpIdText;
         if (16 <= *(int*)((nint)cpInstitutionId + 20))
@@ -349,7 +349,7 @@ internal partial class Module1
     /// The log file path is decoded with the same inline-or-pointer rule as the other native string
     /// arguments.
     /// </summary>
-    internal static unsafe void ShowSyncLogViewerDialog(std.o* SyncLogFile)
+    internal static unsafe void ShowSyncLogViewerDialog(std.basic_string* SyncLogFile)
     {
         sbyte* fileText;
         if (16 <= *(int*)((nint)SyncLogFile + 20))
@@ -369,7 +369,7 @@ internal partial class Module1
         EvmeFen.Migration.Helpers.MigrationQuickenHelper.Instance.ShowMigrationDialog();
     }
 
-    internal static unsafe void ShowAboutQuickenValidator(std.o* buildVersionString)
+    internal static unsafe void ShowAboutQuickenValidator(std.basic_string* buildVersionString)
     {
         sbyte* versionText;
         if (16 <= *(int*)((nint)buildVersionString + 20))
@@ -384,7 +384,7 @@ internal partial class Module1
         EvmeFen.About.AboutGarmevoHelper.Instance.ShowAboutGarmevoValidator(new string(versionText));
     }
 
-    internal static unsafe void ShowAboutQuickenConverter(std.o* buildVersionString)
+    internal static unsafe void ShowAboutQuickenConverter(std.basic_string* buildVersionString)
     {
         sbyte* versionText;
         if (16 <= *(int*)((nint)buildVersionString + 20))
@@ -415,7 +415,7 @@ internal partial class Module1
     /// native caller as a single byte.
     /// </summary>
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool ShowDatasetRenameDialog(ulong currentDatasetId, std.o* datasetName, std.o* datafilename, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool showDatasetId)
+    internal static unsafe bool ShowDatasetRenameDialog(ulong currentDatasetId, std.basic_string* datasetName, std.basic_string* datafilename, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool showDatasetId)
     {
         sbyte* nameText, fileNameText;
         if (16 <= *(int*)((nint)datafilename + 20))
@@ -483,7 +483,7 @@ internal partial class Module1
     /// The message payload is decoded with the offset-20 rule before it is queued under the given
     /// queue and message ids.
     /// </summary>
-    internal static unsafe void AddMessageData(int messageQueueId, int messageId, std.o* messageData)
+    internal static unsafe void AddMessageData(int messageQueueId, int messageId, std.basic_string* messageData)
     {
         sbyte* dataText;
         if (16 <= *(int*)((nint)messageData + 20))
@@ -672,9 +672,9 @@ internal partial class Module1
         EvmeFen.FamilyEnterpriseManagement.FamilyEnterpriseManagementHelper.Instance.ShowCfeSupportMessage();
     }
 
-    internal static unsafe HWND__* ShowFamilyMessageWindow(HWND__* hwndParent, std.o* messageHeader, std.o* messagePart1, std.o* messagepart2, std.o* actionText, int actionID)
+    internal static unsafe HWND__* ShowFamilyMessageWindow(HWND__* hwndParent, std.basic_string* messageHeader, std.basic_string* messagePart1, std.basic_string* messagepart2, std.basic_string* actionText, int actionID)
     {
-        return go(hwndParent, actionID);
+        return CreateFamilyMessageWindow(hwndParent, actionID);
     }
 
     internal static void UpdateReminderQid(uint existingQid, uint newQid, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool unlinkBiller)
@@ -972,7 +972,7 @@ internal partial class Module1
         if (rect != null)
         {
             int left, top;
-            HWND__* window = qx(browserId);
+            HWND__* window = FindBrowserWindow(browserId);
             if (window != null)
             {
                 top = *(int*)((nint)rect + 4);
@@ -986,7 +986,7 @@ internal partial class Module1
 
     internal static unsafe void ShowWebViewWindow(int browserId, [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool show)
     {
-        HWND__* window = qx(browserId);
+        HWND__* window = FindBrowserWindow(browserId);
         if (window != null)
         {
             // 5 is SW_SHOW and 0 is SW_HIDE.
@@ -998,10 +998,10 @@ internal partial class Module1
     /// The URL is decoded only after the browser id has been resolved. An unknown id leaves the
     /// native string unread and the call does nothing.
     /// </summary>
-    internal static unsafe void SetWebViewUrl(int browserId, std.o* url)
+    internal static unsafe void SetWebViewUrl(int browserId, std.basic_string* url)
     {
         sbyte* urlText;
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             if (16 <= *(int*)((nint)url + 20))
@@ -1020,10 +1020,10 @@ internal partial class Module1
     /// <summary>
     /// The script text uses the same decode rule. An unknown browser id makes the call do nothing.
     /// </summary>
-    internal static unsafe void ExecuteWebViewScript(int browserId, std.o* script)
+    internal static unsafe void ExecuteWebViewScript(int browserId, std.basic_string* script)
     {
         sbyte* scriptText;
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             if (16 <= *(int*)((nint)script + 20))
@@ -1045,20 +1045,20 @@ internal partial class Module1
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool CanWebViewGoBack(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         return browser != null && browser.CanGoBack;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
     internal static bool CanWebViewGoForward(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         return browser != null && browser.CanGoForward;
     }
 
     internal static void NavigateBrowserBack(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             browser.NavigateBack();
@@ -1067,7 +1067,7 @@ internal partial class Module1
 
     internal static void NavigateBrowserForward(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             browser.NavigateForward();
@@ -1076,7 +1076,7 @@ internal partial class Module1
 
     internal static void StopBrowserLoading(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             browser.StopLoading();
@@ -1085,7 +1085,7 @@ internal partial class Module1
 
     internal static void ReloadBrowser(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             browser.WebViewBrowserReload();
@@ -1094,7 +1094,7 @@ internal partial class Module1
 
     internal static void PrintBrowser(int browserId)
     {
-        EvmeFen.WebViewBrowser.WebViewBrowser browser = qv(browserId);
+        EvmeFen.WebViewBrowser.WebViewBrowser browser = FindBrowser(browserId);
         if (browser != null)
         {
             browser.WebViewBrowserPrint();
@@ -1107,12 +1107,12 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void SetBlCallback(void* callback)
     {
-        bl = callback;
+        browserMessageCallback = callback;
     }
 
     internal static unsafe void SetBmCallback(void* callback)
     {
-        bm = callback;
+        browserNavigationCallback = callback;
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
@@ -1323,7 +1323,7 @@ internal partial class Module1
     }
 
     [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
-    internal static unsafe bool UpdatePortfolioData(ulong holdingId, std.o* portfolioData, long totalValue, std.o* authToken)
+    internal static unsafe bool UpdatePortfolioData(ulong holdingId, std.basic_string* portfolioData, long totalValue, std.basic_string* authToken)
     {
         sbyte* portfolioText, tokenText;
         if (16 <= *(int*)((nint)authToken + 20))
@@ -1656,11 +1656,11 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void ResetBondsState()
     {
-        eu = null;
-        ev = null;
-        er = null;
-        et = null;
-        es = null;
+        editBondCallback = null;
+        editBondTransactionCallback = null;
+        saveBondDisplayModesCallback = null;
+        saveBondIncomeSettingsCallback = null;
+        saveBondMaturitySettingsCallback = null;
         EvmeFen.Bonds.BondsHost.Destroy();
     }
 }

@@ -22,13 +22,13 @@ namespace Bridge.Tests
             IntPtr longBuffer = Marshal.StringToHGlobalAnsi(longText);
             try
             {
-                std.o shortString = new std.o { size = 5, capacity = 15 };
+                std.basic_string shortString = new std.basic_string { size = 5, capacity = 15 };
                 byte[] shortBytes = System.Text.Encoding.ASCII.GetBytes("short\0");
                 for (int i = 0; i < shortBytes.Length; i++)
                 {
                     shortString.buffer[i] = (sbyte)shortBytes[i];
                 }
-                std.o longString = new std.o { pointer = (sbyte*)longBuffer, size = longText.Length, capacity = 63 };
+                std.basic_string longString = new std.basic_string { pointer = (sbyte*)longBuffer, size = longText.Length, capacity = 63 };
 
                 Module1.AddMessageData(queue.MessageQueueId, 1, &shortString);
                 Module1.AddMessageData(queue.MessageQueueId, 2, &longString);

@@ -8,7 +8,7 @@ namespace Bridge.Tests
 {
     /// <summary>
     /// The bridges hand a browser's messages and navigations to the host's native callbacks
-    /// (Module1.bl, Module1.bm); the host side here is a managed delegate behind a native pointer.
+    /// (Module1.browserMessageCallback, Module1.browserNavigationCallback); the host side here is a managed delegate behind a native pointer.
     /// </summary>
     public class WebViewBridgeTests : IDisposable
     {
@@ -22,14 +22,14 @@ namespace Bridge.Tests
 
         public unsafe void Dispose()
         {
-            Module1.bl = null;
-            Module1.bm = null;
+            Module1.browserMessageCallback = null;
+            Module1.browserNavigationCallback = null;
         }
 
         [Fact]
         public unsafe void MessageBridge_HandsTheMessageWithItsBrowserIdToTheHostCallback()
         {
-            Module1.bl = (void*)Marshal.GetFunctionPointerForDelegate(callback);
+            Module1.browserMessageCallback = (void*)Marshal.GetFunctionPointerForDelegate(callback);
 
             new WV2MessageBridge(7).ForwardMessage("{\"cmd\":\"close\"}");
 
@@ -39,10 +39,10 @@ namespace Bridge.Tests
         [Fact]
         public unsafe void NavigationBridge_UsesTheNavigationCallbackNotTheMessageOne()
         {
-            Module1.bl = (void*)Marshal.GetFunctionPointerForDelegate(callback);
+            Module1.browserMessageCallback = (void*)Marshal.GetFunctionPointerForDelegate(callback);
 
             new WV2NavigationBridge(3).ForwardNavigation("https://127.0.0.1/next");
-            Module1.bm = (void*)Marshal.GetFunctionPointerForDelegate(callback);
+            Module1.browserNavigationCallback = (void*)Marshal.GetFunctionPointerForDelegate(callback);
             new WV2NavigationBridge(3).ForwardNavigation("https://127.0.0.1/next");
 
             Assert.Equal(new[] { "3:https://127.0.0.1/next" }, received);

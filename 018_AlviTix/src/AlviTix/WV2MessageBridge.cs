@@ -28,7 +28,7 @@ namespace AlviTix
 		/// </summary>
 		internal unsafe void ForwardMessage(string message)
 		{
-			Module1.InvokeBrowserCallback(Module1.bl, browserId, message);
+			Module1.InvokeBrowserCallback(Module1.browserMessageCallback, browserId, message);
 		}
 	}
 }

@@ -30,7 +30,7 @@ namespace AlviTix
 		/// </summary>
 		internal unsafe void ForwardNavigation(string url)
 		{
-			Module1.InvokeBrowserCallback(Module1.bm, browserId, url);
+			Module1.InvokeBrowserCallback(Module1.browserNavigationCallback, browserId, url);
 		}
 	}
 }

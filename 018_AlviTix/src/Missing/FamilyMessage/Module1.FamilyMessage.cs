@@ -2,7 +2,7 @@
 // member ShowFamilyMessageWindow calls. No window is created and the host gets no handle back.
 internal partial class Module1
 {
-    internal static unsafe HWND__* go(HWND__* hwndParent, int actionID)
+    internal static unsafe HWND__* CreateFamilyMessageWindow(HWND__* hwndParent, int actionID)
     {
         return null;
     }

@@ -1,5 +1,5 @@
 // Stands in for the native host program: its std::string (32-bit MSVC layout), which it hands to
-// 018's thunks as std.o*.
+// 018's thunks as std.basic_string*.
 using System.Runtime.InteropServices;
 
 namespace std
@@ -10,7 +10,7 @@ namespace std
     /// behind the pointer). 018 reads it by these offsets.
     /// </summary>
     [StructLayout(LayoutKind.Explicit, Size = 24)]
-    public unsafe struct o
+    public unsafe struct basic_string
     {
         [FieldOffset(0)]
         public fixed sbyte buffer[16];

@@ -39,9 +39,9 @@ namespace ObviLio.Helpers
         /// <summary>
         /// Mandatory events go out at once rather than waiting for the next upload.
         /// </summary>
-        public void TrackMandatoryEvent(string eventDate)
+        public void TrackMandatoryEvent(string eventData)
         {
-            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventDate,
+            QWClientUploader.BehaviorTracker.TrackBehavior(null, eventData,
                 enumEventGroup.Mandatory, true);
         }
 

@@ -12,10 +12,7 @@ namespace Intuit.Dalvevik.Quicken.Capabilities.App
         void TrackNoPreferenceEvent(string eventData);
         void TrackAlwaysEvent(string eventData);
 		void TrackUserEvent(string eventData);
-        /// <summary>
-        /// The parameter is named eventDate but carries the same event string as the other methods.
-        /// </summary>
-        void TrackMandatoryEvent(string eventDate);
+        void TrackMandatoryEvent(string eventData);
         void InitializeSubscriptionInfo();
     }
 }

@@ -11,18 +11,18 @@ namespace Authorization.Tests
     /// </summary>
     public sealed class AuthorizationClientTests : IDisposable
     {
-        private readonly SignInFixture f = new SignInFixture();
+        private readonly SignInFixture fixture = new SignInFixture();
 
         public void Dispose()
         {
-            f.Dispose();
+            fixture.Dispose();
         }
 
         [Fact]
         public void CodeExchange_SignsInWithTheTokensTheServerIssuedForTheCode()
         {
-            var client = f.NewClient();
-            Uri redirect = f.SignInPage(client, "alice");
+            var client = fixture.NewClient();
+            Uri redirect = fixture.SignInPage(client, "alice");
             Assert.StartsWith(client.RedirectUrl.AbsoluteUri + "?code=", redirect.AbsoluteUri);
 
             client.SignInWithWebAuthorizationResponse(redirect, client.IUSRedirectURL);
@@ -35,53 +35,53 @@ namespace Authorization.Tests
         [Fact]
         public void Headers_CarryTheAccessTokenTheIdentityServiceAccepts()
         {
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
 
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.SignedIn, client.CheckAuthorization(out headers));
             Assert.Equal("Bearer " + client.GetAccessToken(), headers["Authorization"]);
-            Assert.Equal("alice", f.Profile(headers));
+            Assert.Equal("alice", fixture.Profile(headers));
         }
 
         [Fact]
         public void CheckAuthorization_RefreshesAnExpiringAccessToken()
         {
             // An access token within 30 seconds of its end needs a refresh.
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
             string oldToken = client.WebRequestAuthorizationHeaders["Authorization"];
             Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.AuthorizationState);
 
-            f.Server.AccessTokenLifetime = TimeSpan.FromHours(1);
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromHours(1);
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.SignedIn, client.CheckAuthorization(out headers));
 
-            Assert.Equal(2, f.Server.TokenRequestCount);
+            Assert.Equal(2, fixture.Server.TokenRequestCount);
             Assert.NotEqual(oldToken, headers["Authorization"]);
-            Assert.Equal("alice", f.Profile(headers));
+            Assert.Equal("alice", fixture.Profile(headers));
         }
 
         [Fact]
         public void SignOut_RevokesTheTokensAtTheServerAndDropsThemHere()
         {
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
             WebHeaderCollection headers = client.WebRequestAuthorizationHeaders;
 
             client.SignOut();
 
             Assert.Equal(AuthorizationState.SignedOut, client.AuthorizationState);
             Assert.Equal("", client.GetRefreshToken());
-            Assert.Equal("401", f.Profile(headers));
+            Assert.Equal("401", fixture.Profile(headers));
         }
 
         [Fact]
         public void DeleteAccessToken_LeavesTheRefresh_DeleteAllData_LeavesNothing()
         {
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
             client.SetUserName("alice");
 
             client.DeleteAccessToken();
@@ -95,26 +95,26 @@ namespace Authorization.Tests
         [Fact]
         public void StoredTokens_AreFoundByANewClientForTheSameSlot()
         {
-            var first = f.NewClient(1);
-            f.SignIn(first, "alice");
+            var first = fixture.NewClient(1);
+            fixture.SignIn(first, "alice");
             first.SetUserName("alice");
 
-            var second = f.NewClient(1);
+            var second = fixture.NewClient(1);
 
             Assert.Equal(AuthorizationState.SignedIn, second.AuthorizationState);
             Assert.Equal(first.GetAccessToken(), second.GetAccessToken());
             Assert.Equal("alice", second.Username);
-            Assert.Equal(AuthorizationState.SignedOut, f.NewClient(0).AuthorizationState);
+            Assert.Equal(AuthorizationState.SignedOut, fixture.NewClient(0).AuthorizationState);
         }
 
         [Fact]
         public void OIIQAMTokens_FindsTheUsersSlotAndItsAccessToken()
         {
-            var client = f.NewClient(2);
-            f.SignIn(client, "carol");
+            var client = fixture.NewClient(2);
+            fixture.SignIn(client, "carol");
             client.SetUserName("carol");
 
-            var tokens = new RetriveQAMOIITokens(f.Server.BaseUrl, client.RedirectUrl, f.Server.BaseUrl, f.AppToken,
+            var tokens = new RetriveQAMOIITokens(fixture.Server.BaseUrl, client.RedirectUrl, fixture.Server.BaseUrl, fixture.AppToken,
                 SignInFixture.ClientId, SignInFixture.ClientSecret, "test-offering");
 
             Assert.Equal(2, tokens.GetTheFENVARIOUserSlot("carol"));

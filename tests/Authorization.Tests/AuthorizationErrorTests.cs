@@ -11,18 +11,18 @@ namespace Authorization.Tests
     /// </summary>
     public sealed class AuthorizationErrorTests : IDisposable
     {
-        private readonly SignInFixture f = new SignInFixture();
+        private readonly SignInFixture fixture = new SignInFixture();
 
         public void Dispose()
         {
-            f.Dispose();
+            fixture.Dispose();
         }
 
         [Fact]
         public void CodeExchange_ServerErrorsReachTheCallerWithStatusAndError()
         {
-            var client = f.NewClient();
-            Uri redirect = f.SignInPage(client, "alice");
+            var client = fixture.NewClient();
+            Uri redirect = fixture.SignInPage(client, "alice");
             client.SignInWithWebAuthorizationResponse(redirect, client.IUSRedirectURL);
             client.DeleteAllData();
 
@@ -32,14 +32,14 @@ namespace Authorization.Tests
             Assert.Equal(HttpStatusCode.BadRequest, reused.HttpStatusCode);
             Assert.Equal(AuthorizationState.SignedOut, client.AuthorizationState);
 
-            f.Server.LockAccount("bob");
-            var locked = Assert.Throws<AuthorizationException>(() => f.SignIn(client, "bob"));
+            fixture.Server.LockAccount("bob");
+            var locked = Assert.Throws<AuthorizationException>(() => fixture.SignIn(client, "bob"));
             Assert.Equal(AuthorizationServerError.AccountLocked, locked.ServerError);
 
             // A rejected client loses everything stored for the slot.
-            var wrongSecret = new AuthorizationClient(f.Data(0, "wrong-secret"));
+            var wrongSecret = new AuthorizationClient(fixture.Data(0, "wrong-secret"));
             wrongSecret.SetUserName("alice");
-            var rejected = Assert.Throws<AuthorizationException>(() => f.SignIn(wrongSecret, "alice"));
+            var rejected = Assert.Throws<AuthorizationException>(() => fixture.SignIn(wrongSecret, "alice"));
             Assert.Equal(AuthorizationServerError.InvalidClient, rejected.ServerError);
             Assert.Equal(HttpStatusCode.Unauthorized, rejected.HttpStatusCode);
             Assert.False(wrongSecret.HasUsername);
@@ -48,11 +48,11 @@ namespace Authorization.Tests
         [Fact]
         public void CheckAuthorization_RefreshRefusedByTheServer_SignsOutAndDeletesTheData()
         {
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            var client = f.NewClient();
-            f.SignIn(client, "bob");
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "bob");
             client.SetUserName("bob");
-            f.Server.LockAccount("bob");
+            fixture.Server.LockAccount("bob");
 
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.SignedOut, client.CheckAuthorization(out headers));
@@ -65,29 +65,29 @@ namespace Authorization.Tests
         [Fact]
         public void CheckAuthorization_ServerUnavailable_PausesTokenCalls()
         {
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            f.SignIn(f.NewClient(), "alice");
-            f.Server.Unavailable = true;
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            fixture.SignIn(fixture.NewClient(), "alice");
+            fixture.Server.Unavailable = true;
             WebHeaderCollection headers;
-            f.NewClient().CheckAuthorization(out headers);
-            Assert.Equal(2, f.Server.TokenRequestCount);
+            fixture.NewClient().CheckAuthorization(out headers);
+            Assert.Equal(2, fixture.Server.TokenRequestCount);
 
             // Signed in again within the pause, the next check makes no call to the server.
-            f.Server.Unavailable = false;
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            fixture.Server.Unavailable = false;
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
             Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
-            Assert.Equal(3, f.Server.TokenRequestCount);
+            Assert.Equal(3, fixture.Server.TokenRequestCount);
         }
 
         [Fact]
         public void CheckAuthorization_ConnectionRefused_KeepsTheRefreshToken()
         {
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
             string refreshToken = client.GetRefreshToken();
-            f.Server.Stop();
+            fixture.Server.Stop();
 
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.RefreshAccessTokenRequired, client.CheckAuthorization(out headers));
@@ -98,14 +98,14 @@ namespace Authorization.Tests
         [Fact]
         public void ExpiredRefreshToken_SignsOutWithoutCallingTheServer()
         {
-            f.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
-            f.Server.RefreshTokenLifetime = TimeSpan.Zero;
-            var client = f.NewClient();
-            f.SignIn(client, "alice");
+            fixture.Server.AccessTokenLifetime = TimeSpan.FromSeconds(20);
+            fixture.Server.RefreshTokenLifetime = TimeSpan.Zero;
+            var client = fixture.NewClient();
+            fixture.SignIn(client, "alice");
 
             WebHeaderCollection headers;
             Assert.Equal(AuthorizationState.SignedOut, client.CheckAuthorization(out headers));
-            Assert.Equal(1, f.Server.TokenRequestCount);
+            Assert.Equal(1, fixture.Server.TokenRequestCount);
         }
     }
 }

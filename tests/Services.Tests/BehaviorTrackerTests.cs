@@ -12,17 +12,17 @@ namespace Services.Tests
 {
     public sealed class BehaviorTrackerTests : IDisposable
     {
-        private readonly ServicesFixture f = new ServicesFixture();
+        private readonly ServicesFixture fixture = new ServicesFixture();
 
         public void Dispose()
         {
-            f.Dispose();
+            fixture.Dispose();
         }
 
         [Fact]
         public void BehaviorEvent_WaitsForUploadEvents_ThenGoesToTheDataPlatform()
         {
-            f.Services.Answer("/client-configurations", 200,
+            fixture.Services.Answer("/client-configurations", 200,
                 "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"usagedata.data_platform.enabled\",\"propVal\":\"true\"}]}");
             ClientConfigHelper.Instance.GetClientConfig("WINDOWS", false, true);
             NativeHostState.Set("CAuthInterface.GetUserID", "qcs-1");
@@ -32,7 +32,7 @@ namespace Services.Tests
             var screen = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp -terminate") { UseShellExecute = false, RedirectStandardOutput = true });
             Environment.SetEnvironmentVariable("DISPLAY", ":" + screen.StandardOutput.ReadLine());
             IWebProxy proxy = WebRequest.DefaultWebProxy;
-            WebRequest.DefaultWebProxy = new WebProxy(f.Services.BaseUrl, true);
+            WebRequest.DefaultWebProxy = new WebProxy(fixture.Services.BaseUrl, true);
             try
             {
                 BehaviorTracker.TrackBehavior(this, "Report Opened;report:Spending", enumEventGroup.Features);
@@ -41,10 +41,10 @@ namespace Services.Tests
             {
                 WebRequest.DefaultWebProxy = proxy;
             }
-            Assert.Empty(f.Services.Received("/dataplatform"));
+            Assert.Empty(fixture.Services.Received("/dataplatform"));
 
             BehaviorTracker.UploadEvents();
-            JObject sent = (JObject)JArray.Parse(f.Services.Received("/dataplatform")[0])[0];
+            JObject sent = (JObject)JArray.Parse(fixture.Services.Received("/dataplatform")[0])[0];
             Assert.Equal("Report Opened", (string)sent["event"]);
             Assert.Equal("Spending", (string)sent["properties"]["report"]);
             Assert.Equal("qcs-1", (string)sent["properties"]["distinct_id"]);

@@ -8,16 +8,16 @@ namespace Services.Tests
 {
     public sealed class ClientConfigAndAnalyticsTests : IDisposable
     {
-        private readonly ServicesFixture f = new ServicesFixture();
+        private readonly ServicesFixture fixture = new ServicesFixture();
 
         public void Dispose()
         {
-            f.Dispose();
+            fixture.Dispose();
         }
 
         private void ServeConfig(string key, string value)
         {
-            f.Services.Answer("/client-configurations", 200,
+            fixture.Services.Answer("/client-configurations", 200,
                 "{\"resources\":[{\"clientType\":\"WINDOWS\",\"propKey\":\"" + key + "\",\"propVal\":\"" + value + "\"}]}");
         }
 
@@ -32,13 +32,13 @@ namespace Services.Tests
 
             ServeConfig("EnableLogging", "false");
             Assert.Same(config, ClientConfigHelper.Instance.GetClientConfig("WINDOWS"));
-            Assert.Single(f.Services.Received("/client-configurations"));
+            Assert.Single(fixture.Services.Received("/client-configurations"));
         }
 
         [Fact]
         public void ClientConfig_IsNullWhenTheServiceFails()
         {
-            f.Services.Answer("/client-configurations", 500, "");
+            fixture.Services.Answer("/client-configurations", 500, "");
             Assert.Null(ClientConfigHelper.Instance.GetClientConfig("WINDOWS", false, true));
             Assert.False(ClientConfigHelper.Instance.IsClientConfigDownloaded("WINDOWS"));
         }
@@ -65,7 +65,7 @@ namespace Services.Tests
             data.AddProperty("report", "Spending");
             Assert.True(MixpanelHelper.Instance.TrackAlwaysEvent(data));
 
-            JObject sent = (JObject)JArray.Parse(f.Services.Received("/dataplatform")[0])[0];
+            JObject sent = (JObject)JArray.Parse(fixture.Services.Received("/dataplatform")[0])[0];
             Assert.Equal("Report Opened", (string)sent["event"]);
             Assert.Equal("Spending", (string)sent["properties"]["report"]);
             Assert.Equal(1714557600L, (long)sent["properties"]["time"]);

@@ -11,17 +11,17 @@ namespace Services.Tests
 {
     public sealed class SubscriptionTests : IDisposable
     {
-        private readonly ServicesFixture f = new ServicesFixture();
+        private readonly ServicesFixture fixture = new ServicesFixture();
 
         public SubscriptionTests()
         {
-            f.SignIn();
+            fixture.SignIn();
         }
 
         public void Dispose()
         {
             SubscriptionAlertClientService.Clean();
-            f.Dispose();
+            fixture.Dispose();
         }
 
         [Fact]
@@ -32,7 +32,7 @@ namespace Services.Tests
             Assert.False(unpaid.Active);
             Assert.Equal("", unpaid.TierName);
 
-            f.Services.Answer("/subscriptions", 200,
+            fixture.Services.Answer("/subscriptions", 200,
                 "[{\"id\":\"s1\",\"productLineName\":\"Garmevo Canada\",\"tierName\":\"Deluxe (CA)\",\"active\":true}," +
                 " {\"id\":\"s2\",\"productLineName\":\"Garmevo US\",\"tierName\":\"Premier\",\"active\":true,\"autoRenew\":true,\"expireOn\":\"2031-01-31\"}]");
             var paid = new SubscriptionInfoClientService();
@@ -47,14 +47,14 @@ namespace Services.Tests
         [Fact]
         public void SubscriptionFetch_FailsWhenOfflineOrTheAnswerIsNotASubscriptionList()
         {
-            f.Services.Answer("/subscriptions", 200, "<html>maintenance</html>");
+            fixture.Services.Answer("/subscriptions", 200, "<html>maintenance</html>");
             Assert.False(new SubscriptionInfoClientService().GetCurrentSubscriptions());
 
-            f.Services.Answer("/subscriptions", 200, "[]");
+            fixture.Services.Answer("/subscriptions", 200, "[]");
             AuthSettings.Default["InternetCheckHost"] = null;
-            int asked = f.Services.Received("/subscriptions").Count;
+            int asked = fixture.Services.Received("/subscriptions").Count;
             Assert.False(new SubscriptionInfoClientService().GetCurrentSubscriptions());
-            Assert.Equal(asked, f.Services.Received("/subscriptions").Count);
+            Assert.Equal(asked, fixture.Services.Received("/subscriptions").Count);
         }
 
         [Fact]
@@ -63,10 +63,10 @@ namespace Services.Tests
             NativeHostState.Set("CAuthInterface.GetQCSDatasetID", 42UL);
             NativeHostState.Set("CAuthInterface.GetSubscrExpiryDate", DateTime.Now.AddDays(10).ToString("MM-dd-yyyy", CultureInfo.InvariantCulture));
             string created = DateTime.UtcNow.AddDays(-1).ToString("yyyy-MM-ddTHH:mm:ssZ", CultureInfo.InvariantCulture);
-            f.Services.Answer("/alert/alerts", 200, "{\"resources\":[" +
+            fixture.Services.Answer("/alert/alerts", 200, "{\"resources\":[" +
                 "{\"id\":\"a1\",\"type\":\"TURN_ON_AR_30_DAYS_TO_EXPIRE\",\"message\":\"30 days left\",\"createdAt\":\"" + created + "\"}," +
                 "{\"id\":\"a2\",\"type\":\"TURN_ON_AR_15_DAYS_TO_EXPIRE\",\"message\":\"15 days left\",\"createdAt\":\"" + created + "\"}]}");
-            f.Services.Answer("/subscriptions/subscriptions-and-payment", 200,
+            fixture.Services.Answer("/subscriptions/subscriptions-and-payment", 200,
                 "[{\"Subscription\":{\"id\":\"s2\",\"productLineName\":\"Garmevo US\",\"active\":true,\"autoRenew\":false},\"paymentMethodHealthy\":true}]");
 
             Assert.True(new SubscriptionAlertClientService().ExportProductInformationAlertServiceRequest());
@@ -81,11 +81,11 @@ namespace Services.Tests
         [Fact]
         public void EntitlementReceipt_NotSignedByTheRoot_GivesNoEntitlement()
         {
-            f.Services.Answer("/entitlements/receipt", 200, "{\"entitlements\":[{\"id\":\"US_GARMEVO_PREMIER\",\"active\":true}]}");
+            fixture.Services.Answer("/entitlements/receipt", 200, "{\"entitlements\":[{\"id\":\"US_GARMEVO_PREMIER\",\"active\":true}]}");
             var service = new SubscriptionClientService();
             int error;
             Assert.True(service.ExportProductInformationSubscrRequest(out error));
-            Assert.Single(f.Services.Received("/entitlements/receipt"));
+            Assert.Single(fixture.Services.Received("/entitlements/receipt"));
             Assert.False(service.IsEntitlementPresent);
         }
     }

@@ -8,11 +8,11 @@ namespace Services.Tests
 {
     public sealed class UserProfileClientTests : IDisposable
     {
-        private readonly ServicesFixture f = new ServicesFixture();
+        private readonly ServicesFixture fixture = new ServicesFixture();
 
         public void Dispose()
         {
-            f.Dispose();
+            fixture.Dispose();
         }
 
         [Fact]
@@ -20,10 +20,10 @@ namespace Services.Tests
         {
             var profile = new UserProfileInformation { FirstName = "Ann", PhoneInfo = new PhoneInformation { Number = "5550100" } };
             // The shell sets the OAuth version (registering the OAuth service) before it asks for headers.
-            f.AuthService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
+            fixture.AuthService.OAuthVersion = AuthenticationServices.OAuthAPIVersion.OAuthV3;
             Assert.Equal(UPSResponseCode.UnAuthourized, new UPSRestClientService().UpdateUserProfileInformationRequest(profile).eUPSResponse);
 
-            f.SignIn();
+            fixture.SignIn();
             Assert.Equal(UPSResponseCode.Success, new UPSRestClientService().UpdateUserProfileInformationRequest(profile).eUPSResponse);
             UserProfileInformation read;
             Assert.True(UPSRestClientService.Instance.GetUserProfileInformationRequest(out read));

@@ -1,5 +1,5 @@
 // Stands in for the authorization server and the identity service that FENVARIO.Authorization
-// (020_FENVARIOAuthorization) and 023's AuthenticationServices sign in through: the sign-in web
+// (FENVARIOAuthorization) and 023's AuthenticationServices sign in through: the sign-in web
 // page, the token endpoint (authorization code and refresh token grants), token revocation, and,
 // for a valid access token only, app tokens for another product or country, single sign-on
 // assertions and the user profile service (the signed-in user's profile and products). It listens

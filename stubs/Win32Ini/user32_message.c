@@ -1,5 +1,5 @@
 /*
- * Stands in for user32's PostMessage, which 001_Patch P/Invokes to ask a running host window
+ * Stands in for user32's PostMessage, which Patch P/Invokes to ask a running host window
  * to close (WM_CLOSE). There are no Windows windows here, so every handle is invalid: like
  * Windows for an invalid handle, the call fails (returns 0) with ERROR_INVALID_WINDOW_HANDLE.
  */

@@ -1,5 +1,5 @@
 // Stand-in for the mshtml COM interop library (Microsoft.mshtml): the interfaces that 021 uses and
-// that its own embedded interop types (021_EvmeFen/src/mshtml: IHTMLDocument2, IHTMLElement,
+// that its own embedded interop types (EvmeFen/src/mshtml: IHTMLDocument2, IHTMLElement,
 // IHTMLDOMNode) do not hold. Plain interfaces with only the members callers use; on Windows a
 // WebBrowser control's Document is cast to them.
 namespace mshtml

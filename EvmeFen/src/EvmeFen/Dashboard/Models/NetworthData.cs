@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json;
 using Garmevo.Capabilities.Collection;
 
@@ -27,5 +30,14 @@ namespace EvmeFen.Dashboard.Models
         /// </summary>
         [JsonIgnore]
         public NetworthDataPointCollection Balance { get; set; }
+
+        /// <summary>
+        /// The dates of both series, each once, in date order, so that a date present on only one
+        /// side is still included.
+        /// </summary>
+        public IEnumerable<string> AllDates()
+        {
+            return Assets.Select(p => p.Date).Union(Liabilities.Select(p => p.Date)).OrderBy(d => d, StringComparer.Ordinal);
+        }
     }
 }

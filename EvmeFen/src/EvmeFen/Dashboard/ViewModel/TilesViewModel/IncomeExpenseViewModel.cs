@@ -208,11 +208,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             myDate = new DateTime(myDate.Year, myDate.Month, DateTime.DaysInMonth(myDate.Year, myDate.Month));
             var currentMonth = myDate.ToString("yyyy-MM-dd");
 
-            // The loop runs over the dates of both series, in date order, so that dates present
-            // on only one side are still included.
-            foreach (string date in data.Assets.Cast<NetworthDataPoint>().Select(p => p.Date)
-                .Union(data.Liabilities.Cast<NetworthDataPoint>().Select(p => p.Date))
-                .OrderBy(d => d, StringComparer.Ordinal))
+            foreach (string date in data.AllDates())
             {
                 double asset = 0;
                 double liability = 0;

@@ -192,9 +192,6 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             NetworthData actualData = DashboardHelper.Instance.DashboardData.Collection.Networth[tileData.Qid];
             NetworthData networthData = new NetworthData();
 
-            // The dates of both series are walked, in date order, so that dates present on only
-            // one side are still included.
-            IEnumerable<NetworthDataPoint> dataPoints = actualData.Assets.Concat(actualData.Liabilities.Where(p => !actualData.Assets.Contains(p.Date))).OrderBy(p => p.Date, StringComparer.Ordinal);
             var myDate = DateTime.Today;
             myDate = new DateTime(myDate.Year, myDate.Month, DateTime.DaysInMonth(myDate.Year, myDate.Month));
             var currentMonth = myDate.ToString("yyyy-MM-dd");
@@ -202,26 +199,26 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             // carried across the range.
             double liability = 0, asset = 0;
 
-            foreach (var item in dataPoints)   // pre-load balance before chart start date. If not present, set to 0
+            foreach (string date in actualData.AllDates())   // pre-load balance before chart start date. If not present, set to 0
             {
 
                 // Before StartDate, each value overwrites the last one, so the seed is the latest
                 // amount seen before the range begins, or 0 if there is none.
-                if (String.Compare(item.Date, actualData.StartDate, StringComparison.Ordinal) < 0)
+                if (String.Compare(date, actualData.StartDate, StringComparison.Ordinal) < 0)
                 {
-                    if (actualData.Assets.Contains(item.Date))
+                    if (actualData.Assets.Contains(date))
                     {
-                        asset = actualData.Assets[item.Date].Amount;
+                        asset = actualData.Assets[date].Amount;
                     }
 
-                    if (actualData.Liabilities.Contains(item.Date))
+                    if (actualData.Liabilities.Contains(date))
                     {
-                        liability = actualData.Liabilities[item.Date].Amount;
+                        liability = actualData.Liabilities[date].Amount;
                     }
                 }
-                else if (String.Compare(item.Date, currentMonth, StringComparison.Ordinal) <= 0)
+                else if (String.Compare(date, currentMonth, StringComparison.Ordinal) <= 0)
                 {
-                    NetworthDataPoint dataPoint = new NetworthDataPoint { Date = item.Date, Qid = tileData.Qid };
+                    NetworthDataPoint dataPoint = new NetworthDataPoint { Date = date, Qid = tileData.Qid };
 
                     // A single point object is shared by all three collections. Only its Date is
                     // read afterwards.

@@ -63,6 +63,8 @@ namespace EvmeFen.EntityDashboard.View
         /// </summary>
         private int _htPreYear;
         private double _htPreValue;
+        /// <summary>Each series' drawn total, which the total-bar tooltip shows.</summary>
+        private double[] _htSeriesTotal;
         private bool _htIsLiquidMode;
         private List<LiquidBandInfo> _htLiquidBands;
         /// <summary>
@@ -226,13 +228,9 @@ namespace EvmeFen.EntityDashboard.View
                             return;
                         }
                         var entrySeries = changeSeries[bar.SeriesIndex];
-                        double total = 0;
-                        // Uses nominal deltas when present, falling back to the displayed ones.
-                        // Like the drawn total, this sums only the visible window.
-                        foreach (var kv in entrySeries.YearDeltaNominal ?? entrySeries.YearDeltaDollars)
-                            if (kv.Key >= _htViewAgeMin + ViewModel.YearOfBirth && kv.Key <= _htViewAgeMax + ViewModel.YearOfBirth)
-                                total += kv.Value;
-                        ShowTip(string.Format("{0}: {1} total", entrySeries.Name, FormatChangeDollars(total)));
+                        // The total the bar was drawn from: nominal deltas when present, over the
+                        // visible window only.
+                        ShowTip(string.Format("{0}: {1} total", entrySeries.Name, FormatChangeDollars(_htSeriesTotal[bar.SeriesIndex])));
                         return;
                     }
                     CloseTip();
@@ -1201,6 +1199,7 @@ namespace EvmeFen.EntityDashboard.View
                 foreach (var kv in series[si].YearDeltaNominal ?? series[si].YearDeltaDollars)
                     if (kv.Key >= viewYearMin && kv.Key <= viewYearMax) seriesTotal[si] += kv.Value;
             }
+            _htSeriesTotal = seriesTotal;
             // Changes before the first visible year are summed into a pre-window bar
             _htPreYear = 0; _htPreValue = 0;
             {

@@ -562,8 +562,6 @@ namespace EvmeFen.EntityDashboard.View
         {
             double viewSpan = _viewAgeMax - _viewAgeMin;
 
-            _iconHitList.Clear();
-
             // Wealth rows: i=0 is highest bucket, index 11 is lowest
             for (int wi = 0; wi < NwnCommunityBuckets.WealthBucketCount; wi++)
             {

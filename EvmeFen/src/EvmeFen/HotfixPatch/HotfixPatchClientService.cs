@@ -104,14 +104,13 @@ namespace EvmeFen.HotfixPatch
                         HotfixPatchResponse hotfixResponse = JsonConvert.DeserializeObject<HotfixPatchResponse>(responseContent);
                         if (hotfixResponse != null)
                         {
-                            // For example, {1,2,3} becomes "1.2.3"; an entry matches the leading whole
-                            // components, so "1.2" matches but "2.3" does not.
+                            // For example, {1,2,3} becomes "1.2.3".
                             string qwVersionString = String.Join(".", version);
                             if (hotfixResponse.Releasenumber != null)
                             {
                                 foreach (var res1 in hotfixResponse.Releasenumber)
                                 {
-                                    if ((qwVersionString + ".").StartsWith(res1 + ".", StringComparison.Ordinal))
+                                    if (HotfixPatchHelper.MatchesRelease(qwVersionString, res1))
                                     {
                                         url = hotfixResponse.Url;
                                         res = true;

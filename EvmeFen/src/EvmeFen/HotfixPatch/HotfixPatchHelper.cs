@@ -14,6 +14,15 @@ namespace EvmeFen.HotfixPatch;
 public class HotfixPatchHelper
 {
   /// <summary>
+  /// True when the release entry is the build number's leading whole components, so "1.2" matches
+  /// "1.2.3" but not "11.2.3" or "2.1.2", and an empty entry matches nothing.
+  /// </summary>
+  internal static bool MatchesRelease(string buildNumber, string releaseEntry)
+  {
+    return (buildNumber + ".").StartsWith(releaseEntry + ".", StringComparison.Ordinal);
+  }
+
+  /// <summary>
   /// True when the hotfix config matches this build's release number or, failing that, the user's
   /// QCS id; url is set only on a match. Any exception gives false.
   /// </summary>
@@ -36,9 +45,7 @@ public class HotfixPatchHelper
         string appBuildNumber = string.Join(".", version);
         if (hotfix.ReleaseNumber != null && hotfix.ReleaseNumber.Count > 0)
         {
-          // A release entry matches the build's leading whole components, so "1.2" matches "1.2.3"
-          // but not "11.2.3", and an empty entry matches nothing.
-          isAllow = hotfix.ReleaseNumber.Any(buildNumber => (appBuildNumber + ".").StartsWith(buildNumber + ".", StringComparison.Ordinal));
+          isAllow = hotfix.ReleaseNumber.Any(buildNumber => MatchesRelease(appBuildNumber, buildNumber));
           if (isAllow)
           {
             IoC.Resolve<IBehaviorTracker>("Garmevo.Interface.App.IBehaviorTracker").TrackFeatureEvent("hotfixPatchMatch;matchKey:releaseNumber");

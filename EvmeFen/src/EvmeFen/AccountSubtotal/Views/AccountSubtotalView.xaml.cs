@@ -27,8 +27,7 @@ namespace EvmeFen.AccountSubtotal.Views
 
             var screen = System.Windows.Forms.Screen.FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle);
             var workingArea = screen.WorkingArea;
-            var fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
-            var workingBottom = fromDevice.Transform(new Point(0, workingArea.Bottom)).Y;
+            var workingBottom = Common.Utility.UtilityClass.ToDeviceIndependent(this, workingArea).Bottom;
 
             // When the popup runs past the bottom of the work area it is moved up, and the arrows
             // are pushed down by the same amount so they still point at the original spot. E.g.

@@ -28,6 +28,16 @@ namespace EvmeFen.Common.Utility
         }
 
         /// <summary>
+        /// A screen area in device pixels, as Windows Forms gives it, in the units of the visual's
+        /// Left, Top, Width and Height.
+        /// </summary>
+        public static Rect ToDeviceIndependent(System.Windows.Media.Visual visual, System.Drawing.Rectangle area)
+        {
+            System.Windows.Media.Matrix fromDevice = PresentationSource.FromVisual(visual).CompositionTarget.TransformFromDevice;
+            return new Rect(fromDevice.Transform(new Point(area.Left, area.Top)), fromDevice.Transform(new Point(area.Right, area.Bottom)));
+        }
+
+        /// <summary>
         /// Shows the window modally over the given native window instead of the host's main
         /// window.
         /// </summary>

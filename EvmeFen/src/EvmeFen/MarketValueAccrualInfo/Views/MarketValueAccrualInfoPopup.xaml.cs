@@ -62,9 +62,7 @@ namespace EvmeFen.MarketValueAccrualInfo.Views
             System.Drawing.Rectangle workingArea = System.Windows.Forms.Screen
                 .FromHandle(new System.Windows.Interop.WindowInteropHelper(this).Handle)
                 .WorkingArea;
-            System.Windows.Media.Matrix fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
-            Rect area = new Rect(fromDevice.Transform(new Point(workingArea.Left, workingArea.Top)),
-                fromDevice.Transform(new Point(workingArea.Right, workingArea.Bottom)));
+            Rect area = Common.Utility.UtilityClass.ToDeviceIndependent(this, workingArea);
 
             if (Left + ActualWidth > area.Right)
                 Left = area.Right - ActualWidth;

@@ -33,9 +33,7 @@ namespace EvmeFen.MemPayeeRulesPopUp.Views
             // The working area of the screen under the cursor is used, not the one holding the
             // window. It is in device pixels, so it is converted to the window's units.
             Rectangle workingArea = Screen.FromPoint(System.Windows.Forms.Cursor.Position).WorkingArea;
-            System.Windows.Media.Matrix fromDevice = PresentationSource.FromVisual(this).CompositionTarget.TransformFromDevice;
-            Rect screen = new Rect(fromDevice.Transform(new System.Windows.Point(workingArea.Left, workingArea.Top)),
-                fromDevice.Transform(new System.Windows.Point(workingArea.Right, workingArea.Bottom)));
+            Rect screen = Common.Utility.UtilityClass.ToDeviceIndependent(this, workingArea);
             // Offset is the gap between the popup top and the anchor; flipping mirrors the popup
             // above the anchor by the same gap.
             double verticalOffset = Top - _popUpData.AnchorY;

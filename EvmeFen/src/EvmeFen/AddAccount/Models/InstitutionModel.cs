@@ -103,7 +103,7 @@ namespace EvmeFen.AddAccount.Models
             return this.GetInstitution(institutionId);
         }
 
-        private static bool IsAnswered(WebResult result)
+        internal static bool IsAnswered(WebResult result)
         {
             return result != null && !string.IsNullOrWhiteSpace(result.Response) && (int)result.HttpStatusCode >= 200 && (int)result.HttpStatusCode < 300;
         }

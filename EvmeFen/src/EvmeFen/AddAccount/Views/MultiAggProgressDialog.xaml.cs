@@ -387,8 +387,7 @@ namespace EvmeFen.AddAccount.Views
                     pollLogger.LogData("MultiAgg Poll [" + selectedInstitution.Name + "]: HTTP " + result.HttpStatusCode + " - " + result.Response, logType.SYSTEMLOG);
 
                     // Only a 2xx body is read as a poll result; anything else waits for the next tick.
-                    int pollStatusCode = (int)result.HttpStatusCode;
-                    responseJson = (pollStatusCode >= 200 && pollStatusCode < 300) ? result.Response : null;
+                    responseJson = Models.InstitutionModel.IsAnswered(result) ? result.Response : null;
                 }
 
                 // A blank or non-2xx response, or a response still marked processing, does nothing

@@ -719,17 +719,14 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
             // frame-loading handler from processing the same success redirect.
             HideBrowser = true;
             ShowWaitingMessage = true;
-            //Unsubscribe Events
-            this.UnsubscribeEvents();
-
             // if it contains success but doesn't contain success?code= keep waiting until response is received
             if (!URL.Contains("success?code="))
             {
-                WebBrowserUtility.QBrowserConnectionFailed += WebBrowserUtility_QBrowserConnectionFailed;
-                WebBrowserUtility.QBrowserFrameLoading += WebBrowserUtility_QBrowserFrameLoading;
-                WebBrowserUtility.QBeforeRequestLoad += WebBrowserUtility_QBeforeRequestLoad;
                 return;
             }
+
+            //Unsubscribe Events
+            this.UnsubscribeEvents();
 
             CQWAppManager.Instance().SetIAMUserMigrated(true);
   
@@ -814,17 +811,14 @@ namespace UseCases.Registration.ViewModels.RegistrationPages
 
             HideBrowser = true;
             ShowWaitingMessage = true;
-            //Unsubscribe Events
-            this.UnsubscribeEvents();
-
             // if it contains success but doesn't contain success?code= keep waiting until response is received
             if (!webView.Source.AbsoluteUri.Contains("success?code="))
             {
-                WebBrowserUtility.QBrowserConnectionFailed += WebBrowserUtility_QBrowserConnectionFailed;
-                WebBrowserUtility.QBrowserFrameLoading += WebBrowserUtility_QBrowserFrameLoading;
-                WebBrowserUtility.QBeforeRequestLoad += WebBrowserUtility_QBeforeRequestLoad;
                 return;
             }
+
+            //Unsubscribe Events
+            this.UnsubscribeEvents();
             
           
             CQWAppManager.Instance().SetIAMUserMigrated(true);

@@ -74,9 +74,7 @@ namespace ObviLio.Extensions
             var itemList = list.ToList();
 
             //Since we insert one at a time at the same index, I have to reverse it here to match the intended order
-            itemList.Reverse();
-
-            foreach (var item in itemList)
+            foreach (var item in Enumerable.Reverse(itemList))
             {
                 Insert(index, item);
             }
@@ -86,7 +84,7 @@ namespace ObviLio.Extensions
             {
                 // The event carries the items in collection order together with their starting
                 // index.
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, Enumerable.Reverse(itemList).ToList(), index));
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Add, itemList, index));
             }
             catch (NotSupportedException)
             {

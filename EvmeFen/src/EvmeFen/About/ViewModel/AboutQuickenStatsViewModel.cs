@@ -47,7 +47,6 @@ namespace EvmeFen.About.ViewModel
 
         [JsonProperty("TotalMemory")]
         public string TotalMemory { get; set; }
-        public string MoreInfo { get; set; }
     }
 
     public class AboutQuickenStatsViewModel

@@ -81,13 +81,9 @@ namespace EvmeFen.MCPBanner.ViewModel
 
         private void OnPrev()
         {
-            if (CurrentMessageIndex <= 0)
+            if (CurrentMessageIndex > 0)
             {
-                return;
-            }
-            CurrentMessageIndex -= 1;
-            if (CurrentMessageIndex >= 0)
-            {
+                CurrentMessageIndex -= 1;
                 SetMessage(CurrentMessageIndex);
                 // Each message brought into view is reported as displayed, here and in OnNext and
                 // Refresh.
@@ -101,13 +97,9 @@ namespace EvmeFen.MCPBanner.ViewModel
 
         private void OnNext()
         {
-            if ((BannerMessages == null) || (CurrentMessageIndex + 1 >= BannerMessages.MessagesCollection.Count()))
+            if ((BannerMessages != null) && (CurrentMessageIndex + 1 < BannerMessages.MessagesCollection.Count()))
             {
-                return;
-            }
-            CurrentMessageIndex += 1;
-            if ((BannerMessages != null) && (CurrentMessageIndex < BannerMessages.MessagesCollection.Count()))
-            {
+                CurrentMessageIndex += 1;
                 SetMessage(CurrentMessageIndex);
                 IQWAppManager appManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
                 if (appManager != null)

@@ -309,7 +309,7 @@ namespace EvmeFen.MemPayeeList.Data
             {
                 // The lock check repeats the one done by the caller, so with Locked off both
                 // locked and unlocked payees pass here.
-                if ((!Locked || Locked == originalMemPayee.Locked) && originalMemPayee.LastUsedDate < lastUsedCutOff)
+                if ((!Locked || originalMemPayee.Locked) && originalMemPayee.LastUsedDate < lastUsedCutOff)
                 {
                     MemorizedPayees.Add(originalMemPayee);
                 }

@@ -408,25 +408,25 @@ namespace EvmeFen.RetailOrderCategorization.ViewModel
                     {
                         IErrorReport taskErrorReport = IoC.Resolve<IErrorReport>("Garmevo.Interface.ErrorReport.IErrorReport");
                         taskErrorReport?.LogData($"Exception in RetailOrderCategorizationViewModel::ExecuteCheckOrdersCommand - {t.Exception?.GetBaseException().Message}", logType.LTFile);
-                        t = Task.FromResult(0);
                     }
+                    int code = t.Status == TaskStatus.RanToCompletion ? t.Result : 0;
 
                     progressDialog.Dispatcher.Invoke(delegate ()
                     {
                         // The feature is invoked for both success outcomes (orders found or none),
                         // never for codes 0 or 3.
-                        if (t.Result == 1 || t.Result == 2)
+                        if (code == 1 || code == 2)
                         {
                             IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager")?.InvokeFeature(Garmevo.Capabilities.App.Features.RetailOrderCategorization);
                         }
 
-                        if (t.Result == 1)
+                        if (code == 1)
                         {
                             ROCMixpanelTracker.TrackExtensionSetUp("Success_orders retrieved");
                             progressDialog.Close();
                             this.ShowAllSet = true;
                         }
-                        else if (t.Result == 2)
+                        else if (code == 2)
                         {
                             ROCMixpanelTracker.TrackExtensionSetUp("Success_no orders to retrieve");
                             progressDialog.Close();
@@ -441,7 +441,7 @@ namespace EvmeFen.RetailOrderCategorization.ViewModel
                             ActivateCategoriesDialogViewModel dialogVm = progressDialog.DataContext as ActivateCategoriesDialogViewModel;
                             if (dialogVm != null)
                             {
-                                if (t.Result == 3)
+                                if (code == 3)
                                 {
                                     dialogVm.ConnectionErrorMessage = "It looks like your Garmevo account was recently reset.\nPlease open the Garmevo Retail browser extension and fetch your orders to reconnect, then try again.";
                                 }

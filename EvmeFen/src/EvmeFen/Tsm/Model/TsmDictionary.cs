@@ -107,12 +107,7 @@ namespace EvmeFen.Tsm.Model
             get
             {
                 // The default of 500 is kept when ContentWidth is missing or not a number.
-                int width = 500;
-                if (!int.TryParse(ContentWidth, out width))
-                {
-                    width = 500;
-                }
-                return width;
+                return int.TryParse(ContentWidth, out int width) ? width : 500;
             }
         }
 
@@ -122,12 +117,7 @@ namespace EvmeFen.Tsm.Model
             get
             {
                 // As with width, a missing or non-numeric ContentHeight keeps the default of 400.
-                int height = 400;
-                if (!int.TryParse(ContentHeight, out height))
-                {
-                    height = 400;
-                }
-                return height;
+                return int.TryParse(ContentHeight, out int height) ? height : 400;
             }
         }
 

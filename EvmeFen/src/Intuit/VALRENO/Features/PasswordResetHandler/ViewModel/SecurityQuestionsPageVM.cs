@@ -29,6 +29,11 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
         #region Private Variable
 
         /// <summary>
+        /// The number of real QDF accounts listed in question one.
+        /// </summary>
+        private const int ListedQdfAccountCount = 5;
+
+        /// <summary>
         /// account name.
         /// </summary>
         private string accountName;
@@ -501,7 +506,7 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
                         // At most five real accounts are taken, in the order QDF lists them. The
                         // counter is decremented before the check, so the loop stops right after
                         // the fifth.
-                        var noOfAccountsFromQDF = 5;
+                        var noOfAccountsFromQDF = ListedQdfAccountCount;
                         Account[] accountRandomListFromConfig = null;
                         int[] configAccountIndexes = null;
                         if (this.configurationData != null && this.configurationData.AccountDetails != null)
@@ -892,7 +897,7 @@ namespace EvmeFen.PasswordResetHandler.ViewModel
 
                 if (PasswordResetHelper.Instance.QDFData != null)
                 {
-                    var userAccountsFromQDF = PasswordResetHelper.Instance.QDFData.QdfDataCollection.AccountsData.Take(5).ToArray();
+                    var userAccountsFromQDF = PasswordResetHelper.Instance.QDFData.QdfDataCollection.AccountsData.Take(ListedQdfAccountCount).ToArray();
                     // True only when the number of selected entries equals the number of listed QDF
                     // accounts and every listed QDF account name is selected, so picking a decoy in place
                     // of a real account gives false. With no QDF accounts the loop never runs and

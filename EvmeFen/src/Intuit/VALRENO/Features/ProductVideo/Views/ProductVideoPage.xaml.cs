@@ -18,11 +18,6 @@ namespace EvmeFen.ProductVideo.Views
         private bool connectionError = false;
         private bool isBusy = false;
         private string connectionErrorMessage;
-        /// <summary>
-        /// Static, so the last loaded control is shared by every instance of this page;
-        /// LoadCompleted runs scripts against this page's own control instead.
-        /// </summary>
-        private static WebControl mWebBrowser;
         public event PropertyChangedEventHandler PropertyChanged;
       
 
@@ -205,8 +200,6 @@ namespace EvmeFen.ProductVideo.Views
             {
                 return;
             }
-
-            mWebBrowser = wc;
 
             // Removing before adding keeps a single subscription if Loaded fires more than once,
             // as it does when the page is shown again.

@@ -142,12 +142,7 @@ namespace Intuit.VALRENO.Features.Tsm.Model
         {
             get
             {
-                int iWidth = 500;
-                if (!int.TryParse(ContentWidth, out iWidth))
-                {
-                    iWidth = 500;
-                }
-                return iWidth;
+                return int.TryParse(ContentWidth, out int iWidth) ? iWidth : 500;
             }
         }
 
@@ -159,12 +154,7 @@ namespace Intuit.VALRENO.Features.Tsm.Model
         {
             get
             {
-                int iHeight = 400;
-                if (!int.TryParse(ContentHeight, out iHeight))
-                {
-                    iHeight = 400;
-                }
-                return iHeight;
+                return int.TryParse(ContentHeight, out int iHeight) ? iHeight : 400;
             }
         }
 

@@ -25,8 +25,7 @@ namespace Authorization.Tests
         public readonly AuthServer Server = new AuthServer();
         public readonly string AppToken = "test-" + Guid.NewGuid().ToString("N");
         private readonly CultureInfo mCulture = Thread.CurrentThread.CurrentCulture;
-        private readonly MadeFolder mLog = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
-        private readonly MadeFolder mStores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
+        private readonly SignInLeftovers mLeftovers = new SignInLeftovers();
 
         public SignInFixture()
         {
@@ -93,9 +92,7 @@ namespace Authorization.Tests
             {
                 NewClient(slot).DeleteAllData();
             }
-            UserStore.Remove(typeof(AuthorizationClient).Assembly);
-            mStores.Dispose();
-            mLog.Dispose();
+            mLeftovers.Dispose();
             ClearRefreshPause();
             Thread.CurrentThread.CurrentCulture = mCulture;
         }

@@ -16,6 +16,9 @@ namespace EvmeFen.Accounts.Tests
     /// </summary>
     public partial class AccountsAndPayeesTests
     {
+        // A payee's lastUsed field (to add to Payee's) dated two years ago, which counts as unused.
+        private static readonly string UsedTwoYearsAgo = ",\"lastUsed\":\"" + DateTime.Today.AddYears(-2).ToString("yyyy-MM-dd") + "\"";
+
         private static string Payee(uint qid, string description, string more = "")
         {
             return "{\"qid\":" + qid + ",\"description\":\"" + description + "\",\"type\":\"1\",\"lastUsed\":\"" + DateTime.Today.ToString("yyyy-MM-dd") + "\"" + more + "}";
@@ -82,8 +85,7 @@ namespace EvmeFen.Accounts.Tests
         [Fact]
         public void PayeeFiltersKeepTheTypeLockedAndUnusedPayeesAndOfferDeletingUnused()
         {
-            string old = ",\"lastUsed\":\"" + DateTime.Today.AddYears(-2).ToString("yyyy-MM-dd") + "\"";
-            var vm = PayeeList(Payee(1, "Check"), Payee(2, "Online", ",\"electronicPayment\":true"), Payee(3, "Pay", ",\"type\":\"2\",\"locked\":true"), Payee(4, "Old", old));
+            var vm = PayeeList(Payee(1, "Check"), Payee(2, "Online", ",\"electronicPayment\":true"), Payee(3, "Pay", ",\"type\":\"2\",\"locked\":true"), Payee(4, "Old", UsedTwoYearsAgo));
             Func<IEnumerable<uint>> shown = () => vm.MemorizedPayeeList.MemorizedPayees.Select(payee => payee.Qid);
 
             vm.FiltersSelection = 4;
@@ -108,8 +110,7 @@ namespace EvmeFen.Accounts.Tests
         [Fact]
         public void UnusedFilterWithLockedOffShowsLockedPayeesToo()
         {
-            string old = ",\"lastUsed\":\"" + DateTime.Today.AddYears(-2).ToString("yyyy-MM-dd") + "\"";
-            var vm = PayeeList(Payee(3, "Pay", ",\"locked\":true" + old), Payee(4, "Old", old));
+            var vm = PayeeList(Payee(3, "Pay", ",\"locked\":true" + UsedTwoYearsAgo), Payee(4, "Old", UsedTwoYearsAgo));
 
             vm.Unused = true;
             Assert.Equal(new uint[] { 3, 4 }, vm.MemorizedPayeeList.MemorizedPayees.Select(payee => payee.Qid));

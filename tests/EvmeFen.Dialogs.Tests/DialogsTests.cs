@@ -125,7 +125,8 @@ namespace EvmeFen.Dialogs.Tests
         }
 
         // The rename dialog's Save follows this validator (its view model holds the WPF window, so it
-        // does not load under Mono).
+        // does not load under Mono); when another live dataset holds the name, the message it shows
+        // names that name.
         [Fact]
         public void DatasetRenameAcceptsANameNoOtherLiveDatasetHolds()
         {
@@ -138,6 +139,7 @@ namespace EvmeFen.Dialogs.Tests
             Assert.Equal(string.Empty, validator.ValidateDatasetName("Old books"));
             Assert.Equal(string.Empty, validator.ValidateDatasetName("work"));
             Assert.NotEqual(string.Empty, validator.ValidateDatasetName("Hom"));
+            Assert.Contains("Work", validator.ValidateDatasetName("Work"));
         }
 
         // UpdateCredentialsVm (it holds the WPF window) takes its form from this institution.
@@ -179,23 +181,18 @@ namespace EvmeFen.Dialogs.Tests
     public abstract class LocalWebFolder : IDisposable
     {
         protected readonly string Folder;
-        private readonly string made;
+        private readonly MadeFolder made;
 
         protected LocalWebFolder(string feature)
         {
-            Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "Quicken", "Inet", "Common", "LocalWeb", feature);
-            for (var folder = new DirectoryInfo(Folder); !folder.Exists; folder = folder.Parent)
-            {
-                made = folder.FullName;
-            }
+            string path = Path.Combine("Quicken", "Inet", "Common", "LocalWeb", feature);
+            Folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), path);
+            made = new MadeFolder(Environment.SpecialFolder.CommonApplicationData, path);
         }
 
         public void Dispose()
         {
-            if (made != null && Directory.Exists(made))
-            {
-                Directory.Delete(made, true);
-            }
+            made.Dispose();
         }
     }
 

@@ -2,7 +2,6 @@ using System;
 using EvmeFen.TaxOptimizer;
 using EvmeFen.TaxOptimizer.Models;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
-using Intuit.Dalvevik.Quicken.Capabilities.Datasets;
 using Intuit.Dalvevik.Quicken.Interface;
 using Tests.Shared;
 using Xunit;
@@ -11,16 +10,6 @@ namespace EvmeFen.Dialogs.Tests
 {
     public class FormattedTextTests
     {
-        // The rename dialog shows this message when another live dataset holds the name.
-        [Fact]
-        public void DatasetRenameNamesTheNameAnotherDatasetHolds()
-        {
-            IoC.Register("Intuit.Dalvevik.Quicken.Interface.App.ICQWAppManager", Plain<IQWAppManager>.Of((name, args) =>
-                name == "GetDatasetsForManagement" ? "[{\"id\":1,\"name\":\"Home\"},{\"id\":2,\"name\":\"Work\"}]" : null));
-
-            Assert.Contains("Work", new DatasetNameValidator(1).ValidateDatasetName("Work"));
-        }
-
         // The planner's suitability screen (its view makes this view model) counts the taxable accounts.
         [Fact]
         public void TaxPlannerSuitabilityCountsTheTaxableAccounts()

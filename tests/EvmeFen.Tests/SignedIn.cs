@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using CyroLix.Authentication;
 using EvmeFen.Common.RestClient;
-using FENVARIO.Authorization;
 using Garmevo.Interface;
 using Garmevo.Interface.Net;
 using Intuit.Dalvevik.Quicken.Capabilities.App;
@@ -27,8 +26,7 @@ namespace EvmeFen.Tests
     internal sealed class SignedIn : IDisposable
     {
         private static readonly AuthServer server = StartServer();
-        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
-        private readonly MadeFolder stores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
+        private readonly SignInLeftovers leftovers = new SignInLeftovers();
         private readonly CultureInfo culture = CultureInfo.CurrentCulture;
 
         public SignedIn(string baseUrl, Func<string, object> host = null, params string[] config)
@@ -74,9 +72,7 @@ namespace EvmeFen.Tests
 
         public void Dispose()
         {
-            UserStore.Remove(typeof(AuthorizationClient).Assembly);
-            stores.Dispose();
-            log.Dispose();
+            leftovers.Dispose();
             CultureInfo.CurrentCulture = culture;
         }
     }

@@ -40,8 +40,7 @@ namespace Services.Tests
         private static AuthServer authServer;
         private static ServiceStandIn services;
         private readonly CultureInfo culture = Thread.CurrentThread.CurrentCulture;
-        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
-        private readonly MadeFolder stores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
+        private readonly SignInLeftovers leftovers = new SignInLeftovers();
         private readonly MadeFolder cache = new MadeFolder(Environment.SpecialFolder.ApplicationData, "Quicken/Data/UsageSummary/Tracking");
 
         public ServicesFixture()
@@ -50,7 +49,6 @@ namespace Services.Tests
             {
                 if (authServer == null)
                 {
-                    AppDomain.CurrentDomain.AssemblyResolve += MessageBoxEnums.Resolve;
                     authServer = new AuthServer();
                     authServer.RegisterClient("test-client", "test-secret");
                     authServer.Start();
@@ -150,9 +148,7 @@ namespace Services.Tests
         public void Dispose()
         {
             SignOutEverySlot();
-            UserStore.Remove(typeof(AuthorizationClient).Assembly);
-            stores.Dispose();
-            log.Dispose();
+            leftovers.Dispose();
             cache.Dispose();
             ClearRefreshPause();
             NativeHostState.Reset();

@@ -3,6 +3,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Reflection;
 using System.Security.Policy;
+using FENVARIO.Authorization;
 
 namespace Tests.Shared
 {
@@ -46,6 +47,24 @@ namespace Tests.Shared
             var folder = (DirectoryInfo)typeof(IsolatedStorageFile).GetField("directory", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(store);
             store.Remove();
             File.Delete(folder.FullName + ".storage");
+        }
+    }
+
+    /// <summary>
+    /// What signing in through the authorization client leaves in the user's profile: its trace
+    /// log, the isolated-storage folder and its user store (the token store). Removed at the end:
+    /// the user store, then the storage and log folders if the test made them.
+    /// </summary>
+    internal sealed class SignInLeftovers : IDisposable
+    {
+        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
+        private readonly MadeFolder stores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
+
+        public void Dispose()
+        {
+            UserStore.Remove(typeof(AuthorizationClient).Assembly);
+            stores.Dispose();
+            log.Dispose();
         }
     }
 }

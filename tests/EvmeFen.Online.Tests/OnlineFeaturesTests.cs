@@ -74,7 +74,7 @@ namespace EvmeFen.Online.Tests
         public void AddressLookupAsksForTheStreetAndReadsTheMatchesOrNoneOnFailure()
         {
             var address = new ZillowAddress { Street = "1 Main St", City = "Springfield", State = "IL", Zipcode = "62701" };
-            string query = "/realestate/assets/search?query=(line1==%20%221%2bMain%2bSt%22,%20city==%20%22Springfield%22,%20state==%22IL%22,%20zipCode==%20%2262701%22)&limit=5";
+            string query = "/realestate/assets/search?query=(line1==%20%221%20Main%20St%22,%20city==%20%22Springfield%22,%20state==%22IL%22,%20zipCode==%20%2262701%22)&limit=5";
             service.Answer(query, "{\"resources\":[{\"line1\":\"1 Main St\",\"city\":\"Springfield\",\"state\":\"IL\",\"zipCode\":\"62701\"}]}");
             object client = Activator.CreateInstance(Features.GetType("EvmeFen.Zillow.RestClient.ZillowRestClient"), true);
 

@@ -75,10 +75,10 @@ namespace EvmeFen.Zillow
 
         public string GetSearchQueryUrl(string assetsSearchEndPoint)
         {
-            // Spaces in the street become '+' before URL encoding, which turns them into %2B.
-            // City, state and zip code are inserted unencoded, and the query asks for at most 5
-            // results.
-            return string.Format("{0}?query=(line1== \"{1}\", city== \"{2}\", state==\"{3}\", zipCode== \"{4}\")&limit=5", assetsSearchEndPoint, System.Web.HttpUtility.UrlEncode(Street.Replace(" ","+")), City, State, Zipcode);
+            // Each part is escaped as URL data (a space becomes %20; a missing city, state or zip code is empty), and
+            // the query asks for at most 5 results.
+            return string.Format("{0}?query=(line1== \"{1}\", city== \"{2}\", state==\"{3}\", zipCode== \"{4}\")&limit=5", assetsSearchEndPoint,
+                Uri.EscapeDataString(Street), Uri.EscapeDataString(City ?? string.Empty), Uri.EscapeDataString(State ?? string.Empty), Uri.EscapeDataString(Zipcode ?? string.Empty));
         }
 
         public ZillowRequest GetZillowRequest()

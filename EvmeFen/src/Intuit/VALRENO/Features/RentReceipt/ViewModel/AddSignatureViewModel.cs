@@ -227,10 +227,12 @@ namespace EvmeFen.RentReceipt.ViewModel
                     brushColor.Color = Colors.White;
                     rectControl.StrokeDashArray = new DoubleCollection() { 0 };
                     rectControl.Stroke = brushColor;
-                    // Inset 2 on every side to keep the frame's edge out of the capture. For
-                    // example, a 200x60 rectangle at screen (100,50) captures 196x56 starting at
-                    // (102,52).
-                    Bitmap printscreen = CaptureScreen(point.X + 2, point.Y + 2, rectControl.Width - 4, rectControl.Height - 4);
+                    // PointToScreen gives device pixels, so the size is turned from layout units
+                    // into device pixels too. Inset 2 on every side to keep the frame's edge out
+                    // of the capture. For example, at 100% scaling a 200x60 rectangle at screen
+                    // (100,50) captures 196x56 starting at (102,52).
+                    Matrix toDevice = PresentationSource.FromVisual(rectControl).CompositionTarget.TransformToDevice;
+                    Bitmap printscreen = CaptureScreen(point.X + 2, point.Y + 2, rectControl.Width * toDevice.M11 - 4, rectControl.Height * toDevice.M22 - 4);
                     // GetTempFileName creates a .tmp file. ChangeExtension only builds a new name,
                     // so the image goes to a separate .jpeg path.
                     string fileName = Path.GetTempFileName();
@@ -350,6 +352,7 @@ namespace EvmeFen.RentReceipt.ViewModel
         /// <summary>
         /// Used to check if the uploaded file type is supported, List of all supported files are available on MSDN.
         /// https://msdn.microsoft.com/en-us/library/xeaa1ff9(v=vs.80).aspx
+        /// Metafiles (emf, wmf) are left out: the BitmapImage loader has no decoder for them.
         /// </summary>
         /// <param name="strFileExt">string as exceptions.</param>
         /// <returns>True if file type is supported otherwise false.</returns>
@@ -358,7 +361,6 @@ namespace EvmeFen.RentReceipt.ViewModel
             // The "All files" filter lets any file reach this check. This list, not the dialog
             // filter, decides what is accepted.
             return (QW_StringCMPEQ(strFileExt, "bmp") ||
-                    QW_StringCMPEQ(strFileExt, "emf") ||
                     QW_StringCMPEQ(strFileExt, "exf") ||
                     QW_StringCMPEQ(strFileExt, "gif") ||
                     QW_StringCMPEQ(strFileExt, "ico") ||
@@ -367,8 +369,7 @@ namespace EvmeFen.RentReceipt.ViewModel
                     QW_StringCMPEQ(strFileExt, "jpg") ||
                     QW_StringCMPEQ(strFileExt, "png") ||
                     QW_StringCMPEQ(strFileExt, "tif") ||
-                    QW_StringCMPEQ(strFileExt, "tiff") ||
-                    QW_StringCMPEQ(strFileExt, "wmf"));
+                    QW_StringCMPEQ(strFileExt, "tiff"));
         }
         private bool QW_StringCMPEQ(string file1, string file2) //File1 may contains value in char* but file2 is constant
         {

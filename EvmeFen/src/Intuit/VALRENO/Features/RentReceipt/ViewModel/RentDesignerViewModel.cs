@@ -65,7 +65,7 @@ namespace EvmeFen.RentReceipt.ViewModel
         // Event Handlers
         private void OnWindowClosing(object sender, CancelEventArgs e)
         {
-            // When AutoSave is true no prompt is shown and the list is left as it is.
+            // When AutoSave is true no prompt is shown and the current layout is kept, as on Yes.
             if (!AutoSave)
             {
                 // The stored layout is dropped before asking, so both No and Cancel leave the
@@ -87,6 +87,12 @@ namespace EvmeFen.RentReceipt.ViewModel
                 }
                 else
                     e.Cancel = false;
+            }
+            else
+            {
+                DesignerDataList.Clear();
+                DesignerDataList.Add(DesignerDataObj);
+                RentReceiptHelper.Instance.RentDesignerData = DesignerDataList;
             }
         }
         private void OnWindowClose(object sender, EventArgs e)

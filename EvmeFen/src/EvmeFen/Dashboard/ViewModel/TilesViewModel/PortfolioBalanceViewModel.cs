@@ -89,8 +89,8 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             {
                 startFromZero = value;
                 // The Y-axis start is recomputed before tracking and persisting, so the chart
-                // follows the toggle at once; when false this reads PortfolioValue[0], which needs
-                // at least one point.
+                // follows the toggle at once; when false and there are no points yet, the Y-axis
+                // start is left as it is until UpdateGraph computes it.
                 CalculateStartFromZero();
                 DashboardHelper.Tracker.TrackFeatureEvent("dashboard:portfolioValueFilter:startFromZero;value:" + startFromZero);
                 IQWAppManager iQWAppManager = IoC.Resolve<IQWAppManager>("Garmevo.Interface.App.ICQWAppManager");
@@ -145,8 +145,7 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
 
                 RaisePropertyChanged("DateLabelFormat");
                 RaisePropertyChanged("DateLabelStep");
-                // This raises "zoom" in lower case, not the property name "Zoom".
-                RaisePropertyChanged("zoom");
+                RaisePropertyChanged("Zoom");
             }
         }
 
@@ -278,10 +277,8 @@ namespace EvmeFen.Dashboard.ViewModel.TilesViewModel
             {
                 StartOfYAxis = 0.0;
             }
-            else
+            else if (base.PortfolioValue.Count > 0)
             {
-                // Needs at least one point; UpdateGraph only calls this after it has checked that
-                // the count is above zero.
                 double lowest = base.PortfolioValue[0].Value;
                 foreach (PortfolioBalanceValues item in base.PortfolioValue)
                 {

@@ -23,12 +23,12 @@ namespace EvmeFen.MessageQueue
             EWC_FIS
         }
 
+        private static int lastMessageQueueId;
+
         public MessageQueueData(List<int> messageId)
         {
-            System.Random random = new System.Random();
-            // A new Random per instance is seeded from the clock, so batches made close together
-            // can get the same id and clash on insert.
-            MessageQueueId = random.Next(0, int.MaxValue);
+            // Each batch takes the next id, so batches made close together never share one.
+            MessageQueueId = System.Threading.Interlocked.Increment(ref lastMessageQueueId);
             MessagesId = messageId;
 
             InitializeResults();

@@ -25,9 +25,8 @@ namespace EvmeFen.UserMessage
             //  Reset back to null so that the wait cursor can take over.
             Mouse.OverrideCursor = null;
 
-            // The view model closes the window without setting DialogResult, so a null result
-            // counts as true and the export goes ahead.
-            return qbdMessageBox.DialogResult ?? true;
+            // Returns false when the user ticked "Don't show this again" and pressed OK.
+            return !qbdMessageBox.UserDismissedPrompt;
         }
     }
 }

@@ -30,6 +30,8 @@ namespace EvmeFen.Zillow.ViewModel
             CancelCommand = new DelegateCommand(() =>
             {
                 ZillowHelper.Instance.TrackEvent("zillowSearchResultsClosed");
+                // Closing without linking leaves no chosen address behind.
+                ZillowHelper.Instance.ChoosenZillowAddress = null;
                 this.parentWindow.Close();
             });
             NavigateBackCommand = new DelegateCommand(OnNavigateBack);

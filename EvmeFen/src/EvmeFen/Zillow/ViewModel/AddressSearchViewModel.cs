@@ -39,6 +39,8 @@ namespace EvmeFen.Zillow.ViewModel
             CloseCommand = new DelegateCommand(() =>
             {
                 ZillowHelper.Instance.TrackEvent("zillowAddressSearchClosed");
+                // Closing without linking leaves no chosen address behind.
+                ZillowHelper.Instance.ChoosenZillowAddress = null;
                 this.parentWindow.Close();
             });
         }

@@ -66,40 +66,21 @@ namespace System.Windows.Input
                 return;
             }
 
-            // Walks down from the focused element through single-child chains looking for the
-            // sender as a direct child.
+            // Walks up from the focused element looking for the sender as an ancestor.
             DependencyObject parent = currentFocus;
             while (parent != null)
             {
-                int childSize = VisualTreeHelper.GetChildrenCount(parent);
-                for (int ib = 0; ib < childSize; ib++)
+                // We're in a child of the sending element, do not change the scope.
+                if (object.Equals(parent, sender))
                 {
-                    // We're in a child of the sending element, do not change the scope.
-                    if (object.Equals(VisualTreeHelper.GetChild(parent, ib), sender))
-                    {
-                        return;
-                    }
+                    return;
                 }
 
-                // A branch point without the sender ends the walk and confines the access key to
-                // the sender.
-                if (childSize > 1)
-                {
-                    e.Scope = sender;
-                    return;
-                }
-                else if (childSize == 1)
-                {
-                    // With exactly one child the search continues one level deeper.
-                    parent = VisualTreeHelper.GetChild(parent, 0);
-                }
-                else
-                {
-                    // if the child size is zero we just ignore this handler and let it pass through
-                    e.Scope = sender;
-                    return;
-                }
+                parent = VisualTreeHelper.GetParent(parent);
             }
+
+            // The focus is outside the sender, so the access key is confined to the sender.
+            e.Scope = sender;
         }
     }
 }

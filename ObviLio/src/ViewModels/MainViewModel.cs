@@ -1574,7 +1574,7 @@ namespace ObviLio.ViewModels
                     userInfo.PhoneDetails[0].IsPrimary = userProfileInformation.PhoneInfo.Primary;
                     userInfo.PhoneDetails[0].PhoneNumber = userProfileInformation.PhoneInfo.Number;
                     userInfo.PhoneDetails[0].ID = userProfileInformation.PhoneInfo.ID;
-                    userInfo.PhoneDetails[0].Type = userProfileInformation.GetType().ToString();
+                    userInfo.PhoneDetails[0].Type = userProfileInformation.PhoneInfo.Type;
                 }
                 else
                 {

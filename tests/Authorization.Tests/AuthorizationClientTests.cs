@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Net;
+using System.Threading;
 using FENVARIO.Authorization;
 using OIIQAMTokens;
 using Xunit;
@@ -120,6 +122,25 @@ namespace Authorization.Tests
             Assert.Equal(2, tokens.GetTheFENVARIOUserSlot("carol"));
             Assert.Equal(-1, tokens.GetTheFENVARIOUserSlot("dave"));
             Assert.Equal("Bearer " + client.GetAccessToken(), tokens.GetAccessToken(2));
+        }
+
+        [Fact]
+        public void TraceLog_KeepsTheRecordsOfAnotherThreadAfterThisOnesRecord()
+        {
+            var client = fixture.NewClient();
+            Assert.NotNull(client.RedirectUrl);
+            int otherThread = 0;
+            var thread = new Thread(() =>
+            {
+                otherThread = Thread.CurrentThread.ManagedThreadId;
+                _ = client.RedirectUrl;
+            });
+            thread.Start();
+            thread.Join();
+
+            string log = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                "Quicken/Common/Authorization/v1/Logs/QuickenAuthorizationLog.txt"));
+            Assert.Contains("TID(" + otherThread + ")", log);
         }
     }
 }

@@ -49,33 +49,39 @@ namespace FENVARIO.Authorization.Internal.Tracing
         /// </summary>
         private void RollLogFiles()
         {
-            using (AcquireLogAccessMutex())
+            using (var mutex = AcquireLogAccessMutex())
             {
-                var file = Path.Combine(Location, BaseFileName);
-                var file1 = Path.Combine(Location, BaseFileName + ".1");
-                var file2 = Path.Combine(Location, BaseFileName + ".2");
-                var file3 = Path.Combine(Location, BaseFileName + ".3");
+                try
+                {
+                    var file = Path.Combine(Location, BaseFileName);
+                    var file1 = Path.Combine(Location, BaseFileName + ".1");
+                    var file2 = Path.Combine(Location, BaseFileName + ".2");
+                    var file3 = Path.Combine(Location, BaseFileName + ".3");
 
-                //delete last log file
-                if (File.Exists(file3))
-                {
-                    File.Delete(file3);
-                }
+                    //delete last log file
+                    if (File.Exists(file3))
+                    {
+                        File.Delete(file3);
+                    }
 
-                //roll old log files
-                if (File.Exists(file2))
-                {
-                    File.Move(file2, file3);
+                    //roll old log files
+                    if (File.Exists(file2))
+                    {
+                        File.Move(file2, file3);
+                    }
+                    if (File.Exists(file1))
+                    {
+                        File.Move(file1, file2);
+                    }
+                    if (File.Exists(file))
+                    {
+                        File.Move(file, file1);
+                    }
                 }
-                if (File.Exists(file1))
+                finally
                 {
-                    File.Move(file1, file2);
+                    mutex.ReleaseMutex();
                 }
-                if (File.Exists(file))
-                {
-                    File.Move(file, file1);
-                }
-
             }
         }
 
@@ -115,9 +121,16 @@ namespace FENVARIO.Authorization.Internal.Tracing
                     }
                 }
 
-                using (AcquireLogAccessMutex())
+                using (var mutex = AcquireLogAccessMutex())
                 {
-                    File.AppendAllText(file, traceRecord);
+                    try
+                    {
+                        File.AppendAllText(file, traceRecord);
+                    }
+                    finally
+                    {
+                        mutex.ReleaseMutex();
+                    }
                 }
             }
             catch (Exception ex)

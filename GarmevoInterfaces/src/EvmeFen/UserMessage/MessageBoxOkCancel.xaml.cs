@@ -39,12 +39,12 @@ namespace EvmeFen.UserMessage
         public MessageBoxOkCancel(string message, int type)
         {
             InitializeComponent();
+            // IconSource is a plain property with no change notification, so it is assigned
+            // before the DataContext makes the Image's binding read it.
+            IconSource = GetImage(type);
             // The window is its own DataContext so the XAML can bind the Image to IconSource.
             DataContext = this;
             Message.Text = message;
-            // IconSource is a plain property with no change notification, so it is assigned right
-            // after InitializeComponent.
-            IconSource = GetImage(type);
         }
 
         /// <summary>

@@ -623,15 +623,15 @@ namespace Garmevo.Interface.Net
 
             try
             {
-                // These lines read BasicHttpBinding and its Headers before validation, so a
-                // missing binding or missing Headers ends in the general catch and is logged.
+                // These lines read BasicHttpBinding before validation, so a missing binding ends
+                // in the general catch and is logged; missing Headers leave ContentType unset.
                 httpWebRequest = (HttpWebRequest)WebRequest.Create(new Uri(endpoint.Address));
 
                 httpWebRequest.Method = endpoint.BasicHttpBinding.Method;
                 // With write buffering off, ContentLength must be known before the body is
                 // written. It is taken from the file length below.
                 httpWebRequest.AllowWriteStreamBuffering = false;
-                httpWebRequest.ContentType = endpoint.BasicHttpBinding.Headers.ContentType;
+                httpWebRequest.ContentType = endpoint.BasicHttpBinding.Headers?.ContentType;
      
                 string fileName = Path.GetFileName(filePath);
                 // Gives the server the file's name without its directory.

@@ -578,7 +578,7 @@ namespace Intuit.Dalvevik.Quicken.Interface.Net
                 // With write buffering off the body goes straight to the network, so ContentLength
                 // must be set before the stream is opened, as it is below.
                 request.AllowWriteStreamBuffering = false;
-                request.ContentType = endpoint.BasicHttpBinding.Headers.ContentType;
+                request.ContentType = endpoint.BasicHttpBinding.Headers?.ContentType;
                 var filename = Path.GetFileName(filePath);
                 // The server gets the file name alone, without the local directory.
                 request.Headers["Content-Disposition"] = string.Format("attachment; filename=\"{0}\"", filename);

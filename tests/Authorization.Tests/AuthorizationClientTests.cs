@@ -4,6 +4,7 @@ using System.Net;
 using System.Threading;
 using FENVARIO.Authorization;
 using OIIQAMTokens;
+using Tests.Shared;
 using Xunit;
 
 namespace Authorization.Tests
@@ -139,7 +140,7 @@ namespace Authorization.Tests
             thread.Join();
 
             string log = File.ReadAllText(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
-                "Quicken/Common/Authorization/v1/Logs/QuickenAuthorizationLog.txt"));
+                SignInLeftovers.LogFolder, "QuickenAuthorizationLog.txt"));
             Assert.Contains("TID(" + otherThread + ")", log);
         }
     }

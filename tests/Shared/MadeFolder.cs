@@ -57,7 +57,10 @@ namespace Tests.Shared
     /// </summary>
     internal sealed class SignInLeftovers : IDisposable
     {
-        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, "Quicken/Common/Authorization/v1/Logs");
+        /// <summary>The trace log's folder, under LocalApplicationData.</summary>
+        public const string LogFolder = "Quicken/Common/Authorization/v1/Logs";
+
+        private readonly MadeFolder log = new MadeFolder(Environment.SpecialFolder.LocalApplicationData, LogFolder);
         private readonly MadeFolder stores = new MadeFolder(Environment.SpecialFolder.ApplicationData, ".isolated-storage");
 
         public void Dispose()
